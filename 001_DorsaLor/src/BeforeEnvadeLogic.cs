@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.Events;
+using FENNOVO;
+using DorsaLor.Quests.Scripted;
+
+/// <summary>
+/// Runs the before-invade tutorial on Start, then completes m_Quest once the GUI reports it
+/// finished.
+/// </summary>
+public class BeforeEnvadeLogic : QuestLogicBase
+{
+    //references
+    public QuestScripted m_Quest;
+
+    protected override void Start()
+    {
+        base.Start();
+
+        WorkOnLogic();
+    }
+
+    private void WorkOnLogic()
+    {
+        GUIManager.m_Instance.StartBeforeEnvadeTut(QuestComplete);
+    }
+
+    private void QuestComplete()
+    {
+        GUIManager.m_Instance.StopTutorial();
+
+        m_Quest.TellQuestToComplete();
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//Самый простой тип зданий - ратуша, магазин.
+public class BuildingStore : BuildingBase 
+{
+}

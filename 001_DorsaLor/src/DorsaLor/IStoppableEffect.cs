@@ -1,0 +1,10 @@
+namespace DorsaLor
+{
+    /// <summary>
+    /// Effect that can be halted by calling Stop.
+    /// </summary>
+    public interface IStoppableEffect
+    {
+        void Stop();
+    }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using DorsaLor.Mobs.Welrora.ArenaLogic;
+using DorsaLor.Mobs.Welrora.Pathfinding;
+
+namespace DorsaLor.Mobs.Welrora.Strategy
+{
+    /// <summary>
+    /// Walks around a building. The walk index comes from the building's build position key.
+    /// </summary>
+    public class WalkingAroundBuildingStrategy : WalkingAroundStrategy
+    {
+        public WalkingAroundBuildingStrategy(ArenaLogic.ArenaLogic logic) : base (logic)
+        {
+        }
+
+        public override string GetName()
+        {
+            return Name;
+        }
+
+        public new static string Name => nameof(WalkingAroundBuildingStrategy);
+
+        protected override int GetTargetIndex()
+        {
+            // The target must be a BuildingBase. Any other type gives null and throws on the next
+            // line.
+            var target = (GetTarget() as BuildingBase);
+            return target.m_BuildPosition.m_Key;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using SimpleJSONExt;
+using Security;
+
+namespace DorsaLor.Network.Consul {
+	public class ConsulService : MonoBehaviour {
+		
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.Events;
+using LitJson;
+
+namespace DorsaLor.Network.DB {
+    public class ServerDB : MonoBehaviour {
+        public int DB_PoolSize = 1;
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using DorsaLor.Data;
+using DorsaLor.Info;
+using DorsaLor.Scene.Network;
+
+namespace DorsaLor.Network.Request.Planet
+{
+	/// <summary>
+	/// Sends no parameters beyond the base id and type.
+	/// </summary>
+	public sealed class GetLastPlanetAttacksRequest : PlanetBaseRequest
+	{
+		public GetLastPlanetAttacksRequest(EventCallback callback)
+			: base(callback)
+		{
+            
+		}
+    }
+}

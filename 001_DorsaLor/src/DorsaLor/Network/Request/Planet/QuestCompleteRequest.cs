@@ -1,0 +1,17 @@
+using SimpleJSONExt;
+using UnityEngine;
+using DorsaLor.Logic;
+using DorsaLor.Network.Components;
+using DorsaLor.MetaInfo.GameUnits;
+
+namespace DorsaLor.Network.Request.Planet
+{
+    public sealed class QuestCompleteRequest : PlanetBaseRequest
+    {
+        public QuestCompleteRequest(int questId, EventCallback callback) : base(callback)
+        {
+            // Sends the quest id as an integer under the "q_id" key.
+            m_Request["q_id"].AsInt = questId;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using SimpleJSONExt;
+using UnityEngine;
+using DorsaLor.Logic;
+using DorsaLor.Network.Components;
+using DorsaLor.MetaInfo.GameUnits;
+
+namespace DorsaLor.Network.Request.Planet
+{
+    public sealed class QuestRewardRequest : PlanetBaseRequest
+    {
+
+        public QuestRewardRequest(int questId, EventCallback callback) : base(callback)
+        {
+
+            // Uses the same "q_id" key as QuestCompleteRequest, sent as an integer.
+            m_Request["q_id"].AsInt = questId;
+        }
+
+    }
+}

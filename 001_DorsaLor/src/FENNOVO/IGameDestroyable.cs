@@ -1,0 +1,10 @@
+namespace FENNOVO
+{
+    /// <summary>
+    /// Receives GameDestroyed as a teardown notification from game code.
+    /// </summary>
+    public interface IGameDestroyable
+    {
+        void GameDestroyed();
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace FENNOVO
+{
+/// <summary>
+/// Holds no fields or methods, so adding it to an object changes no behaviour.
+/// </summary>
+public class OnGUIManager : MonoBehaviour
+{
+	#region Fields
+	#endregion
+	#region Methods
+	#endregion
+}
+}

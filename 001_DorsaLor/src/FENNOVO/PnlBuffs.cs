@@ -1,0 +1,9 @@
+namespace FENNOVO
+{
+    /// <summary>
+    /// Buff panel. All behavior comes from PnlElements.
+    /// </summary>
+    public class PnlBuffs : PnlElements
+    {
+    }
+}

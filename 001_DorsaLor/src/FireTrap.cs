@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnnyNet;
+using SimpleJSONExt;
+
+/// <summary>
+/// Adds nothing of its own; all behaviour comes from DungeonTrap.
+/// </summary>
+public class FireTrap : DungeonTrap
+{
+    
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Declares no members, so an instance carries no state.
+/// </summary>
+public class GameRecorder {
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Class with no members or state.
+/// </summary>
+public class InAppsValidator
+{
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// Armor map buff. The buff comes from the manager's m_ZeroPlayer.
+/// </summary>
+public class ItemNew_BuffArmor : ItemNew_Buff
+{
+    public ItemNew_BuffArmor(SimpleJSONExt.JSONClass prms) : base(prms)
+    {
+    }
+
+    public override string GetAssetName()
+    {
+        return StringBuffer.GetStringFromEnum(PrefabArenaStuff.Buff_Armor_Visual);
+    }
+
+    protected override BuffBase GetBuff(GamePlayer player)
+    {
+        return player.m_MyGameManager.m_ZeroPlayer.GetMapBuffArmor();
+    }
+}

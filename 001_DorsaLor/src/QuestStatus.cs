@@ -1,0 +1,10 @@
+public enum QuestStatus
+{
+	/// <summary>
+	/// Suspend is -1, below the default 0, so an unset status reads Incomplete, not Suspend.
+	/// </summary>
+	Suspend = -1,
+	Incomplete,
+	Complete,
+	RewardTaken
+}

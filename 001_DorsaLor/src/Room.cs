@@ -1,0 +1,28 @@
+using System;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Networking;
+using DorsaLor;
+using DorsaLor.Scripts;
+using DorsaLor.Network;
+using Action = System.Action;
+using Random = UnityEngine.Random;
+using SimpleJSONExt;
+using DorsaLor.Guild;
+
+/// <summary>
+/// Room kinds; None comes first, so it is the default of an unset RoomType.
+/// </summary>
+public class Room
+{
+    public enum RoomType
+    {
+        None,
+        MyPlanet,
+        PlanetInvasion,
+        Arena,
+        Dungeon,
+        BattleRoyale
+    }
+}

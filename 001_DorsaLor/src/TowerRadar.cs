@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members; only the component type is defined here.
+/// </summary>
+public class TowerRadar : MonoBehaviour {
+}

@@ -1,0 +1,9 @@
+namespace UnityEngine.UI
+{
+    /// <summary>
+    /// Adds no members; it behaves exactly as a Unity ToggleGroup.
+    /// </summary>
+    public class ComplexToggleGroup : ToggleGroup
+    {
+    }
+}
