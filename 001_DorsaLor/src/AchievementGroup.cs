@@ -84,7 +84,7 @@ public class AchievementGroup
 
         if (json.ContainsKey("herotype"))
         {
-            HeroType ht = Utils.EnumHelper.ParseEnum<HeroType>((string)json["herotype"]);
+            HeroType ht = EnumHelper.ParseEnum<HeroType>((string)json["herotype"]);
             // A herotype that parses to HeroType.Count is treated as Common.
             m_Group = ht == HeroType.Count ? Group.Common : Group.Hero;
         }

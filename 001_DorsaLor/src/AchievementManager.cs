@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Utils;
 using SimpleJSONExt;
 
 /// <summary>
@@ -174,7 +173,7 @@ public class AchievementManager
             }
 
             // Trim tolerates whitespace around the atype value.
-            AchievementGroup.AchType achType = Utils.EnumHelper.ParseEnum<AchievementGroup.AchType>(achParams["atype"].Value.Trim());
+            AchievementGroup.AchType achType = EnumHelper.ParseEnum<AchievementGroup.AchType>(achParams["atype"].Value.Trim());
             int achTypeId = (int)achType;
 
             AchievementGroup ach = null;

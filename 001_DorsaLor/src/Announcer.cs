@@ -153,11 +153,11 @@ public partial class Announcer : MonoBehaviour
 
 				if (ShowMessage(announce))
 				{
-					m_NextAnnounceTime = IxvotraNet.m_LastRealtime + ANNOUNCE_PERIOD;
+					m_NextAnnounceTime = UnnyNet.m_LastRealtime + ANNOUNCE_PERIOD;
 				}
 				else
 				{
-					m_NextAnnounceTime = IxvotraNet.m_LastRealtime + ANNOUNCE_SHORT_PERIOD;
+					m_NextAnnounceTime = UnnyNet.m_LastRealtime + ANNOUNCE_SHORT_PERIOD;
 				}
 				m_AnnounceList.RemoveAt(0);
 			}
@@ -229,7 +229,7 @@ public partial class Announcer : MonoBehaviour
 
 	private bool IsTimeForNextAnnounce(Announce announce)
 	{
-		return announce.m_AddTime + ANNOUNCE_DELAY <= IxvotraNet.m_LastRealtime && m_NextAnnounceTime <= IxvotraNet.m_LastRealtime;
+		return announce.m_AddTime + ANNOUNCE_DELAY <= UnnyNet.m_LastRealtime && m_NextAnnounceTime <= UnnyNet.m_LastRealtime;
 	}
 
 	private bool IsAnnounceHidden()
@@ -297,7 +297,7 @@ public partial class Announcer : MonoBehaviour
 		a.m_Victim = victim;
 		a.m_ParentHero = GetHeroType(parent);
 		a.m_VictimHero = GetHeroType(victim);
-		a.m_AddTime = IxvotraNet.m_LastRealtime;
+		a.m_AddTime = UnnyNet.m_LastRealtime;
 		a.m_MessageType = type;
 		a.m_Friend = parent == null ? true : IsFriend(parent);
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnnyNet;
 using SimpleJSONExt;
 
 public class ArenaBasePoint : BaseObject {

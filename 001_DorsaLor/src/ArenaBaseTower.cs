@@ -33,7 +33,7 @@ public class ArenaBaseTower : TowerBallBase
         // Only the side responsible for decisions broadcasts this. Peers replay it through SRes,
         // which calls back here at 100 percent.
         if (m_MyGameManager.IsResponsibleForDecisions())
-            m_MyGameManager.SendRPCToAllConnection(this, (byte)IxvotraMessages.ServerRessurectObject);
+            m_MyGameManager.SendRPCToAllConnection(this, (byte)UnnyMessages.ServerRessurectObject);
     }
 
     protected void SRes()
@@ -104,13 +104,13 @@ public class ArenaBaseTower : TowerBallBase
         m_LevelHP = node["level_hp"].AsInt;
     }
 
-    public override void ApplyMessage(byte cmdId, IxvotraNet.MessageInfo info, object[] arg)
+    public override void ApplyMessage(byte cmdId, UnnyNet.MessageInfo info, object[] arg)
     {
         base.ApplyMessage(cmdId, info, arg);
-        IxvotraMessages cmdEnum = (IxvotraMessages)cmdId;
+        UnnyMessages cmdEnum = (UnnyMessages)cmdId;
         switch (cmdEnum)
         {
-            case IxvotraMessages.ServerRessurectObject:
+            case UnnyMessages.ServerRessurectObject:
                 SRes();
                 break;
         }

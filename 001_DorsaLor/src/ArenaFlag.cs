@@ -214,7 +214,7 @@ public class ArenaFlag : ArenaObject, ILocalPosition
 
         // One second of immunity, during which CheckGameObject ignores all contacts. A reset at
         // 50.0 blocks contact until 51.0.
-        m_ImmuneTime = IxvotraNet.m_LastRealtime + 1f;
+        m_ImmuneTime = UnnyNet.m_LastRealtime + 1f;
 
     }
 
@@ -413,7 +413,7 @@ public class ArenaFlag : ArenaObject, ILocalPosition
 
         // Applied locally first, then sent. The single ushort argument is what MessageWasReceived
         // checks for.
-        m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)IxvotraMessages.ServerTakeFlag, player.m_InstanceId);
+        m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)UnnyMessages.ServerTakeFlag, player.m_InstanceId);
     }
 
     void ReturnFlag(GamePlayer player)
@@ -425,7 +425,7 @@ public class ArenaFlag : ArenaObject, ILocalPosition
 
         SRF(id);
 
-        m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)IxvotraMessages.ServerReturnFlag, id);
+        m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)UnnyMessages.ServerReturnFlag, id);
     }
 
     void DropFlag(GamePlayer player, Vector3 pos, FlagDropReason dropReason)
@@ -435,7 +435,7 @@ public class ArenaFlag : ArenaObject, ILocalPosition
         SDF(player.m_InstanceId, pos, dropReason);
 
         // Arguments must match the ServerDropFlag check: ushort, Vector3Short, byte.
-        m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)IxvotraMessages.ServerDropFlag, player.m_InstanceId, new Vector3Short(pos), (byte)dropReason);
+        m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)UnnyMessages.ServerDropFlag, player.m_InstanceId, new Vector3Short(pos), (byte)dropReason);
     }
 
     void CaptureFlag(ArenaFlag flag)
@@ -449,7 +449,7 @@ public class ArenaFlag : ArenaObject, ILocalPosition
         }
         SCF();
 
-        m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)IxvotraMessages.ServerCaptureFlag); 
+        m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)UnnyMessages.ServerCaptureFlag); 
     }
 
     void OnEnable()
@@ -496,12 +496,12 @@ public class ArenaFlag : ArenaObject, ILocalPosition
 
         // Hidden and immune for m_MaxDropedTime plus one second. Called at 100.0, contact is
         // ignored until 111.0.
-        m_ImmuneTime = IxvotraNet.m_LastRealtime + m_MaxDropedTime + 1f;
+        m_ImmuneTime = UnnyNet.m_LastRealtime + m_MaxDropedTime + 1f;
     }
 
     public bool IsImmuned()
     {
-        return IxvotraNet.m_LastRealtime < m_ImmuneTime;
+        return UnnyNet.m_LastRealtime < m_ImmuneTime;
     }
 
     /// <summary>
@@ -555,13 +555,13 @@ public class ArenaFlag : ArenaObject, ILocalPosition
         CheckGameObject(collision);
     }
 
-    public override object[] MessageWasReceived(byte cmdId, IxvotraNet.MessageInfo info)
+    public override object[] MessageWasReceived(byte cmdId, UnnyNet.MessageInfo info)
     {
         object[] ret = base.MessageWasReceived(cmdId, info);
-        IxvotraMessages cmdEnum = (IxvotraMessages)cmdId;
+        UnnyMessages cmdEnum = (UnnyMessages)cmdId;
         switch (cmdEnum)
 		{
-            case IxvotraMessages.ServerTakeFlag:
+            case UnnyMessages.ServerTakeFlag:
                 // m_DataSize must equal the argument count. A mismatch is logged and the message
                 // ignored.
                 if (info.m_DataSize == 1 && ret[0] is ushort)
@@ -569,19 +569,19 @@ public class ArenaFlag : ArenaObject, ILocalPosition
                 else
                     Debug.LogError("Wrong parameters in " + cmdEnum);
                 break;
-            case IxvotraMessages.ServerDropFlag:
+            case UnnyMessages.ServerDropFlag:
                 if (info.m_DataSize == 3 && ret[0] is ushort && ret[1] is Vector3Short && ret[2] is byte)
                     SDF((ushort)ret[0], ((Vector3Short)ret[1]).GetFloatVector(), (FlagDropReason)((byte)ret[2]));
                 else
                     Debug.LogError("Wrong parameters in " + cmdEnum);
                 break;
-            case IxvotraMessages.ServerReturnFlag:
+            case UnnyMessages.ServerReturnFlag:
                 if (info.m_DataSize == 1 && ret[0] is ushort)
                     SRF((ushort)ret[0]);
                 else
                     Debug.LogError("Wrong parameters in " + cmdEnum);
                 break;
-            case IxvotraMessages.ServerCaptureFlag:
+            case UnnyMessages.ServerCaptureFlag:
                 // Capture carries no arguments, so nothing is checked.
                 SCF();
                 break;

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using FENNOVO;
 using SimpleJSONExt;
 using UnityEngine;
-using IxvotraAnalytics;
 using DorsaLor.Info;
-using DorsaLor.Mobs.Basic;
-using DorsaLor.Mobs.Hero;
 using DorsaLor.Mobs.Welrora;
 using DorsaLor.Mobs.Welrora.Messages;
 using Random = UnityEngine.Random;
@@ -1023,7 +1020,7 @@ public class ArenaManager : MonoBehaviour
     {
         if (info.avatar != null)
         {
-            info.avatar.KillObject(time: IxvotraNet.m_ServerTime);
+            info.avatar.KillObject(time: UnnyNet.m_ServerTime);
 
             Destroy(obj: info.avatar.gameObject);
         }
@@ -1239,7 +1236,7 @@ public class ArenaManager : MonoBehaviour
                 // server's net_id.
                 ushort netId = (ushort)obj[aKey: "avatar"][aKey: "net_id"].AsInt;
 
-                IxvotraNet.AssignNetViewId(item: p_info.avatar, owningPlayer: IxvotraNet.m_ServerPlayer,
+                UnnyNet.AssignNetViewId(item: p_info.avatar, owningPlayer: UnnyNet.m_ServerPlayer,
                     desiredID: netId);
             }
         }
@@ -1499,7 +1496,7 @@ public class ArenaManager : MonoBehaviour
 
         // Server time is set before anything else, so every later step and time calculation uses
         // the server clock.
-        IxvotraNet.m_IxvotraInstance.SetServerTime(json[aKey: "t"].AsInt);
+        UnnyNet.m_UnnyInstance.SetServerTime(json[aKey: "t"].AsInt);
 
         if (m_MyGameManager.m_BuildingManager.m_AttackInfo != null)
         {
@@ -2068,7 +2065,7 @@ public class ArenaManager : MonoBehaviour
             ++info.m_DeathsCount;
             info.m_KillingSpree = 0;
             // The death time here starts the respawn countdown in UpdateArena.
-            info.m_LastDeathTime = IxvotraNet.m_ServerTime;
+            info.m_LastDeathTime = UnnyNet.m_ServerTime;
         }
     }
 
@@ -2081,7 +2078,7 @@ public class ArenaManager : MonoBehaviour
             EventManager.OnPlayerMadeFirstBlood(killer: killer, victim: victim);
         }
 
-        float curTime = IxvotraNet.m_LastRealtime;
+        float curTime = UnnyNet.m_LastRealtime;
         PlayersInfo info = GetPlayerInfo(player: killer);
         if (info != null)
         {
@@ -2415,18 +2412,18 @@ public class ArenaManager : MonoBehaviour
                         dpos = new Vector3(deltaZ, 0, z: deltaX);
                     }
 
-                    float curTime = IxvotraNet.m_LastRealtime;
+                    float curTime = UnnyNet.m_LastRealtime;
                     // For the first 2 seconds after death, the pan speed ramps up linearly. One
                     // second in, it is 20 × 1 / 2 = 10 units per second.
                     if (curTime - player.m_DeathTime < DeadCameraSlowTime)
                     {
-                        player.m_CameraLookAtPoint += dpos * (IxvotraNet.m_LastDeltaTime * DeadCameraSpeed *
+                        player.m_CameraLookAtPoint += dpos * (UnnyNet.m_LastDeltaTime * DeadCameraSpeed *
                                                               (curTime - player.m_DeathTime) /
                                                               DeadCameraSlowTime);
                     }
                     else
                     {
-                        player.m_CameraLookAtPoint += dpos * (IxvotraNet.m_LastDeltaTime * DeadCameraSpeed);
+                        player.m_CameraLookAtPoint += dpos * (UnnyNet.m_LastDeltaTime * DeadCameraSpeed);
                     }
                 }
 

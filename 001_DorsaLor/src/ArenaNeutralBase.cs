@@ -1,6 +1,6 @@
 using SimpleJSONExt;
 using UnityEngine;
-using UnnyNet;
+using static UnnyNet;
 
 /// <summary>
 /// Neutral base that starts as Team3; once a team holds it with enough progress, its towers switch

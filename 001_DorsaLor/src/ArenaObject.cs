@@ -1,6 +1,5 @@
 using SimpleJSONExt;
 using UnityEngine;
-using UnnyNet;
 
 /// <summary>
 /// Base for networked arena objects: cached transform, lifecycle hooks, JSON save/load and RPC

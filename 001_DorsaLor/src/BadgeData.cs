@@ -1,4 +1,3 @@
-using Ixvotra;
 using UnityEngine;
 
 /// <summary>

@@ -6,6 +6,6 @@ public class BallMovement_Auto : BallMovement
     void Update()
     {
         // Steps with the network layer's last delta time rather than Unity's frame time.
-        UpdateBallMovement(IxvotraNet.m_LastDeltaTime);
+        UpdateBallMovement(UnnyNet.m_LastDeltaTime);
     }
 }

@@ -7,9 +7,8 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using DorsaLor.Network.API;
 using DorsaLor.Scripts;
-using DorsaLor.Scripts.Analytics;
 
-public class BaseNetwork : IxvotraNet
+public class BaseNetwork : UnnyNet
 {
     // The time to close the planet if there are no players on it
     private const int PlanetCloseTime_Disconnection = 180;
@@ -106,7 +105,7 @@ public class BaseNetwork : IxvotraNet
     public static UnityAction<ReconnectType> m_OnDscFromSrvGlblNtfClbck;
     public static UnityAction<string> m_OnClientReconnectToRoomClbck;
 
-    public override bool AddMessageToQueue(IxvotraNetView view, MessageType type, IxvotraNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
+    public override bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
     {
         // Until authorization completes, ordinary messages are refused and reported as not queued.
         if (m_ClientStatus == ClientStatus.Authorized || forceSend)
@@ -272,11 +271,11 @@ public class BaseNetwork : IxvotraNet
         // them.
         DontDestroyOnLoad(gameObject);
 
-        IxvotraNet.AddListenerDisconnectedFromServer(IxvotraNet_OnDisconnectedFromServer);
+        UnnyNet.AddListenerDisconnectedFromServer(IxvotraNet_OnDisconnectedFromServer);
 
-        IxvotraNet.AddListenerFailedToConnect(_OnFailedToConnect);
+        UnnyNet.AddListenerFailedToConnect(_OnFailedToConnect);
 
-        IxvotraNet.AddListenerConnectedToServer(IxvotraNet_OnConnectedToServer);
+        UnnyNet.AddListenerConnectedToServer(IxvotraNet_OnConnectedToServer);
         AnalyticsEvents.InitAnalytics();
     }
 
@@ -764,7 +763,7 @@ public class BaseNetwork : IxvotraNet
         m_LastDisconnectionReason = DisconnectionReason.NoReason;
     }
 
-    public void TellClientToDisconnect(IxvotraNetPlayer player, DisconnectionReason reason)
+    public void TellClientToDisconnect(UnnyNetPlayer player, DisconnectionReason reason)
     {
         SendMessageRPC(MessageType.Reliable, player, (byte)IxvotraMessages.ServerTellClientToDisconnect, (byte)reason);
     }

@@ -1,12 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FrostweepGames.Plugins.GlobalFSM;
-using HexGridSphere;
-using RUIDUI;
 using SimpleJSONExt;
 using UnityEngine;
-using UnnyMessagesProcessor;
 using DorsaLor.Mobs.Welrora;
 
 public class BaseObject : UnnyNetView, ILocalPosition
@@ -3344,6 +3340,9 @@ public class BaseObject : UnnyNetView, ILocalPosition
         ServerAggroSpell,
         ServerFullDeath,
         ServerApplyEffect,
+        Teleport,
+        ClientLetTeleport2,
+        ActiveItemWasUsed,
         Count
     };
 

@@ -80,7 +80,7 @@ public class BloodBats : GameMobBase, ISpellObject
         if (m_MyGameManager.IsResponsibleForDecisions())
         {
             // m_LifeTime is an absolute realtime. Only the deciding side ends the bats' life.
-            if (IxvotraNet.m_LastRealtime > m_LifeTime)
+            if (UnnyNet.m_LastRealtime > m_LifeTime)
             {
                 KillObject(0, false);
                 return;
@@ -92,7 +92,7 @@ public class BloodBats : GameMobBase, ISpellObject
                 float dis = displacement.magnitude;
                 // Step uses the fixed delta time, not deltaTime. For example, velocity 8 and 0.02
                 // give 0.16 per update.
-                float len = m_Spell.m_Velocity * IxvotraNet.m_LastFixedDeltaTime;
+                float len = m_Spell.m_Velocity * UnnyNet.m_LastFixedDeltaTime;
                 // Snaps onto the enemy when closer than one step, so the bats do not overshoot.
                 if (dis < len)
                 {
@@ -156,7 +156,7 @@ public class BloodBats : GameMobBase, ISpellObject
         }
         
         m_Spell.PrefabWasInstantiatedForSpell(gameObject);
-        m_LifeTime = IxvotraNet.m_LastRealtime + spell.m_Duration;
+        m_LifeTime = UnnyNet.m_LastRealtime + spell.m_Duration;
 
         // Everything else is already set when InitObject fails. The failure is only logged.
         if (!InitObject())
@@ -172,6 +172,6 @@ public class BloodBats : GameMobBase, ISpellObject
         JSONClass stonesInc = json["Stones"].AsObject;
         // "timeleft" holds remaining seconds, turned into an absolute time against the local
         // clock.
-        m_LifeTime = IxvotraNet.m_LastRealtime + stonesInc["timeleft"].AsFloat;
+        m_LifeTime = UnnyNet.m_LastRealtime + stonesInc["timeleft"].AsFloat;
     }
 }

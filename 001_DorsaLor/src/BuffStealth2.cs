@@ -62,7 +62,7 @@ public class BuffStealth2 : BuffBase {
 			
 			//settings initial time values
 			
-			m_LastVisibleTime = IxvotraNet.m_LastRealtime;
+			m_LastVisibleTime = UnnyNet.m_LastRealtime;
 
 			// Damage dealt that is not from a buff breaks stealth.
 			m_Target.m_DamageDealCallback += DealDamage;
@@ -78,7 +78,7 @@ public class BuffStealth2 : BuffBase {
 		}
 		
 		// Restarted even when already visible, so an enemy staying close keeps stealth off.
-		m_LastVisibleTime = IxvotraNet.m_LastRealtime;
+		m_LastVisibleTime = UnnyNet.m_LastRealtime;
 	}
 
 	private void DealDamage (BaseObject target, ElementBase spell, int value, byte flag)
@@ -115,7 +115,7 @@ public class BuffStealth2 : BuffBase {
 		base.UpdateBuff(deltaTime);
 		
 		// E.g. cooldown 3: stealth returns 3 s after the last enemy contact or attack.
-		if (GetGameManager().IsResponsibleForDecisions () && IxvotraNet.m_LastRealtime - m_LastVisibleTime > m_Cooldown)
+		if (GetGameManager().IsResponsibleForDecisions () && UnnyNet.m_LastRealtime - m_LastVisibleTime > m_Cooldown)
 		{
 			SwitchStealth(true);
 		}

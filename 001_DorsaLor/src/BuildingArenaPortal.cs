@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Utility;
 
 /// <summary>
 /// Portal building that queues the player for arena matches and picks the arenas they qualify for.

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using SimpleJSONExt;
-using Security;
 using UnityEngine;
 
 public class BuildingBase : BaseObject

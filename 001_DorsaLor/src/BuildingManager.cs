@@ -1426,7 +1426,7 @@ public class BuildingManager : MonoBehaviour
             // A netId of 0 means no network view is assigned.
             if (netId != 0)
             {
-                TeldeTor.AssignNetViewId(building, TeldeTor.m_ServerPlayer, netId);
+                UnnyNet.AssignNetViewId(building, UnnyNet.m_ServerPlayer, netId);
             }
         }
         return building;

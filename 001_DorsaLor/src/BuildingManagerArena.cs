@@ -6,7 +6,6 @@ using SimpleJSONExt;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using FullSerializer;
 using DorsaLor.Info;
 using DorsaLor.Shop;
 using Random = UnityEngine.Random;

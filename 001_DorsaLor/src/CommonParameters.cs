@@ -9,7 +9,6 @@ using UnityEngine;
 using DorsaLor;
 using DorsaLor.Info;
 using DorsaLor.League;
-using DorsaLor.Planets.Buildings.Talents;
 using DorsaLor.Quests.Info.ScrollTask;
 
 /// <summary>

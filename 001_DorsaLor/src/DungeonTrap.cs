@@ -1,5 +1,5 @@
 using UnityEngine;
-using UnnyNet;
+using static UnnyNet;
 
 /// <summary>
 /// Base for traps: they cannot be damaged, they stop updating while paused, and server messages

@@ -151,7 +151,7 @@ public class ElectricTower : MonoBehaviour {
 
         // Lifetime counts down with the network delta, while the strike timers below use the frame
         // delta.
-        m_LifeTime -= IxvotraNet.m_LastDeltaTime;
+        m_LifeTime -= UnnyNet.m_LastDeltaTime;
         if (m_LifeTime <= 0f)
         {
             DestroyTower();

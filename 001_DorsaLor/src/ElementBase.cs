@@ -258,7 +258,7 @@ public class ElementBase
 	{
 		// This goes negative once the cooldown has passed; the initial -1000 keeps a new spell
 		// ready.
-		return (float)((double)c_CooldownSpell - (TeldeTor.m_LastRealtime - m_LastUsedTime));
+		return (float)((double)c_CooldownSpell - (UnnyNet.m_LastRealtime - m_LastUsedTime));
 	}
 
 	public virtual bool IsSpellReady(double spellTime)
@@ -323,9 +323,9 @@ public class ElementBase
 	{
 		// A use time ahead of the local clock would report more than a full cooldown left; it is
 		// pulled back to 0.1 s before now.
-		if (m_LastUsedTime > TeldeTor.m_LastRealtime)
+		if (m_LastUsedTime > UnnyNet.m_LastRealtime)
 		{
-			m_LastUsedTime = TeldeTor.m_LastRealtime - AdditionalPeriod;
+			m_LastUsedTime = UnnyNet.m_LastRealtime - AdditionalPeriod;
 		}
 		if (!m_ExecutionDelayInfo.m_Casting)
 		{
@@ -438,7 +438,7 @@ public class ElementBase
 	{
 		// Leaves exactly 0.5 s of cooldown; for example, now 100 and cooldown 8 give a use time of
 		// 92.5.
-		m_LastUsedTime = TeldeTor.m_LastRealtime + 0.5f - c_CooldownSpell;
+		m_LastUsedTime = UnnyNet.m_LastRealtime + 0.5f - c_CooldownSpell;
 	}
 
 	public virtual void ResetSpell()
@@ -455,15 +455,15 @@ public class ElementBase
 			// The server clock is a ushort that wraps at 65536, so a negative difference means it
 			// wrapped since the cast. For example, server time 10 and saved time 65530 give -65520
 			// + 65536 = 16 sync frames elapsed.
-			int serverTimeDifference = TeldeTor.m_ServerTime - m_LastUsedServerTime;
+			int serverTimeDifference = UnnyNet.m_ServerTime - m_LastUsedServerTime;
 			if (serverTimeDifference < 0)
 			{
 				serverTimeDifference += 65536;
 			}
-			float spellCatchupTime = (float)serverTimeDifference * TeldeTor.OneSyncFrameTime();
+			float spellCatchupTime = (float)serverTimeDifference * UnnyNet.OneSyncFrameTime();
 			// Backdates the local use time by the catch-up time, so the remaining cooldown
 			// continues from where it stood when saved.
-			m_LastUsedTime = TeldeTor.m_LastRealtime - spellCatchupTime;
+			m_LastUsedTime = UnnyNet.m_LastRealtime - spellCatchupTime;
 			// The parent is only notified while some cooldown remains; a cast older than a full
 			// cooldown just leaves the spell ready.
 			if (spellCatchupTime < c_CooldownSpell)
@@ -480,7 +480,7 @@ public class ElementBase
 	public void SetSpellUsedTime(ushort creationTime)
 	{
 		m_LastUsedServerTime = creationTime;
-		m_LastUsedTime = TeldeTor.m_LastRealtime;
+		m_LastUsedTime = UnnyNet.m_LastRealtime;
 		m_Parent.SpellWasUsed(this);
 	}
 
@@ -521,7 +521,7 @@ public class ElementBase
 
 	protected void SendSpellRequest(Vector3 point)
 	{
-		float currTime = TeldeTor.m_LastRealtime;
+		float currTime = UnnyNet.m_LastRealtime;
 		// Requests are throttled to one per RequestPeriod (0.5 s).
 		if (!(currTime - m_LastTimeRequest < 0.5f))
 		{

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using DorsaLor.Enums;
 using DorsaLor.Info;
 using DorsaLor.League;
 

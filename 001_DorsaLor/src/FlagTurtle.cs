@@ -1,7 +1,7 @@
 using SimpleJSONExt;
 using System.Collections.Generic;
 using UnityEngine;
-using UnnyNet;
+using static UnnyNet;
 
 /// <summary>
 /// Carries a flag along a road via RoadMovingObject and keeps its Animator speed in step with the

@@ -9,7 +9,7 @@ using DorsaLor.Quests;
 using DorsaLor.Quests.Info;
 using DorsaLor.Quests.Info.ScrollTask;
 using SimpleJSONExt;
-using GameGestures;
+using static GameGestures;
 using DorsaLor;
 using ChatRoom = DorsaLor.Network.Chat.ChatRoom;
 using ChatMessage = DorsaLor.Network.Chat.ChatMessage;

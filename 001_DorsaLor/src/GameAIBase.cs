@@ -99,7 +99,7 @@ public class GameAIBase : GameMobBase, IBot
         // state does not send it back unless it is itself responsible.
         if (m_MyGameManager.IsResponsibleForDecisions())
         {
-            m_MyGameManager.SendRPCToAllConnection((IxvotraNetView)this, (byte)IxvotraMessages.SyncGlobalState,
+            m_MyGameManager.SendRPCToAllConnection((UnnyNetView)this, (byte)UnnyMessages.SyncGlobalState,
                 (byte)m_MobGlobalState);
         }
     }
@@ -928,14 +928,14 @@ public class GameAIBase : GameMobBase, IBot
 	{
 		m_MobGlobalState = (MobGlobalState)newState;
 	}
-	public override void ApplyMessage(byte cmdId, IxvotraNet.MessageInfo info, object[] arg)
+	public override void ApplyMessage(byte cmdId, UnnyNet.MessageInfo info, object[] arg)
 	{
 		base.ApplyMessage(cmdId, info, arg);
 
-		IxvotraMessages id = (IxvotraMessages)cmdId;
+		UnnyMessages id = (UnnyMessages)cmdId;
 		switch (id)
 		{
-			case IxvotraMessages.SyncGlobalState:
+			case UnnyMessages.SyncGlobalState:
             {
 					// The payload is exactly one byte holding the MobGlobalState value.
 					if (info.m_DataSize == 1 && arg[0] is byte)
@@ -944,7 +944,7 @@ public class GameAIBase : GameMobBase, IBot
 					}
 					else
 					{
-						Debug.LogError("Wrong parameters in " + (IxvotraMessages) cmdId);
+						Debug.LogError("Wrong parameters in " + (UnnyMessages) cmdId);
 					}
 					break;
 				}

@@ -12,9 +12,8 @@ using UnityEngine.Events;
 using UnityEngine.Networking;
 using DorsaLor.Network;
 using DorsaLor.Network.API;
-using DorsaLor.Network.Utils;
+using Request = DorsaLor.Network.Utils.Request;
 using DorsaLor.Scripts;
-using DorsaLor.Scripts.Analytics.EventOrFunnel;
 
 public class GameHelper : MonoBehaviour
 {

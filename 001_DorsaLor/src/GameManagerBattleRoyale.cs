@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using SimpleJSONExt;
 using UnityEngine;
-using UnnyNet;
+using static UnnyNet;
 
 /// <summary>
 /// Battle royale mode. The plague zone spreads over hex cells, landing ships run on a timer, and

@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System;
-using MonoBehaviourExtension;
-using Matrix;
-using Security;
-using PlanetMapGrid;
 using SimpleJSONExt;
 
 public class GameMobBase : ObjectWithDrop

@@ -1910,7 +1910,7 @@ public class GamePlayer : GameMobBase
 
     public void AskForCemetry()
 	{
-		m_MyGameManager.SendRPCToServer(this, IxvotraMessages.ClientAskedForCemetery);
+		m_MyGameManager.SendRPCToServer(this, UnnyMessages.ClientAskedForCemetery);
 	}
 
     public override string GetSkinForModel()
@@ -2058,7 +2058,7 @@ public class GamePlayer : GameMobBase
         // cast itself.
         if (baseSpell != null && baseSpell != spell)
         {
-            baseSpell.SetSpellUsedTime(IxvotraNet.m_ServerTime);
+            baseSpell.SetSpellUsedTime(UnnyNet.m_ServerTime);
         }
     }
 
@@ -2071,12 +2071,12 @@ public class GamePlayer : GameMobBase
 
     public void PortalWasUsed(short from, short destination)
     {
-        m_MyGameManager.SendRPCToServer(this, IxvotraMessages.Teleport, from, destination);
+        m_MyGameManager.SendRPCToServer(this, UnnyMessages.Teleport, from, destination);
     }
 
     public void PressTriggerWasUsed(ushort netId)
     {
-        m_MyGameManager.SendRPCToServer(this, IxvotraMessages.ActiveItemWasUsed, netId);
+        m_MyGameManager.SendRPCToServer(this, UnnyMessages.ActiveItemWasUsed, netId);
     }
 
     private void Teleport2(ScenePortal portal)
@@ -2118,7 +2118,7 @@ public class GamePlayer : GameMobBase
         }
         Teleport2(portalTo);
         // Clients are told the destination only after the local move has succeeded.
-        m_MyGameManager.SendRPCToAllConnection(this, IxvotraMessages.ClientLetTeleport2, destination);
+        m_MyGameManager.SendRPCToAllConnection(this, UnnyMessages.ClientLetTeleport2, destination);
     }
 
     public override string GetName()
@@ -2362,7 +2362,7 @@ public class GamePlayer : GameMobBase
     }
     #endregion
 
-    #region IxvotraNet
+    #region UnnyNet
 
     const float MessagesCooldown = 2f;
     static float m_LastMessageTime;
@@ -2455,7 +2455,7 @@ public class GamePlayer : GameMobBase
         Vector3Short castPos = new Vector3Short(position);
         // Clients receive the server time and the position. When applying the message, only the
         // position is used.
-        m_MyGameManager.SendSequencedRPCToAllConnection(this, IxvotraMessages.ServerRessurectObjectInPosition, IxvotraNet.m_ServerTime, castPos);
+        m_MyGameManager.SendSequencedRPCToAllConnection(this, UnnyMessages.ServerRessurectObjectInPosition, UnnyNet.m_ServerTime, castPos);
     }
 
     void ServerResurrectInPosition(Vector3 position)
@@ -2470,22 +2470,22 @@ public class GamePlayer : GameMobBase
 	{
         PlayerWasMoved(position);
 		Vector3Short castPos = new Vector3Short(position);
-		m_MyGameManager.SendSequencedRPCToAllConnection(this, IxvotraMessages.ServerMovePlayer, castPos);
+		m_MyGameManager.SendSequencedRPCToAllConnection(this, UnnyMessages.ServerMovePlayer, castPos);
 	}
 
     public void SendPickUpActiveItemMessageToClients(uint id)
 	{
-		m_MyGameManager.SendRPCToAllConnection(this, IxvotraMessages.ServerPickUpActiveItem, id);
+		m_MyGameManager.SendRPCToAllConnection(this, UnnyMessages.ServerPickUpActiveItem, id);
 	} 
 
 	public void SendPickUpItemMessageToClients(short slot, uint id)
 	{
-		m_MyGameManager.SendRPCToAllConnection(this, IxvotraMessages.ServerPickUpItem, slot, id);
+		m_MyGameManager.SendRPCToAllConnection(this, UnnyMessages.ServerPickUpItem, slot, id);
 	}
 
     public void SendPickUpItemMessageToClientsWithRandomParams(short slot, uint id, ushort levelRequired, byte value)
     {
-        m_MyGameManager.SendRPCToAllConnection(this, IxvotraMessages.ServerPickUpItem, slot, id, levelRequired, value);
+        m_MyGameManager.SendRPCToAllConnection(this, UnnyMessages.ServerPickUpItem, slot, id, levelRequired, value);
     }
 
 	public short GivePlayerItem(ItemBase item)
@@ -2511,7 +2511,7 @@ public class GamePlayer : GameMobBase
 
     public void DropFlagFromClient()
     {
-        m_MyGameManager.SendRPCToServer(this, IxvotraMessages.ClientDropFlag);
+        m_MyGameManager.SendRPCToServer(this, UnnyMessages.ClientDropFlag);
     }
 
     public override void SEr(byte errorCode)
@@ -2522,10 +2522,10 @@ public class GamePlayer : GameMobBase
             return;
         // Spell errors are shown only for the local character, and at most once every 2 s. The
         // timer is static, so it is shared by all players.
-        if (IsCharacterMine() && IxvotraNet.m_LastRealtime - m_LastMessageTime > MessagesCooldown)
+        if (IsCharacterMine() && UnnyNet.m_LastRealtime - m_LastMessageTime > MessagesCooldown)
         {
             GUIEventManager.OnSpellCastError(error);
-            m_LastMessageTime = IxvotraNet.m_LastRealtime;
+            m_LastMessageTime = UnnyNet.m_LastRealtime;
         }
     }
 
@@ -2535,13 +2535,13 @@ public class GamePlayer : GameMobBase
         effect.transform.SetParent(m_RealGameObject.transform, true);
     }
 
-    public override void ApplyMessage(byte cmdId, IxvotraNet.MessageInfo info, object[] arg)
+    public override void ApplyMessage(byte cmdId, UnnyNet.MessageInfo info, object[] arg)
     {
         base.ApplyMessage(cmdId, info, arg);
-        IxvotraMessages message = (IxvotraMessages)cmdId;
+        UnnyMessages message = (UnnyMessages)cmdId;
         switch (message)
         {
-            case IxvotraMessages.ServerItemTakeOff:
+            case UnnyMessages.ServerItemTakeOff:
                 // Each message is dispatched only when its argument count and types match;
                 // anything else is logged.
                 if (info.m_DataSize == 1 && arg[0] is byte)
@@ -2549,31 +2549,31 @@ public class GamePlayer : GameMobBase
                 else
                     Debug.LogError("Wrong parameters in " + message);
                 break;
-            case IxvotraMessages.ServerItemPutOn:
+            case UnnyMessages.ServerItemPutOn:
                 if (info.m_DataSize == 2 && arg[0] is byte && arg[1] is SimpleJSONExt.JSONClass)
                     SIPOn((byte)arg[0], (SimpleJSONExt.JSONClass)arg[1]);
                 else
                     Debug.LogError("Wrong parameters in " + message);
                 break;
-            case IxvotraMessages.ServerMovePlayer:
+            case UnnyMessages.ServerMovePlayer:
                 if (info.m_DataSize == 1 && arg[0] is Vector3Short)
                     SMvPly((Vector3Short)arg[0]);
                 else
                     Debug.LogError("Wrong parameters in " + message);
                 break;
-            case IxvotraMessages.ServerRessurectObjectInPosition:
+            case UnnyMessages.ServerRessurectObjectInPosition:
                 if (info.m_DataSize == 2 && arg[0] is ushort && arg[1] is Vector3Short)
                     ServerResurrectInPosition(((Vector3Short)arg[1]).GetFloatVector());
                 else
                     Debug.LogError("Wrong parameters in " + message);
                 break;
-            case IxvotraMessages.ServerPickUpActiveItem:
+            case UnnyMessages.ServerPickUpActiveItem:
                 if (info.m_DataSize == 1 && arg[0] is uint)
                     SPUAItm((uint)arg[0]);
                 else
                     Debug.LogError("Wrong parameters in " + message);
                 break;
-            case IxvotraMessages.ServerPickUpItem:
+            case UnnyMessages.ServerPickUpItem:
                 // Item pick-up has two forms: 2 arguments, or 4 with required level and value.
                 if (info.m_DataSize == 2)
                 {
@@ -2590,25 +2590,25 @@ public class GamePlayer : GameMobBase
                         Debug.LogError(">Wrong parameters in " + message);
                 }
                 break;
-            case IxvotraMessages.ServerGivePlayerItem:
+            case UnnyMessages.ServerGivePlayerItem:
                 if (info.m_DataSize == 2 && arg[0] is int && arg[1] is short)
                     SGPI((int)arg[0], (short)arg[1]);
                 else
                     Debug.LogError("Wrong parameters in " + message);
                 break;
-            case IxvotraMessages.ServerTeleport:
+            case UnnyMessages.ServerTeleport:
                 if (info.m_DataSize == 1 && arg[0] is short)
                     Teleport((short)arg[0]);
                 else
                     Debug.LogError("Wrong parameters in " + message);
                 break;
-            case IxvotraMessages.ServerUpdateGuildInfo:
+            case UnnyMessages.ServerUpdateGuildInfo:
                 if (info.m_DataSize == 1 && arg[0] is SimpleJSONExt.JSONClass)
                     GetPlayerInfo().GuildInfoWasReceived((SimpleJSONExt.JSONClass)arg[0]);
                 else
                     Debug.LogError("Wrong parameters in " + message);
                 break;
-            case IxvotraMessages.ClientAskedForCemetery:
+            case UnnyMessages.ClientAskedForCemetery:
                 CAFC();
                 break;
         }
@@ -2834,7 +2834,7 @@ public class GamePlayer : GameMobBase
 
     public float ApplyCameraPosition(Transform camTrm, float smooth, Vector3 smoothPos)
     {
-        float delta = IxvotraNet.m_LastDeltaTime;
+        float delta = UnnyNet.m_LastDeltaTime;
         Vector3 pos = GetCameraPosition();
         Vector3 up = GetCameraUpVector();
         Vector3 lookAt = GetCameraLookAtPoint();

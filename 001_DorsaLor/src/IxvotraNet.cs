@@ -1,15 +1,14 @@
 using System;
-using GamePlugin;
 using UnityEngine;
 using System.Threading;
 using UnityEngine.Networking;
 using System.Collections.Generic;
 
-public class IxvotraNet : IxvotraNetView
+public class UnnyNet : UnnyNetView
 {
 	public class MessageInfo
 	{
-		public IxvotraNetPlayer m_Sender;
+		public UnnyNetPlayer m_Sender;
 		public MessageType m_ChannelId;
 		public object[] m_UnpackedData;
 		public int m_DataSize;
@@ -54,14 +53,14 @@ public class IxvotraNet : IxvotraNetView
 	public static int m_MyConnectionId = -1;
 	private int[] m_Channels;
 
-	public static IxvotraNetPlayer m_ServerPlayer = null;
+	public static UnnyNetPlayer m_ServerPlayer = null;
 	public bool m_Disconnecting = false;
 
 	public static int m_LastAverageLatency;
-	public static IxvotraNet m_IxvotraInstance = null;
-	private static Dictionary<int, IxvotraNetPlayer> m_ConnectedPlayers = new Dictionary<int, IxvotraNetPlayer>();
+	public static UnnyNet m_UnnyInstance = null;
+	private static Dictionary<int, UnnyNetPlayer> m_ConnectedPlayers = new Dictionary<int, UnnyNetPlayer>();
 
-	private static Dictionary<ushort, IxvotraNetView> m_ActiveObjects = new Dictionary<ushort, IxvotraNetView>();
+	private static Dictionary<ushort, UnnyNetView> m_ActiveObjects = new Dictionary<ushort, UnnyNetView>();
 
 	private byte[] m_ReceiveBuffer = new byte[BufferSize];
 
@@ -73,7 +72,7 @@ public class IxvotraNet : IxvotraNetView
 
 	#region Connection Events
 
-	public delegate void PlayerCallback(IxvotraNetPlayer player);
+	public delegate void PlayerCallback(UnnyNetPlayer player);
 	public delegate void ServerCallback(NetworkError error);
 
 	private static event PlayerCallback m_OnPlayerConnected;
@@ -94,10 +93,10 @@ public class IxvotraNet : IxvotraNetView
 
 	protected virtual void Awake()
 	{
-		m_IxvotraInstance = this;
+		m_UnnyInstance = this;
 		AddMyself();
 
-		IxvotraNetPacker.InitBuffer();
+		UnnyNetPacker.InitBuffer();
 	}
 
 	private void AddMyself()
@@ -105,7 +104,7 @@ public class IxvotraNet : IxvotraNetView
 		// Net id 0 always belongs to this instance. Add throws on a duplicate key, so this may
 		// only run on an emptied registry.
 		m_ActiveObjects.Add(0, this);
-		m_IxvotraNet = this;
+		m_UnnyNet = this;
 	}
 
 	private void InitNetwork()
@@ -225,7 +224,7 @@ public class IxvotraNet : IxvotraNetView
 		
 		m_NetworkType = NetworkType.Server;
 
-		m_ServerPlayer = new IxvotraNetPlayer();
+		m_ServerPlayer = new UnnyNetPlayer();
 
 		if (m_OnServerStarted != null)
 			m_OnServerStarted(NetworkError.Ok);
@@ -347,7 +346,7 @@ public class IxvotraNet : IxvotraNetView
 			{
 				case NetworkEventType.ConnectEvent:
 					Debug.Log("Type = " + recData + ":" + m_HostId + ":" + connectionId + ":" + channelId + ":" + dataSize + ":" + error);
-					IxvotraNetPlayer player = new IxvotraNetPlayer();
+					UnnyNetPlayer player = new UnnyNetPlayer();
 					player.m_ConnectionId = connectionId;
 					player.m_HostId = m_HostId;
 					m_ConnectedPlayers.Add(connectionId, player);
@@ -453,7 +452,7 @@ public class IxvotraNet : IxvotraNetView
 		{
             // SendAllMessages and ApplyAllMessages must not add or remove players, because
             // changing a Dictionary while enumerating it throws.
-            foreach (KeyValuePair<int, IxvotraNetPlayer> entry in m_ConnectedPlayers)
+            foreach (KeyValuePair<int, UnnyNetPlayer> entry in m_ConnectedPlayers)
 			{
 				entry.Value.SendAllMessages(this);
 				entry.Value.ApplyAllMessages(this);
@@ -493,7 +492,7 @@ public class IxvotraNet : IxvotraNetView
 	/// <param name="cmdId">Cmd identifier.</param>
 	/// <param name="forceSend">If set to <c>true</c> force send.</param>
 	/// <param name="arg">Argument.</param>
-	public virtual bool AddMessageToQueue(IxvotraNetView view, MessageType type, IxvotraNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
+	public virtual bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
 	{
 		if (player != null && IsNetworkActive())
 		{
@@ -503,7 +502,7 @@ public class IxvotraNet : IxvotraNetView
 		return false;
 	}
 	//parameters will not be cached
-	public bool SendBytesMessageToPlayer(MessageType type, IxvotraNetPlayer player, byte[] bytes, int bytesSize, bool forceSend = false)
+	public bool SendBytesMessageToPlayer(MessageType type, UnnyNetPlayer player, byte[] bytes, int bytesSize, bool forceSend = false)
 	{
 		byte error;
 
@@ -526,7 +525,7 @@ public class IxvotraNet : IxvotraNetView
 		byte cmdId = data[2];
 
 		info.m_NetId = netId;
-		info.m_UnpackedData = IxvotraNetPacker.UnpackObject(data, dataSize, out info.m_DataSize);
+		info.m_UnpackedData = UnnyNetPacker.UnpackObject(data, dataSize, out info.m_DataSize);
 		info.m_Command = cmdId;
 	}
 
@@ -534,7 +533,7 @@ public class IxvotraNet : IxvotraNetView
 	{
 		if (m_ActiveObjects.ContainsKey(info.m_NetId))
 		{
-			IxvotraNetView uno = m_ActiveObjects[info.m_NetId];
+			UnnyNetView uno = m_ActiveObjects[info.m_NetId];
 			if (uno != null && info.m_UnpackedData != null)
 			{
 				uno.MessageWasReceived(info.m_Command, info);
@@ -580,7 +579,7 @@ public class IxvotraNet : IxvotraNetView
 		return 0;
 	}
 
-	public static void IxvotraNetViewWasDestroyed(IxvotraNetView view)
+	public static void UnnyNetViewWasDestroyed(UnnyNetView view)
 	{
 		// Removes the entry only if it still points at this view, so a view whose id was
 		// reassigned does not evict the new holder.
@@ -590,7 +589,7 @@ public class IxvotraNet : IxvotraNetView
 		}
 	}
 
-	public static bool AssignNetViewId(IxvotraNetView netView, IxvotraNetPlayer owner = null, ushort netId = 0)
+	public static bool AssignNetViewId(UnnyNetView netView, UnnyNetPlayer owner = null, ushort netId = 0)
 	{
 		if (m_CurrentNetId == ushort.MaxValue)
 		{
@@ -653,7 +652,7 @@ public class IxvotraNet : IxvotraNetView
 		}
 
 		netView.m_NetId = netId;
-		netView.m_IxvotraNet = m_IxvotraInstance;
+		netView.m_UnnyNet = m_UnnyInstance;
 		netView.m_Owner = owner;
 		m_ActiveObjects.Add(netId, netView);
 
@@ -664,7 +663,7 @@ public class IxvotraNet : IxvotraNetView
 	{
 		m_ActiveObjects.Clear();
 		// Id 0 must be re-registered after every clear.
-		m_IxvotraInstance.AddMyself();
+		m_UnnyInstance.AddMyself();
 	}
 
 	//-------------------------------
@@ -742,8 +741,8 @@ public class IxvotraNet : IxvotraNetView
 
 	public static bool IsClient()
 	{
-		if (m_IxvotraInstance == null) return false;
-		return m_IxvotraInstance.m_NetworkType == NetworkType.Client;
+		if (m_UnnyInstance == null) return false;
+		return m_UnnyInstance.m_NetworkType == NetworkType.Client;
 	}
 
 	public static bool IsConnected()
@@ -753,40 +752,40 @@ public class IxvotraNet : IxvotraNetView
 
 	public static bool IsServer()
 	{
-		if (m_IxvotraInstance == null) return false;
-		return m_IxvotraInstance.m_NetworkType == NetworkType.Server;
+		if (m_UnnyInstance == null) return false;
+		return m_UnnyInstance.m_NetworkType == NetworkType.Server;
 	}
 
 	public static bool IsNetworkActive()
 	{
-		if (m_IxvotraInstance == null) return false;
-		return	m_IxvotraInstance.m_NetworkType != NetworkType.None;
+		if (m_UnnyInstance == null) return false;
+		return	m_UnnyInstance.m_NetworkType != NetworkType.None;
 	}
 	
 	public static void StartServer(int port, int webPort)
 	{
-		if (m_IxvotraInstance == null)
+		if (m_UnnyInstance == null)
 		{
 			Debug.LogError(">> No IxvotraNet");
 			return;
 		}
 
-		m_IxvotraInstance.StartServerPrivate(port, webPort);
+		m_UnnyInstance.StartServerPrivate(port, webPort);
 	}
 
 	public static void ConnectToServer(string ip, int port, int webPort)
 	{
-		if (m_IxvotraInstance == null)
+		if (m_UnnyInstance == null)
 		{
 			Debug.LogError(">> No IxvotraNet");
 			return;
 		}
-		m_IxvotraInstance.ConnectToServerPrivate(ip, port, webPort);
+		m_UnnyInstance.ConnectToServerPrivate(ip, port, webPort);
 	}
 
 	public static void CloseServer()
 	{
-		if (m_IxvotraInstance == null)
+		if (m_UnnyInstance == null)
 		{
 			Debug.LogError(">> No IxvotraNet");
 			return;
@@ -797,7 +796,7 @@ public class IxvotraNet : IxvotraNetView
 
 	public static void DisconnectFromServer()
 	{
-		if (m_IxvotraInstance == null)
+		if (m_UnnyInstance == null)
 		{
 			Debug.LogError(">> No IxvotraNet");
 			return;
@@ -812,9 +811,9 @@ public class IxvotraNet : IxvotraNetView
 		DisconnectClient(m_ServerPlayer);
 	}
 
-	public static void DisconnectClient(IxvotraNetPlayer player)
+	public static void DisconnectClient(UnnyNetPlayer player)
 	{
-		if (m_IxvotraInstance == null)
+		if (m_UnnyInstance == null)
 		{
 			Debug.LogError(">> No IxvotraNet");
 			return;
@@ -825,7 +824,7 @@ public class IxvotraNet : IxvotraNetView
 			byte error;
 			NetworkTransport.Disconnect(player.m_HostId, player.m_ConnectionId, out error);
 			LogNetworkError(error);
-			m_IxvotraInstance.m_Disconnecting = true;
+			m_UnnyInstance.m_Disconnecting = true;
 		}
 		else
 		{
@@ -835,20 +834,20 @@ public class IxvotraNet : IxvotraNetView
 		}
 	}
 
-	public static Dictionary<int, IxvotraNetPlayer> GetAllPlayers()
+	public static Dictionary<int, UnnyNetPlayer> GetAllPlayers()
 	{
 		// Returns the live registry, so changes made by callers alter connection tracking.
 		return m_ConnectedPlayers;
 	}
 
-	public static IxvotraNetPlayer[] GetAllPlayersArray()
+	public static UnnyNetPlayer[] GetAllPlayersArray()
 	{
 		// Returns null, not an empty array, when nobody is connected.
 		if (m_ConnectedPlayers.Count == 0) return null;
 
-		IxvotraNetPlayer[] players = new IxvotraNetPlayer[m_ConnectedPlayers.Count];
+		UnnyNetPlayer[] players = new UnnyNetPlayer[m_ConnectedPlayers.Count];
 		int i = 0;
-		foreach (KeyValuePair<int, IxvotraNetPlayer> entry in m_ConnectedPlayers)
+		foreach (KeyValuePair<int, UnnyNetPlayer> entry in m_ConnectedPlayers)
 		{
 			players[i++] = entry.Value;
 		}
@@ -856,7 +855,7 @@ public class IxvotraNet : IxvotraNetView
 		return players;
 	}
 
-	public static IxvotraNetView GetViewById(ushort id)
+	public static UnnyNetView GetViewById(ushort id)
 	{
 		if (m_ActiveObjects.ContainsKey(id))
 		{
@@ -992,7 +991,7 @@ public class IxvotraNet : IxvotraNetView
 	{
 		// Frame index built from server time and phase. Server time 100 in phase 1 gives 100 * 2 +
 		// 1 = 201.
-		return m_ServerTime * m_PhysicsFramesCount + m_IxvotraInstance.m_CurrentPhysicsFrame;
+		return m_ServerTime * m_PhysicsFramesCount + m_UnnyInstance.m_CurrentPhysicsFrame;
 	}
 
     protected int m_CurrentPhysicsFrame = 0;
@@ -1028,7 +1027,7 @@ public class IxvotraNet : IxvotraNetView
             {
                 // Set before cleanup so CleanUpClientStuff holds back the disconnect event.
                 m_CallDisconnectEventLater = true;
-                IxvotraNet.DisconnectFromServer();
+                UnnyNet.DisconnectFromServer();
                 CleanUpClientStuff(NetworkError.Ok);
                 // Holds the pause start. On resume it becomes the pause length, then is reset to 0
                 // after the event.
@@ -1079,7 +1078,7 @@ public class IxvotraNet : IxvotraNetView
 
             if (IsClient() && m_ServerPlayer != null && !m_Disconnecting)
             {
-                IxvotraNetPlayer p = m_ServerPlayer;
+                UnnyNetPlayer p = m_ServerPlayer;
 
                 // Counts sync frames. A reload of 30 at fixedDeltaTime 0.02 means a request about
                 // every 30 * 0.04 = 1.2 s.
@@ -1125,7 +1124,7 @@ public class IxvotraNet : IxvotraNetView
         }
     }
 
-	public static void WrongParameterError(IxvotraNetView view, string cmd)
+	public static void WrongParameterError(UnnyNetView view, string cmd)
 	{
 		Debug.LogError("Wrong parameters in " + view +" cmd = "+cmd);
 	}

@@ -1,4 +1,3 @@
-using Prime31;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Audio;
-using MobBehaviorNamespace;
 
 /// <summary>
 /// Control point that, while captured, spawns mobs for its team every cooldown. Spawning runs only
@@ -116,7 +115,7 @@ public class MobsRespawnBase : TerritoryFlag
 		}
 
 		// The RPC carries no payload, so peers call MobWasCreated with null.
-		m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)IxvotraMessages.MobWasCreated);
+		m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)UnnyMessages.MobWasCreated);
 
 		// Only the last instantiated mob reaches subscribers.
 		MobWasCreated(mob);
@@ -173,12 +172,12 @@ public class MobsRespawnBase : TerritoryFlag
 		}
 	}
 
-	public override object[] MessageWasReceived(byte cmdId, IxvotraNet.MessageInfo info)
+	public override object[] MessageWasReceived(byte cmdId, UnnyNet.MessageInfo info)
 	{
 		object[] messages = base.MessageWasReceived(cmdId, info);
-		switch ((IxvotraMessages)cmdId)
+		switch ((UnnyMessages)cmdId)
 		{
-			case IxvotraMessages.MobWasCreated:
+			case UnnyMessages.MobWasCreated:
 				{
 					MobWasCreated(null);
 				}

@@ -79,7 +79,7 @@ public class ParabolicMover : MonoBehaviour
 
 	public virtual void UpdateMover()
 	{
-		m_CurrentTime += IxvotraNet.m_LastDeltaTime;
+		m_CurrentTime += UnnyNet.m_LastDeltaTime;
 		// The offset along up is v*t - g*t^2/2, and the horizontal part is linear from start to
 		// finish.
 		m_Transfrom.localPosition = m_Start + m_HorizontalVelocity * m_CurrentTime + (m_VecticalVelocity - m_Gravity * m_CurrentTime / 2f) * m_CurrentTime * m_UpVector;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using FENNOVO;
-using GameMath;
 using System.Runtime.Serialization.Formatters.Binary;
 using SimpleJSONExt;
 using System.Threading;

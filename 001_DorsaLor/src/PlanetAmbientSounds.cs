@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using DorsaLor.Buildings;
 using DorsaLor.Scripts;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorsaLor.Buildings;
 using DorsaLor.Scripts;
 
 public class PlanetBackgroundMusic : BackgroundMusic

@@ -3,8 +3,6 @@ using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
 using DorsaLor.Quests.Scripted;
-using AdvancedScore;
-using UI.Controls.TabSystem;
 using DorsaLor.Quests;
 
 public class PlanetDefendLogic : QuestLogicBase
@@ -312,7 +310,7 @@ public class PlanetDefendLogic : QuestLogicBase
                 // The ball moves 7 units per second, so this is one frame's step. Once it is
                 // closer than that, the next step would pass the player, so the ball is released
                 // and the hit effect is spawned on the player.
-                if (d < 7f * TeldeTor.m_LastDeltaTime)
+                if (d < 7f * UnnyNet.m_LastDeltaTime)
                 {
                     PrefabsBuffer.LetPrefabGo(evilBall);
                     PrefabManager.GetInstantiatedPrefab(PrefabTutorial.EvilBall_Hit, m_Player.m_Transform);
@@ -322,7 +320,7 @@ public class PlanetDefendLogic : QuestLogicBase
             // Step toward the point 1.5 units above the player, then scale back to radius r. This
             // keeps the ball gliding over the surface at a fixed height rather than cutting
             // through the planet. With a planet radius of 20, r is 21.5.
-            fromPoint += dir / d * 7f * TeldeTor.m_LastDeltaTime;
+            fromPoint += dir / d * 7f * UnnyNet.m_LastDeltaTime;
             fromPoint *= r / fromPoint.magnitude;
             trm.localPosition = fromPoint;
             yield return PrefabManager.Coroutine_WaitForEndOfFrame;
@@ -436,7 +434,7 @@ public class PlanetDefendLogic : QuestLogicBase
         float t = 0;
         while (true)
         {
-            t += TeldeTor.m_LastDeltaTime;
+            t += UnnyNet.m_LastDeltaTime;
             // Vector3.Lerp clamps its factor to 1. With a scale above 1 the camera reaches its
             // target early and holds there. A scale of 2 over 2.5 seconds arrives after 1.25
             // seconds.
@@ -445,7 +443,7 @@ public class PlanetDefendLogic : QuestLogicBase
             {
                 break;
             }
-            float dd = TeldeTor.m_LastDeltaTime;
+            float dd = UnnyNet.m_LastDeltaTime;
             CameraTracker.m_CameraTrm.localPosition = Vector3.Lerp(icPos, evilFrom, dt * m_PosScale);
             Vector3 lookAt = Vector3.Lerp(icLookAt, evilAt, dt * m_LookScale);
             // The up vector turns by at most dd * m_UpScale radians per frame, so the roll is
@@ -500,7 +498,7 @@ public class PlanetDefendLogic : QuestLogicBase
         t = 0;
         while (true)
         {
-            t += TeldeTor.m_LastDeltaTime;
+            t += UnnyNet.m_LastDeltaTime;
             float dt = t / m_RotationDuration;
             if (dt >= 1)
             {
@@ -554,13 +552,13 @@ public class PlanetDefendLogic : QuestLogicBase
         t = 0;
         while (true)
         {
-            t += TeldeTor.m_LastDeltaTime;
+            t += UnnyNet.m_LastDeltaTime;
             float dt = t / m_DurationFromEvilToPlayer;
             if (dt >= 1)
             {
                 break;
             }
-            float dd = TeldeTor.m_LastDeltaTime;
+            float dd = UnnyNet.m_LastDeltaTime;
             CameraTracker.m_CameraTrm.localPosition = Vector3.Lerp(curPos, icPos, dt * m_PosScale2);
             Vector3 lookAt = Vector3.Lerp(evilAt2, icLookAt, dt * m_LookScale2);
             Vector3 up = Vector3.RotateTowards(CameraTracker.m_CameraTrm.up, icUp, dd * m_UpScale, 0f);
@@ -676,7 +674,7 @@ public class PlanetDefendLogic : QuestLogicBase
         {
             // Halving the step makes the flight last 2 seconds. The fairy closes from 9 to 2 units
             // on the player's left, so at t = 0.5 it is 5.5 units away.
-            t += TeldeTor.m_LastDeltaTime / 2;
+            t += UnnyNet.m_LastDeltaTime / 2;
 
             if (t >= 1)
             {

@@ -4,7 +4,6 @@ using UnityEngine;
 using DorsaLor.Quests.Scripted;
 using DorsaLor.Info;
 using DorsaLor.Quests;
-using DorsaLor.Info.BaseInfoClasses;
 using UnityEngine.Events;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using SimpleJSONExt;
 using UnityEngine;
-using UnnyShared;
 
 public class PlanetEnvironment
 {

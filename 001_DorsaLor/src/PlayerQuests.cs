@@ -7,7 +7,6 @@ using UnityEngine;
 using DorsaLor.Quests.Info;
 using DorsaLor.Quests;
 using DorsaLor.Info;
-using DorsaLor.Server;
 
 /// <summary>
 /// Holds the player's active quests and scroll tasks, keyed by quest id. The dictionary is created

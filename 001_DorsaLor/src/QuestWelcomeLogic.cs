@@ -158,7 +158,7 @@ public class QuestWelcomeLogic : QuestLogicBase
         {
             // Halving the delta makes t reach 1 after about 2 s. At 60 fps a delta of about 0.0167
             // adds about 0.0083 per frame, which is roughly 120 frames.
-            t += TeldeTor.m_LastDeltaTime / 2f;
+            t += UnnyNet.m_LastDeltaTime / 2f;
             // Clamping makes the last frame land exactly on the end pose before the loop exits.
             if (t >= 1.0f)
             {

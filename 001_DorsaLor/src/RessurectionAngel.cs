@@ -94,14 +94,14 @@ public class RessurectionAngel : MonoBehaviour
 	{
 		// Seconds to the next boundary, e.g. period 10, last index 3, server time 34.5 gives 40 -
 		// 34.5 = 5.5.
-		return (m_LastRessurected+1)*m_RessurectionPeriod - IxvotraNet.m_ServerTime*IxvotraNet.OneSyncFrameTime();
+		return (m_LastRessurected+1)*m_RessurectionPeriod - UnnyNet.m_ServerTime*UnnyNet.OneSyncFrameTime();
 	}
 
 
 	protected virtual void Update()
 	{
 		// Count of whole periods since server time zero, e.g. 34.5 / 10 gives 3.
-		int ressurection = (int)(IxvotraNet.m_ServerTime*IxvotraNet.OneSyncFrameTime()/m_RessurectionPeriod);
+		int ressurection = (int)(UnnyNet.m_ServerTime*UnnyNet.OneSyncFrameTime()/m_RessurectionPeriod);
 		// Server time going backwards restarts the count so later boundaries still fire.
 		if (ressurection < m_LastRessurected) //reset
 		{

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UnnyNet;
+using static UnnyNet;
 using SimpleJSONExt;
 
 /// <summary>

@@ -1,12 +1,8 @@
 using System;
 using Facebook.Unity;
-using Google.Impl;
 using SimpleJSONExt;
-using Stores;
 using DorsaLor;
-using DorsaLor.Constructor;
 using DorsaLor.Network;
-using DorsaLor.Network.Data;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;

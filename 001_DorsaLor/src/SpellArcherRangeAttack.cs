@@ -119,7 +119,7 @@ public class SpellArcherRangeAttack : SpellBallBaseFocus, IDetonation
         {
             // Only slot 0 is checked, so this relies on entries being appended in order of death
             // time.
-            while ((m_ArrowsCount > 0) && (m_AllArrows[0].m_DeathTime <= IxvotraNet.m_LastRealtime))
+            while ((m_ArrowsCount > 0) && (m_AllArrows[0].m_DeathTime <= UnnyNet.m_LastRealtime))
             {
                 ArrowInfo info = m_AllArrows[0];
 
@@ -234,9 +234,9 @@ public class SpellArcherRangeAttack : SpellBallBaseFocus, IDetonation
             float lifetime = (m_DetonationSpell == null ? DefaultArrowLifeTime : m_DetonationSpell.m_ArrowsLifeTime);
 
             if (GetGameManager().IsResponsibleForDecisions())
-                info.m_DeathTime = IxvotraNet.m_LastRealtime + lifetime;
+                info.m_DeathTime = UnnyNet.m_LastRealtime + lifetime;
             else
-                info.m_DeathTime = IxvotraNet.m_LastRealtime + lifetime - m_DetonationSpell.c_SpellExecutionDelay;
+                info.m_DeathTime = UnnyNet.m_LastRealtime + lifetime - m_DetonationSpell.c_SpellExecutionDelay;
 
             info.m_SpellBase = spellBase;
         }

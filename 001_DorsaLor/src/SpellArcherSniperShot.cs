@@ -59,7 +59,7 @@ public class SpellArcherSniperShot : SpellBallBase
                 StopShooting();
             else
             {
-                if (GetGameManager().IsResponsibleForDecisions() && IxvotraNet.m_LastRealtime >= m_Time)
+                if (GetGameManager().IsResponsibleForDecisions() && UnnyNet.m_LastRealtime >= m_Time)
                 {
                     // Additional requests are accepted only after this flag is set.
                     m_FromServer = true;
@@ -160,7 +160,7 @@ public class SpellArcherSniperShot : SpellBallBase
             StopShooting();
         else
         {
-            m_Time = IxvotraNet.m_LastRealtime + m_Period;
+            m_Time = UnnyNet.m_LastRealtime + m_Period;
         }
 
         if (m_MyTarget != null)
@@ -230,7 +230,7 @@ public class SpellArcherSniperShot : SpellBallBase
             m_ActiveStun = m_Parent.AddBuff(m_CastingStun);
 
             // The first shot is delayed by the spell execution delay.
-            m_Time = IxvotraNet.m_LastRealtime + c_SpellExecutionDelay;
+            m_Time = UnnyNet.m_LastRealtime + c_SpellExecutionDelay;
 
             return false;
         }

@@ -127,7 +127,7 @@ public class SpellEarthFall : SpellArea
     {
         // Every client resets the state and releases the visual at m_FallTime. Only the client
         // responsible for decisions applies the area hit.
-        if (IxvotraNet.m_LastRealtime >= m_FallTime)
+        if (UnnyNet.m_LastRealtime >= m_FallTime)
         {
             if (GetGameManager().IsResponsibleForDecisions())
             {
@@ -166,7 +166,7 @@ public class SpellEarthFall : SpellArea
                     // The denominator is at least ParticlesFallTime, because the fall time is
                     // clamped below. With distance 10 and velocity 5, after 1 of 2 seconds this is
                     // 0.5, so the rock is halfway. Vector3.Lerp clamps past 1.
-                    float linearTime = (IxvotraNet.m_LastRealtime - m_StartFallingTime) / (m_FallTime - m_StartFallingTime);
+                    float linearTime = (UnnyNet.m_LastRealtime - m_StartFallingTime) / (m_FallTime - m_StartFallingTime);
                     m_VisualObject.localPosition = Vector3.Lerp(m_FirstCastPoint, m_FallingPoint, linearTime);
                     m_VisualObject.up = -GetPhysicsManager().GetGravityForPosition(m_VisualObject.localPosition);
                 }
@@ -178,7 +178,7 @@ public class SpellEarthFall : SpellArea
                     // In ObjectCreated, m_FallTime marks the end of the duration. From
                     // ParticlesFallTime before that end, the decision-maker requests the fall onto
                     // m_FirstCastPoint.
-                    if(IxvotraNet.m_LastRealtime + ParticlesFallTime >= m_FallTime)
+                    if(UnnyNet.m_LastRealtime + ParticlesFallTime >= m_FallTime)
                     {
                         m_Parent.SendSpellAdditionalRequest(this, m_Parent.GetLocalPosition(), m_FirstCastPoint);
                     }
@@ -213,11 +213,11 @@ public class SpellEarthFall : SpellArea
         // Clamping to ParticlesFallTime keeps the effect-swap delay (time - 0.5) non-negative. For
         // example, distance 1 and velocity 10 gives 0.1 s, raised to 0.5 s.
         float time = Mathf.Max(ParticlesFallTime, distance / m_Velocity);
-        m_FallTime = IxvotraNet.m_LastRealtime + time;
+        m_FallTime = UnnyNet.m_LastRealtime + time;
         GameMobBase parentMob = m_Parent as GameMobBase;
         (parentMob.m_MobAnimation as MageAnimation).PrepareSecondaryAnimation();
         parentMob.PlaySpellAnimation(this, m_FallingPoint);
-        m_StartFallingTime = IxvotraNet.m_LastRealtime;
+        m_StartFallingTime = UnnyNet.m_LastRealtime;
 
         // The falling prefab replaces the raised one ParticlesFallTime before impact.
         GetScriptForCoroutines().StartCoroutine(ExchangeEffects(time - ParticlesFallTime));
@@ -251,7 +251,7 @@ public class SpellEarthFall : SpellArea
         m_State = SpellState.ObjectCreated;
         // m_FallTime is reused: here it is the end of the raise duration, and in Falling it is the
         // impact time.
-        m_FallTime = IxvotraNet.m_LastRealtime + m_Duration;
+        m_FallTime = UnnyNet.m_LastRealtime + m_Duration;
 
         bool isMyEnemy = GetGameManager().IsMyEnemy(m_Parent);
         GameObject spellRoot = PrefabManager.GetInstantiatedPrefab((isMyEnemy ? PrefabSpellsCommon.EarthRaiseShieldEnemy : PrefabSpellsCommon.EarthRaiseShield), m_Parent.GetSkinForSpells());

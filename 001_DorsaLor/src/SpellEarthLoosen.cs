@@ -95,7 +95,7 @@ public class SpellEarthLoosen : SpellBallBaseFocus, ILastWord, ILavaSpells
         if (GetGameManager().IsResponsibleForDecisions())
         {
             // Destroy by time
-            float now = IxvotraNet.m_LastRealtime;
+            float now = UnnyNet.m_LastRealtime;
             // Iterates backwards because DestroyGroup removes the group from m_StoneGroups.
             for (int i = m_StoneGroups.Count - 1; i >= 0; --i)
             {
@@ -106,9 +106,9 @@ public class SpellEarthLoosen : SpellBallBaseFocus, ILastWord, ILavaSpells
             }
 
             // Destoyr by disntance from player
-            if (IxvotraNet.m_LastRealtime - m_LastDistanceUpdateTime > DistanceUpdateCd)
+            if (UnnyNet.m_LastRealtime - m_LastDistanceUpdateTime > DistanceUpdateCd)
             {
-                m_LastDistanceUpdateTime = IxvotraNet.m_LastRealtime;
+                m_LastDistanceUpdateTime = UnnyNet.m_LastRealtime;
                 for (int i = m_StoneGroups.Count - 1; i >= 0; --i)
                 {
                     if ((m_StoneGroups[i].m_Center - m_Parent.GetLocalPosition()).sqrMagnitude >= DistanceToDestroy)
@@ -534,7 +534,7 @@ public class SpellEarthLoosen : SpellBallBaseFocus, ILastWord, ILavaSpells
             gr.m_Direction = direction;
             // Group ids are unique only while creation times differ.
             gr.m_GroupId = creationTime;
-            gr.m_LifeTime = m_LifeTime + IxvotraNet.m_LastRealtime;
+            gr.m_LifeTime = m_LifeTime + UnnyNet.m_LastRealtime;
             m_StoneGroups.Add(gr);
             MakeVisualLoosen(gr, true);
             PlayAnimation(secondPoint);

@@ -1,4 +1,4 @@
-using GameGestures;
+using static GameGestures;
 using SimpleJSONExt;
 using UnityEngine;
 

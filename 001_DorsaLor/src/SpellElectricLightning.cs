@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SimpleJSONExt;
-using GameGestures;
+using static GameGestures;
 
 //molnii
 public class SpellElectricLightning : SpellBallBase, ICloneSpell {
@@ -147,7 +147,7 @@ public class SpellElectricLightning : SpellBallBase, ICloneSpell {
   /// velocity. Other clients replay it through ReflectSpellFromServer.
   /// </summary>
   private void BallWasStopped(SpellTriggerBall trigger, SpellTrigger.DestroyType type, BaseObject target, Vector3Short direction) {
-    ReturnBall(IxvotraNet.m_ServerTime, trigger.gameObject, trigger.m_Transform.localPosition);
+    ReturnBall(UnnyNet.m_ServerTime, trigger.gameObject, trigger.m_Transform.localPosition);
     m_Parent.ReflectSpellOnServer(this, trigger.gameObject, 0, trigger.m_Transform.localPosition, Vector3.zero);
   }
 

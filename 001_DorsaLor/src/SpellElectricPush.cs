@@ -1,6 +1,5 @@
 using UnityEngine;
 using SimpleJSONExt;
-using GameGestures;
 
 
 //оттолкновение от себя

@@ -1,6 +1,6 @@
 using UnityEngine;
 using SimpleJSONExt;
-using GameGestures;
+using static GameGestures;
 
 
 //электрический кольцо, активация кольцо

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SimpleJSONExt;
-using GameGestures;
 
 //беспечка - оболочка
 public class SpellElectricRush : ActiveSpell, ICloneSpell {

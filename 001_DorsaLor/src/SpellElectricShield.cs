@@ -1,6 +1,6 @@
 using UnityEngine;
 using SimpleJSONExt;
-using GameGestures;
+using static GameGestures;
 
 //электрическая защита
 public class SpellElectricShield : ElementBase, ICloneSpell {

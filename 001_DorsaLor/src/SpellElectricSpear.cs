@@ -1,7 +1,7 @@
 using UnityEngine;
 using SimpleJSONExt;
 using System.Collections.Generic;
-using GameGestures;
+using static GameGestures;
 
 
 //электрические копья, активация копья
@@ -82,8 +82,8 @@ public class SpellElectricSpear : SpellArea {
     info.m_SphereCollider.radius = m_Radius;
 
     // Both times use IxvotraNet.m_LastRealtime. Periodic hits stop after m_DisappearTime.
-    m_DisappearTime = IxvotraNet.m_LastRealtime + m_Duration;
-    m_NextHitTime = IxvotraNet.m_LastRealtime + m_Period;
+    m_DisappearTime = UnnyNet.m_LastRealtime + m_Duration;
+    m_NextHitTime = UnnyNet.m_LastRealtime + m_Period;
 
 
     var triggerCallback = info.m_TriggerCallback;      
@@ -132,7 +132,7 @@ public class SpellElectricSpear : SpellArea {
   public override void UpdateSpell(float deltaTime) {
     base.UpdateSpell(deltaTime);
     //нанесение урона монстрам, попавших в 'ловушку'
-    if (GetGameManager().IsResponsibleForDecisions() && m_DisappearTime >= IxvotraNet.m_LastRealtime && IxvotraNet.m_LastRealtime >= m_NextHitTime) {
+    if (GetGameManager().IsResponsibleForDecisions() && m_DisappearTime >= UnnyNet.m_LastRealtime && UnnyNet.m_LastRealtime >= m_NextHitTime) {
       // Advancing by m_Period keeps ticks on schedule. After a 3 second stall with period 1, the
       // next three frames each tick once.
       m_NextHitTime += m_Period;

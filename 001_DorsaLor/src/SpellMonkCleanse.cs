@@ -1,6 +1,4 @@
 using UnityEngine;
-using JsonFx.Json;
-using GameScene;
 using DorsaLor;
 
 using System;

@@ -1,7 +1,5 @@
 using UnityEngine;
-using JsonFx.Json;
 using System;
-using GameScene;
 using DorsaLor;
 
 

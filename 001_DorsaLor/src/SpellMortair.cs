@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using JsonFx.Json;
-using GameScene;
 using DorsaLor;
 
 using Type = System.Int32;

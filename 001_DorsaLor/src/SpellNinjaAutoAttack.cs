@@ -1,7 +1,6 @@
 using UnityEngine;
 using DorsaLor.Mobs.Welrora.Sensor;
 using UnityEngine.SceneManagement;
-using UnnyNet;
 using FENNOVO;
 
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using UnnyNet;
 using System.Collections;
 
 public class SpellNinjaMassStealth : SpellArea, IDurationSpell

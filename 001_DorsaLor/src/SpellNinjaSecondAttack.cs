@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using JsonFx.Json;
-using GameScene;
 using DorsaLor.Spells;
 using System.Diagnostics;
 
@@ -33,7 +31,7 @@ public class SpellNinjaSecondAttack : SpellBallBase
     private void BallWasStopped(SpellTriggerBall trigger, SpellTrigger.DestroyType type, BaseObject target, Vector3Short direction)
     {
         // A stopped blade turns back; the server is told only when the return actually started.
-        if (ReturnBall(IxvotraNet.m_ServerTime, trigger.gameObject, trigger.m_Transform.localPosition))
+        if (ReturnBall(UnnyNet.m_ServerTime, trigger.gameObject, trigger.m_Transform.localPosition))
             m_Parent.ReflectSpellOnServer(this, trigger.gameObject, 0, trigger.m_Transform.localPosition, Vector3.zero);
     }
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using FENNOVO;
-using UnnyNet;
 using SimpleJSONExt;
 
 

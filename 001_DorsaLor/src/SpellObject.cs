@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using GameScene;
 using SimpleJSONExt;
 
 
@@ -77,13 +76,13 @@ public class SpellObject : BaseObject
     }
    
 
-    public override void ApplyMessage(byte cmdId, IxvotraNet.MessageInfo info, object[] arg)
+    public override void ApplyMessage(byte cmdId, UnnyNet.MessageInfo info, object[] arg)
     {
         base.ApplyMessage(cmdId, info, arg);
 
-        switch ((IxvotraMessages)cmdId)
+        switch ((UnnyMessages)cmdId)
         {
-            case IxvotraMessages.ServerRemoveSpellObject:
+            case UnnyMessages.ServerRemoveSpellObject:
                 {
                     // A server removal kills the object without a time and without drops.
                     KillObject(0, false);

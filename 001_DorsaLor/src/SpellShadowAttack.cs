@@ -1,9 +1,8 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using UnnyNet;
 using DorsaLor.Mobs.Welrora.Sensor;
-using GameGestures;
+using static GameGestures;
 using FENNOVO;
 
 /// <summary>

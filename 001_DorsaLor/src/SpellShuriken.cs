@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GameGestures;
+using static GameGestures;
 using UnityEngine;
 using DorsaLor.Mobs.Welrora.Sensor;
 

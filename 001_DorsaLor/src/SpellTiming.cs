@@ -57,7 +57,7 @@ public class SpellTiming : ActiveSpell
 
 		if (m_ActiveBuff != null)
 		{
-			if (IxvotraNet.m_LastRealtime - m_CastStartTime <= BonusTimeForLag)
+			if (UnnyNet.m_LastRealtime - m_CastStartTime <= BonusTimeForLag)
 			{
 				m_StartPosition = m_Parent.GetLocalPosition();
 			}
@@ -86,7 +86,7 @@ public class SpellTiming : ActiveSpell
 
 		m_StartPosition = m_Parent.GetLocalPosition();
 		// Cancels auto-attack on every focus spell so it does not run during the channel.
-		m_CastStartTime = IxvotraNet.m_LastRealtime;
+		m_CastStartTime = UnnyNet.m_LastRealtime;
 
 		var spells = m_Parent.GetAvailableSpells();
 		for (int i = 0; i < spells.Count; ++i)

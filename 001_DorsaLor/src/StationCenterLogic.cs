@@ -107,12 +107,12 @@ public class StationCenterLogic : ArenaObject
 		m_Time = time;
 	}
 
-	public override object[] MessageWasReceived(byte cmdId, IxvotraNet.MessageInfo info)
+	public override object[] MessageWasReceived(byte cmdId, UnnyNet.MessageInfo info)
 	{
 		object[] messages = base.MessageWasReceived(cmdId, info);
-		switch((IxvotraMessages)cmdId)
+		switch((UnnyMessages)cmdId)
 		{
-			case IxvotraMessages.Launch:
+			case UnnyMessages.Launch:
 			{
 				PrepareAllCartsToLaunch();
 			}break;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using AnimationOrTween;
 
 /// <summary>
 /// Holds the story character objects shown around the main house, indexed by their

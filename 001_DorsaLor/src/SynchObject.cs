@@ -27,24 +27,24 @@ public class SynchObject : ArenaObject
             m_Time = 0f;
             if (GameManager.IsServer() && m_MyGameManager != null)
             {
-                IxvotraNetPlayer[] connections = m_MyGameManager.GetAllConnections();
+                UnnyNetPlayer[] connections = m_MyGameManager.GetAllConnections();
                 if (m_SynchPos && m_SynchRot)
                 {
                     // Each forward axis is packed into an sbyte by scaling by 127 and truncating.
                     // Example: x 0.5 sends 63.
-                    m_MyGameManager.SendRPCToPlayers(this, (byte) IxvotraMessages.ServerSyncEverything, connections, (sbyte)(m_Transform.forward.x * 127), (sbyte)(m_Transform.forward.y * 127), (sbyte)(m_Transform.forward.z * 127), IxvotraNet.m_ServerTime, new Vector3Short(m_Transform.localPosition));
+                    m_MyGameManager.SendRPCToPlayers(this, (byte) UnnyMessages.ServerSyncEverything, connections, (sbyte)(m_Transform.forward.x * 127), (sbyte)(m_Transform.forward.y * 127), (sbyte)(m_Transform.forward.z * 127), UnnyNet.m_ServerTime, new Vector3Short(m_Transform.localPosition));
                 }
                 else
                 {
                     if (m_SynchPos)
                     {
-                        m_MyGameManager.SendRPCToPlayers(this, (byte) IxvotraMessages.ServerSyncPosition, connections, IxvotraNet.m_ServerTime, new Vector3Short(m_Transform.localPosition));
+                        m_MyGameManager.SendRPCToPlayers(this, (byte) UnnyMessages.ServerSyncPosition, connections, UnnyNet.m_ServerTime, new Vector3Short(m_Transform.localPosition));
                     }
                     else
                     {
                         if (m_SynchRot)
                         {
-                            m_MyGameManager.SendRPCToPlayers(this, (byte) IxvotraMessages.ServerSyncRotation, connections, (sbyte)(m_Transform.forward.x * 127), (sbyte)(m_Transform.forward.y * 127), (sbyte)(m_Transform.forward.z * 127), IxvotraNet.m_ServerTime);
+                            m_MyGameManager.SendRPCToPlayers(this, (byte) UnnyMessages.ServerSyncRotation, connections, (sbyte)(m_Transform.forward.x * 127), (sbyte)(m_Transform.forward.y * 127), (sbyte)(m_Transform.forward.z * 127), UnnyNet.m_ServerTime);
                         }
                     }
                 }
@@ -59,7 +59,7 @@ public class SynchObject : ArenaObject
                 // Slot 0 holds the newest local state, stamped with the current server time.
                 m_BufferedState[0].pos = m_Transform.localPosition;
                 m_BufferedState[0].rot = m_Transform.rotation;
-                m_BufferedState[0].timeStamp = IxvotraNet.m_ServerTime;
+                m_BufferedState[0].timeStamp = UnnyNet.m_ServerTime;
             }
         }
     }
@@ -118,12 +118,12 @@ public class SynchObject : ArenaObject
     /// a malformed message is logged and skipped. Argument order must match the send calls in
     /// FixedUpdate.
     /// </summary>
-    public override object[] MessageWasReceived(byte cmdId, IxvotraNet.MessageInfo info)
+    public override object[] MessageWasReceived(byte cmdId, UnnyNet.MessageInfo info)
     {
         object[] objs = base.MessageWasReceived(cmdId, info);
-        switch ((IxvotraMessages) cmdId)
+        switch ((UnnyMessages) cmdId)
         {
-            case IxvotraMessages.ServerSyncPosition:
+            case UnnyMessages.ServerSyncPosition:
             {
                 if (info.m_DataSize == 2 && objs[0] is ushort && objs[1] is Vector3Short)
                 {
@@ -131,11 +131,11 @@ public class SynchObject : ArenaObject
                 }
                 else
                 {
-                    Debug.LogError("Wrong parameters in " + (IxvotraMessages)cmdId);
+                    Debug.LogError("Wrong parameters in " + (UnnyMessages)cmdId);
                 }
                 break;
             }
-            case IxvotraMessages.ServerSyncRotation:
+            case UnnyMessages.ServerSyncRotation:
             {
                 if (info.m_DataSize == 4 && objs[0] is sbyte && objs[1] is sbyte && objs[2] is sbyte && objs[3] is ushort)
                 {
@@ -143,11 +143,11 @@ public class SynchObject : ArenaObject
                 }
                 else
                 {
-                    Debug.LogError("Wrong parameters in " + (IxvotraMessages)cmdId);
+                    Debug.LogError("Wrong parameters in " + (UnnyMessages)cmdId);
                 }
                 break;
             }
-            case IxvotraMessages.ServerSyncEverything:
+            case UnnyMessages.ServerSyncEverything:
             {
                 if (info.m_DataSize == 5 && objs[0] is sbyte && objs[1] is sbyte && objs[2] is sbyte && objs[3] is ushort && objs[4] is Vector3Short)
                 {
@@ -155,7 +155,7 @@ public class SynchObject : ArenaObject
                 }
                 else
                 {
-                    Debug.LogError("Wrong parameters in " + (IxvotraMessages)cmdId);
+                    Debug.LogError("Wrong parameters in " + (UnnyMessages)cmdId);
                 }
                 break;
             }

@@ -294,7 +294,7 @@ public class TerritoryFlag : ArenaObject
 			byte newProgress = (byte)(m_Progress * 10 + 0.5f);
 			if (m_oldProgress != newProgress)
 			{
-				m_MyGameManager.SendRPCToAllConnection(this, (byte)IxvotraMessages.ServerUpdatePointProgress, newProgress, (byte)_CurrentTeam);
+				m_MyGameManager.SendRPCToAllConnection(this, (byte)UnnyMessages.ServerUpdatePointProgress, newProgress, (byte)_CurrentTeam);
 				UpdateArenaLight();
 				SetAngel(); 
 				// Reset only after a send, so at most one message per 0.1 s and unchanged progress
@@ -434,12 +434,12 @@ public class TerritoryFlag : ArenaObject
 		UpdateArenaLight();
 	}
 
-	public override object[] MessageWasReceived(byte cmdId, IxvotraNet.MessageInfo info)
+	public override object[] MessageWasReceived(byte cmdId, UnnyNet.MessageInfo info)
 	{
 		object[] messages = base.MessageWasReceived(cmdId, info);
-		switch((IxvotraMessages)cmdId)
+		switch((UnnyMessages)cmdId)
 		{
-			case IxvotraMessages.ServerUpdatePointProgress:
+			case UnnyMessages.ServerUpdatePointProgress:
 			{
 				// Payload must be exactly two bytes: progress in tenths, then team.
 				if ((info.m_DataSize == 2) && (messages[0] is byte) && (messages[1] is byte))
@@ -448,7 +448,7 @@ public class TerritoryFlag : ArenaObject
 				}
 				else
 				{
-					Debug.LogError("Wrong parameters in " + (IxvotraMessages)cmdId);
+					Debug.LogError("Wrong parameters in " + (UnnyMessages)cmdId);
 				}
 			}break;
 		}

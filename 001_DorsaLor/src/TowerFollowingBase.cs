@@ -210,15 +210,15 @@ public class TowerFollowingBase : TowerBase
 		}
 	}
 
-	public override void ApplyMessage(byte cmdId, IxvotraNet.MessageInfo info, object[] arg)
+	public override void ApplyMessage(byte cmdId, UnnyNet.MessageInfo info, object[] arg)
 	{
 		base.ApplyMessage(cmdId, info, arg);
 
-		IxvotraMessages command	= (IxvotraMessages)cmdId;
+		UnnyMessages command	= (UnnyMessages)cmdId;
 		switch (command)
 		{
 			// Server -> all : Поворот башни по Y.
-			case IxvotraMessages.ServerRotateTower:
+			case UnnyMessages.ServerRotateTower:
 			{
 				// The message must carry exactly one byte; anything else is only logged.
 				if (info.m_DataSize == 1 && arg[0] is byte)

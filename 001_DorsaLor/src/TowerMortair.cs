@@ -191,15 +191,15 @@ public class TowerMortair : TowerFollowingBase
 	}
 
 
-	public override void ApplyMessage(byte cmdId, IxvotraNet.MessageInfo info, object[] arg)
+	public override void ApplyMessage(byte cmdId, UnnyNet.MessageInfo info, object[] arg)
 	{
 		base.ApplyMessage(cmdId, info, arg);
 
-		IxvotraMessages command	= (IxvotraMessages)cmdId;
+		UnnyMessages command	= (UnnyMessages)cmdId;
 		switch (command)
 		{
 			// Server -> all : Поворот пушки по X.
-			case IxvotraMessages.ServerRotateTowerAroundX:
+			case UnnyMessages.ServerRotateTowerAroundX:
 			{
 				if (info.m_DataSize == 1 && arg[0] is byte)
 				{

@@ -52,7 +52,7 @@ public class TowerSpell : BuildingBase
 		// Only the server assigns the net view id.
 		if (GameManager.IsServer())
 		{
-			IxvotraNet.AssignNetViewId(this);
+			UnnyNet.AssignNetViewId(this);
 		}
 
 		return true;
@@ -81,9 +81,9 @@ public class TowerSpell : BuildingBase
 	{
 		// The server casts first, then sends the same creation time so clients cast with it
 		// through ServerCastSpell.
-		SCSpell(IxvotraNet.m_ServerTime);
-		m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)IxvotraMessages.ServerCastSpell,
-			IxvotraNet.m_ServerTime);
+		SCSpell(UnnyNet.m_ServerTime);
+		m_MyGameManager.SendSequencedRPCToAllConnection(this, (byte)UnnyMessages.ServerCastSpell,
+			UnnyNet.m_ServerTime);
 	}
 
 	protected override void FixedUpdate2(float deltaTime)
@@ -136,15 +136,15 @@ public class TowerSpell : BuildingBase
 
 	#region UNNET
 
-	public override void ApplyMessage(byte cmdId, IxvotraNet.MessageInfo info, object[] arg)
+	public override void ApplyMessage(byte cmdId, UnnyNet.MessageInfo info, object[] arg)
 	{
 		base.ApplyMessage(cmdId, info, arg);
 
-		IxvotraMessages command	= (IxvotraMessages)cmdId;
+		UnnyMessages command	= (UnnyMessages)cmdId;
 		switch (command)
 		{
 			// Server -> all : применение заклинания.
-			case IxvotraMessages.ServerCastSpell:
+			case UnnyMessages.ServerCastSpell:
 			{
 				// The message must carry exactly one ushort creation time.
 				if (info.m_DataSize == 1 && arg[0] is ushort)

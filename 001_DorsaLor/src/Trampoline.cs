@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnnyNet;
 
 /// <summary>
 /// Bounce pad. It cannot be damaged, gets no mob tag, and drives m_SpellAirBlow through a trigger

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using UnnyNet;
+using static UnnyNet;
 using SimpleJSONExt;
 
 /// <summary>

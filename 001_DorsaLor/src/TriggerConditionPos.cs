@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnnyNet;
 using System.Collections.Generic;
 using SimpleJSONExt;
 

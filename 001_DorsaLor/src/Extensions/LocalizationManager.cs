@@ -13,7 +13,6 @@ using DorsaLor.Info;
 using DorsaLor.Network.API;
 using DorsaLor.Network.Chat;
 using DorsaLor.League;
-using IxvotraNotifications;
 
 namespace Extensions
 {

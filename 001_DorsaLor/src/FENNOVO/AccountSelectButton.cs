@@ -1,4 +1,3 @@
-using SocialPlatforms;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

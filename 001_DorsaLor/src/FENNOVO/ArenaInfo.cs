@@ -1,10 +1,5 @@
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
-using IxvotraEmoji;
-using DorsaLor.Challenges;
-using DorsaLor.Helpers;
-using DorsaLor.Managers;
 
 namespace FENNOVO
 {

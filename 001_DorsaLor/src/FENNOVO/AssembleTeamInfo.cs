@@ -1,18 +1,11 @@
-using I2.Loc;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using DorsaLor.AnimationsClips;
-using DorsaLor.Challenges;
 using DorsaLor.Guild;
-using DorsaLor.Infographics;
 using DorsaLor.Info;
-using DorsaLor.Managers;
 using DorsaLor.Network.Chat;
-using DorsaLor.Network.ServerDataBase;
-using DorsaLor.Network.Server;
 
 namespace FENNOVO
 {

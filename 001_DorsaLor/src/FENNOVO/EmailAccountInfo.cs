@@ -1,9 +1,7 @@
 using DorsaLor.Network.API;
 using DorsaLor.Scripts;
-using DorsaLor.Scripts.Notification;
 using UnityEngine;
 using UnityEngine.UI;
-using DorsaLor.ASocial;
 
 namespace FENNOVO
 {

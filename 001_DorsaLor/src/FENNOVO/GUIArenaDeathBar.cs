@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Matrix;
-using Matrix.Client;
-using Matrix.Events;
 using UnityEngine.Events;
 using UnityEngine.UI;
 

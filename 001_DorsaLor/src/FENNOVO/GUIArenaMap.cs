@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Matrix;
-using Services;
 using UnityEngine;
 using UnityEngine.Events;
 

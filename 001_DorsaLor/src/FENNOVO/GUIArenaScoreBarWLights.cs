@@ -1,7 +1,4 @@
 using UnityEngine;
-using Matrix;
-using Matrix.Client;
-using Matrix.Definition;
 
 namespace FENNOVO
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using SelviDor;
 using DorsaLor.Info;
 using UnityEngine.UI;
 
@@ -518,7 +517,7 @@ namespace FENNOVO
 						GUIManager.m_Instance.GetHintClickCount(),
 						GUIManager.m_Instance.GetFoodClickCount(),
 						avatar.GetAvailableSpells(),
-						IxvotraNet.m_LastAverageLatency,
+						UnnyNet.m_LastAverageLatency,
 						plrInfo.PlayerStatistics.GetTotalFinishedArenaGames(),
 						BaseNetwork.m_Instance.GetLastDisconnects(),
 						avatar.m_SpeedHacksCount,

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.UI;
-using Ixvotra;
-using Ixvotra.UI;
 
 namespace FENNOVO
 {

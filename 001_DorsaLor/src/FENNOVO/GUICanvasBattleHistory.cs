@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DorsaLor.Guild.GuildApi;
+using static DorsaLor.Guild.GuildApi;
 using DorsaLor.Network;
 using UnityEngine;
 using UnityEngine.Events;

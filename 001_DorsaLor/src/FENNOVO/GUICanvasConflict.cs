@@ -5,7 +5,6 @@ using SimpleJSONExt;
 
 using DorsaLor.Network.API;
 using DorsaLor.Info;
-using DorsaLor.Info.CharacterStats;
 using DorsaLor.Network.Request.Planet;
 
 

@@ -1,4 +1,4 @@
-using DorsaLor.Guild.GuildApi;
+using static DorsaLor.Guild.GuildApi;
 using UnityEngine;
 using UnityEngine.UI;
 using DorsaLor.Network;

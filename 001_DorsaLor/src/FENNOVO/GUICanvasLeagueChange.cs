@@ -1,7 +1,6 @@
 using DorsaLor;
 using UnityEngine;
 using UnityEngine.UI;
-using DorsaLor.Imagination;
 using DorsaLor.League;
 using UnityEngine.Events;
 

@@ -1,4 +1,3 @@
-using Matrix.LobbyMenu;
 using UnityEngine;
 using DorsaLor.Guild;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using FENNOVO.Common;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

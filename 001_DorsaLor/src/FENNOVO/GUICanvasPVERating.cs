@@ -1,6 +1,4 @@
 using System;
-using Matrix.LobbyMenu;
-using FENNOVO.Tops;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

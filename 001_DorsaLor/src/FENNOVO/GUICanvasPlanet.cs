@@ -5,10 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using DorsaLor.Fight;
-using DorsaLor.Prime;
 using DorsaLor.Quests;
-using DorsaLor.Quests.Gui;
 
 namespace FENNOVO
 {

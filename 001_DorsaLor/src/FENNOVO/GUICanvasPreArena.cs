@@ -1769,7 +1769,7 @@ namespace FENNOVO
                 m_HeroesToLoad.Clear();
                 for (int i = 0; i < chars.Count; ++i)
                 {
-                    string charId = DorsaLor.Utils.GetPlayerId(chars[i]["id"]);
+                    string charId = DorsaLor.Network.Utils.GetPlayerId(chars[i]["id"]);
                     if (string.Equals(charId, GUIManager.m_MyGameManager.m_LandLord.PlayerId))
                     {
                         continue;

@@ -1,4 +1,3 @@
-using Matrix.LobbyMenu;
 using UnityEngine.UI;
 
 namespace FENNOVO

@@ -1,6 +1,4 @@
 using DorsaLor.Network.API;
-using DorsaLor.Network.API.Request;
-using DorsaLor.Info.Battles;
 using System;
 using UnityEngine.UI;
 using UnityEngine;

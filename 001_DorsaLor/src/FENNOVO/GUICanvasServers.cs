@@ -5,8 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 using DorsaLor.Network.API;
-using DorsaLor.Network.Utils;
-using DorsaLor.GameManagement;
+using static DorsaLor.Network.Utils;
 
 namespace FENNOVO
 {

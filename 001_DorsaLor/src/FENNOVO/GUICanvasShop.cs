@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DorsaLor;
-using DorsaLor.GameManagement;
-using DorsaLor.GameManagement.Buildings;
 
 namespace FENNOVO
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UI = UnityEngine.UI;
-using FENNOVO.Display.Skins;
 using SimpleJSONExt;
 
 #pragma warning disable 0114

@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using DorsaLor.Info;
 using DorsaLor.Scripts;
 using DorsaLor.Network.API;
-using DorsaLor.Network.API.Request;
 
 namespace FENNOVO
 {

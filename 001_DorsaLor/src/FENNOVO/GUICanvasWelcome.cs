@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DorsaLor.Network.Utils;
+using static DorsaLor.Network.Utils;
 using DorsaLor.Scripts;
 
 namespace FENNOVO

@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Auth;
-using Common;
-using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using System;
-using Network;
-using FENNOVODefines;
 
 namespace FENNOVO
 {

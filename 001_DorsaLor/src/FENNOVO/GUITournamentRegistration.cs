@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using DorsaLor.Network.Utils;
+using static DorsaLor.Network.Utils;
 using SimpleJSONExt;
 using DorsaLor.Scripts;
 

@@ -4,7 +4,7 @@ namespace FENNOVO
     using UnityEngine.UI;
     using UnityEngine.Events;
     using DorsaLor.Quests.Info.ScrollTask;
-    using GameGestures;
+    using static GameGestures;
 
     /// <summary>
     /// Holds the single active tutorial step and its parameters. Every Set* call runs Stop first,

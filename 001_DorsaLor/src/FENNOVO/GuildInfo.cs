@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using DarkTonic.MasterAudio;
 using DorsaLor.Network.API;
 using SimpleJSONExt;
 

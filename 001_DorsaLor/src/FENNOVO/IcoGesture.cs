@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameGestures;
+using static GameGestures;
 
 namespace FENNOVO
 {

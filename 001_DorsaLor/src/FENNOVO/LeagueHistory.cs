@@ -1,6 +1,4 @@
 using System;
-using Matrix.LobbyMenu;
-using Matrix.PlayerLogic.Cache.Experience;
 using SimpleJSONExt;
 using DorsaLor.Guild;
 using DorsaLor.Info;

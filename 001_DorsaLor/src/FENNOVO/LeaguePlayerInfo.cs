@@ -1,9 +1,6 @@
 using System;
 using DorsaLor.League;
 using DorsaLor.Guild;
-using Matrix.LobbyMenu;
-using Matrix.PlayerLogic.Cache.Experience;
-using FENNOVO.Tops;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,8 +1,4 @@
 using System;
-using Matrix.LobbyMenu;
-using Matrix.PlayerLogic.Cache.Experience;
-using FENNOVO.News;
-using FENNOVO.Tops;
 using SimpleJSONExt;
 using DorsaLor.Guild;
 using UnityEngine;

@@ -1,8 +1,4 @@
 using System;
-using Matrix.LobbyMenu;
-using Matrix.LobbyMenu.Guild;
-using Matrix.PlayerLogic.Cache.Experience;
-using FENNOVO.Tops;
 using SimpleJSONExt;
 using DorsaLor.Guild;
 using DorsaLor.Info;

@@ -1,7 +1,3 @@
-using Matrix;
-using Matrix.Client;
-using Matrix.Definition;
-using Matrix.Events;
 using UnityEngine;
 
 namespace FENNOVO

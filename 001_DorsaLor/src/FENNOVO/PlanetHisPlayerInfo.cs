@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DorsaLor.Guild;
-using SocialPlatforms;
 
 namespace FENNOVO
 {

@@ -1,9 +1,9 @@
-using BattleHistory;
+using static FENNOVO.BattleHistory;
 using SimpleJSONExt;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using DorsaLor.Guild.GuildApi;
+using static DorsaLor.Guild.GuildApi;
 
 namespace FENNOVO
 {

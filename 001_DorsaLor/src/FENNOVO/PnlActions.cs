@@ -1,5 +1,3 @@
-using Ixtano.Helpers;
-using FENNOVO.Bank.Store;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,7 +3,6 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using DorsaLor.Players;
 
 namespace FENNOVO
 {

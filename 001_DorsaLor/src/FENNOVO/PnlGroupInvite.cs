@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Thrifts.Localization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

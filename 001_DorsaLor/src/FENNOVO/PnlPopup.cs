@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using UI;
 using FENNOVO;
 using UnityEngine.UI;
 

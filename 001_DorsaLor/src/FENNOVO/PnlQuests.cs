@@ -5,7 +5,6 @@ using DorsaLor.Quests;
 using EventSystem = UnityEngine.EventSystems;
 using System.Collections;
 using System.Collections.Generic;
-using FENNOVO.Display;
 
 namespace FENNOVO
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UI;
 using FENNOVO;
 using UnityEngine.UI;
 using UnityEngine.Events;

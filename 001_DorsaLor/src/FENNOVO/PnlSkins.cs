@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Matrix.Client;
-using Matrix.Definition;
-using Matrix.Events;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

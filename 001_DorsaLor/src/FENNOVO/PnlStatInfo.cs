@@ -1,6 +1,4 @@
  using System;
-using Matrix.Configuration;
-using Matrix.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using DorsaLor.Info;

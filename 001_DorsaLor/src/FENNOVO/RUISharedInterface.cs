@@ -1,4 +1,3 @@
-using FriendsInfo;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

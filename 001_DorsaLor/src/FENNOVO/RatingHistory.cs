@@ -1,6 +1,4 @@
 using DorsaLor.Network.API;
-using DorsaLor.Network.API.Request;
-using DorsaLor.Info.Battles;
 using System.Collections.Generic;
 using DorsaLor.Network.Redis;
 

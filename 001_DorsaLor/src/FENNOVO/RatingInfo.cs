@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DorsaLor.Guild.GuildApi;
-using client;
+using static DorsaLor.Guild.GuildApi;
 
 namespace FENNOVO
 {

@@ -4,9 +4,7 @@ using UnityEngine.EventSystems;
 using DorsaLor.Quests;
 using DorsaLor.Quests.Info;
 using DorsaLor.Quests.Info.ScrollTask;
-using DorsaLor.Quests.Rewards;
 using System.Collections.Generic;
-using client;
 
 namespace FENNOVO
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DorsaLor.Guild;
-using RUI.CommonParameters;
+using static CommonParameters;
 using DorsaLor.Network.Statistics;
 
 
@@ -167,8 +167,8 @@ namespace FENNOVO
         {
             switch (m_StatType)
             {
-                case FENNOVO.CommonParameters.StatisticsInfo.StatisticType.Arenas:
-                case FENNOVO.CommonParameters.StatisticsInfo.StatisticType.Heroes:
+                case CommonParameters.StatisticsInfo.StatisticType.Arenas:
+                case CommonParameters.StatisticsInfo.StatisticType.Heroes:
                     if (m_TopItem.GetMetaInfo() == null || !m_TopItem.GetMetaInfo().ContainsKey(c_Kills) || !m_TopItem.GetMetaInfo().ContainsKey(c_Sup) || !m_TopItem.GetMetaInfo().ContainsKey(c_Deaths))
                     {
                         m_StatPanel.ShowElement(false);

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine.UI;
-using RUI.CommonParameters;
-using RUI.Scripts;
-using StatsUtils;
+using static CommonParameters;
 using DorsaLor.Network.Statistics;
 
 namespace FENNOVO {

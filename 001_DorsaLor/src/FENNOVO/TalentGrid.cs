@@ -3,7 +3,6 @@ namespace FENNOVO
     using System;
     using System.Collections.Generic;
     using DorsaLor.Info;
-using RUI.Logic;
 
     /// <summary>
     /// Talent rows per hero, keyed by the hero type's string form.

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CommonParameters;
+using UpgradeScrollInfo = CommonParameters.UpgradeScrollInfo;
 using UnityEngine;
 using DorsaLor.Info;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CommonParameters;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

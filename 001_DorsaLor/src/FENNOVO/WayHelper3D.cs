@@ -3,22 +3,16 @@ using UnityEngine;
 using UnityEngine.Events;
 using difÖcultyEnum = DorsaLor.Info.DifficultyEnum;
 using UnityEngine.UI;
-using DorsaLor.AssetBundles;
 using UnityEngine.Networking;
-using BestHTTP;
 using DorsaLor.Info;
 using SimpleJSONExt;
 using ReferenceInfo = PReferenceInfo;
-using DorsaLor.TaskSystem;
-using DorsaLor.Info.SalesSystem;
 using UnityEngine.Purchasing;
 
 #if USE_FACEBOOK
 using Facebook.Unity;
 #endif
 using DorsaLor.Network.API;
-using DorsaLor.Utils;
-using DorsaLor.Hints;
 
 namespace FENNOVO
 {

@@ -318,7 +318,7 @@ namespace DorsaLor.Guild
                     // Falls back to the id derived from the first character. This throws if the
                     // player has no characters.
                     if (string.IsNullOrEmpty(playerId))
-                        playerId = Utils.GetPlayerId(m_PlayerInfo.GetCharacters().First().Key);
+                        playerId = Network.Utils.GetPlayerId(m_PlayerInfo.GetCharacters().First().Key);
 
                     int badge = json.ContainsKey("badgesInfo") && json["badgesInfo"].AsObject.ContainsKey("active")
                                     ? json["badgesInfo"]["active"].AsInt

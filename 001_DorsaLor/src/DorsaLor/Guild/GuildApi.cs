@@ -1,7 +1,6 @@
 using UnityEngine;
 using DorsaLor;
 using DorsaLor.League;
-using VoEAI;
 
 namespace DorsaLor.Guild
 {

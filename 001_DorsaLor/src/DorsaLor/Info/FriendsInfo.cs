@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Scripts;
-using Scripts.Utils;
 using SimpleJSONExt;
 using UnityEngine;
 using DorsaLor.Guild;

@@ -1,4 +1,3 @@
-using Scripts;
 using SimpleJSONExt;
 using DorsaLor.Guild;
 using UnityEngine;

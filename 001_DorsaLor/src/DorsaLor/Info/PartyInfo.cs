@@ -2,7 +2,6 @@ namespace DorsaLor.Info {
     using SimpleJSONExt;
     using UnityEngine;
     using System.Collections.Generic;
-    using Events;
 
     /// <summary>
     /// Local mirror of the party the player belongs to, rebuilt from server messages. Every change

@@ -4,16 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Facebook.Unity;
-using MiniJSON;
 using SimpleJSONExt;
-using DorsaLor.Achievement;
 using DorsaLor.Guild;
 using DorsaLor.Info;
 using DorsaLor.Mail;
-using DorsaLor.Networking.Request.Admin;
 using DorsaLor.Network.Request;
-using DorsaLor.Network.Request.Player;
-using DorsaLor.Network.Request.PvP;
 using DorsaLor.Network.Request.Guild;
 using DorsaLor.Scripts;
 
@@ -1107,7 +1102,7 @@ namespace DorsaLor.Info
 
             // Utils.GetPlayerId is applied to the current character id. When that id does not
             // belong to this player, the cached choice is dropped so the getter picks again.
-            if(!string.IsNullOrEmpty(PlayerId) && !string.Equals(Utils.GetPlayerId(CurChar), PlayerId))
+            if(!string.IsNullOrEmpty(PlayerId) && !string.Equals(Network.Utils.GetPlayerId(CurChar), PlayerId))
             {
                 // При нарушении идентификаторов - сбросить и подставить первого найденого
                 ResetCurChar();

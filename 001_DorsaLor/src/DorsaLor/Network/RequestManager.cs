@@ -1,21 +1,12 @@
 using System.Collections.Generic;
 using SimpleJSONExt;
 using UnityEngine;
-using DorsaLor.Dungeons;
 using DorsaLor.Guild;
-using DorsaLor.Guild.GuildApi;
 using DorsaLor.Info;
-using DorsaLor.InfoClasses.ActiveItems;
-using DorsaLor.InfoClasses.Achievements;
-using DorsaLor.InfoClasses.Ratings;
-using DorsaLor.InfoClasses.Skins;
 using DorsaLor.League;
 using DorsaLor.Network.InApp;
-using DorsaLor.Network.Planet.Base;
 using DorsaLor.Network.Redis;
 using DorsaLor.Network.Request;
-using DorsaLor.Network.Request.ActiveItem;
-using DorsaLor.Network.Request.Achievement;
 using DorsaLor.Network.Request.ArenaDungeon;
 using DorsaLor.Network.Request.Base;
 using DorsaLor.Network.Request.Chat;
@@ -23,7 +14,6 @@ using DorsaLor.Network.Request.Construction;
 using DorsaLor.Network.Request.Guild;
 using DorsaLor.Network.Request.Mail;
 using DorsaLor.Network.Request.Planet;
-using DorsaLor.NotificationQueue;
 using DorsaLor.Quests.Info;
 
 namespace DorsaLor.Network

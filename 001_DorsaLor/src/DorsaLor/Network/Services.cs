@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using SimpleJSONExt;
-using DorsaLor.Constructor;
-using DorsaLor.Network.Data;
 using Object = UnityEngine.Object;
 
 namespace DorsaLor.Network

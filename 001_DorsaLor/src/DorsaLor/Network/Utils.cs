@@ -20,6 +20,24 @@ namespace DorsaLor.Network
         /// Polling interval of SendAndWait in seconds.
         /// </summary>
         private const float WAITING_TIME = 0.2f;
+        private const string c_CharIdSeparator = "_*_";
+
+        /// <summary>
+        /// A character id is the player id, "_*_" and the character's own part; an id without the
+        /// separator is returned whole.
+        /// </summary>
+        public static string GetPlayerId(string charId)
+        {
+            if (string.IsNullOrEmpty(charId))
+                return charId;
+            int index = charId.IndexOf(c_CharIdSeparator, StringComparison.Ordinal);
+            return index < 0 ? charId : charId.Substring(0, index);
+        }
+
+        public static int HexToInt(string value, int fromBase)
+        {
+            return Convert.ToInt32(value.Trim(), fromBase);
+        }
 
         /// <summary>
         /// Wraps one UnityWebRequest. The public constructor defers creating a GET until Send or

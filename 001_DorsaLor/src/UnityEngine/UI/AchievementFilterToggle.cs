@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CommonParameters;
 using FENNOVO;
 using UnityEngine;
 using UnityEngine.Events;

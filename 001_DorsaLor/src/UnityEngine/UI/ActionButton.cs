@@ -1,6 +1,6 @@
 using UnityEngine;
 using FENNOVO;
-using FENNOVO.PnlActions;
+using static FENNOVO.PnlActions;
 
 namespace UnityEngine.UI
 {

@@ -1,4 +1,3 @@
-using CommonParameters;
 using FENNOVO;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using FENNOVO;
 using System;
-using DorsaLor.Network.Utils;
+using static DorsaLor.Network.Utils;
 using DorsaLor.Scripts;
 
 namespace UnityEngine.UI

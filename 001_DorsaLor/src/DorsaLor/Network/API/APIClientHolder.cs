@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using FENNOVO;
 using DorsaLor.Scripts;
-using DorsaLor.Scripts.UserRegistration;
 using UnityEngine.SceneManagement;
 
 

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using DorsaLor.Scripts;
-using DorsaLor.Tooltips;
 using DorsaLor.Network.Chat.Events;
 using DorsaLor.Guild;
 

@@ -3,7 +3,6 @@ using SimpleJSONExt;
 using DorsaLor.Guild;
 using DorsaLor.Info;
 using DorsaLor.Network.Chat.Events;
-using DorsaLor.Network.Chat.Models;
 using PlayerPrivileges = DorsaLor.Info.PlayerPrivileges;
 
 namespace DorsaLor.Network.Chat

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using LitJson;
 
 namespace DorsaLor.Network.DB {
     public class ServerDB : MonoBehaviour {

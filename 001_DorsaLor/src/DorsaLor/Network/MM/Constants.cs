@@ -1,4 +1,3 @@
-using DorsaLor.Plugins.AwaitingTask;
 
 namespace DorsaLor.Network.MM
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Facebook.Unity;
-using Google.Impl;
 using SimpleJSONExt;
-using DorsaLor.Constructor;
 using DorsaLor.Guild;
 using DorsaLor.Scripts;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using Facebook.Unity;
 using SimpleJSONExt;
-using DorsaLor.Constructor;
 using DorsaLor.Scripts;
 using UnityEngine;
 using UnityEngine.Events;

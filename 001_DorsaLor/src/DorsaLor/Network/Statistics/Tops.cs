@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Facebook.Unity;
 using SimpleJSONExt;
-using DorsaLor.Constructor;
 using DorsaLor.Scripts;
 using UnityEngine;
 using UnityEngine.Events;

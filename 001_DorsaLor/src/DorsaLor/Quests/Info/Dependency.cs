@@ -1,4 +1,3 @@
-using DorsaLor.Building;
 using DorsaLor.Info;
 using SimpleJSONExt;
 

@@ -4,8 +4,6 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 using DorsaLor.Info;
 using DorsaLor.Quests.Tasks;
-using DorsaLor.Resources;
-using DorsaLor.Server;
 
 namespace DorsaLor.Quests.PlayerTasks
 {

@@ -1,6 +1,4 @@
-using DorsaLor.Server;
 using DorsaLor.Quests.Tasks;
-using DorsaLor.Info.BuildingUpgraders;
 using DorsaLor.Info;
 
 namespace DorsaLor.Quests.PlayerTasks

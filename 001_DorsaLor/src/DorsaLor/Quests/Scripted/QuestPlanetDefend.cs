@@ -3,7 +3,6 @@ using UnityEngine;
 using DorsaLor.Info;
 using DorsaLor.Quests.Info;
 
-using DorsaLor.Battle;
 
 namespace DorsaLor.Quests.Scripted
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using FENNOVO;
-using DorsaLor.GUI;
 using DorsaLor.Info;
 using DorsaLor.Quests.Info;
 using DorsaLor.Scripts;

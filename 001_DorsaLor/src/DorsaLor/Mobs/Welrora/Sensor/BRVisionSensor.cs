@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Facebook.Unity;
 using UnityEngine;
-using Utilities;
 using Vector3 = UnityEngine.Vector3;
 using Random = System.Random;
 using DorsaLor.Mobs.Welrora.Sensor.Move;

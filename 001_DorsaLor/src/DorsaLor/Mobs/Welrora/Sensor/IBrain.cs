@@ -2,7 +2,6 @@ using UnityEngine;
 using DorsaLor.Mobs.Welrora.Sensor.Move;
 using DorsaLor.Network;
 using DorsaLor.Network.InApp;
-using DorsaLor.Plugins.GameEvents;
 
 
 namespace DorsaLor.Mobs.Welrora.Sensor

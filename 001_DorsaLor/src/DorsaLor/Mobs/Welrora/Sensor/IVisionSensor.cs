@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using DorsaLor.Plugins.AwaitingTask;
 using BotMessage = DorsaLor.Mobs.Welrora.Messages.BotMessage;
 
 namespace DorsaLor.Mobs.Welrora.Sensor

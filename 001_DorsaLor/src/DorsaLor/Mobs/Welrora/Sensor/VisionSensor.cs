@@ -4,7 +4,6 @@ using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.Events;
-using Utilities;
 using Object = System.Object;
 using Vector3 = UnityEngine.Vector3;
 using DorsaLor.Mobs.Welrora.Sensor.Move;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Api;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Utilities;
 using Random = System.Random;
 using Vector3 = UnityEngine.Vector3;
 using Rect = UnityEngine.Rect;

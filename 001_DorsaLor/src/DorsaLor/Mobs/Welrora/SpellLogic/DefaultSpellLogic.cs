@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Api;
 using Facebook.Unity;
 using UnityEngine;
-using Utilities;
 using Random = System.Random;
 using Rect = UnityEngine.Rect;
 using DorsaLor.Mobs.Welrora.Sensor.Move;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Api;
 using Vector3 = UnityEngine.Vector3;
 using UnityEngine;
-using Utilities;
 using Random = System.Random;
 using Vector2 = UnityEngine.Vector2;
 using DorsaLor.Mobs.Welrora.Sensor.Move;

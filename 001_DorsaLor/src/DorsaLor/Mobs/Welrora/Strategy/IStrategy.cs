@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorsaLor.Plugins.AwaitingTask;
 using BotMessage = DorsaLor.Mobs.Welrora.Messages.BotMessage;
 
 namespace DorsaLor.Mobs.Welrora.Strategy

@@ -2,7 +2,6 @@ using UnityEngine;
 using DorsaLor.Mobs.Welrora.ArenaLogic;
 using DorsaLor.Mobs.Welrora.Sensor;
 using DorsaLor.Mobs.Welrora.Sensor.Move;
-using DorsaLor.Mobs.Welrora.Services;
 using DorsaLor.Mobs.Welrora.SpellLogic;
 
 namespace DorsaLor.Mobs.Welrora.Strategy

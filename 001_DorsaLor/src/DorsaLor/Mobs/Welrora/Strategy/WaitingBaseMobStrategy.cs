@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorsaLor.Mobs.Welrora.ArenaLogic;
-using DorsaLor.Mobs.Welrora.Pathfinding;
 using DorsaLor.Mobs.Welrora.Sensor;
 using DorsaLor.Mobs.Welrora.Sensor.Move;
 

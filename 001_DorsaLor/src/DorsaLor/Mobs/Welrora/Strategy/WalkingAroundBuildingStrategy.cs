@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorsaLor.Mobs.Welrora.ArenaLogic;
-using DorsaLor.Mobs.Welrora.Pathfinding;
 
 namespace DorsaLor.Mobs.Welrora.Strategy
 {

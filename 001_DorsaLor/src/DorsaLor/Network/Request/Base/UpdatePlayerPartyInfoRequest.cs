@@ -1,5 +1,4 @@
 using SimpleJSONExt;
-using DorsaLor.Network.Components.GameServer;
 
 namespace DorsaLor.Network.Request.Base
 {

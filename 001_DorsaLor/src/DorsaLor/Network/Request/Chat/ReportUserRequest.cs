@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DorsaLor.Chat;
 
 namespace DorsaLor.Network.Request.Chat
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorsaLor.Info;
-using DorsaLor.Scene.Network;
 
 //{
 //    "type" : "AskForPlanetAttackRequest",

@@ -1,4 +1,3 @@
-using DorsaLor.Scene.Network;
 
 namespace DorsaLor.Network.Request.Planet
 {

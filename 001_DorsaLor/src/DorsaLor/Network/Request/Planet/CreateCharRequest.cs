@@ -1,5 +1,3 @@
-using DorsaLor.Data;
-using DorsaLor.Scene.Network;
 
 namespace DorsaLor.Network.Request.Planet
 {

@@ -1,4 +1,3 @@
-using DorsaLor.UI.Elements;
 
 namespace DorsaLor.Network.Request.Planet
 {

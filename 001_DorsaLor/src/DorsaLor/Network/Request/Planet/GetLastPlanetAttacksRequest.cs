@@ -1,7 +1,5 @@
 using UnityEngine;
-using DorsaLor.Data;
 using DorsaLor.Info;
-using DorsaLor.Scene.Network;
 
 namespace DorsaLor.Network.Request.Planet
 {

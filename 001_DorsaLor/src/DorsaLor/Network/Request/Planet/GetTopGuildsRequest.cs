@@ -1,4 +1,3 @@
-using DorsaLor.Utils;
 using DorsaLor.Network.Redis;
 
 namespace DorsaLor.Network.Request.Planet

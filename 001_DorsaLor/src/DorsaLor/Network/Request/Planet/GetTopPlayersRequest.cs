@@ -1,10 +1,6 @@
 using DorsaLor.Quests;
-using DorsaLor.Utils;
 using DorsaLor.Network.Redis;
 using SimpleJSONExt;
-using CommonParameters.Units;
-using CommonParameters;
-using Game.Powerups;
 
 namespace DorsaLor.Network.Request.Planet
 {

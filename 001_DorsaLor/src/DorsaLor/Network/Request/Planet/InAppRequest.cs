@@ -1,8 +1,5 @@
 using DorsaLor.Quests;
-using DorsaLor.Utils;
-using CommonParameters.InApp;
 using SimpleJSONExt;
-using DorsaLor.Network.Messages;
 using DorsaLor.Network.InApp;
 using DorsaLor.Network.Request.Base;
 

@@ -1,7 +1,5 @@
 using DorsaLor.Quests;
-using DorsaLor.Utils;
 using SimpleJSONExt;
-using DorsaLor.Network.Messages;
 using DorsaLor.Network.InApp;
 
 namespace DorsaLor.Network.Request.Planet

@@ -1,6 +1,4 @@
 using DorsaLor.Quests;
-using DorsaLor.Utils;
-using CommonParameters.Logic;
 
 namespace DorsaLor.Network.Request.Planet
 {

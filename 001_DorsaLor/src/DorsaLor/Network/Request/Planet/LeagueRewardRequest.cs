@@ -1,5 +1,3 @@
-using DorsaLor.Utils;
-using CommonParameters.Logic;
 
 namespace DorsaLor.Network.Request.Planet
 {

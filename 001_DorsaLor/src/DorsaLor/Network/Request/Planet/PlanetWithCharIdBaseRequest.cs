@@ -1,6 +1,4 @@
-using CommonParameters.Planet;
 using DorsaLor.Quests;
-using DorsaLor.Utils;
 
 namespace DorsaLor.Network.Request.Planet
 {

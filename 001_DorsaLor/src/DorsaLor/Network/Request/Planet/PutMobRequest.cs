@@ -1,6 +1,4 @@
-using Simple.Util;
 using SimpleJSONExt;
-using DorsaLor.Network.Messages;
 
 namespace DorsaLor.Network.Request.Planet
 {

@@ -1,8 +1,5 @@
 using SimpleJSONExt;
 using UnityEngine;
-using DorsaLor.Logic;
-using DorsaLor.Network.Components;
-using DorsaLor.MetaInfo.GameUnits;
 
 namespace DorsaLor.Network.Request.Planet
 {

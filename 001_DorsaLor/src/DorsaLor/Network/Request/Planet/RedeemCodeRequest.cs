@@ -1,10 +1,5 @@
 using DorsaLor.Quests;
-using DorsaLor.Utils;
-using CommonParameters.Logic;
 using DorsaLor.Quests.Info.ScrollTask;
-using DorsaLor.Network.Messages;
-using DorsaLor.GameInfo;
-using CommonParameters;
 
 namespace DorsaLor.Network.Request.Planet
 {

@@ -1,9 +1,6 @@
 using SimpleJSONExt;
 
 using UnityEngine;
-using DorsaLor.Logic;
-using DorsaLor.Network.Components;
-using DorsaLor.MetaInfo.GameUnits;
 
 namespace DorsaLor.Network.Request.Planet
 {

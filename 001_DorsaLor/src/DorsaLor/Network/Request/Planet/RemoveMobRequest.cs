@@ -1,4 +1,3 @@
-using Simple.Util;
 using SimpleJSONExt;
 
 namespace DorsaLor.Network.Request.Planet

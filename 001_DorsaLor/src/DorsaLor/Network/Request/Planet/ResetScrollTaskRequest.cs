@@ -1,7 +1,4 @@
-using DorsaLor.Utils;
-using CommonParameters.Logic;
 using DorsaLor.Quests.Info.ScrollTask;
-using CommonParameters;
 
 namespace DorsaLor.Network.Request.Planet
 {

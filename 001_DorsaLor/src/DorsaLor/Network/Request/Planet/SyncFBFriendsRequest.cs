@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using SimpleJSONExt;
 
 using UnityEngine;
-using DorsaLor.Logic;
-using DorsaLor.Network.Components;
-using DorsaLor.MetaInfo.GameUnits;
 namespace DorsaLor.Network.Request.Planet
 {
     public sealed class SyncFBFriendsRequest : PlanetBaseRequest

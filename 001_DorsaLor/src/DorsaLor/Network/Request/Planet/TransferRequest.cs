@@ -1,5 +1,4 @@
 using DorsaLor.Quests;
-using DorsaLor.Utils;
 
 namespace DorsaLor.Network.Request.Planet
 {

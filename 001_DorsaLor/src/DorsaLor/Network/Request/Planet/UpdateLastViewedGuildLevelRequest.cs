@@ -1,7 +1,4 @@
 using DorsaLor.Quests;
-using DorsaLor.Utils;
-using CommonParameters.Logic;
-using Unisteals;
 
 namespace DorsaLor.Network.Request.Planet
 {

@@ -1,8 +1,5 @@
 using DorsaLor.Quests;
-using DorsaLor.Utils;
-using CommonParameters.Logic;
-using CommonParameters.GuildsInfo;
-using Unisteals;
+using static CommonParameters.GuildsInfo;
 
 namespace DorsaLor.Network.Request.Planet
 {

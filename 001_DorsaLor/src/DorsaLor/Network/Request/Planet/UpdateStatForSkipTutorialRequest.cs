@@ -1,8 +1,5 @@
 using System;
 using DorsaLor.Quests;
-using DorsaLor.Utils;
-using CommonParameters.Logic;
-using CommonParameters;
 
 namespace DorsaLor.Network.Request.Planet
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DorsaLor.Mobs.Welrora.Sensor.Move.Gizmo;
-using DorsaLor.Plugins.GameEvents;
 using static DorsaLor.Mobs.Welrora.Sensor.Move.MoveSensor;
 using IBot = DorsaLor.Mobs.Welrora.Sensor.IBot;
 
