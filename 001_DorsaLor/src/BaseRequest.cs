@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using DorsaLor.Network;
 
 /// <summary>
 /// Base of every client message. It holds the JSON body, the server reply and the resulting status.

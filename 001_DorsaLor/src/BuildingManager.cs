@@ -554,7 +554,7 @@ public class BuildingManager : MonoBehaviour
         bool hasEvent = infoCommon.HasEvent();
         if (hasEvent)
         {
-            EventInfo sEvent = EventsManager.GetEvent(infoCommon.m_EventName);
+            DorsaLor.Shop.Events.EventInfo sEvent = EventsManager.GetEvent(infoCommon.m_EventName);
             return sEvent != null && sEvent.IsActive();
         }
         return true;

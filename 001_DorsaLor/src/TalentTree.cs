@@ -8,9 +8,10 @@ public enum TalentTreeType
     Earth,
     Human,
     /// <summary>
-    /// Count stays last, equal to the number of trees (5).
+    /// Count equals the number of trees (5); None, for no tree, comes after it.
     /// </summary>
-    Count
+    Count,
+    None
 }
 
 public enum TalentType
@@ -19,6 +20,9 @@ public enum TalentType
     UpgradeSpell,
     IncreaseCharacteristics,
     PassiveBuff,
+    // Spell talents under the names the talent grid and the learnt-spells panel use.
+    Active = NewSpell,
+    ActiveSpell = NewSpell,
 }
 
 public enum UserStatus

@@ -162,30 +162,6 @@ public class TalentIncEffectValue : TalentSpellUpgrade
     }
 }
 
-public enum TalentType
-{
-    NF,
-    NewSpell,
-    UpgradeSpell,
-    PassiveBuff
-}
-
-public enum TalentTreeType
-{
-    NF,
-    Ice,
-    Fire,
-    Smoke,
-    Dust,
-    Level,
-    Meat,
-    Earth,
-    Water,
-    Air,
-    Human,
-    Tutorial
-}
-
 /// <summary>
 /// Holds the parsed "params" node of one talent. Subclasses are created by the loader, either
 /// directly or by class name through reflection.

@@ -14,8 +14,6 @@ using DorsaLor.Network.API;
 using DorsaLor.Network.Chat;
 using DorsaLor.League;
 
-namespace Extensions
-{
     /// <summary>
     /// Static lookup over one JSON object loaded per language. Keys are built as prefix + name or
     /// id + optional suffix, where "_d" marks a description, "_sd" a short description and "_td" a
@@ -1099,4 +1097,3 @@ namespace Extensions
             return GetLocalization(Prefix_PlEdit + StringBuffer.GetStringFromEnum(error));
         }
     }
-}

@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using DorsaLor.Info;
 using GType = GUICanvasResources.GType;
-using StorageType = DorsaLor.Info.BuildingInfo.StorageType;
 
 namespace FENNOVO
 {

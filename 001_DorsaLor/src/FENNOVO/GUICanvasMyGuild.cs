@@ -150,7 +150,7 @@ namespace FENNOVO
         {
             if (GUIManager.m_MyGameManager.m_LandLord.Guild != null)
             {
-                GuildApi.Guild currGuild = GUIManager.m_MyGameManager.m_LandLord.Guild;
+                DorsaLor.Guild.Guild currGuild = GUIManager.m_MyGameManager.m_LandLord.Guild;
                 m_GuildId = currGuild.GetGuildId();
                 m_GuildType = currGuild.GetGuildType();
                 m_BtnSettings.Hide(!currGuild.AreYouGuildMaster());

@@ -3,7 +3,6 @@ using SimpleJSONExt;
 using FENNOVO;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Stat = PlayerStatistics.PDStatistics.StatisticType;
 
 namespace FENNOVO
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Stat = PlayerStatistics.PDStatistics.StatisticType;
 using UnityEngine;
 using UnityEngine.UI;
 using FENNOVO;

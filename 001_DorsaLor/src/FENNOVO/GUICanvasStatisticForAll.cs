@@ -208,7 +208,7 @@ namespace FENNOVO
 			circleInfo.DigitsCountCut = 0;
 			circleInfo.Number = 0;
 			
-			CommonParameters.QuestsParametrs.TasksInfo tasksInfo = CommonParameters.GetQuestsInfo().GetTasksInfo();
+			CommonParameters.QuestsInfo.TasksInfo tasksInfo = CommonParameters.GetQuestsInfo().GetTasksInfo();
 			int maxQuestsPerDay = tasksInfo.GetMaxResetsPerDayPerTask();
 
 			toggle.ClearForBuffer();

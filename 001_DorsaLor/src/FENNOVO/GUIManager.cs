@@ -4064,7 +4064,7 @@ namespace FENNOVO
             }
         }
 
-        private void LearnHeroResponse(DorsaLor.Network.API.BaseRequest request)
+        private void LearnHeroResponse(BaseRequest request)
         {
             m_Instance.SwitchWait(false);
         }

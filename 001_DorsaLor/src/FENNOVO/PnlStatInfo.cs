@@ -2,7 +2,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DorsaLor.Info;
-using Stats = DorsaLor.Info.PrivateInfo.Stats;
 
 namespace FENNOVO
 {

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using DorsaLor.Info;
-using Room = DorsaLor.Event.RoomPartecipant;
 
 namespace FENNOVO
 {

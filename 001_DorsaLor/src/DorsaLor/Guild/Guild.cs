@@ -669,7 +669,7 @@ namespace DorsaLor.Guild
         /// An existing requirements object keeps its other settings. Only league and division are
         /// replaced.
         /// </summary>
-        public void UpdateGuildRequirements(League.League league, int division, string description, GuildApi.GuildType type)
+        public void UpdateGuildRequirements(DorsaLor.League.League league, int division, string description, GuildApi.GuildType type)
         {
             if (m_GuildRequirements == null)
                 m_GuildRequirements = new GuildApi.GuildRequirements(league, division);
