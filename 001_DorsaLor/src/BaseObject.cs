@@ -1139,7 +1139,12 @@ public class BaseObject : UnnyNetView, ILocalPosition
         Team18,
         Team19,
         Team20,
-        Count
+        Count,
+        Neutral,
+        Monster,
+        AmPlayer,
+        // One past the last tag: the length of arrays indexed by tag.
+        MaxValue
     }
 
     private MobTag m_eMobTag;
@@ -2362,7 +2367,18 @@ public class BaseObject : UnnyNetView, ILocalPosition
         NoDamagedFriends,
         CantUseThisAbilityNow,
         NotEnoughCharges,
-        NoDirectSign
+        NoDirectSign,
+        AdditionalToFar,
+        SECONDARY_SPELL_INAPPROPRIATE,
+        ActionDenied,
+        CastError,
+        FromServerOnly,
+        AdditionalNotFromSpell,
+        SpellMax,
+        // Other spellings of None, used where a cast check passes.
+        Ok = None,
+        Success = None,
+        ERROR_NONE = None
     }
 
     public virtual void SEr(byte errorCode)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using DorsaLor.Network;
 
 /// <summary>
 /// Portal building that queues the player for arena matches and picks the arenas they qualify for.

@@ -181,7 +181,7 @@ public class GUI3DWorld_New : MonoBehaviour
 			// Keeps the largest height seen; only CloseOnduScreen resets it.
 			m_HeroMaxHeight = Mathf.Max(m_HeroMaxHeight, r.bounds.extents.y);
 
-			float down = PrefabManager.GetHeroSize(m_ActiveHero) == Size.Small ? m_DistanceToHeroDown_Small : m_DistanceToHeroDown_Other;
+			float down = PrefabManager.GetHeroSize(m_ActiveHero) == PrefabManager.HeroSizeType.Small ? m_DistanceToHeroDown_Small : m_DistanceToHeroDown_Other;
 
 			// The hero is parented to the camera m_DistanceToHero ahead, offset left and down. At
 			// 16:9 a small hero sits at about (-2.47, -1.11, 15).

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DorsaLor.Network;
 
 public class PickUpItemRequest : BaseRequest
 {

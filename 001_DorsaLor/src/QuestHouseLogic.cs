@@ -7,6 +7,7 @@ using DorsaLor.Quests;
 using DorsaLor.Quests.Scripted;
 using DorsaLor.Quests.Info.ScrollTask;
 using FENNOVO;
+using DorsaLor.Info;
 
 /// <summary>
 /// Same flow as QuestHireArmyLogic for m_GroupFree tasks, with a spell upgrade step before the task

@@ -36,7 +36,7 @@ public class QuestNameLogic : QuestLogicBase
     /// </summary>
     IEnumerator WorkOnLogic()
     {
-        LandLordInfo landLord = m_GameManager.m_LandLord;
+        PlayerInfo landLord = m_GameManager.m_LandLord;
         if (landLord != null && landLord.WasNameChanged())
         {
             NameWasChanged();

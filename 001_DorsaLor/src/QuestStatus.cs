@@ -6,5 +6,9 @@ public enum QuestStatus
 	Suspend = -1,
 	Incomplete,
 	Complete,
-	RewardTaken
+	RewardTaken,
+	// Other spellings: the server sends the status by number.
+	InProgress = Incomplete,
+	Pending = Incomplete,
+	Completed = Complete
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using SimpleJSONExt;
+using ErrorType = BaseObject.ErrorType;
 
 /// <summary>
 /// Summons bats at the enemy nearest the cast point. The spell is paid for with blood charges held

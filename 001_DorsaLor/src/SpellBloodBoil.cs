@@ -1,5 +1,6 @@
 using UnityEngine;
 using SimpleJSONExt;
+using ErrorType = BaseObject.ErrorType;
 
 /// <summary>
 /// Enemy-only mass debuff that costs blood charges from the caster's BloodLifeSteal spell.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using SimpleJSONExt;
+using ErrorType = BaseObject.ErrorType;
 
 /// <summary>
 /// Channelled drain on one enemy. The enemy is stunned for the execution delay, and each tick it

@@ -1,5 +1,6 @@
 using UnityEngine;
 using SimpleJSONExt;
+using ErrorType = BaseObject.ErrorType;
 
 /// <summary>
 /// Projectile that flies from the target back to the caster. It holds the blood charges that the

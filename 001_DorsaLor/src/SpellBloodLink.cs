@@ -1,5 +1,6 @@
 using UnityEngine;
 using SimpleJSONExt;
+using ErrorType = BaseObject.ErrorType;
 
 /// <summary>
 /// Links two nearby mobs. One mob takes damage, and the amount dealt heals the other.

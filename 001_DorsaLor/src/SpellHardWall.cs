@@ -40,7 +40,7 @@ public class SpellHardWall : SpellWall, IDurationSpell
 		GetGameManager().PrepareTriggerAreaFullMethod(creationTime, pInfo, this, m_Duration, float.MaxValue, false, true);
 	}
 
-	public override void CastSpell(BaseObject target, Sensor.Intellect intellect)
+	public override void CastSpell(BaseObject target, DorsaLor.Mobs.Welrora.Sensor.Intellect intellect)
 	{
 		// AI cast: a still target gets a wall from its position toward the caster. A moving target
 		// gets one 5 units along its heading; for example, a target at the origin moving along +x

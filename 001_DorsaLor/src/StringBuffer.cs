@@ -1,4 +1,5 @@
 using System.Text;
+using DorsaLor.Network;
 
 /// <summary>
 /// Maps game enums to their display, prefab or asset names through parallel string tables, and

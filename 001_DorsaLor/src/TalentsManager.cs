@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using SimpleJSONExt;
+using DorsaLor.Info;
 using DorsaLor; using DorsaLor.Info;
 
 /// <summary>

@@ -89,7 +89,7 @@ namespace FENNOVO
             List<DorsaLor.Quests.Info.ScrollTask.ScrollQuestBase> scrollQuestBases = GUIManager.m_MyGameManager.GetPlayerInfo(null).PlayerQuests.GetScrollTasks();
             for (int i = 0; i < scrollQuestBases.Count; i++)
             {
-                if (scrollQuestBases[i].Status == DorsaLor.Quests.QuestStatus.RewardTaken && scrollQuestBases[i].TimeLeft <= 0)
+                if (scrollQuestBases[i].Status == QuestStatus.RewardTaken && scrollQuestBases[i].TimeLeft <= 0)
                 {
                     GUIManager.m_MyGameManager.m_RequestManager.UpdateScrollTasks(GUIManager.m_MyGameManager.m_LandLord.CurChar, null);
                     return;
@@ -172,7 +172,7 @@ namespace FENNOVO
         {
             for (int j = 0; j < m_ScrollQuestInfos.Length; j++)
             {
-                if (m_ScrollQuestInfos[j].ScrollQuestBase.Status == DorsaLor.Quests.QuestStatus.Complete)
+                if (m_ScrollQuestInfos[j].ScrollQuestBase.Status == QuestStatus.Complete)
                 {
                     OnChestClick(m_ScrollQuestInfos[j]);
                     return;
@@ -181,7 +181,7 @@ namespace FENNOVO
 
             for (int j = 0; j < m_ScrollQuestInfos.Length; j++)
             {
-                if (m_ScrollQuestInfos[j].ScrollQuestBase.Status == DorsaLor.Quests.QuestStatus.Incomplete)
+                if (m_ScrollQuestInfos[j].ScrollQuestBase.Status == QuestStatus.Incomplete)
                 {
                     OnChestClick(m_ScrollQuestInfos[j]);
                     return;
@@ -218,7 +218,7 @@ namespace FENNOVO
         {
             switch (info.ScrollQuestBase.Status)
             {
-                case DorsaLor.Quests.QuestStatus.Incomplete:
+                case QuestStatus.Incomplete:
                 // Changing a task is offered only for paid chests, outside the tutorial, and while
                 // today's reset limit is not yet used up.
                 if (this.IsFree() || this.IsTutorial() || !this.CanChangeTaskToday())
@@ -237,15 +237,15 @@ namespace FENNOVO
                 }
                 break;
 
-                case DorsaLor.Quests.QuestStatus.Suspend:
+                case QuestStatus.Suspend:
                     m_BuyPanel.ShowElement(false);
                     break;
 
-                case DorsaLor.Quests.QuestStatus.Complete:
+                case QuestStatus.Complete:
                     m_BuyPanel.ShowElement(false);
                     break;
 
-                case DorsaLor.Quests.QuestStatus.RewardTaken:
+                case QuestStatus.RewardTaken:
                     if (this.IsFree() || this.IsTutorial())
                     {
                         m_BuyPanel.ShowElement(false);
@@ -301,7 +301,7 @@ namespace FENNOVO
         {
             switch (m_ScrollQuestInfo.ScrollQuestBase.Status)
             {
-                case DorsaLor.Quests.QuestStatus.Incomplete:
+                case QuestStatus.Incomplete:
                     GUIManager.m_Instance.ButtonClick((bool allow) =>
                     {
                         if (allow)
@@ -336,7 +336,7 @@ namespace FENNOVO
                     }, false);
                     break;
 
-                case DorsaLor.Quests.QuestStatus.RewardTaken:
+                case QuestStatus.RewardTaken:
                     GUIManager.m_Instance.ButtonClick((bool allow) =>
                     {
 
@@ -385,19 +385,19 @@ namespace FENNOVO
 
             if (scrollTask.Group.Group == ScrollTaskGroup.SmallFree)
             {
-                SetTextInTaskInfo(0, info.ScrollQuestBase.Status == DorsaLor.Quests.QuestStatus.Complete, m_FreeChestTaskText, true);
+                SetTextInTaskInfo(0, info.ScrollQuestBase.Status == QuestStatus.Complete, m_FreeChestTaskText, true);
                 return;
             }
 
-            if (scrollTask.Group.Group != ScrollTaskGroup.SmallFree && info.ScrollQuestBase.Status == DorsaLor.Quests.QuestStatus.RewardTaken)
+            if (scrollTask.Group.Group != ScrollTaskGroup.SmallFree && info.ScrollQuestBase.Status == QuestStatus.RewardTaken)
             {
-                SetTextInTaskInfo(0, info.ScrollQuestBase.Status == DorsaLor.Quests.QuestStatus.Complete, m_TaskNotReady, false);
+                SetTextInTaskInfo(0, info.ScrollQuestBase.Status == QuestStatus.Complete, m_TaskNotReady, false);
                 return;
             }
 
-            if (scrollTask.Group.Group != ScrollTaskGroup.SmallFree && info.ScrollQuestBase.Status == DorsaLor.Quests.QuestStatus.Suspend)
+            if (scrollTask.Group.Group != ScrollTaskGroup.SmallFree && info.ScrollQuestBase.Status == QuestStatus.Suspend)
             {
-                SetTextInTaskInfo(0, info.ScrollQuestBase.Status == DorsaLor.Quests.QuestStatus.Complete, m_PleaseComplete, false);
+                SetTextInTaskInfo(0, info.ScrollQuestBase.Status == QuestStatus.Complete, m_PleaseComplete, false);
                 return;
             }
             // The row count is the smaller of the slot count and the task count, so any extra
@@ -469,7 +469,7 @@ namespace FENNOVO
                         for (int i = 0; i < m_ScrollQuestInfos.Length; i++)
                         {
                             if (m_ScrollQuestInfos[i].m_Group == m_Tutorial.m_ScrlTskGrp &&
-                                m_ScrollQuestInfos[i].State == DorsaLor.Quests.QuestStatus.Complete)
+                                m_ScrollQuestInfos[i].State == QuestStatus.Complete)
                             {
                                 m_Tutorial.m_Arrow.StartAnimation(this, m_ScrollQuestInfos[i].m_ClaimButton.m_RTransform, GUIArrow.AnimationType.Up);
                                 found = true;
@@ -510,7 +510,7 @@ namespace FENNOVO
                         string tutText = LocalizationManager.GetLocalization("tut_check_task_2");                       
                         for (int i = 0; i < m_ScrollQuestInfos.Length; i++)
                         {
-                            if (m_ScrollQuestInfos[i].State == DorsaLor.Quests.QuestStatus.Incomplete)
+                            if (m_ScrollQuestInfos[i].State == QuestStatus.Incomplete)
                             {
                                 ScrollQuestInfo questInfo = m_ScrollQuestInfos[i];
                                 if (questInfo.ScrollQuestBase.QuestInfo.Tasks != null && questInfo.ScrollQuestBase.Tasks != null &&

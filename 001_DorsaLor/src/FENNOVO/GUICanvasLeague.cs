@@ -3,6 +3,7 @@ using DorsaLor.League;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
+using Info = DorsaLor.Info;
 
 namespace FENNOVO
 {

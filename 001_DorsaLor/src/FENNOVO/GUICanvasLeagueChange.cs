@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DorsaLor.League;
 using UnityEngine.Events;
+using Info = DorsaLor.Info;
 
 
 namespace FENNOVO

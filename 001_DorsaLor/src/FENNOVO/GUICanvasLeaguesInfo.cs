@@ -2,6 +2,7 @@ using DorsaLor;
 using DorsaLor.League;
 using UnityEngine.UI;
 using UnityEngine;
+using Info = DorsaLor.Info;
 
 namespace FENNOVO
 {

@@ -108,7 +108,7 @@ namespace FENNOVO
             GUIEventManager.m_OnTalentResearchEndClbck += TalentResearchEnd;
 
             GUIEventManager.m_OnResourceChgClbck += ResourceChange;
-            DorsaLor.Common.EventManager.m_ConstructionCallback += BuildingConstruct;
+            EventManager.m_ConstructionCallback += BuildingConstruct;
 
             m_BtnLearn.Init();
             m_BtnSpeedUp.Init();
@@ -170,7 +170,7 @@ namespace FENNOVO
         /// </summary>
         private void UpdateTalentInfo(bool force = false)
         {
-            LandLord land = GUIManager.m_MyGameManager.m_LandLord;
+            PlayerInfo land = GUIManager.m_MyGameManager.m_LandLord;
             DorsaLor.Info.LearningTalent learningTalent = land.GetLearningTalent(m_Talent.m_TalentIntId);
 
             InfoState state = InfoState.None;

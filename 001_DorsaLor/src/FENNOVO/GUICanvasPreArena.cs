@@ -5,6 +5,7 @@ using SimpleJSONExt;
 using DorsaLor;
 using DorsaLor.Network.Chat;
 using DorsaLor.Info;
+using DorsaLor.Network;
 
 namespace FENNOVO
 {

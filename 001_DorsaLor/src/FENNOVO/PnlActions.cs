@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using DorsaLor.Guild;
 using DorsaLor.Network.Chat;
 using ChatRoom = DorsaLor.Network.Chat.ChatRoom;
+using DorsaLor.Info;
 #pragma warning disable 612,618
 namespace FENNOVO
 {

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using FENNOVO;
 using System.Collections.Generic;
 using DorsaLor.Info;
+using DorsaLor.Network;
 
 namespace FENNOVO
 {

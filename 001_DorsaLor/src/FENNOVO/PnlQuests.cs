@@ -5,6 +5,7 @@ using DorsaLor.Quests;
 using EventSystem = UnityEngine.EventSystems;
 using System.Collections;
 using System.Collections.Generic;
+using Info = DorsaLor.Quests.Info;
 
 namespace FENNOVO
 {

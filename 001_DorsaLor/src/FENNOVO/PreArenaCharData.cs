@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using DorsaLor.Info;
+using DorsaLor.Network;
 
 namespace FENNOVO
 {

@@ -5,6 +5,7 @@ using DorsaLor.Quests;
 using DorsaLor.Quests.Info;
 using DorsaLor.Quests.Info.ScrollTask;
 using System.Collections.Generic;
+using ScrollTask = DorsaLor.Quests.Info.ScrollTask;
 
 namespace FENNOVO
 {

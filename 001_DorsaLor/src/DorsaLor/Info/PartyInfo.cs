@@ -1,5 +1,6 @@
 namespace DorsaLor.Info {
     using SimpleJSONExt;
+    using DorsaLor.Network;
     using UnityEngine;
     using System.Collections.Generic;
 

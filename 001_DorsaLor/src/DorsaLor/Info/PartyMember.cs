@@ -1,5 +1,6 @@
 namespace DorsaLor.Info {
     using SimpleJSONExt;
+    using DorsaLor.Network;
     /// <summary>
     /// One party entry. A joined member is built from JSON; an invitee is built from id, name,
     /// number and role.

@@ -11,6 +11,7 @@ using DorsaLor.Mail;
 using DorsaLor.Network.Request;
 using DorsaLor.Network.Request.Guild;
 using DorsaLor.Scripts;
+using DorsaLor.Network;
 
 namespace DorsaLor.Info
 {

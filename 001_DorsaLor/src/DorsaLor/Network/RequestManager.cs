@@ -15,6 +15,7 @@ using DorsaLor.Network.Request.Guild;
 using DorsaLor.Network.Request.Mail;
 using DorsaLor.Network.Request.Planet;
 using DorsaLor.Quests.Info;
+using ScrollTask = DorsaLor.Quests.Info.ScrollTask;
 
 namespace DorsaLor.Network
 {

@@ -11,6 +11,7 @@ namespace DorsaLor.Network.API
 	using UnityEngine.Events;
 	using UnityEngine.SceneManagement;
 	using DorsaLor.Scripts;
+	using RequestType = DorsaLor.Network.API.API.RequestType;
 
 	/// <summary>
 	/// Drives sign-in, registration, binding and character flow through SetUserState, and handles

@@ -1,6 +1,7 @@
 using DorsaLor.Mobs.Welrora.ArenaLogic;
 using DorsaLor.Mobs.Welrora.Sensor;
 using Facebook.Unity;
+using DorsaLor.Mobs.Welrora.Sensor.Move;
 
 namespace DorsaLor.Mobs.Welrora.Strategy
 {
