@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// One name per spell effect prefab. Every member has an explicit value, running from 0 to 458 with
+/// One name per spell effect prefab. Every member has an explicit value, running from 0 to 543 with
 /// no gap and no repeat, so a value can index an array of Count entries. C# accepts two names with
 /// the same value without error, and Enum.ToString may then return either name, so a new entry
 /// needs a number not used yet.
@@ -515,10 +515,98 @@ public enum PrefabSpellsCommon
 	Jump								=457,
 	JumpStart							=458,
 	/// <summary>
-	/// Count has no explicit value, so it is one above the member before it: 458 + 1 = 459. That
+	/// Effects the newer spell files name, from 459 on, in the same order as their strings.
+	/// </summary>
+	AOE_Circle_Blue	= 459,
+	AOE_Circle_Red	= 460,
+	AoE_Fire_Arrow_Enemy	= 461,
+	AoE_Fire_Arrow_Friend	= 462,
+	Aoe_Tracker_Arrow_Blue	= 463,
+	Aoe_Tracker_Arrow_Red	= 464,
+	Aoe_Tracker_Circle_And_Line_Blue	= 465,
+	Aoe_Tracker_Circle_And_Line_Red	= 466,
+	Aoe_Tracker_Circle_Blue	= 467,
+	Aoe_Tracker_Circle_Red	= 468,
+	ArcherJumpShotCharging	= 469,
+	ArcherJumpShotChargingEnemy	= 470,
+	ArcherJumpShotExplosion	= 471,
+	ArcherJumpShotExplosionEnemy	= 472,
+	ArcherOneArrowBangStone	= 473,
+	ArcherOneArrowBangStoneEnemy	= 474,
+	ArcherSnipeShotAim	= 475,
+	ArcherSnipeShotAimEnemy	= 476,
+	ArcherSnipeShotExplosion	= 477,
+	ArcherSnipeShotExplosionEnemy	= 478,
+	Druid_Fake	= 479,
+	EarthBallImpact	= 480,
+	EarthBallImpactEnemy	= 481,
+	EarthBallStoneExplosion	= 482,
+	EarthBallStoneExplosionEnemy	= 483,
+	EarthBall_BigExplosion	= 484,
+	EarthBall_BigExplosionEnemy	= 485,
+	EarthBall_Explosion	= 486,
+	EarthBall_ExplosionEnemy	= 487,
+	EarthBall_Hit	= 488,
+	EarthBall_HitEnemy	= 489,
+	EarthFall	= 490,
+	EarthFallEnemy	= 491,
+	EarthPurge	= 492,
+	EarthPurgeEnemy	= 493,
+	EarthRaiseShield	= 494,
+	EarthRaiseShieldEnemy	= 495,
+	EarthRobberRock	= 496,
+	EarthRobberRockEnemy	= 497,
+	EarthStoneChargeEffect	= 498,
+	EarthStoneChargeEffectEnemy	= 499,
+	EarthStoneChargeMagic	= 500,
+	EarthStoneChargeMagicEnemy	= 501,
+	EarthStoneForceField	= 502,
+	EarthStoneForceFieldEnemy	= 503,
+	EarthStoneMagicCircle	= 504,
+	EarthStoneMagicCircleEnemy	= 505,
+	EarthStoneRunDestroy	= 506,
+	EarthStoneRunDestroyEnemy	= 507,
+	EarthStoneRunHit	= 508,
+	EarthStoneRunHitEnemy	= 509,
+	EarthStone_Fake	= 510,
+	EarthStone_FakeFriend	= 511,
+	FrostCrystal1	= 512,
+	HealingRainCanvas	= 513,
+	HealingRainCanvas_Circle	= 514,
+	HunterArcherTrapEffect	= 515,
+	HunterArcherTrapEffectEnemy	= 516,
+	Ice_AoE_Blue	= 517,
+	Ice_AoE_Red	= 518,
+	Lamia_BloodGun_Blue	= 519,
+	Lamia_BloodGun_Red	= 520,
+	Lamia_BloodWave_Blue	= 521,
+	Lamia_BloodWave_Red	= 522,
+	MOBATowerBeamLaser	= 523,
+	MOBATowerBeamLaserEnemy	= 524,
+	Monk_Water_Circle_Blue	= 525,
+	Monk_Water_Circle_Red	= 526,
+	Monk_Water_Sphere_Aoe_Blue	= 527,
+	Monk_Water_Sphere_Aoe_Red	= 528,
+	Sacred_Spear_Blue_01	= 529,
+	Sacred_Spear_Red_01	= 530,
+	SpawnDecisionLeftArrow	= 531,
+	SpawnDecisionRightArrow	= 532,
+	StoneEarthInstantDisappear	= 533,
+	StoneEarthLargeInstantDisappear	= 534,
+	StoneEarthLargeLava	= 535,
+	StoneEarthLargeLavaStay	= 536,
+	StoneEarthLava	= 537,
+	StoneEarthLavaStay	= 538,
+	WarriorSpearFeedbackHit	= 539,
+	WarriorSpearFeedbackHitEnemy	= 540,
+	WaterAreaSpell	= 541,
+	WaterBomb_Aoe_Blue	= 542,
+	WaterBomb_Aoe_Red	= 543,
+	/// <summary>
+	/// Count has no explicit value, so it is one above the member before it: 543 + 1 = 544. That
 	/// equals the member total only while the values stay gapless from 0. It is not a prefab, so
 	/// loops must stop before it, and a member placed after Count is left out of it. A new member
-	/// given a jump, say 500, would make Count 501 and leave 459 to 499 unnamed.
+	/// given a jump, say 600, would make Count 601 and leave 544 to 599 unnamed.
 	/// </summary>
 	Count,
 }
