@@ -23,6 +23,10 @@ public class Room
         PlanetInvasion,
         Arena,
         Dungeon,
-        BattleRoyale
+        BattleRoyale,
+        // The portal's names for a member who asked for an arena or a battle royale.
+        NONE = None,
+        ARENA_REQUEST = Arena,
+        ARENA_BATTLE_ROYAL_REQUEST = BattleRoyale
     }
 }

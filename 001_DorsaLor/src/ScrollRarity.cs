@@ -7,5 +7,9 @@ public enum ScrollRarity
 	/// <summary>
 	/// Count is 4, the number of rarities, and is not a rarity itself.
 	/// </summary>
-	Count
+	Count,
+	/// <summary>
+	/// No rarity; outside 0 to Count.
+	/// </summary>
+	None
 }

@@ -197,5 +197,7 @@ public enum StoneType
 public enum StorageType
 {
     Magic,
-    Count
+    Count,
+    // The resources window and the guild price read the magic storage under this name.
+    Money = Magic
 }

@@ -245,7 +245,7 @@ public class TalentNewSpell : TalentBase
         m_TalentType = TalentType.NewSpell;
         m_SpellType = EnumHelper.ParseEnum<SpellType>((string)json["spelltype"]);
         // The talent is still built and registered after this error.
-        if (m_SpellType==SpellType.NF) Debug.LogError("Spell wasn't found " + json.ToString());
+        if (m_SpellType==SpellType.None) Debug.LogError("Spell wasn't found " + json.ToString());
     }
 }
 

@@ -395,7 +395,7 @@ namespace FENNOVO {
 			}
 
 			// A gesture with no recognized type only shows the localized unknown-gesture message.
-			if(touch.type == GameGestures.GestureType.none) {
+			if(touch.type == GameGestures.GestureType.None) {
 				GUIEventManager.OnMessageShow(m_UnknownGesture, GUICanvasMessage.Kind.Normal);
 				return;
 			}

@@ -82,7 +82,7 @@ namespace FENNOVO
                         break;
                 }
 
-                InboxMailInfo tempmail = PrefabBufferAdvanced.GetInstantiatedPrefab<InboxMailInfo>(attachmentsCount < 7 ? PrfUIUnsortBuffered.PrInboxMail : PrfUIUnsortBuffered.PrInboxMailWithAttachments);
+                InboxMailInfo tempmail = PrefabBufferAdvanced.GetInstantiatedPrefab<InboxMailInfo>(attachmentsCount < 7 ? PrfUIUnsortBuffered.InboxMailInfo : PrfUIUnsortBuffered.InboxMailInfoTwoRow);
                 tempmail.MailMessage = message;
                 tempmail.GetComponent<RectTransform>().SetParentAndReset(m_MailsPlace);
                 m_InboxMailInfos.Add(tempmail);

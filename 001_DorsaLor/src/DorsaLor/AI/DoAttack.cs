@@ -13,7 +13,7 @@ namespace DorsaLor.AI
             if (attacker != null && attacker.HasTarget)
             {
                 var spellType = attacker.FindOptimalSpellForTarget();
-                if (spellType != SpellType.NONE)
+                if (spellType != SpellType.None)
                 {
                     attacker.AttackTargetBySpell(spellType);
                     return;
