@@ -4,9 +4,9 @@ using System;
 /// <summary>
 /// Converts stored names back to enum values without throwing on bad input.
 /// </summary>
-public class EnumHelper : MonoBehaviour
+public static class EnumHelper
 {
-    public static T ParseEnum<T>(string value)
+    public static T ParseEnum<T>(this string value)
     {
         // Enum.IsDefined with a string matches member names exactly, including case. Null, empty,
         // numeric or unknown names all give default(T), which is the enum's zero value. T must be

@@ -538,7 +538,7 @@ public static class GUIEventManager
     /// Add scores from a player
     /// </summary>
     /// <param name="value">Scores</param>
-    public static void OnArenaScoresAdd(int index, ushort value) { if (m_OnArenaScoresAddClbck != null) { m_OnArenaScoresAddClbck(index, value); } }
+    public static void OnArenaScoresAdd(int colorNum, ushort scr) { if (m_OnArenaScoresAddClbck != null) { m_OnArenaScoresAddClbck(colorNum, scr); } }
     #endregion
 
     #region Construct

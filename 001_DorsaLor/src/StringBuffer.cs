@@ -1280,7 +1280,7 @@ public static class StringBuffer
 	/// <summary>
 	/// Three-piece join. For example, ("heroes/", "hero_", "frost") gives "heroes/hero_frost".
 	/// </summary>
-	public static string GetConcatString (string str1, string str2, string str3)
+	public static string GetConcatString (this string str1, string str2, string str3)
 	{
    		m_Builder.Length = 0;
 	    m_Builder.Append (str1);
@@ -1293,7 +1293,7 @@ public static class StringBuffer
     /// <summary>
     /// Two-piece join on the shared buffer.
     /// </summary>
-    public static string GetConcatString (string str1, string str2)
+    public static string GetConcatString (this string str1, string str2)
     {
    		m_Builder.Length = 0;
 	    m_Builder.Append (str1);
@@ -1332,7 +1332,7 @@ public static class StringBuffer
     /// matching table. None of them checks the range, so an out-of-range value throws instead of
     /// returning a fallback.
     /// </summary>
-    public static string GetStringFromEnum (PrefabSpellsCommon type)
+    public static string GetStringFromEnum (this PrefabSpellsCommon type)
     {
         return m_PrefabSpellsCommon[(int)type];
     }
@@ -1357,12 +1357,12 @@ public static class StringBuffer
         return m_PartyRoles[(int)type];
     }
     
-    public static string GetStringFromEnum (PrefabPlayerClient type)
+    public static string GetStringFromEnum (this PrefabPlayerClient type)
     {
         return m_PrefabPlayerClient[(int)type];
     }
         
-    public static string GetStringFromEnum (HeroType type)
+    public static string GetStringFromEnum (this HeroType type)
     {
         return m_HeroType[(int)type];
     }
@@ -1382,7 +1382,7 @@ public static class StringBuffer
         return m_TalentTreeType[(int)type];
     }
 
-    public static string GetStringFromEnum (PrefabArenaStuff type)
+    public static string GetStringFromEnum (this PrefabArenaStuff type)
     {
         return m_PrefabArenaStuff[(int)type];
     }
@@ -1422,7 +1422,7 @@ public static class StringBuffer
         return m_StoneType[(int)type];
     }
 
-    public static string GetStringFromEnum(HexGridFlatModel.SpecialPointType type)
+    public static string GetStringFromEnum(this HexGridFlatModel.SpecialPointType type)
     {
         return m_SpecialPointType[(int)type];
     }
@@ -1481,7 +1481,7 @@ public static class StringBuffer
         return m_PlanetEditErrors[(int)error];
     }
 
-    public static string GetStringFromEnum (DorsaLor.Info.PlayExperience ptype)
+    public static string GetStringFromEnum (this DorsaLor.Info.PlayExperience ptype)
     {
         return m_PlayExperience[(int)ptype];
     }

@@ -219,7 +219,7 @@ namespace FENNOVO
         {
             GUIManager.m_Instance.ButtonClick((bool allow) => {
                 if (allow) CloseAndOpenPrev();
-            }, forceOpen: true);
+            }, true);
         }
 
 

@@ -112,14 +112,14 @@ namespace FENNOVO
                         CloseAndOpenPrev();
                     }
                 }
-            }, forceOpen: true);
+            }, true);
         }
 
         protected override void OnBtnExit()
         {
             GUIManager.m_Instance.ButtonClick((bool allow) => {
                 if (allow) GUIManager.m_Instance.CloseAndOpenInitialOrSpecified(WindowType.Planet);
-            }, forceOpen: true);
+            }, true);
         }
     }
 }

@@ -420,7 +420,7 @@ namespace FENNOVO
                 {
                     CloseAndOpenPrev(waitTillCloses: true);
                 }
-            }, autoclick: true);
+            }, true);
         }
 
         protected override void OnBtnExit()
@@ -432,7 +432,7 @@ namespace FENNOVO
                     GUIManager.m_Instance.CloseAndOpenInitialOrSpecified(WindowType.Planet, 
                         waitTillCloses: true, showTransaction: true);
                 }
-            }, autoclick: true);
+            }, true);
         }
     }
 }

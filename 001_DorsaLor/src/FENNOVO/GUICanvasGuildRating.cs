@@ -84,7 +84,7 @@ namespace FENNOVO
         {
             GUIManager.m_Instance.ButtonClick((bool allow) => {
                 if (allow) GUIManager.m_Instance.OpenWindow(GUICanvasWindow.WindowType.RatingExplain);
-            }, forceOpen: true);
+            }, true);
         }
 
         private void OnInitScroll()

@@ -706,7 +706,7 @@ namespace FENNOVO
             ExitCustomMatchMode();
             GUIManager.m_Instance.ShowOKErrorMessage("Can't create match", delegate
             {
-            }, instanceErrors.ToString(), allowMultiple:true);
+            }, instanceErrors.ToString());
         }
 
         /// <summary>
@@ -1685,7 +1685,7 @@ namespace FENNOVO
                     string sceneName = GetArenaForPage(m_BType);
                     AssembleTeamService.Instance.JoinQueue(sceneName);
                 }
-            }, allowMultiple: false);
+            });
         }
 
         /// <summary>
@@ -1727,7 +1727,7 @@ namespace FENNOVO
                     {
                         AssembleTeamService.Instance.LeaveQueue();
                     }
-                }, allowMultiple: false);
+                });
             }
             
         }
@@ -3247,7 +3247,7 @@ namespace FENNOVO
 
                     }
                 }
-            }, allowMultiple: false);
+            });
         }
 
         void SkinPurchaseApproved()
@@ -3768,7 +3768,7 @@ namespace FENNOVO
                 {
                     UnShortCut();
                 }
-            }, allowMultiple:true);          
+            }, true);          
         }
 
         private void UnShortCut()

@@ -70,7 +70,7 @@ namespace FENNOVO
                     GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.StartGame, waitTillPrevCloses: true, showTransaction: true);
                     AnalyticsEvents.WelcomePlayClicked();
                 }
-            }, autoclick: true);
+            }, true);
         }
 
         void PickBestServer()
@@ -119,7 +119,7 @@ namespace FENNOVO
                         GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Authorization, waitTillPrevCloses: true, showTransaction: true);
                     }
                 }
-            }, autoclick: true);
+            }, true);
         }
 
         protected override void OnDisable()

@@ -611,7 +611,7 @@ namespace FENNOVO
             CloseOrHide(animate, false);
         }
 
-        public virtual void Close(bool animate)
+        public virtual void Close(bool animate = true)
         {
             CloseOrHide(animate, true);
         }
@@ -715,7 +715,7 @@ namespace FENNOVO
             }
         }
 
-        public virtual void CloseAndOpenPrev(bool animate)
+        public virtual void CloseAndOpenPrev(bool animate = true)
         {
             OnBeforeAnyCloseOrHide();
             m_Hidden = true;
@@ -989,12 +989,12 @@ namespace FENNOVO
             return m_RTransform;
         }
 
-        public void HideAndOpen(WindowType wtype, bool animate)
+        public void HideAndOpen(WindowType wtype, bool animate = true)
         {
             CloseOrHideWinAndOpen(wtype, animate, animate, false);
         }
 
-        public virtual void CloseAndOpen(WindowType wtype, bool animate)
+        public virtual void CloseAndOpen(WindowType wtype, bool animate = true)
         {
             CloseOrHideWinAndOpen(wtype, animate, animate, true);
         }

@@ -22,7 +22,7 @@ namespace DorsaLor.Mobs.Welrora
 
         bool IsFullyWalkable();
 
-        void RemoveReleation(int key);
+        void RemoveReleation(int targetPointKey);
 
         int GetKey();
 
