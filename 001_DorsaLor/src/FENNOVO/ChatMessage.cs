@@ -507,7 +507,7 @@ namespace FENNOVO
 
 		Sprite GetArenaImage(string arenaName)
 		{
-			Sprite arenaImage = GUIPool.m_Instance.GetArenaImage(arenaName, allowNull: true);
+			Sprite arenaImage = GUIPool.m_Instance.GetArenaImage(arenaName);
 			return arenaImage != null ? arenaImage : m_DefaultArenaImage;
 		}
 

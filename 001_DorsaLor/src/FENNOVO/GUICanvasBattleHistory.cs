@@ -318,7 +318,7 @@ namespace FENNOVO
 
         void PlayerClick(RectTransform parent, string playerId, string guildId, GuildType guildType, string playerName)
         {
-            GUIManager.m_Instance.ActionPanel.ShowActions(parent, PnlActions.BubbleType.Everywhere, playerId, guildId, guildType, playerName, showProfValue: true);
+            GUIManager.m_Instance.ActionPanel.ShowActions(parent, PnlActions.BubbleType.Everywhere, playerId, guildId, guildType, playerName, showExp: true);
         }
 
         void RevengeClick(string playerToAvenge, string historyId)
@@ -418,7 +418,7 @@ namespace FENNOVO
             {
                 if (allow)
                 {
-                    CloseAndOpenPrev(waitTillCloses: true);
+                    CloseAndOpenPrev(true);
                 }
             }, true);
         }
@@ -430,7 +430,7 @@ namespace FENNOVO
                 if(allow)
                 {
                     GUIManager.m_Instance.CloseAndOpenInitialOrSpecified(WindowType.Planet, 
-                        waitTillCloses: true, showTransaction: true);
+                        true);
                 }
             }, true);
         }

@@ -183,7 +183,7 @@ namespace FENNOVO
 
         void LockWindow(bool lc)
         {
-            GUIManager.m_Instance.SwitchWait(lc, blockScreen: true);
+            GUIManager.m_Instance.SwitchWait(lc);
         }
 
         public override void HandleEnter()

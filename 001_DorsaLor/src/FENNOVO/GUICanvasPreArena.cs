@@ -693,7 +693,7 @@ namespace FENNOVO
                         }
                         else
                         {
-                            GUIManager.m_Instance.SwitchWait(true, resetTimerIfActive: true);
+                            GUIManager.m_Instance.SwitchWait(true);
                         }
                     }
                 });

@@ -67,7 +67,7 @@ namespace FENNOVO
                 {
                     // The region is chosen before StartGame opens.
                     PickBestServer();
-                    GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.StartGame, waitTillPrevCloses: true, showTransaction: true);
+                    GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.StartGame, true, true);
                     AnalyticsEvents.WelcomePlayClicked();
                 }
             }, true);
@@ -112,11 +112,11 @@ namespace FENNOVO
                     // go straight to authorization.
                     if (string.IsNullOrEmpty(m_CurrRegion))
                     {
-                        GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Servers, waitTillPrevCloses: true, showTransaction: true);
+                        GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Servers, true, true);
                     }
                     else
                     {
-                        GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Authorization, waitTillPrevCloses: true, showTransaction: true);
+                        GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Authorization, true, true);
                     }
                 }
             }, true);

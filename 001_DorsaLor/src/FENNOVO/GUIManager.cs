@@ -3887,7 +3887,7 @@ namespace FENNOVO
             }
         }
 
-        public void OpenWindow(GUICanvasWindow.WindowType type, bool animate)
+        public void OpenWindow(GUICanvasWindow.WindowType type, bool animate = true)
         {
             // Same as ShowWindow, but passes the requested type so a window shared by several
             // types shows as that variant. A type without a window does nothing.

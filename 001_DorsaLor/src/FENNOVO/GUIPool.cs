@@ -1018,7 +1018,7 @@ namespace FENNOVO
 		/// of these markers gets that arena's picture. arenaName must not be null. An unmatched
 		/// name gives null.
 		/// </summary>
-		public Sprite GetArenaImage(string arenaName, bool small)
+		public Sprite GetArenaImage(string arenaName, bool small = false)
 		{
 			// small picks the icon, otherwise the large image.
 			if (arenaName.Contains("New_GoblinArena"))

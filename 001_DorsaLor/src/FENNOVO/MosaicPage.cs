@@ -96,31 +96,31 @@ namespace FENNOVO
                             break;
                         case MosaicButton.MosaicAction.Achievements:
                             // Achievements, BattleHistory, Shop, Information and PlanetSkins go
-                            // through CloseOrHideCurrWinAndOpen with hideForReturn. Guild, News
-                            // and Settings use OpenWindow with hideCurrent.
-                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen( GUICanvasWindow.WindowType.Achievements, hideForReturn: true, systMsgYaD: false );
+                            // through CloseOrHideCurrWinAndOpen, hiding the current window. Guild, News
+                            // and Settings use OpenWindow.
+                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen( GUICanvasWindow.WindowType.Achievements, true, false );
                             break;
                         case MosaicButton.MosaicAction.Friends:
                             break;
                         case MosaicButton.MosaicAction.Guild:
-                            GUIManager.m_Instance.OpenWindow( GUICanvasWindow.WindowType.GuildManager, hideCurrent: true );
+                            GUIManager.m_Instance.OpenWindow( GUICanvasWindow.WindowType.GuildManager, true );
                             break;
                         case MosaicButton.MosaicAction.BattleHistory:
-                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen( GUICanvasWindow.WindowType.BattleHistory, hideForReturn: true, systMsgYaD: false);
+                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen( GUICanvasWindow.WindowType.BattleHistory, true, false);
                             break;
                         case MosaicButton.MosaicAction.News:
-                            GUIManager.m_Instance.OpenWindow( GUICanvasWindow.WindowType.News, hideCurrent: true );
+                            GUIManager.m_Instance.OpenWindow( GUICanvasWindow.WindowType.News, true );
                             break;
                         case MosaicButton.MosaicAction.InAppShop:
-                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(GUICanvasWindow.WindowType.Shop, hideForReturn: true, systMsgYaD: false);
+                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(GUICanvasWindow.WindowType.Shop, true, false);
                             break;
                         case MosaicButton.MosaicAction.Settings:
-                            GUIManager.m_Instance.OpenWindow( GUICanvasWindow.WindowType.Settings, hideCurrent: true );
+                            GUIManager.m_Instance.OpenWindow( GUICanvasWindow.WindowType.Settings, true );
                             break;
                         case MosaicButton.MosaicAction.LanguageSelect:
                             if( GUIManager.m_MyGameManager.IsOnMyPlanet() )
                             {
-                                GUIManager.m_Instance.OpenWindow( GUICanvasWindow.WindowType.LanguageSelect, hideCurrent: true );
+                                GUIManager.m_Instance.OpenWindow( GUICanvasWindow.WindowType.LanguageSelect, true );
                             }
                             else 
                             {
@@ -130,7 +130,7 @@ namespace FENNOVO
                         case MosaicButton.MosaicAction.LinkDevice:
                             if( GUIManager.m_MyGameManager.IsOnMyPlanet() )
                             {
-                                GUIManager.m_Instance.OpenWindow(GUICanvasWindow.WindowType.AccountsManager, hideCurrent: true);
+                                GUIManager.m_Instance.OpenWindow(GUICanvasWindow.WindowType.AccountsManager, true);
                             }
                             else 
                             {
@@ -138,12 +138,12 @@ namespace FENNOVO
                             }
                             break;
                         case MosaicButton.MosaicAction.HelpAndSupport:
-                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen( GUICanvasWindow.WindowType.Information, hideForReturn:true, systMsgYaD:false );
+                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen( GUICanvasWindow.WindowType.Information, true, false );
                             break;
                         case MosaicButton.MosaicAction.ChangeName:
                             if( GUIManager.m_MyGameManager.IsOnMyPlanet() )
                             {
-                                GUIManager.m_Instance.OpenWindow(GUICanvasWindow.WindowType.ChangeName, hideCurrent: true);
+                                GUIManager.m_Instance.OpenWindow(GUICanvasWindow.WindowType.ChangeName, true);
                             }
                             else 
                             {
@@ -151,7 +151,7 @@ namespace FENNOVO
                             }
                             break;
                         case MosaicButton.MosaicAction.PlanetSkin:
-                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen( GUICanvasWindow.WindowType.PlanetSkins, hideForReturn:true, systMsgYaD:false );
+                            GUIManager.m_Instance.CloseOrHideCurrWinAndOpen( GUICanvasWindow.WindowType.PlanetSkins, true, false );
                             break;
                     }
                 }

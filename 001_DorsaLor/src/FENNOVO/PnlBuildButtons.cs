@@ -225,7 +225,7 @@ namespace FENNOVO
 			}
 		}
 
-		public void HideBldButtons(bool hide, bool animate = false)
+		public void HideBldButtons(bool hide = true, bool animate = false)
 		{
 			m_GrBuildButtons.SetActive(!hide);
 		}

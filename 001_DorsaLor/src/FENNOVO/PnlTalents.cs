@@ -173,7 +173,7 @@ namespace FENNOVO
                 int count = 0;
                 // The first hero with a count above zero under these filters is enough to show
                 // HasTalentToLearn.
-                GUIManager.m_Instance.TalentGrid.GetUpgradeTalentsCount(character.Value.GetPublicInfo().HeroType, out count, showOnlyMaxed: true, showOnlyEnoughResourses: true);
+                GUIManager.m_Instance.TalentGrid.GetUpgradeTalentsCount(character.Value.GetPublicInfo().HeroType, out count, true, true);
                 if (count > 0)
                 {
                     noAnyTal = false;

@@ -22,7 +22,7 @@ namespace DorsaLor.Network.API
 
                 gameObject.AddComponent<APIClient>();
             }
-			GUIManager.ShowLoader (PrefabUnsorted.LoaderSplash2, loaderAnimated: false);
+			GUIManager.ShowLoader (PrefabUnsorted.LoaderSplash2);
 			// With no GUI manager yet, the GUI and Metrics scenes load first, so InitAwake runs
 			// only after both have finished loading.
 			if (GUIManager.m_Instance == null) {
