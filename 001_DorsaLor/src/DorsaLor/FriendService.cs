@@ -152,6 +152,11 @@ namespace DorsaLor
             RemoveRequest(userId);
         }
 
+        public void InviteFriend(string userId)
+        {
+            GameManager.GetGameManager().m_RequestManager.AddFriend(userId, null);
+        }
+
         private void RemoveRequest(string userId)
         {
             int friendIndex = FindFriendIndexById(userId, m_Requests);

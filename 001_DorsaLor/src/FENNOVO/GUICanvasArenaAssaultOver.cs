@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using DorsaLor.Info;
 using UnityEngine.UI;
+using DorsaLor.Scripts;
 
 namespace FENNOVO
 {

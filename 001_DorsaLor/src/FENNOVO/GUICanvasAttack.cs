@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using DorsaLor.Info;
-using GType = GUICanvasResources.GType;
 
 namespace FENNOVO
 {

@@ -5,10 +5,6 @@ namespace FENNOVO
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using PMessage = DorsaLor.Message;
-	using PBasePrice = PreLoad.BasePrice;
-	using PSpellPrice = PreLoad.SoftSpellPrice;
-	using PHeroSkin = PreLoad.HeroSkin;
 	using DorsaLor.Network.API;
 
 	/// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DorsaLor.Info;
-using Logger = DebugLog;
 
 
 namespace FENNOVO

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.Networking;
 using DorsaLor.Info;
 using SimpleJSONExt;
-using ReferenceInfo = PReferenceInfo;
 using UnityEngine.Purchasing;
 
 #if USE_FACEBOOK
