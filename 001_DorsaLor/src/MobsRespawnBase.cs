@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Audio;
 
 /// <summary>
 /// Control point that, while captured, spawns mobs for its team every cooldown. Spawning runs only

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using DorsaLor;
-using UnityEngine.Serialization;
 
 using Type = System.Int32;
 using Types = System.Byte;
