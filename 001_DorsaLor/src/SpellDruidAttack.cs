@@ -79,7 +79,7 @@ public class SpellDruidAttack : SpellBallWithCharges, ISpellForPrice
 		// A value from the server wins over the local heal, so every client applies the same
 		// amount.
 		int num = ((damageFromServer > 0) ? damageFromServer : m_HealVal);
-		target.AddHitPoints(this, ref flag, ref num, c_NeedLift: true);
+		target.AddHitPoints(this, ref flag, ref num, true);
 		InstantiatedPrefabAtParent(PrefabSpellsCommon.Druid_Heal, target.m_Transform);
 		// AddHitPoints may change num and flag, and the changed values are what get synced.
 		return SyncEffectOnTargetFriend(target, flag, (ushort)num);
