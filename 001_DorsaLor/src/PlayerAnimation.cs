@@ -62,7 +62,7 @@ public class PlayerAnimation : MobAnimation
 		}
 	}
 
-	public void PlayWinAnimation(bool active)
+	public void PlayWinAnimation(bool active = true)
 	{
 		SetBoolValue(active ? Animation_WinActive : Animation_WinCalm, true);
 	}

@@ -521,7 +521,7 @@ public class PrefabBufferAdvanced
 
     #region Floor
 
-    public static PrefabInfoFloorItem GetInstantiatedFloorItem(object parent)
+    public static PrefabInfoFloorItem GetInstantiatedFloorItem(object parent = null)
     {
         // Floor items use the fixed prefab name "ItemOnTheFloor" and no skin.
         return PrefabsBuffer.GetPrefabInfo(PrefabManager.GetSkinFromGroup(PrefabGroup.arenastuff), "ItemOnTheFloor", null, parent, MainObjectConstructor<PrefabInfoFloorItem>) as PrefabInfoFloorItem;

@@ -111,7 +111,7 @@ public struct Price
         return m_PriceList != null && m_PriceList.Count != 0;
     }
 
-    public int GetResourcesCount(int number)
+    public int GetResourcesCount(int number = 0)
     {
         return m_PriceList[number].m_Count;
     }

@@ -150,7 +150,7 @@ public class SceneReplays : MonoBehaviour
         // Planet assets are prepared only for recordings that hold a "planet" section.
         if (IsPLanetAttack())
         {
-            PrefabManager.m_Instance.PreparePlanetAssets();
+            PrefabManager.m_Instance.PreparePlanetAssets(m_GameManager);
         }
     }
 

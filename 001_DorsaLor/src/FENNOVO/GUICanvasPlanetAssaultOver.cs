@@ -109,7 +109,7 @@ namespace FENNOVO
 		}
 		private void SetDamage(float normValue)
 		{
-			int value = normValue.RoundFloatPercentage(); 
+			int value = ElementBase.RoundFloatPercentage(normValue); 
 			m_Damage.text = (value.ToString()).GetConcatString("%");
 		} 
 		private void SetLoot(int stolenMagic, float progress, int starsCount)

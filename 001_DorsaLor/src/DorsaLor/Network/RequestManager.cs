@@ -843,7 +843,7 @@ namespace DorsaLor.Network
 
         #region attack
 
-        public void LeaveGuild(BaseRequest.EventCallback callback)
+        public void LeaveGuild(BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new LeaveGuildRequest(callback));
         }
@@ -878,7 +878,7 @@ namespace DorsaLor.Network
             m_AllRequests.Add(new FulFillInAppsRequest(callback));
         }
 
-        public void GetBattleHistory(BaseRequest.EventCallback callback)
+        public void GetBattleHistory(BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new GetLastBattlesRequest(callback));
         }
@@ -888,7 +888,7 @@ namespace DorsaLor.Network
             m_AllRequests.Add(new GetLastBattlesRequest(historyId, callback));
         }
 
-        public void GetPlanetAttackHistory(BaseRequest.EventCallback callback)
+        public void GetPlanetAttackHistory(BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new GetLastPlanetAttacksRequest(callback));
         }
@@ -1214,7 +1214,7 @@ namespace DorsaLor.Network
             m_AllRequests.Add(new GetGuildsAroundRequest(itemsAbove, itemsBelow, callback));
         }
 
-        public void GetRandomGuilds(BaseRequest.EventCallback callback)
+        public void GetRandomGuilds(BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new GetRandomGuildsRequest(callback));
         }

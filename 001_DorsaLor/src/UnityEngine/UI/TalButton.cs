@@ -61,7 +61,7 @@ namespace UnityEngine.UI
         public void CalcTimer()
         {
             int diff = GetTimeLeft();
-            m_Time.text = LocalizationManager.GetTimeLocalization(diff.ConvertTimeToLongSingleForm());
+            m_Time.text = LocalizationManager.GetTimeLocalization(SunnyFunctions.ConvertTimeToLongSingleForm(diff));
             // Once the end time has passed, the fill is cleared instead of going negative.
             if (diff < 0)
             {
