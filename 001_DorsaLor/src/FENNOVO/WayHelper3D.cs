@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using difÖcultyEnum = DorsaLor.Info.DifficultyEnum;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using DorsaLor.Info;

@@ -16,7 +16,6 @@ using Matrix.Xmpp;
 using Matrix.Xmpp.Client;
 using Matrix.Xmpp.Muc;
 using Matrix.Xmpp.XData;
-using Matrix.Xmpp.XHtmlIM;
 
 namespace DorsaLor.Network.Chat
 {
