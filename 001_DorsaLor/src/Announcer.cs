@@ -410,7 +410,7 @@ public partial class Announcer : MonoBehaviour
 			AddAnnounce(parent, victim, Type.Unstoppable);
 		}
 		else
-		if (spree == CommonParameters.GetIxvotraGodKills())
+		if (spree == CommonParameters.GetUnnyGodKills())
 		{
 			if (GameManager.GetGameManager().m_MyPlayer == parent)
 			{

@@ -117,7 +117,8 @@ public class ArenaManager : MonoBehaviour
         Danger,
         AttackThePoint,
         Help,
-        Count
+        Count,
+        ALERT_InvaderNearby
     }
 
     private bool m_CalculateModelsCount = true;

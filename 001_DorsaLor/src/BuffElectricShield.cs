@@ -41,7 +41,7 @@ public class BuffElectricShield : BuffBase
 
         for (int i = 0; i < m_Charges.Length; ++i)
         {
-            if (m_Charges[i].m_State == ElectricShieldCharge.ElectricChargeState.Idle)
+            if (m_Charges[i].m_State == ElectricShieldCharge.ElectricChargeState.Inactive)
             {
                 m_Charges[i].SetChargeRotating();
                 return;

@@ -34,7 +34,7 @@ public class FrostIceCreator : VisualAnimation {
 		}
 		else
 		{
-			Debug.LogError("NO Prefab found " + PrefabManager.GetMiscName(PrefabSpellsCommon.FrostShot));
+			Debug.LogError("NO Prefab found " + StringBuffer.GetStringFromEnum(PrefabSpellsCommon.FrostShot));
 		}
 	}
 	

@@ -170,10 +170,10 @@ public class GameMobBase : ObjectWithDrop
 		m_Level = Mathf.Clamp (m_Level, 0, MobManager.GetMaxLevelForMobType (m_MobType));
 		MobManager.MobCommonInfo info = MobManager.GetInfoForMobType (m_MobType, m_Level);
 		MaxHitPoints = info.m_HitPoints;
-		m_Characteristics.m_Characteristics [(int)BaseObject.Ch.Pow] = info.m_Power;
-		m_Characteristics.m_Characteristics [(int)BaseObject.Ch.Arm] = info.m_Armor;
-		m_Characteristics.m_Characteristics [(int)BaseObject.Ch.PhPen] = m_Characteristics.m_Characteristics [(int)BaseObject.Ch.EleRed] = info.m_Penetration;
-		m_Characteristics.m_Characteristics [(int)BaseObject.Ch.Res] = info.m_Resistance;
+		m_Characteristics.m_Characteristics [(int)CharacteristicType.Power] = info.m_Power;
+		m_Characteristics.m_Characteristics [(int)CharacteristicType.Armor] = info.m_Armor;
+		m_Characteristics.m_Characteristics [(int)CharacteristicType.ArmorPenetration] = m_Characteristics.m_Characteristics [(int)CharacteristicType.SpellPenetration] = info.m_Penetration;
+		m_Characteristics.m_Characteristics [(int)CharacteristicType.Resistance] = info.m_Resistance;
 		return info;
 	}
 	public override void RessurectObject (byte percentage, bool animate = true, bool synch = true)

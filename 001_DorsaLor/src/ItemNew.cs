@@ -97,5 +97,6 @@ public abstract class ItemNew
         Spell=0,
         Building,
         Buff,
+        Weapon,
     }
 }

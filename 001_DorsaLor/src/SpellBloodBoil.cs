@@ -21,7 +21,7 @@ public class SpellBloodBoil : SpellMassBuff, ISpellWithPrice
 
     public override int GetTargetFlag()
     {
-        return SpellCastArea.SpellCastArea_OnlyEnemies;
+        return SpellCastArea.EnemyFlag;
     }
 
     protected override BuffBase MakeEnemyBuff()

@@ -18,7 +18,7 @@ public class SpellBloodScream : SpellMassBuff
 
     public override int GetTargetFlag()
     {
-        return SpellCastArea.SpellCastArea_OnlyEnemies;
+        return SpellCastArea.EnemyFlag;
     }
 
     /// <summary>

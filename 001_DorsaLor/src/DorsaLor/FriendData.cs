@@ -19,7 +19,7 @@ namespace DorsaLor
         {
             switch (socialNetwork)
             {
-                case SocialNetwork.FB:
+                case SocialNetwork.Facebook:
                     return m_FacebookID;
             }
             return null;

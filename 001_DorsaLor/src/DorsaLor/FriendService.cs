@@ -208,7 +208,7 @@ namespace DorsaLor
         {
             switch (socialNetwork)
             {
-                case SocialNetwork.FB:
+                case SocialNetwork.Facebook:
                     friendData.m_FacebookID = socialId;
                     break;
             }

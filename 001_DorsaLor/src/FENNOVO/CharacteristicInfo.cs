@@ -92,7 +92,7 @@ namespace FENNOVO
                     // shown.
                     if(forHero)
                     {
-                        m_Value.text = string.Format(c_OrdinaryParam, GUIColors.GetColorForParam(m_PType), SunnyFunctions.ConcatStrings(ElementBase.RoundFloatPercentage(value).ToString(), "%"));
+                        m_Value.text = string.Format(c_OrdinaryParam, GUIColors.GetColorForParam(m_PType), StringBuffer.GetConcatString(ElementBase.RoundFloatPercentage(value).ToString(), "%"));
                     }
                     else
                     {
@@ -115,7 +115,7 @@ namespace FENNOVO
                     {
                         m_Value.text = string.Format(c_CompareParam,
                                                GUIColors.GetColorForParam(m_PType),
-                                               SunnyFunctions.ConcatStrings(value.ToString(), LocalizationManager.c_Sec),
+                                               StringBuffer.GetConcatString(value.ToString(), LocalizationManager.c_Sec),
                                                GUIColors.CHRINF_PRM_UP,
                                                upStr);
                     }
@@ -123,7 +123,7 @@ namespace FENNOVO
                     {
                         m_Value.text = string.Format(c_OrdinaryParam,
                                                GUIColors.GetColorForParam(m_PType),
-                                               SunnyFunctions.ConcatStrings(value.ToString(), LocalizationManager.c_Sec));
+                                               StringBuffer.GetConcatString(value.ToString(), LocalizationManager.c_Sec));
                     }
                 }
                 break;

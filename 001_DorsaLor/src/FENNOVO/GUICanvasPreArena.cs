@@ -3556,7 +3556,7 @@ namespace FENNOVO
             string minId = li.PlayerId;
             for (int i = 0; i < members.Count; i++)
             {
-                if (members[i].GetRole() == PartyMember.Roles.Player)
+                if (members[i].GetRole() == PartyMember.PartyRole.Player)
                 {
                     if (string.Compare(members[i].GetPlayerId(), minId, System.StringComparison.Ordinal) < 0)
                     {

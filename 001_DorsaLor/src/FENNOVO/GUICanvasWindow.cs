@@ -1005,11 +1005,11 @@ namespace FENNOVO
 
         /// <summary>
         /// A background tap goes back to the previous window only when there is no tutorial or the
-        /// tutorial is skippable.
+        /// tutorial has no step running.
         /// </summary>
         protected virtual void OnBackground()
         {
-            if (m_Tutorial == null || m_Tutorial.TType == GUITut.TutorialType.Skippable)
+            if (m_Tutorial == null || m_Tutorial.TType == GUITut.Tut.None)
             {
                 CloseAndOpenPrev(true);
             }

@@ -24,7 +24,7 @@ namespace FENNOVO{
 		public Text m_BuildName;
 		public Text m_BuildLevel;
 
-		public GUICanvasWindow.CanvasType m_CanType=GUICanvasWindow.CanvasType.Main;
+		public GUICanvasWindow.CanvasType m_CanType=GUICanvasWindow.CanvasType.Screen1;
 		private string m_Level;
 		private float m_WinScale;
 		private float m_WinHeight,m_WinWidth;

@@ -283,6 +283,7 @@ namespace FENNOVO
         public static bool SmallScreen;
 
         public static GUIManager m_Instance;
+        public static GUIManager Instance { get { return m_Instance; } }
         /// <summary>
         /// Lifetime of an all-UI block in UpdateObject seconds; see BlockAllUI and CalcAllUIBlock.
         /// </summary>
@@ -4748,7 +4749,7 @@ namespace FENNOVO
             // Escape is ignored during any tutorial and while the splash loader is visible. On
             // Explore or Planet it hides the view and opens Settings; elsewhere the window handles
             // it.
-            if (_Tut == null || _Tut.TType == GUITut.TutorialType.None)
+            if (_Tut == null || _Tut.TType == GUITut.Tut.None)
             {
                 if (Input.GetKeyDown(KeyCode.Escape))
                 {

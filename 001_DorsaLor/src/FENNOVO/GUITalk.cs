@@ -47,7 +47,7 @@ namespace FENNOVO
 
             // A left-aligned bubble gets its tail at the lower right, facing a character that is
             // placed on the right.
-            GUIMonologue.TailType tailType = bubbleAlighmentLeft ? GUIMonologue.TailType.RightDown : GUIMonologue.TailType.LeftDown;
+            GUIMonologue.TailType tailType = bubbleAlighmentLeft ? GUIMonologue.TailType.Right : GUIMonologue.TailType.Left;
             m_Monologue.SetInfo(mes, m_Next, callback, tailType);
             m_Monologue.m_Button.Hide(!showBtn);
 

@@ -199,7 +199,7 @@ namespace FENNOVO
             List<LearningTalent> learnlist = GUIManager.m_MyGameManager.m_LandLord.GetLearningTalents();
             for (int i = 0; i < learnlist.Count; i++)
             {
-                if (learnlist[i].GetState() == LearningTalentState.Research)
+                if (learnlist[i].GetState() == LearningTalentState.Learning)
                 {
                     talent = TalentsManager.GetTalentByShortId(learnlist[i].GetTalentId());
                     if (talent != null)

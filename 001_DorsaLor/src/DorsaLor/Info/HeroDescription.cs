@@ -20,6 +20,7 @@ namespace DorsaLor.Info
         Immediately,
         Periodically,
         AfterScene,
+        Sync,
     }
 
     public enum LearningTalentState

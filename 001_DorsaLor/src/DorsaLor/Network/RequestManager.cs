@@ -952,7 +952,7 @@ namespace DorsaLor.Network
                 }
                 else
                 {
-                    if (party.GetPartyType() == PartyInfo.PartyType.Usual)
+                    if (party.GetPartyType() == PartyInfo.PartyType.Regular)
                     {
                         AskForArenaWithParty(selectArena, party.GetPartyId(), chars, callback);
                     }

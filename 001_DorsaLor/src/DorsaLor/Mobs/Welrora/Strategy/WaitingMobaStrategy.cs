@@ -192,7 +192,7 @@ namespace DorsaLor.Mobs.Welrora.Strategy
                     for (int i = count - 1; i >= 0; --i)
                     {
                         var messType = messages[i].GetMessageType();
-                        if (messType != global::DorsaLor.Mobs.Welrora.Messages.BotMessage.MessageType.CAPTURING)
+                        if (messType != global::DorsaLor.Mobs.Welrora.Messages.BotMessage.MessageType.CapturingHouse)
                             continue;
                         var capturingMessage = messages[i] as CapturingBotMessage;
                         var capritingPoint = (capturingMessage.GetObject() as CapturingTarget);
