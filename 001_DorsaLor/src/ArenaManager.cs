@@ -1021,7 +1021,7 @@ public class ArenaManager : MonoBehaviour
     {
         if (info.avatar != null)
         {
-            info.avatar.KillObject(time: UnnyNet.m_ServerTime);
+            info.avatar.KillObject(UnnyNet.m_ServerTime, false);
 
             Destroy(obj: info.avatar.gameObject);
         }
@@ -1162,7 +1162,7 @@ public class ArenaManager : MonoBehaviour
             // dead is killed with its recorded death time.
             if (gp.HitPoints <= 0 || gp.IsDead())
             {
-                gp.KillObject(time: info.m_LastDeathTime);
+                gp.KillObject(info.m_LastDeathTime, false);
             }
         }
     }
@@ -1454,7 +1454,7 @@ public class ArenaManager : MonoBehaviour
                     // Objects the server no longer lists are killed and destroyed here, unless
                     // they are already dead. Players were left out of this set above, so they are
                     // never removed by this step.
-                    objectToDestroy.Value.KillObject(time: 0);
+                    objectToDestroy.Value.KillObject(0, false);
                     objectToDestroy.Value.DestroyObject();
                 }
             }

@@ -798,9 +798,9 @@ public class BaseObject : UnnyNetView, ILocalPosition
 
     /// <summary>
     /// Health and state are set before m_MobWasKilled fires, so handlers already see a dead object.
-    /// time is not read here.
+    /// killTime is not read here.
     /// </summary>
-    public virtual void KillObject(ushort time = 0, bool dropItems = true)
+    public virtual void KillObject(ushort killTime = 0, bool dropItems = false)
     {
         m_HitPoints = 0;
         m_ObjectState = ObjectDeadState;

@@ -42,7 +42,7 @@ public class FlagBasementAnimation : AdditionalVisualAnimation
 			{
 				switch(f.m_FlagState)
 				{
-					case ArenaFlag.FlagState.inArea:
+					case ArenaFlag.FlagState.OnBase:
 						m_Glow.ChangeColor (ChangingGlowColorAnimation.GetColorFromTeam (m_TeamTag));
 						break;
 					default:

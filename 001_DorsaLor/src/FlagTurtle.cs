@@ -52,7 +52,7 @@ public class FlagTurtle : ArenaObject
         
         // Shown only when a different flag comes near while this turtle's flag is away from the
         // arena root.
-        if (flag != null && flag != m_Flag && m_Flag.m_FlagState != ArenaFlag.FlagState.InArenaRoot)
+        if (flag != null && flag != m_Flag && m_Flag.m_FlagState != ArenaFlag.FlagState.OnBase)
             GUIEventManager.OnMessageShow(LocalizationManager.GetLocalization("scm_a_flag_noflag"), FENNOVO.GUICanvasMessage.Kind.Normal);
     }
 
