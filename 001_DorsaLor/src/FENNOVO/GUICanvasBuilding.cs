@@ -288,7 +288,7 @@ public class GUICanvasBuilding : GUICanvasWindow
             }
             else if (tmpListBuildings[i].HasEvent())
             {
-                EventInfo eventInfo = EventsManager.GetEvent(tmpListBuildings[i].m_EventName);
+                DorsaLor.Shop.Events.EventInfo eventInfo = EventsManager.GetEvent(tmpListBuildings[i].m_EventName);
                 if (eventInfo == null || !eventInfo.IsActive())
                 {
                     tmpListBuildings.Remove(tmpListBuildings[i]);
