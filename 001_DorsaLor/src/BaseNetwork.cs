@@ -448,7 +448,7 @@ public class BaseNetwork : UnnyNet
         }
     }
 
-    public void ConnectToRoom(string levelName, string charId, bool immediatelyConnect = true)
+    public void ConnectToRoom(string levelName, string charId = null, bool immediatelyConnect = true)
     {
         Debug.Log(">>ConnectToRoom " + levelName + ":" + charId );
 

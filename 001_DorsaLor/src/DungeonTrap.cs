@@ -95,7 +95,7 @@ public class DungeonTrap : DefenseBuilding
                 if (info.m_DataSize == 1 && arg[0] is int)
                     SyncTime((int)arg[0]);
                 else
-                    WrongParameterError(cmdId);
+                    WrongParameterError(this, cmdId.ToString());
                 break;
         }
     }

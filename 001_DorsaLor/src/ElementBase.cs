@@ -781,7 +781,7 @@ public class ElementBase
 		return false;
 	}
 
-	protected void SendSpellEffect(BaseObject target, byte flag, ushort damageFromServer)
+	protected void SendSpellEffect(BaseObject target, byte flag, ushort damageFromServer = 0)
 	{
 	}
 

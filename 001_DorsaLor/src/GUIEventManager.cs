@@ -247,12 +247,12 @@ public static class GUIEventManager
     public static event GUIEventLogicNoPrms m_OnSceneLoadPlayerInitClbck;
     
 
-    public static void OnPlayerInit(GamePlayer player, bool afterCreation)
+    public static void OnPlayerInit(GamePlayer player, bool afterCreation = false)
     {
         if (m_OnPlayerInitClbck != null) { m_OnPlayerInitClbck(player, afterCreation); }
     }
 
-    public static void OnInitOtherPlayer(GamePlayer player, bool afterCreation)
+    public static void OnInitOtherPlayer(GamePlayer player, bool afterCreation = false)
     {
         if (m_OnInitOtherPlayerClbck != null) { m_OnInitOtherPlayerClbck(player, afterCreation); }
     }
@@ -601,7 +601,7 @@ public static class GUIEventManager
     public delegate void MessageEvent(String text, FENNOVO.GUICanvasMessage.Kind type);
     private static event MessageEvent m_OnMessageShowClbck;
     public static void AddMessageShowListener(MessageEvent ev) { m_OnMessageShowClbck += ev; }
-    public static void OnMessageShow(String text, FENNOVO.GUICanvasMessage.Kind type)
+    public static void OnMessageShow(String text, FENNOVO.GUICanvasMessage.Kind type = FENNOVO.GUICanvasMessage.Kind.Normal)
     {
         if (m_OnMessageShowClbck != null) { m_OnMessageShowClbck(text, type); }
     }

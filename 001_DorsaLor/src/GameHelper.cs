@@ -767,7 +767,7 @@ public class GameHelper : MonoBehaviour
         }
     }
     
-	public void LoadBundle(string name, EventCallBackHandler callback, bool preload, PrefabManager.PrefabsSkin skin, bool incLinksCount = true)
+	public void LoadBundle(string name, EventCallBackHandler callback, bool preload, PrefabManager.PrefabsSkin skin = null, bool incLinksCount = true)
     {
         if (m_LoadedBundles.ContainsKey(name))
 		{

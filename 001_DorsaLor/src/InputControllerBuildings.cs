@@ -341,7 +341,7 @@ public class InputControllerBuildings : MonoBehaviour
 	/// <param name="animated">
 	/// if set to <c>true</c> object was animated.
 	/// </param>
-	public void SetCameraAtPoint(Vector3 pos, bool animated)
+	public void SetCameraAtPoint(Vector3 pos, bool animated = true)
 	{
 		if (m_CameraTransform != null)
 		{

@@ -327,7 +327,7 @@ public class SpellCastArea
 		return ApplySpell(spell, collidersCount, targetFlag, gameManager.IsOneTeamLayerMode());
 	}
 
-	public static int CastSpellAreaAtPointOnlyMobs(ElementBase spell, Vector3 point, float radius, int targetFlag)
+	public static int CastSpellAreaAtPointOnlyMobs(ElementBase spell, Vector3 point, float radius, int targetFlag = EnemyFlag)
 	{
 		GameManager gameManager = spell.GetGameManager();
 		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(targetFlag, spell.m_Parent.mobTag, gameManager.IsOneTeamLayerMode());
@@ -343,7 +343,7 @@ public class SpellCastArea
 		return ApplySpell(spell, collidersCount, targetFlag, gameManager.IsOneTeamLayerMode());
 	}
 
-	public static int CastSpellAreaAtPointOnlyMobs_SpecialEffect(ElementBase spell, Vector3 point, float radius, int targetFlag)
+	public static int CastSpellAreaAtPointOnlyMobs_SpecialEffect(ElementBase spell, Vector3 point, float radius, int targetFlag = EnemyFlag)
 	{
 		GameManager gameManager = spell.GetGameManager();
 		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(targetFlag, spell.m_Parent.mobTag, gameManager.IsOneTeamLayerMode());
@@ -351,7 +351,7 @@ public class SpellCastArea
 		return ApplySpell_SpecialEffect(spell, collidersCount, targetFlag, gameManager.IsOneTeamLayerMode());
 	}
 
-	public static List<BaseObject> CastSpellAreaAtPointOnlyMobs_Get(ElementBase spell, Vector3 point, float radius, int targetFlag)
+	public static List<BaseObject> CastSpellAreaAtPointOnlyMobs_Get(ElementBase spell, Vector3 point, float radius, int targetFlag = EnemyFlag)
 	{
 		GameManager gameManager = spell.GetGameManager();
 		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(targetFlag, spell.m_Parent.mobTag, gameManager.IsOneTeamLayerMode());

@@ -1062,7 +1062,7 @@ using DorsaLor.League;
             return GetLocalization(Prefix_Ping + type.ToString());
         }
 
-        public static string GetEditModeLocalization(HexGridEditable.EditMode emode, bool isPlatformPC)
+        public static string GetEditModeLocalization(HexGridEditable.EditMode emode, bool isPlatformPC = false)
         {
             bool isPC = false;
             if (isPlatformPC)

@@ -36,7 +36,7 @@ namespace FENNOVO
             ShowTimer(false);
         }
 
-        public void SetTimedInfo(string header, string message, string btnText, UnityAction callback, bool close)
+        public void SetTimedInfo(string header, string message, string btnText, UnityAction callback, bool close = true)
         {
             SetData(header, message, btnText, callback, close);
             ShowTimer(true);

@@ -30,7 +30,7 @@ namespace FENNOVO
 		/// ForceHide before Show makes the blur start from hidden. When turning off, the object is
 		/// deactivated only after the blur finishes hiding.
 		/// </summary>
-		public void SwitchBlur(bool on, UnityAction callback)
+		public void SwitchBlur(bool on, UnityAction callback = null)
 		{
 			this.SwitchTimer(false);
 			this.m_Loader.SetActive(false);

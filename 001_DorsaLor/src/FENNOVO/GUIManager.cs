@@ -1781,7 +1781,7 @@ namespace FENNOVO
             }
         }
 
-        public void SwitchCurrWinAndOpenWithScene(bool close, GUICanvasWindow.WindowType winToOpen, bool animated, bool unnyverse = false, bool alreadyBlured = false, bool old = true)
+        public void SwitchCurrWinAndOpenWithScene(bool close, GUICanvasWindow.WindowType winToOpen, bool animated = true, bool unnyverse = false, bool alreadyBlured = false, bool old = true)
         {
             // unnyverse is not used; `animated` drives both the current and the next animation.
             SwitchCurrWinAndOpenWithScene_New(close, winToOpen, animated, animated, alreadyBlured, old);
@@ -2015,11 +2015,11 @@ namespace FENNOVO
                     }
                     else if (curr.m_WType != GUICanvasWindow.WindowType.Planet && curr.m_WType != GUICanvasWindow.WindowType.Explore)
                     {
-                        curr.CloseOrHide(animateStack);
+                        curr.CloseOrHide(animateStack, true);
                     }
                     else
                     {
-                        curr.CloseOrHideWinAndOpen(GUICanvasWindow.WindowType.Shop, animateStack, animateShop);
+                        curr.CloseOrHideWinAndOpen(GUICanvasWindow.WindowType.Shop, animateStack, animateShop, false);
                         break;
                     }
                 }
@@ -2084,7 +2084,7 @@ namespace FENNOVO
             }
         }
 
-        public void CloseAndOpenInitialOrSpecified(GUICanvasWindow.WindowType specified, bool animateNext, bool ignoreSpecified = false)
+        public void CloseAndOpenInitialOrSpecified(GUICanvasWindow.WindowType specified, bool animateNext = true, bool ignoreSpecified = false)
         {
             // The initial window is Planet in GameWorld, otherwise Explore on the player's own
             // planet or in arena or dungeon. Under the blur, windows are closed from the top until
@@ -2755,7 +2755,7 @@ namespace FENNOVO
             winUse.SetParams(GUICanvasUseCrystals.UseType.HeroUnlock, callback, resource);
         }
 
-        public void OpenUseCrystalsForAnything(Price price, UnityEngine.Events.UnityAction callback, string header, string message, bool allowHideBuy)
+        public void OpenUseCrystalsForAnything(Price price, UnityEngine.Events.UnityAction callback, string header, string message, bool allowHideBuy = false)
         {
             m_WinUseCrystals.GiveData(price, callback, header, message, allowHideBuy);
             OpenWindow(GUICanvasWindow.WindowType.UseCrystals, true);
@@ -4052,7 +4052,7 @@ namespace FENNOVO
         #endregion Resources
 
         #region CharactersInfo
-        public void TryUnlockHero(HeroType ht, bool unlockInstantly)
+        public void TryUnlockHero(HeroType ht, bool unlockInstantly = false)
         {
             InstanceErrors res = m_MyGameManager.CreateCharacter(ht, unlockInstantly);
             if (res == InstanceErrors.NoError)

@@ -125,7 +125,7 @@ namespace FENNOVO
 			}
 		}
 
-		public virtual void SetInfo(string message, string btnText, UnityEngine.Events.UnityAction callback, TailType ttype = TailType.None)
+		public virtual void SetInfo(string message, string btnText = null, UnityEngine.Events.UnityAction callback = null, TailType ttype = TailType.None)
 		{
 			m_Message.text = message;
 

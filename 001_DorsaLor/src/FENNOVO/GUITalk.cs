@@ -29,7 +29,7 @@ namespace FENNOVO
             m_Next = LocalizationManager.GetLocalization("win_next");
         }
 
-        public void Show(PrefabPlanetCharacters type, string message, UnityEngine.Events.UnityAction callback, ICanParentScale parent, bool left, bool showBtn = true, bool down = true)
+        public void Show(PrefabPlanetCharacters type, string message, UnityEngine.Events.UnityAction callback, ICanParentScale parent, bool left = false, bool showBtn = true, bool down = true)
         {
             gameObject.SetActive(true);
             Change(type, message, callback, parent, left, showBtn, down);

@@ -24,7 +24,7 @@ namespace FENNOVO
             }
         }
 
-        public void Localize(string header, string nobodyToInvite, params string[] buttons)
+        public void Localize(string header, string nobodyToInvite = null, params string[] buttons)
         {
             if (m_Header != null && header != null)
             {

@@ -18,7 +18,7 @@ namespace FENNOVO
 			m_PlayerId = GUIManager.m_MyGameManager.m_LandLord.PlayerId;
 		}
 
-		public void SendRequest(bool force)
+		public void SendRequest(bool force = false)
 		{
 			// True while under c_UpdateTime has passed since the last stamp (ServerTime units).
 			// The call is then skipped unless forced.

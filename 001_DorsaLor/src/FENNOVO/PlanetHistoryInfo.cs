@@ -186,7 +186,7 @@ namespace FENNOVO
                 }
 
                 m_AttackedPlayer.Hide(false);
-                m_AttackedPlayer.SetInfo(defenderId, defenderName, defenderGuildId, defenderGuildName, defenderGuildType);
+                m_AttackedPlayer.SetInfo(defenderId, defenderName, defenderGuildId, defenderGuildName, defenderGuildType, true, null, null, 0);
             }
             else
             {

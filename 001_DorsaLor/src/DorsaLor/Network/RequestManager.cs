@@ -522,7 +522,7 @@ namespace DorsaLor.Network
             m_AllRequests.Add(new RepairTrapRequest(0, callback));
         }
         
-        public void CollectResources(BuildingProduction mine, BaseRequest.EventCallback callback)
+        public void CollectResources(BuildingProduction mine, BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new CollectResourcesRequest(mine, callback));
         }
@@ -632,7 +632,7 @@ namespace DorsaLor.Network
             m_AllRequests.Add(new UpdateLastViewedGuildRankRequest(rank, callback));
         }
 
-        public void JoinGuild(string guild, BaseRequest.EventCallback callback)
+        public void JoinGuild(string guild, BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new JoinGuildRequest(guild, callback));
         }
@@ -642,7 +642,7 @@ namespace DorsaLor.Network
             m_AllRequests.Add(new ChangeGuildInfoRequest(league, division, type, description, callback));
         }
 
-        public void InviteToGuild(string playerId, BaseRequest.EventCallback callback)
+        public void InviteToGuild(string playerId, BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new InviteToGuildRequest(playerId, callback));
         }
@@ -725,7 +725,7 @@ namespace DorsaLor.Network
         #endregion
 
         #region GuildInfo
-        public void GetGuildInfo(BaseRequest.EventCallback callback)
+        public void GetGuildInfo(BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new GetGuildInfoRequest(callback));
         }
@@ -848,7 +848,7 @@ namespace DorsaLor.Network
             m_AllRequests.Add(new LeaveGuildRequest(callback));
         }
         
-        public void DeleteGuild(BaseRequest.EventCallback callback)
+        public void DeleteGuild(BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new DeleteGuildRequest(callback));
         }
@@ -862,7 +862,7 @@ namespace DorsaLor.Network
         /// The search cooldown is stamped when the request is queued, not when it reaches the
         /// server.
         /// </summary>
-        public void SearchGuildsByName(string searchStr, BaseRequest.EventCallback callback)
+        public void SearchGuildsByName(string searchStr, BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new SearchGuildsRequest(searchStr, callback));
             SearchForGuildStarted();
@@ -914,7 +914,7 @@ namespace DorsaLor.Network
             m_AllRequests.Add(new AskForCustomMatchRequest(m_MyGameManager.m_MyPlayer.GetPlayerInfo().CurChar, callback));
         }
 
-        public void UpdateStatForSkipTutorial(string arenaName, BaseRequest.EventCallback callback)
+        public void UpdateStatForSkipTutorial(string arenaName, BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new UpdateStatForSkipTutorialRequest(arenaName, callback));
         }
@@ -1077,7 +1077,7 @@ namespace DorsaLor.Network
 
         #region buy
 
-        public void BuyResources(string charId, PriceType type, int amount, BaseRequest.EventCallback callback)
+        public void BuyResources(string charId, PriceType type, int amount, BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new BuyResourcesRequest(charId, type, amount, callback));
         }

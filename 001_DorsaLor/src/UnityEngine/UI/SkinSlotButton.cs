@@ -23,7 +23,7 @@ namespace UnityEngine.UI
         public string m_Skin;
         private bool m_LockedSkin;
 
-        public void SetInfo(global::HeroType type, string skin, bool locked, bool current, bool selected, bool discount, int discValue)
+        public void SetInfo(global::HeroType type, string skin, bool locked, bool current, bool selected, bool discount = false, int discValue = 0)
         {
             m_LockedSkin = locked;
             m_Skin = skin;
