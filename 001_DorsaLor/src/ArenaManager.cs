@@ -1674,7 +1674,7 @@ public class ArenaManager : MonoBehaviour
         ressurectionAngels = GetComponentsInChildren<RessurectionAngel>();
         foreach (var angels in ressurectionAngels)
         {
-            angels.InitWithGameManager(manager: manager);
+            angels.InitWithGameManager(gm: manager);
         }
     }
 
@@ -1718,7 +1718,7 @@ public class ArenaManager : MonoBehaviour
     public void AddArenaObject(ArenaObject obj, int key)
     {
         m_ArenaObjects.Add(item: obj);
-        m_MyGameManager.m_BuildingManager.AddArenaObjectForTrace(obj: obj, key: key);
+        m_MyGameManager.m_BuildingManager.AddArenaObjectForTrace(item: obj, key: key);
     }
 
     public void SortArenaObjects()
@@ -2171,7 +2171,7 @@ public class ArenaManager : MonoBehaviour
 
     private void PlayerMadeAStreak(GamePlayer killer, GamePlayer victim, byte count)
     {
-        m_MyGameManager.m_EventManager.OnPlayerStreakKilledPlayer(killer: killer, victim: victim, count: count);
+        m_MyGameManager.m_EventManager.OnPlayerStreakKilledPlayer(killer: killer, victim: victim, streak: count);
     }
 
     public void TeamWasEliminated(BaseObject.MobTag team)
@@ -2372,7 +2372,7 @@ public class ArenaManager : MonoBehaviour
         var player = m_MyGameManager.GetMobById(id: charId) as GamePlayer;
         if (player != null)
         {
-            GUIEventManager.OnPlayerSendEmoji(player: player, emotion: emotion);
+            GUIEventManager.OnPlayerSendEmoji(player: player, emoji: emotion);
         }
     }
 

@@ -684,7 +684,7 @@ public class PlayerStatistics
         return m_Statistics["global"]["streak"][streak.ToString()].AsInt;
     }
 
-    public int GetTotalPVPKills(string arenaName)
+    public int GetTotalPVPKills(string arenaName = null)
     {
         if (arenaName == null)
         {

@@ -29,15 +29,15 @@ public class QuestLogicBase : MonoBehaviour
         phrase = LocalizationManager.GetLocalization(phrase);
         if (chr == PrefabPlanetCharacters.Fairy)
         {
-            FENNOVO.GUIManager.m_Instance.ShowTalk(chr, left ? TutorialConsts.m_FairyPosRight : TutorialConsts.m_FairyPosLeft, phrase, 2f, UnpauseGame, left, showShadow, showWindow, autoEndRunning:true);
+            FENNOVO.GUIManager.m_Instance.ShowTalk(chr, left ? TutorialConsts.m_FairyPosRight : TutorialConsts.m_FairyPosLeft, phrase, 2f, UnpauseGame, left, showShadow, showWindow);
         }
         else if (chr == PrefabPlanetCharacters.Evil)
         {
-            FENNOVO.GUIManager.m_Instance.ShowTalk(chr, left ? TutorialConsts.m_DefCharPosRight : TutorialConsts.m_DefCharPosLeft, phrase, 1.3f, UnpauseGame, left, showShadow, showWindow, autoEndRunning: true);
+            FENNOVO.GUIManager.m_Instance.ShowTalk(chr, left ? TutorialConsts.m_DefCharPosRight : TutorialConsts.m_DefCharPosLeft, phrase, 1.3f, UnpauseGame, left, showShadow, showWindow);
         }
         else
         {
-            FENNOVO.GUIManager.m_Instance.ShowTalk(chr, left ? TutorialConsts.m_DefCharPosRight : TutorialConsts.m_DefCharPosLeft, phrase, 1f, UnpauseGame, left, showShadow, showWindow, autoEndRunning: true);
+            FENNOVO.GUIManager.m_Instance.ShowTalk(chr, left ? TutorialConsts.m_DefCharPosRight : TutorialConsts.m_DefCharPosLeft, phrase, 1f, UnpauseGame, left, showShadow, showWindow);
         }
 
         while (m_GameManager.m_Paused)

@@ -22,7 +22,7 @@ public class QuestNameLogic : QuestLogicBase
     IEnumerator SayBaronLocalizedPhraseAndWait(PrefabPlanetCharacters chr, string phrase, bool left = false, bool showShadow = true, bool showWindow = false)
     {
         m_GameManager.m_Paused = true;
-        FENNOVO.GUIManager.m_Instance.ShowTalk(chr, left ? TutorialConsts.m_DefCharPosRight : TutorialConsts.m_DefCharPosLeft, phrase, 1f, UnpauseGame, left, showShadow, showWindow, autoEndRunning: true);
+        FENNOVO.GUIManager.m_Instance.ShowTalk(chr, left ? TutorialConsts.m_DefCharPosRight : TutorialConsts.m_DefCharPosLeft, phrase, 1f, UnpauseGame, left, showShadow, showWindow);
 
         while (m_GameManager.m_Paused)
         {

@@ -1243,6 +1243,20 @@ public static class StringBuffer
     static string[] m_PlayExperience = new string[] { "Newbie", "Medium", "Expert" };
 
     /// <summary>
+    /// Any number of pieces, each appended as its ToString text; a null piece adds nothing.
+    /// </summary>
+    public static string GetConcatString (params object[] parts)
+    {
+   		m_Builder.Length = 0;
+	    for (int i = 0; i < parts.Length; i++)
+	    {
+	        m_Builder.Append (parts[i]);
+	    }
+
+	    return m_Builder.ToString ();
+    }
+
+    /// <summary>
     /// Joins five pieces in the shared buffer. A null piece adds nothing, because
     /// StringBuilder.Append ignores null strings. The returned string is a new copy, so a later
     /// call does not change it.

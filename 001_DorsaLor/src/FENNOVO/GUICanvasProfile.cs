@@ -62,7 +62,7 @@ namespace FENNOVO
             {
                 if (allow)
                 {
-                    GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(GUICanvasWindow.WindowType.Badges);
+                    GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(GUICanvasWindow.WindowType.Badges, true, false);
                 }
             });
         }

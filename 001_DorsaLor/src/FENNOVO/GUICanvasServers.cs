@@ -114,7 +114,7 @@ namespace FENNOVO
                 else
                 {
                     APIClient.Instance.OnChoseRegion(m_RegionToPlay);
-                    GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Authorization, true);
+                    GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Authorization, true, true);
                 }
 
                 // Reset after acting so a later OnOpen does not start or transfer again.
