@@ -1,0 +1,92 @@
+// Stand-in for the Unity engine's Screen (the engine can't be had here): a fixed window that keeps the values set on it.
+namespace UnityEngine
+{
+	public struct Resolution
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
+
+		public override string ToString()
+		{
+			return width + " x " + height + " @ " + refreshRate + "Hz";
+		}
+	}
+
+	public enum ScreenOrientation
+	{
+		Unknown = 0,
+		Portrait = 1,
+		PortraitUpsideDown = 2,
+		LandscapeLeft = 3,
+		LandscapeRight = 4,
+		AutoRotation = 5,
+		Landscape = 3
+	}
+
+	public enum FullScreenMode
+	{
+		ExclusiveFullScreen = 0,
+		FullScreenWindow = 1,
+		MaximizedWindow = 2,
+		Windowed = 3
+	}
+
+	public sealed class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public static class Screen
+	{
+		static int s_Width = 1280;
+		static int s_Height = 720;
+
+		public static int width { get { return s_Width; } }
+		public static int height { get { return s_Height; } }
+		public static float dpi { get { return 96f; } }
+		public static bool fullScreen { get; set; }
+		public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static bool autorotateToPortrait { get; set; }
+		public static bool autorotateToPortraitUpsideDown { get; set; }
+		public static bool autorotateToLandscapeLeft { get; set; } = true;
+		public static bool autorotateToLandscapeRight { get; set; } = true;
+
+		public static Rect safeArea
+		{
+			get { return new Rect(0f, 0f, s_Width, s_Height); }
+		}
+
+		public static Resolution currentResolution
+		{
+			get
+			{
+				Resolution r = new Resolution();
+				r.width = s_Width;
+				r.height = s_Height;
+				r.refreshRate = 60;
+				return r;
+			}
+		}
+
+		public static Resolution[] resolutions
+		{
+			get { return new Resolution[] { currentResolution }; }
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			s_Width = width;
+			s_Height = height;
+			fullScreen = fullscreen;
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
+		{
+			SetResolution(width, height, fullscreen);
+		}
+	}
+}
