@@ -32,12 +32,6 @@ namespace UnityEngine
 		Windowed = 3
 	}
 
-	public sealed class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
-	}
-
 	public static class Screen
 	{
 		static int s_Width = 1280;
@@ -49,7 +43,7 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; }
 		public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static int sleepTimeout { get; set; } = -2;
 		public static bool autorotateToPortrait { get; set; }
 		public static bool autorotateToPortraitUpsideDown { get; set; }
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
