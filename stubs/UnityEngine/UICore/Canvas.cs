@@ -17,6 +17,12 @@ namespace UnityEngine
 		public float planeDistance { get; set; } = 100f;
 		public int sortingOrder { get; set; }
 
+		// The place among the drawn canvases; nothing is drawn.
+		public int renderOrder
+		{
+			get { return 0; }
+		}
+
 		public float scaleFactor
 		{
 			get { return m_ScaleFactor; }
