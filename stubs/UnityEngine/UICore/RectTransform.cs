@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's RectTransform (the engine can't be had here): keeps the anchors, pivot and
 // size set on it and works out the rect from the parent's rect. The anchored position is read from and
-// written to the local position, so both stay in step.
+// written to the local position, so both stay in step. A root screen-space canvas has the screen's size.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -14,19 +14,19 @@ namespace UnityEngine
 
 		public Vector2 anchorMin
 		{
-			get { return m_AnchorMin; }
+			get { return IsScreenCanvas() ? Vector2.zero : m_AnchorMin; }
 			set { SetLayout(value, m_AnchorMax, m_SizeDelta, anchoredPosition); }
 		}
 
 		public Vector2 anchorMax
 		{
-			get { return m_AnchorMax; }
+			get { return IsScreenCanvas() ? Vector2.zero : m_AnchorMax; }
 			set { SetLayout(m_AnchorMin, value, m_SizeDelta, anchoredPosition); }
 		}
 
 		public Vector2 sizeDelta
 		{
-			get { return m_SizeDelta; }
+			get { return IsScreenCanvas() ? ScreenCanvasSize() : m_SizeDelta; }
 			set { SetLayout(m_AnchorMin, m_AnchorMax, value, anchoredPosition); }
 		}
 
@@ -75,7 +75,7 @@ namespace UnityEngine
 		/// </summary>
 		public Vector2 offsetMin
 		{
-			get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
+			get { return anchoredPosition - Vector2.Scale(sizeDelta, m_Pivot); }
 			set
 			{
 				Vector2 offset = value - offsetMin;
@@ -89,7 +89,7 @@ namespace UnityEngine
 		/// </summary>
 		public Vector2 offsetMax
 		{
-			get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
+			get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - m_Pivot); }
 			set
 			{
 				Vector2 offset = value - offsetMax;
@@ -127,8 +127,23 @@ namespace UnityEngine
 
 		private Vector2 Size()
 		{
+			if (IsScreenCanvas())
+				return ScreenCanvasSize();
 			Rect p = ParentRect();
 			return new Vector2(p.width * (m_AnchorMax.x - m_AnchorMin.x) + m_SizeDelta.x, p.height * (m_AnchorMax.y - m_AnchorMin.y) + m_SizeDelta.y);
+		}
+
+		// The canvas's size follows the screen, in canvas units.
+		private bool IsScreenCanvas()
+		{
+			Canvas canvas = GetComponent<Canvas>();
+			return canvas != null && canvas.renderMode != RenderMode.WorldSpace && (parent == null || parent.GetComponentInParent<Canvas>() == null);
+		}
+
+		private Vector2 ScreenCanvasSize()
+		{
+			float scale = GetComponent<Canvas>().scaleFactor;
+			return new Vector2(Screen.width / scale, Screen.height / scale);
 		}
 
 		// The point in the parent's space that the anchored position is measured from.
