@@ -1,11 +1,96 @@
 // The program's start: the host's part of what Unity does when it loads the boot scene.
+// Scenes and prefabs are not in the repository, so this makes what they hold with the game's own classes
+// (found by name in the game's assembly): the boot scene's ScenePreloader, the Resources prefab
+// "PermanentPrefabs/Network" (BaseNetwork, GameHelper), the "GUI" scene (GUIManager, GUIPool) and the
+// "APILogin" scene (APIClientHolder). Then it drives frames until the game quits or the frame limit passes.
+// Usage: Start [frame limit, default 600]
 using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
 
 public static class Program
 {
+	const string c_BootScene = "Boot";
+	const int c_DefaultFrameLimit = 600;
+
+	static Assembly s_Game;
+	static readonly List<string> s_Missing = new List<string>();
+
 	public static int Main(string[] args)
 	{
-		Console.WriteLine("DorsaLor start: the engine stand-in is not in the build yet.");
+		int frameLimit = c_DefaultFrameLimit;
+		if (args.Length > 0 && (!int.TryParse(args[0], out frameLimit) || frameLimit < 0))
+		{
+			Console.Error.WriteLine("usage: Start [frame limit, default " + c_DefaultFrameLimit + "]");
+			return 2;
+		}
+		s_Game = Assembly.Load("DorsaLor");
+		EngineHost.trace = true;
+
+		GameObject network = EngineHost.CreatePrefab("Network");
+		AddGameComponent(network, "BaseNetwork");
+		AddGameComponent(network, "GameHelper");
+		EngineHost.RegisterResource("PermanentPrefabs/Network", network);
+		Created("prefab PermanentPrefabs/Network", network);
+
+		EngineHost.RegisterScene(c_BootScene, () =>
+		{
+			GameObject preloader = new GameObject("ScenePreloader");
+			Component p = AddGameComponent(preloader, "ScenePreloader");
+			if (p != null)
+				p.GetType().GetField("m_SceneName").SetValue(p, "APILogin");
+			Created("scene " + c_BootScene, preloader);
+		});
+		EngineHost.RegisterScene("GUI", () =>
+		{
+			GameObject manager = new GameObject("GUIManager");
+			AddGameComponent(manager, "FENNOVO.GUIManager");
+			GameObject pool = new GameObject("GUIPool");
+			pool.transform.SetParent(manager.transform, false);
+			AddGameComponent(pool, "FENNOVO.GUIPool");
+			Created("scene GUI", manager);
+		});
+		EngineHost.RegisterScene("APILogin", () =>
+		{
+			GameObject holder = new GameObject("APIClientHolder");
+			AddGameComponent(holder, "DorsaLor.Network.API.APIClientHolder");
+			Created("scene APILogin", holder);
+		});
+
+		EngineHost.LoadFirstScene(c_BootScene);
+		int frames = 0;
+		while (frames < frameLimit && EngineHost.RunFrame())
+			frames++;
+		if (s_Missing.Count > 0)
+			Console.WriteLine("start: not in the build yet: " + string.Join(", ", s_Missing));
+		Console.WriteLine("start: " + (EngineHost.quitRequested ? "the game quit" : "frame limit reached") + " after " + frames + " frames");
+		EngineHost.Shutdown();
 		return 0;
+	}
+
+	// The game's class of that name, added to the object; null (and noted) when it is not in the build.
+	static Component AddGameComponent(GameObject go, string typeName)
+	{
+		Type type = s_Game.GetType(typeName);
+		if (type == null)
+		{
+			if (!s_Missing.Contains(typeName))
+			{
+				s_Missing.Add(typeName);
+				Console.WriteLine("start: " + typeName + " is not in the build yet; '" + go.name + "' goes without it");
+			}
+			return null;
+		}
+		return go.AddComponent(type);
+	}
+
+	static void Created(string where, GameObject root)
+	{
+		foreach (Component c in root.GetComponentsInChildren<Component>(true))
+		{
+			if (!(c is Transform))
+				Console.WriteLine("start: " + where + ": '" + c.gameObject.name + "' holds " + c.GetType().FullName);
+		}
 	}
 }

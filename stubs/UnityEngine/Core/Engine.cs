@@ -27,6 +27,7 @@ namespace UnityEngine
 		static int s_DeferDepth;
 		static int s_MainThreadId = Environment.CurrentManagedThreadId;
 		internal static bool s_CreatingAsset;
+		internal static bool s_Trace;
 
 		class InvokeEntry
 		{
@@ -498,6 +499,8 @@ namespace UnityEngine
 			MethodInfo m = FindMethod(mb.GetType(), name, 0);
 			if (m == null)
 				return;
+			if (s_Trace && (name == "Awake" || name == "Start" || name == "OnDestroy"))
+				Trace(name + " " + mb.GetType().FullName + " on '" + mb.m_GameObject.name + "'");
 			object result = Invoke(m, mb, null);
 			IEnumerator routine = result as IEnumerator;
 			if (routine != null && !mb.m_Destroyed)
@@ -866,13 +869,32 @@ namespace UnityEngine
 			co.m_Routine = routine;
 			co.m_MethodName = methodName;
 			co.m_Stack.Push(routine);
+			co.m_StartFrame = Time.frameCount;
 			s_Coroutines.Add(co);
+			if (s_Trace)
+				Trace("coroutine " + CoroutineName(co) + " started");
 			Step(co);
 			return co;
 		}
 
+		static void Trace(string text)
+		{
+			Console.WriteLine("[" + Time.frameCount + "] engine: " + text);
+		}
+
+		static string CoroutineName(Coroutine co)
+		{
+			string name = co.m_Routine.GetType().Name;
+			int lt = name.IndexOf('<'), gt = name.IndexOf('>');
+			if (lt >= 0 && gt > lt)
+				name = name.Substring(lt + 1, gt - lt - 1);
+			return co.m_Owner.GetType().FullName + "." + name;
+		}
+
 		static void Finish(Coroutine co)
 		{
+			if (s_Trace && !co.m_Done)
+				Trace("coroutine " + CoroutineName(co) + " ended (started in frame " + co.m_StartFrame + ")");
 			co.m_Done = true;
 			co.m_Stack.Clear();
 			s_Coroutines.Remove(co);

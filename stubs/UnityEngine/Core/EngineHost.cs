@@ -52,6 +52,13 @@ namespace UnityEngine
 			Engine.RunSceneLoads();
 		}
 
+		// Logs Awake, Start and OnDestroy of every script, and each coroutine's start and end, with the frame.
+		public static bool trace
+		{
+			get { return Engine.s_Trace; }
+			set { Engine.s_Trace = value; }
+		}
+
 		public static bool quitRequested
 		{
 			get { return Application.s_QuitRequested; }

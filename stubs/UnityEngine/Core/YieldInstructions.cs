@@ -19,6 +19,7 @@ namespace UnityEngine
 		internal object m_Wait;
 		internal float m_ResumeTime;
 		internal int m_StepFrame;
+		internal int m_StartFrame;
 		internal bool m_Done;
 	}
 
