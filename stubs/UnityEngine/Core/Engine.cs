@@ -930,6 +930,12 @@ namespace UnityEngine
 					if (co.m_Stack.Count == 0)
 					{
 						Finish(co);
+						// a coroutine that waits on this one goes on at once
+						foreach (Coroutine waiter in s_Coroutines.ToArray())
+						{
+							if (waiter.m_Wait == co && !waiter.m_Done)
+								Step(waiter);
+						}
 						return;
 					}
 					continue;
