@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using DorsaLor.Scripts;
-using UnityEngine.Profiling;
 using Random = UnityEngine.Random;
 
 /// <summary>
