@@ -456,7 +456,7 @@ namespace UnityEngine
 				if (s_MethodCache.TryGetValue(key, out found))
 					return found;
 			}
-			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(ScriptableObject) && t != typeof(Object); t = t.BaseType)
 			{
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
@@ -576,7 +576,20 @@ namespace UnityEngine
 				DestroyComponent(c);
 				return;
 			}
+			if (obj is ScriptableObject)
+			{
+				CallMessage(obj, "OnDisable");
+				CallMessage(obj, "OnDestroy");
+			}
 			obj.m_Destroyed = true;
+		}
+
+		// A message without arguments to an object that is not a MonoBehaviour (a ScriptableObject).
+		internal static void CallMessage(Object target, string name)
+		{
+			MethodInfo m = FindMethod(target.GetType(), name, 0);
+			if (m != null)
+				Invoke(m, target, null);
 		}
 
 		static void DestroyGameObject(GameObject go)

@@ -145,6 +145,8 @@ namespace UnityEngine
 			}
 			else if (type == typeof(TextAsset))
 				asset = new TextAsset("");
+			else if (typeof(ScriptableObject).IsAssignableFrom(type))
+				asset = ScriptableObject.CreateInstance(type);
 			else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
 			{
 				try

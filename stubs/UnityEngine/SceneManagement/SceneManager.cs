@@ -112,8 +112,12 @@ namespace UnityEngine.SceneManagement
 		public static event Action<Scene> sceneUnloaded;
 		public static event Action<Scene, Scene> activeSceneChanged;
 
+		static readonly SceneData s_DontDestroyOnLoad = new SceneData { m_Handle = c_DontDestroyOnLoadHandle, m_Name = "DontDestroyOnLoad", m_BuildIndex = -1, m_Loaded = true };
+
 		internal static SceneData GetData(int handle)
 		{
+			if (handle == c_DontDestroyOnLoadHandle)
+				return s_DontDestroyOnLoad;
 			SceneData data;
 			return s_Scenes.TryGetValue(handle, out data) ? data : null;
 		}
