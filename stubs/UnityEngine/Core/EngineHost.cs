@@ -52,6 +52,13 @@ namespace UnityEngine
 			Engine.RunSceneLoads();
 		}
 
+		// Logs Awake, Start and OnDestroy of every script, and each coroutine's start and end, with the frame.
+		public static bool trace
+		{
+			get { return Engine.s_Trace; }
+			set { Engine.s_Trace = value; }
+		}
+
 		public static bool quitRequested
 		{
 			get { return Application.s_QuitRequested; }
@@ -138,6 +145,8 @@ namespace UnityEngine
 			}
 			else if (type == typeof(TextAsset))
 				asset = new TextAsset("");
+			else if (typeof(ScriptableObject).IsAssignableFrom(type))
+				asset = ScriptableObject.CreateInstance(type);
 			else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract)
 			{
 				try
