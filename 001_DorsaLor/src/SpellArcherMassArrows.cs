@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using SimpleJSONExt;
 using DorsaLor.Mobs.Welrora.Sensor;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SimpleJSONExt;
 using DorsaLor.Mobs.Welrora.Sensor;
 
 /// <summary>

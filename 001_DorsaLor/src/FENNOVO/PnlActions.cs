@@ -3,6 +3,7 @@ using FENNOVO.Bank.Store;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SimpleJSONExt;
 using UnityEngine.UI;
 using DorsaLor.Guild;
 using DorsaLor.Network.Chat;
