@@ -8,9 +8,7 @@ using DorsaLor;
 using DorsaLor.Info;
 using DorsaLor.Network;
 using DorsaLor.Network.API;
-using DorsaLor.Network.NetDispatcher;
 using DorsaLor.Scripts;
-using DorsaLor.Scripts.NEW.Config.Configs;
 using DorsaLor.League;
 using DorsaLor.Quests;
 using FENNOVO;
@@ -4066,7 +4064,7 @@ namespace FENNOVO
             }
         }
 
-        private void LearnHeroResponse(DorsaLor.Network.API.BaseRequest request)
+        private void LearnHeroResponse(BaseRequest request)
         {
             m_Instance.SwitchWait(false);
         }

@@ -1,8 +1,8 @@
 namespace DorsaLor.Info {
     using SimpleJSONExt;
+    using DorsaLor.Network;
     using UnityEngine;
     using System.Collections.Generic;
-    using Events;
 
     /// <summary>
     /// Local mirror of the party the player belongs to, rebuilt from server messages. Every change
