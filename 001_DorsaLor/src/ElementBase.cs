@@ -22,6 +22,27 @@ public class ElementBase
 	}
 
 	/// <summary>
+	/// Hit flags named by buffs; the same bits as the DamageFlag constants below.
+	/// </summary>
+	public enum Flag : byte
+	{
+		NONE = 0,
+		AREA_CAST = DamageFlagEnemy,
+		FULL_BLOCK = DamageFlagBlock,
+		REFLECTED = DamageFlagReflect
+	}
+
+	/// <summary>
+	/// Hit flags of a debuff's own ticks, above the DamageFlag bits.
+	/// </summary>
+	[System.Flags]
+	public enum Flags : byte
+	{
+		JustStartAttachAnimation = 64,
+		JustDamage = 128
+	}
+
+	/// <summary>
 	/// Far in the past, so a new spell starts ready.
 	/// </summary>
 	public double m_LastUsedTime = -1000.0;

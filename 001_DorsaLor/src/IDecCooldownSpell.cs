@@ -1,0 +1,7 @@
+/// <summary>
+/// A spell whose cooldown talents can shorten.
+/// </summary>
+public interface IDecCooldownSpell
+{
+	void AddDecreaseCooldownEffect(float value);
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a buff that silences its target.
+/// </summary>
+public interface ISilence
+{
+}
