@@ -219,6 +219,39 @@ public class ActiveSpell : ElementBase
 		return (ushort)((RoundFloat(vector.x) << 8) | (RoundFloat(vector.y) & 0xFF));
 	}
 
+	/// <summary>
+	/// Speed of what the spell sends to its target; 0 means it arrives at once.
+	/// </summary>
+	protected virtual float GetVelocity()
+	{
+		return 0f;
+	}
+
+	/// <summary>
+	/// Where a moving target will be when the spell reaches it: its velocity times the delay plus
+	/// the flight time. For example, a target 20 units away, velocity 10 and no delay give 2 s, so
+	/// a target moving 3 units/s is led by 6 units.
+	/// </summary>
+	protected Vector3 GetPredictedPosition(BaseObject target)
+	{
+		Vector3 targetPosition = target.GetLocalPosition();
+		float time = GetDelay();
+		float velocity = GetVelocity();
+		if (velocity > 0f)
+		{
+			time += (targetPosition - m_Parent.GetLocalPosition()).magnitude / velocity;
+		}
+		return targetPosition + target.GetCurrentVelocityVector() * time;
+	}
+
+	/// <summary>
+	/// A bot's aim: a random point between the target and its predicted position.
+	/// </summary>
+	protected Vector3 GetRandomShootPoint(Vector3 predictedPosition, BaseObject target)
+	{
+		return Vector3.Lerp(target.GetLocalPosition(), predictedPosition, UnityEngine.Random.Range(0f, 1f));
+	}
+
 	protected virtual PrefabSpellsCommon GetRingPrefabName()
 	{
 		return PrefabSpellsCommon.FrostIceStormWarnRingEnemy;

@@ -1,12 +1,10 @@
-using System;
-
 /// <summary>
-/// Which side an area spell acts on; combined with OR. The same bits as SpellCastArea.FriendFlag
-/// and EnemyFlag.
+/// Which side an area spell acts on, as the int target flag that SetSpellCastAreaFlag takes;
+/// combined with OR. The same bits as SpellCastArea.FriendFlag and EnemyFlag.
 /// </summary>
-[Flags]
-public enum EnumPlayersSpells
+public static class EnumPlayersSpells
 {
-	ALLY = 1,
-	ENEMY = 2,
+	public const int ALLY = 1;
+
+	public const int ENEMY = 2;
 }
