@@ -2274,7 +2274,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
 
     public float GetDefenceValue(ElementBase spell)
     {
-        return spell.m_DamageType == SpellDamageType.Magic ? GetResistanceValue() : GetArmorValue();
+        return spell.m_DamageType == DamageType.Magic ? GetResistanceValue() : GetArmorValue();
     }
 
     private float GetSpellPenetration()
@@ -2289,7 +2289,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
 
     public float GetPenetrationValue(ElementBase spell)
     {
-        return spell.m_DamageType == SpellDamageType.Magic ? GetSpellPenetration() : GetArmorPenetration();
+        return spell.m_DamageType == DamageType.Magic ? GetSpellPenetration() : GetArmorPenetration();
     }
     #endregion
 
