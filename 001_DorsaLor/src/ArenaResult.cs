@@ -1,0 +1,7 @@
+public enum ArenaResult
+{
+	Won,
+	FlawlessVictory,
+	Lost,
+	Draw,
+}
