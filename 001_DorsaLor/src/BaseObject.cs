@@ -1,12 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FrostweepGames.Plugins.GlobalFSM;
-using HexGridSphere;
-using RUIDUI;
 using SimpleJSONExt;
 using UnityEngine;
-using UnnyMessagesProcessor;
 using DorsaLor.Mobs.Welrora;
 
 public class BaseObject : UnnyNetView, ILocalPosition
@@ -2274,7 +2270,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
 
     public float GetDefenceValue(ElementBase spell)
     {
-        return spell.m_DamageType == SpellDamageType.Magic ? GetResistanceValue() : GetArmorValue();
+        return spell.m_DamageType == DamageType.Magic ? GetResistanceValue() : GetArmorValue();
     }
 
     private float GetSpellPenetration()
@@ -2289,7 +2285,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
 
     public float GetPenetrationValue(ElementBase spell)
     {
-        return spell.m_DamageType == SpellDamageType.Magic ? GetSpellPenetration() : GetArmorPenetration();
+        return spell.m_DamageType == DamageType.Magic ? GetSpellPenetration() : GetArmorPenetration();
     }
     #endregion
 
@@ -3344,6 +3340,9 @@ public class BaseObject : UnnyNetView, ILocalPosition
         ServerAggroSpell,
         ServerFullDeath,
         ServerApplyEffect,
+        Teleport,
+        ClientLetTeleport2,
+        ActiveItemWasUsed,
         Count
     };
 

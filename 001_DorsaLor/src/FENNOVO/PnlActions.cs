@@ -1,8 +1,7 @@
-using Ixtano.Helpers;
-using FENNOVO.Bank.Store;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SimpleJSONExt;
 using UnityEngine.UI;
 using DorsaLor.Guild;
 using DorsaLor.Network.Chat;
