@@ -88,9 +88,9 @@ public class ArenaBaseController {
 		
             foreach(ArenaBaseTower tower in group.m_Towers)
             {
-                // Towers in State.None are not regrown; they only take the tag and drive the
-                // group's heal timer.
-                if (tower.m_TowerState == ArenaBaseTower.State.None)
+                // Online towers are not regrown; they only take the tag and drive the group's heal
+                // timer.
+                if (tower.m_TowerState == ArenaBaseTower.TowerState.Online)
                 {
 					tower.mobTag = tag;
 					

@@ -15,7 +15,7 @@ public class LandingPoint : BuildingBase
     {
         if (base.IsPossitionAppropriate(pos))
         {
-            if(m_MyGameManager.m_BuildingManager.CheckPathToMainHouse(pos.m_Key)==BuildingManager.PathFindingResult.eSuccess)
+            if(m_MyGameManager.m_BuildingManager.CheckPathToMainHouse(pos.m_Key)==InstanceErrors.NoError)
             {
                 return true;
             }
