@@ -94,7 +94,10 @@ public class HexGridSphere : MonoBehaviour
 		int z = Mathf.RoundToInt(pos.z * 1000f);
 		unchecked
 		{
-			return (x * 73856093) ^ (y * 19349663) ^ (z * 83492791);
+			int h = x * 73856093;
+			h = (h ^ (h >> 15)) + y * 19349663;
+			h = (h ^ (h >> 13)) + z * 83492791;
+			return h ^ (h >> 16);
 		}
 	}
 
@@ -159,6 +162,8 @@ public class HexGridSphere : MonoBehaviour
 			PointInfo info = CreatePointInfo();
 			info.m_CenterPoint = info.m_RealCenterPoint = info.m_NormalPoint = center;
 			info.m_MyKey = GetKeyForVector(center);
+			while (m_Hexes.ContainsKey(info.m_MyKey))
+				info.m_MyKey++;
 			info.m_PointsAround = SortAround(center, corners[i]);
 			m_Hexes.Add(info.m_MyKey, info);
 

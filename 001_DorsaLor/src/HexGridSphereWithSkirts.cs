@@ -129,6 +129,89 @@ public class HexGridSphereWithSkirts : HexGridSphere
 		}
 		foreach (KeyValuePair<int, HexNeighbours> cur in m_HexNeighbours)
 			SortAroundCorner(cur.Value);
+		ChooseFirstCells();
+	}
+
+	/// <summary>
+	/// CreateMeshes builds the strips of the two edges at List[0] of each corner, so the edge
+	/// opposite List[0] (the corner's skipped edge) must get its strip from its other end: no edge
+	/// may be skipped at both ends. Each corner takes a free edge, or frees one along a chain of
+	/// corners (an augmenting path); then its list is turned (the order stays) to start with the
+	/// cell opposite that edge.
+	/// </summary>
+	void ChooseFirstCells()
+	{
+		Dictionary<long, HexNeighbours> skippedBy = new Dictionary<long, HexNeighbours>();
+		Dictionary<HexNeighbours, long> skipOf = new Dictionary<HexNeighbours, long>();
+		foreach (KeyValuePair<int, HexNeighbours> cur in m_HexNeighbours)
+		{
+			HexNeighbours start = cur.Value;
+			if (start.m_List.Count != 3)
+				continue;
+
+			Dictionary<long, HexNeighbours> edgeFrom = new Dictionary<long, HexNeighbours>();
+			Queue<HexNeighbours> queue = new Queue<HexNeighbours>();
+			HashSet<HexNeighbours> visited = new HashSet<HexNeighbours>();
+			queue.Enqueue(start);
+			visited.Add(start);
+			bool found = false;
+			while (queue.Count > 0 && !found)
+			{
+				HexNeighbours corner = queue.Dequeue();
+				for (int r = 0; r < 3 && !found; r++)
+				{
+					long edge = GetOppositeEdge(corner, r);
+					if (edgeFrom.ContainsKey(edge))
+						continue;
+					edgeFrom.Add(edge, corner);
+					HexNeighbours owner;
+					if (skippedBy.TryGetValue(edge, out owner))
+					{
+						if (visited.Add(owner))
+							queue.Enqueue(owner);
+						continue;
+					}
+					found = true;
+					long curEdge = edge;
+					HexNeighbours curCorner = corner;
+					while (true)
+					{
+						long oldEdge;
+						bool hadEdge = skipOf.TryGetValue(curCorner, out oldEdge);
+						skippedBy[curEdge] = curCorner;
+						skipOf[curCorner] = curEdge;
+						if (curCorner == start || !hadEdge)
+							break;
+						curEdge = oldEdge;
+						curCorner = edgeFrom[oldEdge];
+					}
+				}
+			}
+		}
+
+		foreach (KeyValuePair<HexNeighbours, long> pair in skipOf)
+		{
+			List<NeighbourInfo> list = pair.Key.m_List;
+			int first = 0;
+			while (first < 3 && GetOppositeEdge(pair.Key, first) != pair.Value)
+				first++;
+			for (int i = 0; i < first; i++)
+			{
+				list.Add(list[0]);
+				list.RemoveAt(0);
+			}
+		}
+	}
+
+	static long GetOppositeEdge(HexNeighbours corner, int index)
+	{
+		List<NeighbourInfo> list = corner.m_List;
+		return GetEdgeKey(list[(index + 1) % 3].m_Point.m_MyKey, list[(index + 2) % 3].m_Point.m_MyKey);
+	}
+
+	static long GetEdgeKey(int key1, int key2)
+	{
+		return key1 < key2 ? ((long)key1 << 32) | (uint)key2 : ((long)key2 << 32) | (uint)key1;
 	}
 
 	protected override void CreateHexes()
