@@ -1,12 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FrostweepGames.Plugins.GlobalFSM;
-using HexGridSphere;
-using RUIDUI;
 using SimpleJSONExt;
 using UnityEngine;
-using UnnyMessagesProcessor;
 using DorsaLor.Mobs.Welrora;
 
 public class BaseObject : UnnyNetView, ILocalPosition
@@ -1143,7 +1139,12 @@ public class BaseObject : UnnyNetView, ILocalPosition
         Team18,
         Team19,
         Team20,
-        Count
+        Count,
+        Neutral,
+        Monster,
+        AmPlayer,
+        // One past the last tag: the length of arrays indexed by tag.
+        MaxValue
     }
 
     private MobTag m_eMobTag;
@@ -2274,7 +2275,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
 
     public float GetDefenceValue(ElementBase spell)
     {
-        return spell.m_DamageType == SpellDamageType.Magic ? GetResistanceValue() : GetArmorValue();
+        return spell.m_DamageType == DamageType.Magic ? GetResistanceValue() : GetArmorValue();
     }
 
     private float GetSpellPenetration()
@@ -2289,7 +2290,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
 
     public float GetPenetrationValue(ElementBase spell)
     {
-        return spell.m_DamageType == SpellDamageType.Magic ? GetSpellPenetration() : GetArmorPenetration();
+        return spell.m_DamageType == DamageType.Magic ? GetSpellPenetration() : GetArmorPenetration();
     }
     #endregion
 
@@ -2366,7 +2367,18 @@ public class BaseObject : UnnyNetView, ILocalPosition
         NoDamagedFriends,
         CantUseThisAbilityNow,
         NotEnoughCharges,
-        NoDirectSign
+        NoDirectSign,
+        AdditionalToFar,
+        SECONDARY_SPELL_INAPPROPRIATE,
+        ActionDenied,
+        CastError,
+        FromServerOnly,
+        AdditionalNotFromSpell,
+        SpellMax,
+        // Other spellings of None, used where a cast check passes.
+        Ok = None,
+        Success = None,
+        ERROR_NONE = None
     }
 
     public virtual void SEr(byte errorCode)
@@ -3344,6 +3356,9 @@ public class BaseObject : UnnyNetView, ILocalPosition
         ServerAggroSpell,
         ServerFullDeath,
         ServerApplyEffect,
+        Teleport,
+        ClientLetTeleport2,
+        ActiveItemWasUsed,
         Count
     };
 

@@ -1,10 +1,7 @@
  using System;
-using Matrix.Configuration;
-using Matrix.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using DorsaLor.Info;
-using Stats = DorsaLor.Info.PrivateInfo.Stats;
 
 namespace FENNOVO
 {

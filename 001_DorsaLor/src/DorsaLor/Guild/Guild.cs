@@ -318,7 +318,7 @@ namespace DorsaLor.Guild
                     // Falls back to the id derived from the first character. This throws if the
                     // player has no characters.
                     if (string.IsNullOrEmpty(playerId))
-                        playerId = Utils.GetPlayerId(m_PlayerInfo.GetCharacters().First().Key);
+                        playerId = Network.Utils.GetPlayerId(m_PlayerInfo.GetCharacters().First().Key);
 
                     int badge = json.ContainsKey("badgesInfo") && json["badgesInfo"].AsObject.ContainsKey("active")
                                     ? json["badgesInfo"]["active"].AsInt
@@ -669,7 +669,7 @@ namespace DorsaLor.Guild
         /// An existing requirements object keeps its other settings. Only league and division are
         /// replaced.
         /// </summary>
-        public void UpdateGuildRequirements(League.League league, int division, string description, GuildApi.GuildType type)
+        public void UpdateGuildRequirements(DorsaLor.League.League league, int division, string description, GuildApi.GuildType type)
         {
             if (m_GuildRequirements == null)
                 m_GuildRequirements = new GuildApi.GuildRequirements(league, division);
