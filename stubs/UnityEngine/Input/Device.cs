@@ -22,6 +22,16 @@ namespace UnityEngine
 
 	public class TouchScreenKeyboard
 	{
+		public bool done
+		{
+			get { return false; }
+		}
+
+		public bool wasCanceled
+		{
+			get { return false; }
+		}
+
 		// No on-screen keyboard here: gives one that takes no keys.
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType)
 		{

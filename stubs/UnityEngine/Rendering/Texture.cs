@@ -24,7 +24,7 @@ namespace UnityEngine
 		}
 
 		// Takes PNG or JPEG data: the texture gets its size. Other data is refused.
-		public bool LoadImage(byte[] data)
+		public bool LoadImage(byte[] data, bool markNonReadable = false)
 		{
 			int w, h;
 			if (data == null || !ReadSize(data, out w, out h))
