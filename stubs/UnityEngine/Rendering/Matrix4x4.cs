@@ -1,5 +1,5 @@
-// Stand-in for Unity's Matrix4x4, as far as the game passes one to Material.SetMatrix: the sixteen
-// values (row, column), kept as given.
+// Stand-in for Unity's Matrix4x4, as far as the game uses one (Material.SetMatrix, Transform's
+// worldToLocalMatrix.MultiplyVector): the sixteen values (row, column).
 namespace UnityEngine
 {
 	public struct Matrix4x4
@@ -12,6 +12,15 @@ namespace UnityEngine
 		public static Matrix4x4 identity
 		{
 			get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; }
+		}
+
+		// Turns a direction: the upper 3x3 part only, no translation.
+		public Vector3 MultiplyVector(Vector3 vector)
+		{
+			return new Vector3(
+				m00 * vector.x + m01 * vector.y + m02 * vector.z,
+				m10 * vector.x + m11 * vector.y + m12 * vector.z,
+				m20 * vector.x + m21 * vector.y + m22 * vector.z);
 		}
 	}
 }
