@@ -554,7 +554,7 @@ public class BuildingManager : MonoBehaviour
         bool hasEvent = infoCommon.HasEvent();
         if (hasEvent)
         {
-            EventInfo sEvent = EventsManager.GetEvent(infoCommon.m_EventName);
+            DorsaLor.Shop.Events.EventInfo sEvent = EventsManager.GetEvent(infoCommon.m_EventName);
             return sEvent != null && sEvent.IsActive();
         }
         return true;
@@ -1426,7 +1426,7 @@ public class BuildingManager : MonoBehaviour
             // A netId of 0 means no network view is assigned.
             if (netId != 0)
             {
-                TeldeTor.AssignNetViewId(building, TeldeTor.m_ServerPlayer, netId);
+                UnnyNet.AssignNetViewId(building, UnnyNet.m_ServerPlayer, netId);
             }
         }
         return building;

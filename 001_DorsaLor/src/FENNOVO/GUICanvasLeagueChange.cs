@@ -1,9 +1,9 @@
 using DorsaLor;
 using UnityEngine;
 using UnityEngine.UI;
-using DorsaLor.Imagination;
 using DorsaLor.League;
 using UnityEngine.Events;
+using Info = DorsaLor.Info;
 
 
 namespace FENNOVO

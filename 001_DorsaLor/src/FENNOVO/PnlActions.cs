@@ -1,12 +1,12 @@
-using Ixtano.Helpers;
-using FENNOVO.Bank.Store;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SimpleJSONExt;
 using UnityEngine.UI;
 using DorsaLor.Guild;
 using DorsaLor.Network.Chat;
 using ChatRoom = DorsaLor.Network.Chat.ChatRoom;
+using DorsaLor.Info;
 #pragma warning disable 612,618
 namespace FENNOVO
 {

@@ -6,8 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using DorsaLor.Info;
-using DorsaLor.Events;
-using Room = DorsaLor.Event.RoomPartecipant;
+using DorsaLor.Network;
 
 namespace FENNOVO
 {

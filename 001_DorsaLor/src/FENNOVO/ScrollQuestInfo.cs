@@ -4,9 +4,8 @@ using UnityEngine.EventSystems;
 using DorsaLor.Quests;
 using DorsaLor.Quests.Info;
 using DorsaLor.Quests.Info.ScrollTask;
-using DorsaLor.Quests.Rewards;
 using System.Collections.Generic;
-using client;
+using ScrollTask = DorsaLor.Quests.Info.ScrollTask;
 
 namespace FENNOVO
 {
