@@ -49,11 +49,6 @@ namespace UnityEngine.UI
 			get { return transform as RectTransform; }
 		}
 
-		public Canvas canvas
-		{
-			get { return GetComponentInParent<Canvas>(); }
-		}
-
 		public virtual void SetVerticesDirty()
 		{
 		}

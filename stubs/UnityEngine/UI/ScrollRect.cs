@@ -18,10 +18,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		private RectTransform m_Content;
 		[SerializeField]
-		private bool m_Horizontal = true;
-		[SerializeField]
-		private bool m_Vertical = true;
-		[SerializeField]
 		private RectTransform m_Viewport;
 		[SerializeField]
 		private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
@@ -30,18 +26,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_Content; }
 			set { m_Content = value; }
-		}
-
-		public bool horizontal
-		{
-			get { return m_Horizontal; }
-			set { m_Horizontal = value; }
-		}
-
-		public bool vertical
-		{
-			get { return m_Vertical; }
-			set { m_Vertical = value; }
 		}
 
 		public RectTransform viewport
@@ -144,8 +128,7 @@ namespace UnityEngine.UI
 		{
 			if (eventData.button != PointerEventData.InputButton.Left || m_Content == null || !IsActive())
 				return;
-			Vector2 delta = eventData.delta;
-			Vector3 shift = new Vector3(m_Horizontal ? delta.x : 0f, m_Vertical ? delta.y : 0f, 0f);
+			Vector3 shift = new Vector3(eventData.delta.x, eventData.delta.y, 0f);
 			Canvas canvas = GetComponentInParent<Canvas>();
 			if (canvas != null)
 				shift /= canvas.scaleFactor;

@@ -9,8 +9,6 @@ namespace UnityEngine.UI
 	{
 		[SerializeField]
 		private bool m_Interactable = true;
-		[SerializeField]
-		private Graphic m_TargetGraphic;
 
 		public bool interactable
 		{
@@ -25,14 +23,8 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public Graphic targetGraphic
-		{
-			get { return m_TargetGraphic; }
-			set { m_TargetGraphic = value; }
-		}
-
 		/// <summary>
-		/// False when it or a CanvasGroup above it (up to one that ignores its parents) is not interactable.
+		/// False when it or a CanvasGroup above it is not interactable.
 		/// </summary>
 		public virtual bool IsInteractable()
 		{
@@ -40,18 +32,11 @@ namespace UnityEngine.UI
 				return false;
 			for (Transform t = transform; t != null; t = t.parent)
 			{
-				bool stop = false;
 				foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
 				{
-					if (!group.enabled)
-						continue;
-					if (!group.interactable)
+					if (group.enabled && !group.interactable)
 						return false;
-					if (group.ignoreParentGroups)
-						stop = true;
 				}
-				if (stop)
-					break;
 			}
 			return true;
 		}

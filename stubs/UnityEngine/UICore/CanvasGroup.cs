@@ -9,7 +9,6 @@ namespace UnityEngine
 		private float m_Alpha = 1f;
 		private bool m_Interactable = true;
 		private bool m_BlocksRaycasts = true;
-		private bool m_IgnoreParentGroups;
 
 		public float alpha
 		{
@@ -27,12 +26,6 @@ namespace UnityEngine
 		{
 			get { return m_BlocksRaycasts; }
 			set { Change(ref m_BlocksRaycasts, value); }
-		}
-
-		public bool ignoreParentGroups
-		{
-			get { return m_IgnoreParentGroups; }
-			set { Change(ref m_IgnoreParentGroups, value); }
 		}
 
 		private void Change<T>(ref T field, T value)

@@ -56,20 +56,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 anchoredPosition3D
-		{
-			get
-			{
-				Vector2 pos = anchoredPosition;
-				return new Vector3(pos.x, pos.y, localPosition.z);
-			}
-			set
-			{
-				Vector2 reference = AnchorReference();
-				localPosition = new Vector3(reference.x + value.x, reference.y + value.y, value.z);
-			}
-		}
-
 		/// <summary>
 		/// The lower left corner's offset from the lower left anchor.
 		/// </summary>
