@@ -90,6 +90,20 @@ namespace UnityEngine
 			this.rotation = rotation;
 		}
 
+		public Matrix4x4 localToWorldMatrix
+		{
+			get
+			{
+				Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
+				return m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
+			}
+		}
+
+		public Matrix4x4 worldToLocalMatrix
+		{
+			get { return localToWorldMatrix.inverse; }
+		}
+
 		// Point and direction conversions
 
 		public Vector3 TransformPoint(Vector3 position)
