@@ -27,13 +27,13 @@ namespace UnityEngine
 			}
 		}
 
-		// The colliders that take part in queries: alive, enabled and on an active object.
+		// The colliders that take part in queries: alive, enabled and on an active object in the scene.
 		internal static List<Collider> Active()
 		{
 			lock (s_All)
 			{
 				s_All.RemoveAll(c => c == null);
-				return s_All.FindAll(c => c.enabled && c.gameObject.activeInHierarchy);
+				return s_All.FindAll(c => c.enabled && c.gameObject.activeInHierarchy && Engine.InScene(c.gameObject));
 			}
 		}
 

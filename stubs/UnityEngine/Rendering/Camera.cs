@@ -21,7 +21,7 @@ namespace UnityEngine
 			}
 		}
 
-		// The first enabled camera tagged MainCamera.
+		// The first enabled camera in the scene tagged MainCamera.
 		public static Camera main
 		{
 			get
@@ -29,7 +29,7 @@ namespace UnityEngine
 				lock (s_Cameras)
 				{
 					s_Cameras.RemoveAll(c => c == null);
-					return s_Cameras.Find(c => c.isActiveAndEnabled && c.gameObject.CompareTag("MainCamera"));
+					return s_Cameras.Find(c => c.isActiveAndEnabled && Engine.InScene(c.gameObject) && c.gameObject.CompareTag("MainCamera"));
 				}
 			}
 		}
