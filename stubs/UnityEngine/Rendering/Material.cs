@@ -65,6 +65,12 @@ namespace UnityEngine
 			set { SetColor("_Color", value); }
 		}
 
+		public Vector2 mainTextureOffset
+		{
+			get { return Get<Vector2>(-Shader.PropertyToID("_MainTex")); }
+			set { SetTextureOffset("_MainTex", value); }
+		}
+
 		// Only properties set on the material are known: there is no shader to list them.
 		public bool HasProperty(string name) { return m_Properties.ContainsKey(Shader.PropertyToID(name)); }
 
