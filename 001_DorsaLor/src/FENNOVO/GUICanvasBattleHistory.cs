@@ -318,7 +318,7 @@ namespace FENNOVO
 
         void PlayerClick(RectTransform parent, string playerId, string guildId, GuildType guildType, string playerName)
         {
-            GUIManager.m_Instance.ActionPanel.ShowActions(parent, PnlActions.BubbleType.Everywhere, playerId, guildId, guildType, playerName, showProfValue: true);
+            GUIManager.m_Instance.ActionPanel.ShowActions(parent, PnlActions.BubbleType.Everywhere, playerId, guildId, guildType, playerName, showExp: true);
         }
 
         void RevengeClick(string playerToAvenge, string historyId)
@@ -418,9 +418,9 @@ namespace FENNOVO
             {
                 if (allow)
                 {
-                    CloseAndOpenPrev(waitTillCloses: true);
+                    CloseAndOpenPrev(true);
                 }
-            }, autoclick: true);
+            }, true);
         }
 
         protected override void OnBtnExit()
@@ -430,9 +430,9 @@ namespace FENNOVO
                 if(allow)
                 {
                     GUIManager.m_Instance.CloseAndOpenInitialOrSpecified(WindowType.Planet, 
-                        waitTillCloses: true, showTransaction: true);
+                        true);
                 }
-            }, autoclick: true);
+            }, true);
         }
     }
 }

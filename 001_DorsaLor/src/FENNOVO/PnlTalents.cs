@@ -173,7 +173,7 @@ namespace FENNOVO
                 int count = 0;
                 // The first hero with a count above zero under these filters is enough to show
                 // HasTalentToLearn.
-                GUIManager.m_Instance.TalentGrid.GetUpgradeTalentsCount(character.Value.GetPublicInfo().HeroType, out count, showOnlyMaxed: true, showOnlyEnoughResourses: true);
+                GUIManager.m_Instance.TalentGrid.GetUpgradeTalentsCount(character.Value.GetPublicInfo().HeroType, out count, true, true);
                 if (count > 0)
                 {
                     noAnyTal = false;
@@ -199,7 +199,7 @@ namespace FENNOVO
             List<LearningTalent> learnlist = GUIManager.m_MyGameManager.m_LandLord.GetLearningTalents();
             for (int i = 0; i < learnlist.Count; i++)
             {
-                if (learnlist[i].GetState() == LearningTalentState.Research)
+                if (learnlist[i].GetState() == LearningTalentState.Learning)
                 {
                     talent = TalentsManager.GetTalentByShortId(learnlist[i].GetTalentId());
                     if (talent != null)

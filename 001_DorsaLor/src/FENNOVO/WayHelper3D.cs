@@ -1,12 +1,10 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using difÖcultyEnum = DorsaLor.Info.DifficultyEnum;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using DorsaLor.Info;
 using SimpleJSONExt;
-using ReferenceInfo = PReferenceInfo;
 using UnityEngine.Purchasing;
 
 #if USE_FACEBOOK
