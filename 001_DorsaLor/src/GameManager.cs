@@ -576,7 +576,7 @@ public class GameManager : UnnyNetView
         item.SendMessageToServer(UnnyNet.MessageType.Reliable, message, args);
     }
 
-    public void SendRPCToServer(BaseObject item, BaseObject.UnnyMessages message, params object[] args)
+    public void SendRPCToServer(GamePlayer item, BaseObject.UnnyMessages message, params object[] args)
     {
         SendRPCToServer(item, (byte)message, args);
     }
@@ -1704,6 +1704,14 @@ public class GameManager : UnnyNetView
     public void StartTutorialDefence()
     {
         SetGameType(GameType.PlanetTutorialDefence);
+    }
+
+    /// <summary>
+    /// A scripted quest is done; the server confirms with the QCom push.
+    /// </summary>
+    public void RequestQuestToComplete(int questId)
+    {
+        m_RequestManager.RequestQuestToComplete(questId, null);
     }
 
     public void LeaveSceneRequest()

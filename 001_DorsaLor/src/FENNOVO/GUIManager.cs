@@ -1447,7 +1447,7 @@ namespace FENNOVO
             ShowWinStarter(header, reason, LocalizationManager.c_Ok, callback);
             if (sendToAnalytics)
             {
-                DorsaLor.Scripts.AnalyticsEvents.SendConnectionErrorEvent(reason, string.Empty);
+                AnalyticsEvents.SendConnectionErrorEvent(reason, string.Empty);
             }
         }
 
