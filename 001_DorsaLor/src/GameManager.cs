@@ -236,7 +236,10 @@ public class GameManager : UnnyNetView
 
     public void SetGameType(GameType type)
     {
+        if (m_GameType == type)
+            return;
         m_GameType = type;
+        GUIEventManager.OnGameTypeChange();
     }
 
     /// <summary>
