@@ -137,7 +137,7 @@ public class GameManager : UnnyNetView
     private List<ElectricTower> m_Towers = new List<ElectricTower>();
     private List<ParabolicMover> m_ParabolicMovers = new List<ParabolicMover>();
     private Dictionary<int, ItemOnTheFloor> m_DropItems = new Dictionary<int, ItemOnTheFloor>();
-    private List<Material> m_GlowMaterials = new List<Material>();
+    private List<MeshRenderer> m_GlowRenderers = new List<MeshRenderer>();
     private HashSet<GameObject> m_ObjectsWithoutTrigger = new HashSet<GameObject>();
     private bool m_ManagersInitialized;
     private bool m_PlayerOrientationLocked;
@@ -168,10 +168,7 @@ public class GameManager : UnnyNetView
         public ushort parent;
         public ElementBase m_Spell;
         public float m_TimeLeft;
-        public float m_Period;
-        public bool m_DestroyPlayers;
-        public bool m_InstantTrigger;
-        public UnityEngine.Events.UnityAction m_Callback;
+        public SpellTriggerArea m_Trigger;
     }
 
     private class BallToRemove
@@ -607,6 +604,11 @@ public class GameManager : UnnyNetView
         item.SendMessageRPC(UnnyNet.MessageType.Reliable, GetAllConnections(), message, args);
     }
 
+    public void SendRPCToAllConnection(GamePlayer item, BaseObject.UnnyMessages message, params object[] args)
+    {
+        SendRPCToAllConnection(item, (byte)message, args);
+    }
+
     public void SendRPCToAllConnection(byte message, params object[] args)
     {
         SendRPCToAllConnection(this, message, args);
@@ -617,6 +619,11 @@ public class GameManager : UnnyNetView
         if (!IsServer())
             return;
         item.SendMessageRPC(UnnyNet.MessageType.ReliableSequenced, GetAllConnections(), message, args);
+    }
+
+    public void SendSequencedRPCToAllConnection(GamePlayer item, BaseObject.UnnyMessages message, params object[] args)
+    {
+        SendSequencedRPCToAllConnection(item, (byte)message, args);
     }
 
     public void SendRPCToPlayers(UnnyNetView item, byte message, UnnyNetPlayer[] connections, params object[] args)
@@ -869,6 +876,19 @@ public class GameManager : UnnyNetView
         return !IsMyFriend(target, owner);
     }
 
+    public bool IsMyEnemy(BaseObject.MobTag first, BaseObject.MobTag second)
+    {
+        return first != second && IsMyEnemyMob(first == BaseObject.MobTag.None ? second : first);
+    }
+
+    /// <summary>
+    /// A spectator (null owner) counts every side but Team1 as the enemy.
+    /// </summary>
+    public bool IsMyEnemy(BaseObject owner, BaseObject.MobTag tag)
+    {
+        return owner != null ? IsMyEnemy(owner.mobTag, tag) : IsMyEnemy(BaseObject.MobTag.Team1, tag);
+    }
+
     public bool IsMyEnemy(BaseObject target)
     {
         if (m_MyPlayer != null)
@@ -1087,10 +1107,13 @@ public class GameManager : UnnyNetView
             GUIEventManager.OnBarHide(obj, true);
     }
 
-    public void AddGlowMaterial(Material material)
+    /// <summary>
+    /// Renderers that glow (GeneralGlowAnimation registers its children).
+    /// </summary>
+    public void AddGlowMaterial(MeshRenderer glowRenderer)
     {
-        if (!m_GlowMaterials.Contains(material))
-            m_GlowMaterials.Add(material);
+        if (!m_GlowRenderers.Contains(glowRenderer))
+            m_GlowRenderers.Add(glowRenderer);
     }
 
     public void AddParabolicMover(ParabolicMover mover)
@@ -1275,8 +1298,15 @@ public class GameManager : UnnyNetView
         m_BallsToRemove = new List<BallToRemove>();
         foreach (BallToRemove ball in balls)
         {
-            ushort targetId = ball.m_Target != null ? ball.m_Target.m_InstanceId : (ushort)0;
-            RemoveBallTrigger(ball.m_Object, ball.m_Direction, targetId, true, ball.m_Type);
+            if (ball.m_Trigger != null)
+            {
+                ball.m_Trigger.DestroyBall(ball.m_Type, ball.m_Direction, ball.m_Target);
+            }
+            else
+            {
+                ushort targetId = ball.m_Target != null ? ball.m_Target.m_InstanceId : (ushort)0;
+                RemoveBallTrigger(ball.m_Object, ball.m_Direction, targetId, true, ball.m_Type);
+            }
         }
     }
 
@@ -1290,7 +1320,11 @@ public class GameManager : UnnyNetView
             DestroyBallTrigger(obj, (SpellTrigger.DestroyType)type);
     }
 
-    public void AddAreaTrigger(GameObject obj, ushort creationTime, ElementBase spell, float duration, UnityEngine.Events.UnityAction callback = null)
+    /// <summary>
+    /// Registers an area so it can be found by its creation time and caster and given back when
+    /// its time is over. The trigger, if any, does the hitting (SpellTriggerArea).
+    /// </summary>
+    public void AddAreaTrigger(GameObject obj, ushort creationTime, ElementBase spell, float duration, SpellTriggerArea trigger = null)
     {
         AreaTrigger area = new AreaTrigger();
         area.m_Object = obj;
@@ -1298,35 +1332,41 @@ public class GameManager : UnnyNetView
         area.parent = spell != null && spell.m_Parent != null ? spell.m_Parent.m_InstanceId : (ushort)0;
         area.m_Spell = spell;
         area.m_TimeLeft = duration;
-        area.m_Period = float.MaxValue;
-        area.m_Callback = callback;
+        area.m_Trigger = trigger;
         m_AreaTriggers[obj] = area;
     }
 
-    public void PrepareTriggerArea(PrefabsBuffer.PrefabInfo info, ElementBase spell, float duration, float period = float.MaxValue, bool destroyPlayers = true, bool instantTrigger = false)
+    public void PrepareTriggerArea(PrefabsBuffer.PrefabInfo info, ElementBase spell, float duration, float period = float.MaxValue, bool destroyPlayers = false, bool instantTrigger = false)
     {
         PrepareTriggerAreaFullMethod(0, info, spell, duration, period, destroyPlayers, instantTrigger);
     }
 
-    public void PrepareTriggerAreaFullMethod(ushort creationTime, PrefabsBuffer.PrefabInfo info, ElementBase spell, float duration, float period, bool destroyPlayers = true, bool instantTrigger = false)
+    /// <summary>
+    /// A pooled area spell: its trigger hits what enters it every period for duration seconds.
+    /// </summary>
+    public void PrepareTriggerAreaFullMethod(ushort creationTime, PrefabsBuffer.PrefabInfo info, ElementBase spell, float duration, float period, bool destroyPlayers = false, bool instantTrigger = false)
     {
         if (info == null)
             return;
-        AddAreaTrigger(info.m_GameObject, creationTime, spell, duration);
-        AreaTrigger area = m_AreaTriggers[info.m_GameObject];
-        area.m_PrefabInfo = info;
-        area.m_Period = period;
-        area.m_DestroyPlayers = destroyPlayers;
-        area.m_InstantTrigger = instantTrigger;
+        PrefabBufferAdvanced.PrefabInfoAreaSpell areaInfo = info as PrefabBufferAdvanced.PrefabInfoAreaSpell;
+        SpellTriggerArea trigger = areaInfo != null ? areaInfo.m_TriggerArea : info.m_GameObject.GetComponent<SpellTriggerArea>();
+        if (trigger != null)
+            trigger.SetEffect(spell, duration, period, destroyPlayers, instantTrigger);
+        AddAreaTrigger(info.m_GameObject, creationTime, spell, duration, trigger);
+        m_AreaTriggers[info.m_GameObject].m_PrefabInfo = info;
     }
 
     /// <summary>
-    /// Scene objects (trampolines, traps) work as areas for ever and are not pooled.
+    /// Scene objects (trampolines, traps) are areas that are not pooled and are not given back when
+    /// they end.
     /// </summary>
-    public void PrepareTriggerAreaFullMethod_SceneObjects(GameObject obj, ElementBase spell, float period)
+    public void PrepareTriggerAreaFullMethod_SceneObjects(ushort creationTime, GameObject obj, ElementBase spell, float duration, float period, bool destroyPlayers = false, bool instantTrigger = false)
     {
-        AddAreaTrigger(obj, 0, spell, float.MaxValue);
-        m_AreaTriggers[obj].m_Period = period;
+        SpellTriggerArea trigger = obj.GetComponent<SpellTriggerArea>();
+        if (trigger == null)
+            trigger = obj.AddComponent<SpellTriggerArea>();
+        trigger.SetEffect(spell, duration, period, destroyPlayers, instantTrigger);
+        AddAreaTrigger(obj, creationTime, spell, duration, trigger);
     }
 
     public void RemoveAreaTrigger(GameObject obj, SpellTrigger.DestroyType type, ushort mobId)
@@ -1340,10 +1380,10 @@ public class GameManager : UnnyNetView
             SendRPCToAllConnection(this, (byte)UnnyMessages.ServerRemoveAreaTrigger, area.time, area.parent, mobId,
                 area.m_Spell.GetSpellUniqueId(), (byte)type);
         }
-        if (area.m_Callback != null)
-            area.m_Callback();
         if (area.m_PrefabInfo != null)
             PrefabsBuffer.LetPrefabGo(obj);
+        else if (area.m_Trigger != null)
+            area.m_Trigger.StopCollisions();
     }
 
     public void SRmvATr(ushort time, ushort parent, ushort mobId, byte spellId, byte type)
@@ -1883,14 +1923,21 @@ public class GameManager : UnnyNetView
         GUIEventManager.OnPromoCodeRedeem(json);
     }
 
-    public void OnCrystalsBought(ShopParameters.InAppPurchase item, InAppValidationApi.Store store)
+    /// <summary>
+    /// A purchase confirmed by the server; an item the shop doesn't know shows nothing.
+    /// </summary>
+    public void OnCrystalsBought(string item, InAppValidationApi.Store store)
     {
-        GUIEventManager.OnCrystalsBought(item);
+        ShopParameters.InAppPurchase purchase = ShopParameters.GetPurchase(item);
+        if (purchase != null)
+            GUIEventManager.OnCrystalsBought(purchase);
     }
 
-    public void OnBundleBought(ShopParameters.InAppPurchase item, JSONClass bundle, JSONClass meta)
+    public void OnBundleBought(string item, ShopParameters.ShopBundle bundle, JSONClass meta)
     {
-        GUIEventManager.OnCrystalsBought(item);
+        ShopParameters.InAppPurchase purchase = ShopParameters.GetPurchase(item);
+        if (purchase != null)
+            GUIEventManager.OnCrystalsBought(purchase);
     }
 
     public void OnInAppsChecked(JSONClass json)
