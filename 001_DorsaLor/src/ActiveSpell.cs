@@ -35,6 +35,13 @@ public class ActiveSpell : ElementBase
 
 	private const float c_RingHeight = 1f;
 
+	/// <summary>
+	/// For spells whose values a scene object holds (serialized fields).
+	/// </summary>
+	protected ActiveSpell()
+	{
+	}
+
 	public ActiveSpell(int damage, float cooldown, float powerScale)
 		: base(damage, cooldown, powerScale)
 	{
