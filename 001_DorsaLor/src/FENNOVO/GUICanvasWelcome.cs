@@ -67,10 +67,10 @@ namespace FENNOVO
                 {
                     // The region is chosen before StartGame opens.
                     PickBestServer();
-                    GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.StartGame, waitTillPrevCloses: true, showTransaction: true);
+                    GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.StartGame, true, true);
                     AnalyticsEvents.WelcomePlayClicked();
                 }
-            }, autoclick: true);
+            }, true);
         }
 
         void PickBestServer()
@@ -112,14 +112,14 @@ namespace FENNOVO
                     // go straight to authorization.
                     if (string.IsNullOrEmpty(m_CurrRegion))
                     {
-                        GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Servers, waitTillPrevCloses: true, showTransaction: true);
+                        GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Servers, true, true);
                     }
                     else
                     {
-                        GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Authorization, waitTillPrevCloses: true, showTransaction: true);
+                        GUIManager.m_Instance.CloseOrHideCurrWinAndOpen(WindowType.Authorization, true, true);
                     }
                 }
-            }, autoclick: true);
+            }, true);
         }
 
         protected override void OnDisable()
