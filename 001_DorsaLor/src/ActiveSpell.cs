@@ -24,6 +24,8 @@ public class ActiveSpell : ElementBase
 
 	public bool m_PlayVoice;
 
+	private SpellType _ParentId = SpellType.None;
+
 	/// <summary>
 	/// 0 means the spell has no charge limit.
 	/// </summary>
@@ -77,6 +79,22 @@ public class ActiveSpell : ElementBase
 					GUIEventManager.OnElemChargeChange(this);
 				}
 			}
+		}
+	}
+
+	/// <summary>
+	/// The spell whose description this one fills: itself, unless another spell holds it as a part
+	/// (a lava ball inside an earth spell).
+	/// </summary>
+	public SpellType m_ParentId
+	{
+		get
+		{
+			return (_ParentId != SpellType.None) ? _ParentId : m_SpellType;
+		}
+		set
+		{
+			_ParentId = value;
 		}
 	}
 

@@ -44,7 +44,7 @@ public class AreaSpellBase : MonoBehaviour
 		}
 	}
 
-	public virtual void PrepareToDestroy(SpellTrigger.DestroyType type, ushort instanceId = 0)
+	public virtual void PrepareToDestroy(SpellTrigger.DestroyType type = SpellTrigger.DestroyType.Normal, ushort instanceId = 0)
 	{
 		if (m_Destroying)
 		{

@@ -8,7 +8,7 @@ public class ConnectionLineAnimation : VisualAnimation
     Transform m_TargetTrm;
     float m_VerticalOffsetP;
 
-    public void Init(Transform parentTrm, Transform targetTrm, float verticalOffsetP, float verticalOffsetT)
+    public void Init(Transform parentTrm, Transform targetTrm, float verticalOffsetP = 0f, float verticalOffsetT = 0f)
     {
         m_ParentTrm = parentTrm;
         m_TargetTrm = targetTrm;

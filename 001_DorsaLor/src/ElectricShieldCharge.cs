@@ -21,6 +21,7 @@ public class ElectricShieldCharge : MonoBehaviour
         Inactive,
         Rotating,
         Attacking,
+        Idle = Inactive,
     };
 
     public ElectricChargeState m_State;

@@ -802,7 +802,7 @@ public class ElementBase
 		return false;
 	}
 
-	protected void SendSpellEffect(BaseObject target, byte flag, ushort damageFromServer)
+	protected void SendSpellEffect(BaseObject target, byte flag, ushort damageFromServer = 0)
 	{
 	}
 
@@ -980,6 +980,11 @@ public class ElementBase
 			}
 		}
 		return PrefabManager.GetInstantiatedPrefab(friend, skin, true);
+	}
+
+	public UnityEngine.GameObject GetAppropriatePrefab(PrefabSpellsCommon type)
+	{
+		return GetAppropriatePrefab(type, type);
 	}
 
 	public UnityEngine.GameObject GetAppropriatePrefab(PrefabSpellsCommon friend, PrefabSpellsCommon enemy)

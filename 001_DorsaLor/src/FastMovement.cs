@@ -27,7 +27,7 @@ public class FastMovement : ActiveSpell
 	/// </summary>
 	protected float c_Distance = c_DefaultStopDistance;
 
-	protected float m_Radius;
+	public float m_Radius;
 
 	private const float c_DefaultChargeSpeed = 30f;
 

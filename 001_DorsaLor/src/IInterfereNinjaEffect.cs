@@ -1,7 +1,6 @@
 /// <summary>
-/// Buffs that implement this decide whether an incoming DebuffNinjaEffect applies.
+/// The name burning buffs use for IInterfereNinja.
 /// </summary>
-public interface IInterfereNinjaEffect
+public interface IInterfereNinjaEffect : IInterfereNinja
 {
-	BuffInterfereResult BuffInterfere(bool friend, DebuffNinjaEffect debuff);
 }

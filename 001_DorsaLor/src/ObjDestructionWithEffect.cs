@@ -36,7 +36,7 @@ public class ObjDestructionWithEffect : MonoBehaviour {
 	/// <summary>
 	/// Функция начинает отсчет времени после которого необходимо уничтожить объект
 	/// </summary>
-	public void StartCalculation(float timeOut, SpellTrigger.DestroyType type)
+	public void StartCalculation(float timeOut, SpellTrigger.DestroyType type = SpellTrigger.DestroyType.Normal)
 	{
 		// Unity cannot start a coroutine on an inactive object, so an inactive object is retired
 		// at once with no delay.

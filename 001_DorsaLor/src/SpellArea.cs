@@ -66,8 +66,13 @@ public class SpellArea : ActiveSpell
 		return BaseObject.ErrorType.None;
 	}
 
-	public override float GetRadiusForUI()
+	public virtual float GetRadius()
 	{
 		return m_Radius;
+	}
+
+	public override float GetRadiusForUI()
+	{
+		return GetRadius();
 	}
 }

@@ -69,9 +69,17 @@ public class SpellBallBase : ActiveSpell
 		return m_Velocity;
 	}
 
-	public override float GetDistanceForUI()
+	/// <summary>
+	/// How far the ball flies.
+	/// </summary>
+	public virtual float GetDistance()
 	{
 		return m_FlightDistance;
+	}
+
+	public override float GetDistanceForUI()
+	{
+		return GetDistance();
 	}
 
 	/// <summary>

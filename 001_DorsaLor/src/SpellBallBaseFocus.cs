@@ -25,6 +25,12 @@ public class SpellBallBaseFocus : SpellBallBase, ISpellFocus
 		}
 	}
 
+	public SpellBallBaseFocus(int damage, float cooldown, float powerScale, float velocity, float size)
+		: base(damage, cooldown, powerScale, velocity, size)
+	{
+		m_AutoAttackDistance = CommonParameters.GetAutoAttackDistance();
+	}
+
 	public SpellBallBaseFocus(JSONClass json, JSONClass baseJson, GameObject prefab)
 		: this(json, baseJson)
 	{

@@ -17,6 +17,11 @@ public class SpellCastArea
 	public const int AllFlag = 3;
 
 	/// <summary>
+	/// The enemy flag under the name blood spells use.
+	/// </summary>
+	public const int SpellCastArea_OnlyEnemies = EnemyFlag;
+
+	/// <summary>
 	/// Non-alloc overlap queries return at most this many colliders. Any extra colliders in range
 	/// are ignored.
 	/// </summary>
@@ -285,6 +290,14 @@ public class SpellCastArea
 		return result;
 	}
 
+	/// <summary>
+	/// Both sides, each through its own ApplyEffectOnTarget branch.
+	/// </summary>
+	public static int CastSpellAreaAtPoint(SpellArea spell, Vector3 point)
+	{
+		return CastSpellAreaAtPoint(spell, point, spell.m_Radius, AllFlag);
+	}
+
 	public static int CastSpellAreaAtPoint(SpellArea spell, Vector3 point, int targetFlag)
 	{
 		return CastSpellAreaAtPoint(spell, point, spell.m_Radius, targetFlag);
@@ -327,7 +340,7 @@ public class SpellCastArea
 		return ApplySpell(spell, collidersCount, targetFlag, gameManager.IsOneTeamLayerMode());
 	}
 
-	public static int CastSpellAreaAtPointOnlyMobs(ElementBase spell, Vector3 point, float radius, int targetFlag)
+	public static int CastSpellAreaAtPointOnlyMobs(ElementBase spell, Vector3 point, float radius, int targetFlag = EnemyFlag)
 	{
 		GameManager gameManager = spell.GetGameManager();
 		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(targetFlag, spell.m_Parent.mobTag, gameManager.IsOneTeamLayerMode());
@@ -343,7 +356,7 @@ public class SpellCastArea
 		return ApplySpell(spell, collidersCount, targetFlag, gameManager.IsOneTeamLayerMode());
 	}
 
-	public static int CastSpellAreaAtPointOnlyMobs_SpecialEffect(ElementBase spell, Vector3 point, float radius, int targetFlag)
+	public static int CastSpellAreaAtPointOnlyMobs_SpecialEffect(ElementBase spell, Vector3 point, float radius, int targetFlag = EnemyFlag)
 	{
 		GameManager gameManager = spell.GetGameManager();
 		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(targetFlag, spell.m_Parent.mobTag, gameManager.IsOneTeamLayerMode());
@@ -351,7 +364,7 @@ public class SpellCastArea
 		return ApplySpell_SpecialEffect(spell, collidersCount, targetFlag, gameManager.IsOneTeamLayerMode());
 	}
 
-	public static List<BaseObject> CastSpellAreaAtPointOnlyMobs_Get(ElementBase spell, Vector3 point, float radius, int targetFlag)
+	public static List<BaseObject> CastSpellAreaAtPointOnlyMobs_Get(ElementBase spell, Vector3 point, float radius, int targetFlag = EnemyFlag)
 	{
 		GameManager gameManager = spell.GetGameManager();
 		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(targetFlag, spell.m_Parent.mobTag, gameManager.IsOneTeamLayerMode());
@@ -380,7 +393,7 @@ public class SpellCastArea
 	/// <summary>
 	/// The tag argument is not read. This overload filters no team, only alive and damageable mobs.
 	/// </summary>
-	public static GameMobBase GetClosestMobInRadius(BaseObject sender, Vector3 point, float radius, BaseObject.MobTag tag)
+	public static GameMobBase GetClosestMobInRadius(BaseObject sender, Vector3 point, float radius, BaseObject.MobTag tag = BaseObject.MobTag.None)
 	{
 		GameManager myGameManager = sender.m_MyGameManager;
 		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(3, sender.mobTag, myGameManager.IsOneTeamLayerMode());

@@ -17,11 +17,6 @@ public class SpellFrostNova : SpellArea, IDurationSpell
 		m_Duration = GetValueForKey("duration", json, baseJson).AsFloat;
 	}
 
-	public float GetRadius()
-	{
-		return m_Radius;
-	}
-
 	protected override void ApplyParentChange()
 	{
 		base.ApplyParentChange();

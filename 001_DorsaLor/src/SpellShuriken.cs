@@ -259,7 +259,7 @@ public class SpellShuriken : SpellBallBase
 			{
 				triggerBall.DeactivateForClient();
 			}
-			PrefabWasInstantiatedForSpell(gameObject, reversedObject: false);
+			PrefabWasInstantiatedForSpell(gameObject);
 			// Each shuriken is keyed by creationTime + i, wrapped to ushort.
 			gameManager.AddBallTrigger(gameObject, (ushort)((uint)creationTime + (uint)i), this, ballMovement);
 		}

@@ -45,6 +45,8 @@ public class SpellTriggerBall : SpellTrigger
 
 	private BaseObject m_MobToDamageInMovement;
 
+	private BaseObject m_OnlyTarget;
+
 	private InsteadDestroyCallback m_InsteadDestroyCallback;
 
 	private const float c_DefaultLifeTime = 5f;
@@ -95,6 +97,7 @@ public class SpellTriggerBall : SpellTrigger
 		m_TargetedFried = null;
 		m_SendPositionInsteadOfDirection = false;
 		m_MobToDamageInMovement = null;
+		m_OnlyTarget = null;
 		m_InsteadDestroyCallback = null;
 		c_FlightDistance = 0f;
 	}
@@ -106,6 +109,15 @@ public class SpellTriggerBall : SpellTrigger
 	public void CanDamageMobInMovement(BaseObject mob)
 	{
 		m_MobToDamageInMovement = mob;
+	}
+
+	/// <summary>
+	/// From now on the ball hits target alone, even if it was hit before (a ball sent back).
+	/// </summary>
+	public void SetOnlyOneTargetAndClearOthersFromHistory(BaseObject target)
+	{
+		m_DamagedMobs.Clear();
+		m_OnlyTarget = target;
 	}
 
 	/// <summary>
@@ -228,6 +240,10 @@ public class SpellTriggerBall : SpellTrigger
 		if (m_OnCollisionEffect == null || m_DamagedMobs.Contains(script) || script.IsDead())
 		{
 			return true;
+		}
+		if (m_OnlyTarget != null && script != m_OnlyTarget)
+		{
+			return false;
 		}
 		BaseObject owner = GetOwner();
 		if (script == owner && script != m_MobToDamageInMovement)

@@ -14,8 +14,8 @@ public class TalentThirstOfBlood : TalentPassiveBuff
     #region Skin
     public override string InsertParamsInLocalization(string loc, GamePlayer player)
     {
-        loc = loc.Replace("[effectvalue]", RoundFloatPercentage(m_EffectValue).ToString());
-        loc = loc.Replace("[hitpoints]", RoundFloatPercentage(m_Condition).ToString());
+        loc = loc.Replace("[effectvalue]", ElementBase.RoundFloatPercentage(m_EffectValue).ToString());
+        loc = loc.Replace("[hitpoints]", ElementBase.RoundFloatPercentage(m_Condition).ToString());
 
         return base.InsertParamsInLocalization(loc, player);
     }

@@ -14,7 +14,7 @@ public class TalentWarriorBlock : TalentPassiveBuff
 
 	public override string InsertParamsInLocalization( string loc, GamePlayer player )
 	{
-		loc = loc.Replace( "[effectvalue]", RoundFloatPercentage( m_EffectValue ).ToString() );
+		loc = loc.Replace( "[effectvalue]", ElementBase.RoundFloatPercentage( m_EffectValue ).ToString() );
 		return base.InsertParamsInLocalization( loc, player );
 	}
 }

@@ -12,7 +12,7 @@ public class TalentWarriorRegeneration : TalentPassiveBuff
 	{
 		// [period] shows the raw float text, unlike [effectvalue], which is a rounded percentage.
 		loc = loc.Replace( "[period]", m_Period.ToString() );
-		loc = loc.Replace( "[effectvalue]", RoundFloatPercentage( m_EffectValue ).ToString() );
+		loc = loc.Replace( "[effectvalue]", ElementBase.RoundFloatPercentage( m_EffectValue ).ToString() );
 		return base.InsertParamsInLocalization( loc, player );
 	}
 }

@@ -25,6 +25,6 @@ public class UVTextureAnimator : MonoBehaviour
 		m_Offset += m_Speed * Time.deltaTime;
 		m_Offset.x -= Mathf.Floor(m_Offset.x);
 		m_Offset.y -= Mathf.Floor(m_Offset.y);
-		m_Renderer.material.mainTextureOffset = m_Offset;
+		m_Renderer.material.SetTextureOffset("_MainTex", m_Offset);
 	}
 }
