@@ -196,7 +196,7 @@ public class SpellTriggerBall : SpellTrigger
 		return new Vector3Short(m_BallMove.m_Velocity.normalized);
 	}
 
-	public void DestroyBall(DestroyType type, Vector3Short direction, BaseObject target = null)
+	public void DestroyBall(DestroyType type, Vector3Short direction = default(Vector3Short), BaseObject target = null)
 	{
 		if (m_InsteadDestroyCallback != null)
 		{
