@@ -40,6 +40,11 @@ namespace UnityEngine
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = -1;
 
+		// For the engine's blank placeholder assets.
+		private Material() : this((Shader)null)
+		{
+		}
+
 		public Material(Shader shader)
 		{
 			this.shader = shader;
@@ -58,6 +63,12 @@ namespace UnityEngine
 		{
 			get { return GetColor("_Color"); }
 			set { SetColor("_Color", value); }
+		}
+
+		public Vector2 mainTextureOffset
+		{
+			get { return Get<Vector2>(-Shader.PropertyToID("_MainTex")); }
+			set { SetTextureOffset("_MainTex", value); }
 		}
 
 		// Only properties set on the material are known: there is no shader to list them.
