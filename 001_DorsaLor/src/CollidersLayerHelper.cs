@@ -240,7 +240,7 @@ public static class CollidersLayerHelper
         }
     }
 
-    public static void SetLayer(Transform trm, int layer, bool recursively)
+    public static void SetLayer(Transform trm, int layer, bool recursively = false)
     {
         if (recursively)
         {

@@ -63,7 +63,7 @@ public class EarthStone : SpellObject, ISpellObject
 		m_FlySound = GetComponent<AudioSource>();
 	}
 
-	public override void KillObject(ushort killTime, bool dropItems)
+	public override void KillObject(ushort killTime = 0, bool dropItems = true)
 	{
 		base.KillObject(killTime, dropItems);
 		DestroyObject();

@@ -327,7 +327,7 @@ public class MobAnimation : VisualAnimation
         return m_LastSavedSpeed.y;
     }
 
-    public void SetSpeedValue(float speed, float side)
+    public void SetSpeedValue(float speed, float side = 0f)
     {
         // Changes of 0.01 or less in both values are dropped, to avoid animator writes every
         // frame.
