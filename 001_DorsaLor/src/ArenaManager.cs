@@ -251,8 +251,8 @@ public class ArenaManager : MonoBehaviour
                 m_ArenaResult = ArenaResult.Won;
             }
 
-            GUIManager.m_Instance.OpenArenaComplete(result: m_ArenaResult,
-                levelName: m_MyGameManager.GetLevelName(), duration: duration);
+            GUIManager.m_Instance.OpenArenaComplete(results: m_ArenaResult,
+                name: m_MyGameManager.GetLevelName(), duration: duration);
             BackgroundMusic.StopMusic(immediately: false);
         }
     }
@@ -304,12 +304,12 @@ public class ArenaManager : MonoBehaviour
             switch (m_ArenaResult)
             {
                 case ArenaResult.Draw:
-                    EventManager.OnArenaDraw(pf: pi);
+                    EventManager.OnArenaDraw(player: pi);
                     break;
                 case ArenaResult.Won:
                 case ArenaResult.FlawlessVictory:
-                    EventManager.OnArenaWin(pf: pi, hero: myPl.m_HeroType,
-                        flawless: m_ArenaResult == ArenaResult.FlawlessVictory, places: 1);
+                    EventManager.OnArenaWin(player: pi, heroType: myPl.m_HeroType,
+                        flawless: m_ArenaResult == ArenaResult.FlawlessVictory, deaths: 1);
                     // The notification offer comes only after at least
                     // ArenaVictoriesCountForPushes (3) arena wins, and it is delayed by 4 seconds.
                     if (pi.PlayerStatistics.GetArenaWins() >= ArenaVictoriesCountForPushes)
@@ -319,7 +319,7 @@ public class ArenaManager : MonoBehaviour
 
                     break;
                 case ArenaResult.Lost:
-                    EventManager.OnArenaLose(pf: pi, hero: myPl.m_HeroType);
+                    EventManager.OnArenaLose(player: pi, heroType: myPl.m_HeroType);
                     break;
             }
         }
@@ -394,17 +394,17 @@ public class ArenaManager : MonoBehaviour
 
             // The new rating always starts as a copy of the current one. It is only adjusted when
             // there is a winner, so a draw leaves every rating unchanged.
-            connectedPlayer.avatar.m_PVPNewRating = new Rating(inRating: connectedPlayer.avatar.m_PVPRating);
+            connectedPlayer.avatar.m_PVPNewRating = new Rating(original: connectedPlayer.avatar.m_PVPRating);
             if (winner != BaseObject.MobTag.None)
             {
-                connectedPlayer.avatar.m_PVPNewRating.UpdateRaiting(extraRating: extraRating,
+                connectedPlayer.avatar.m_PVPNewRating.UpdateRaiting(opponentR: extraRating,
                     won: connectedPlayer.avatar.mobTag == winner);
             }
         }
 
         SortConnected();
-        GUIManager.m_Instance.OpenArenaComplete(result: m_ArenaResult,
-            levelName: m_MyGameManager.GetLevelName(), duration: duration);
+        GUIManager.m_Instance.OpenArenaComplete(results: m_ArenaResult,
+            name: m_MyGameManager.GetLevelName(), duration: duration);
         BackgroundMusic.StopMusic(immediately: false);
     }
 
@@ -554,14 +554,14 @@ public class ArenaManager : MonoBehaviour
         m_GameOver = true;
         Debug.LogWarning(message: "Stolen = " + stolenMagic + " ? " + starsCount);
         var player = m_MyGameManager.m_MyPlayer;
-        player.SetInputActive(active: false, verticalToo: false);
+        player.SetInputActive(active: false, smooth: false);
         m_MyGameManager.TurnOffAllBars();
         PlayerInfo pi = player.GetPlayerInfo();
         bool winner = PlanetWinner(starCount: starsCount);
         float moveProgress = progress;
         if (winner)
         {
-            EventManager.OnPlanetAttackWin(pf: pi, hero: player.m_HeroType, flawless: starsCount == 3);
+            EventManager.OnPlanetAttackWin(player: pi, heroType: player.m_HeroType, perc100: starsCount == 3);
             int editorEnergyMax = pi.EditorEnergyMax;
             int editorEnergy = pi.EditorEnergy;
             int energyGiveAmount = CommonParameters.GetPlanetEditorInfo().GetShowelForInvasion();
@@ -576,7 +576,7 @@ public class ArenaManager : MonoBehaviour
         }
         else
         {
-            EventManager.OnPlanetAttackLose(pf: pi, hero: player.m_HeroType);
+            EventManager.OnPlanetAttackLose(player: pi, heroType: player.m_HeroType);
         }
 
         var anotherPlanet = m_MyGameManager.m_BuildingManager.m_AttackInfo.m_TargetRating;
@@ -587,20 +587,20 @@ public class ArenaManager : MonoBehaviour
         // already-updated rating. The winner's change is scaled by progress and the loser's by 1 -
         // progress. Example: a win at progress 0.8 uses a multiplier of 0.8, and a loss at 0.8
         // uses 0.2.
-        myPlanet.UpdateRaiting(extraRating: anotherPlanet.m_R, won: winner, rdsIsBetter: false, multiplier: onePlus);
-        anotherPlanet.UpdateRaiting(extraRating: myPlanet.m_R, won: !winner, rdsIsBetter: false, multiplier: onePlus);
+        myPlanet.UpdateRaiting(opponentR: anotherPlanet.m_R, won: winner, disconnected: false, koeff: onePlus);
+        anotherPlanet.UpdateRaiting(opponentR: myPlanet.m_R, won: !winner, disconnected: false, koeff: onePlus);
 
         if (stolenMagic != 0)
         {
-            EventManager.OnPlanetAttackSteal(pf: pi, hero: player.m_HeroType, type: PriceType.Magic,
-                achiev: stolenMagic);
+            EventManager.OnPlanetAttackSteal(player: pi, heroType: player.m_HeroType, type: PriceType.Magic,
+                amount: stolenMagic);
         }
 
         AnalyticsEvents.AttackComplete(hero: player.m_HeroType,
             progress: ElementBase.RoundFloatPercentage(value: moveProgress), stars: starsCount,
             duration: GetArenaDuration(), stolen: stolenMagic);
-        GUIManager.m_Instance.OpenPlanetAttackComplete(ratingChange: (int)(myPlanet.m_R - old), didIWin: winner,
-            heist: stolenMagic, progress: progress, stars: starsCount);
+        GUIManager.m_Instance.OpenPlanetAttackComplete(raiting: (int)(myPlanet.m_R - old), won: winner,
+            stolenMagic: stolenMagic, progress: progress, starsCount: starsCount);
     }
 
     protected virtual float GetResurrectionTime(PlayersInfo info)
@@ -636,13 +636,13 @@ public class ArenaManager : MonoBehaviour
                     {
                         float time = GetResurrectionTime(info: m_ConnectedPlayers[index: i]);
                         float left = Mathf.Max(a: 0,
-                            b: time - BaseNetwork.GetTimePassedSince(oldTime: m_ConnectedPlayers[index: i].m_LastDeathTime));
+                            b: time - BaseNetwork.GetTimePassedSince(time: m_ConnectedPlayers[index: i].m_LastDeathTime));
                         if (left <= 0)
                         {
                             m_ConnectedPlayers[index: i]
-                                .avatar.ForceMovePlayer(pos: GetRandomRespawnPoint(player: m_ConnectedPlayers[index: i]
+                                .avatar.ForceMovePlayer(position: GetRandomRespawnPoint(player: m_ConnectedPlayers[index: i]
                                     .avatar));
-                            m_ConnectedPlayers[index: i].avatar.RessurectObject(health: 100);
+                            m_ConnectedPlayers[index: i].avatar.RessurectObject(percentage: 100);
                         }
                     }
                 }
@@ -867,12 +867,12 @@ public class ArenaManager : MonoBehaviour
                 if (flagTurtle != null)
                 {
                     pos = flagTurtle.m_RoadMoving.GetStartPoint();
-                    flagTurtle.PrepareToLaunch(time: 9999);
+                    flagTurtle.PrepareToLaunch(delay: 9999);
                 }
             }
             else
             {
-                baseToAnimate = (m_MyGameManager.m_BuildingManager as BuildingManagerArena).GetEnemyBase(tag: victoryTeam);
+                baseToAnimate = (m_MyGameManager.m_BuildingManager as BuildingManagerArena).GetEnemyBase(team: victoryTeam);
                 pos = baseToAnimate.GetLocalPosition();
             }
 
@@ -1012,7 +1012,7 @@ public class ArenaManager : MonoBehaviour
         if (GameManager.GetGameManager().IsShowStatistics())
         {
             SortPlayersByKills();
-            GUIEventManager.OnPlayersInfoAdd(player: info);
+            GUIEventManager.OnPlayersInfoAdd(pinfo: info);
         }
     }
 
@@ -1020,7 +1020,7 @@ public class ArenaManager : MonoBehaviour
     {
         if (info.avatar != null)
         {
-            info.avatar.KillObject(time: UnnyNet.m_ServerTime);
+            info.avatar.KillObject(killTime: UnnyNet.m_ServerTime, dropItems: true);
 
             Destroy(obj: info.avatar.gameObject);
         }
@@ -1034,7 +1034,7 @@ public class ArenaManager : MonoBehaviour
         m_ConnectedPlayers.Remove(item: info);
         if (GameManager.GetGameManager().IsShowStatistics())
         {
-            GUIEventManager.OnPlayersInfoRemove(player: info);
+            GUIEventManager.OnPlayersInfoRemove(pinfo: info);
         }
     }
 
@@ -1209,7 +1209,7 @@ public class ArenaManager : MonoBehaviour
             {
                 avatar = null,
             };
-            p_info.Deserialize(js: obj);
+            p_info.Deserialize(param: obj);
             AddPlayer(info: p_info);
 
             if (obj.ContainsKey(aKey: "avatar"))
@@ -1223,7 +1223,7 @@ public class ArenaManager : MonoBehaviour
             // list.
             if (!m_MyGameManager.IsOnMyPlanet())
             {
-                p_info.Deserialize(js: obj);
+                p_info.Deserialize(param: obj);
             }
 
             if (p_info.avatar == null)
@@ -1236,8 +1236,8 @@ public class ArenaManager : MonoBehaviour
                 // server's net_id.
                 ushort netId = (ushort)obj[aKey: "avatar"][aKey: "net_id"].AsInt;
 
-                UnnyNet.AssignNetViewId(item: p_info.avatar, owningPlayer: UnnyNet.m_ServerPlayer,
-                    desiredID: netId);
+                UnnyNet.AssignNetViewId(netView: p_info.avatar, owner: UnnyNet.m_ServerPlayer,
+                    netId: netId);
             }
         }
     }
@@ -1248,7 +1248,7 @@ public class ArenaManager : MonoBehaviour
 
     private bool CheckGameType(JSONClass json)
     {
-        var gm = EnumHelper.ParseEnum<GameManager.GameType>(es: json[aKey: "mode"]);
+        var gm = EnumHelper.ParseEnum<GameManager.GameType>(value: json[aKey: "mode"]);
         if (gm != m_MyGameManager.m_GameType)
         {
             // When on the player's own planet, ArenaInProgress is accepted as a mismatch. Any
@@ -1348,7 +1348,7 @@ public class ArenaManager : MonoBehaviour
                 var arenaObject = m_ArenaObjects[index: i];
                 if (arenaObject != null)
                 {
-                    arenaObject.Deserialize(js: jObj[index: i], toServerToo: true);
+                    arenaObject.Deserialize(json: jObj[index: i], load_netid: true);
                 }
             }
         }
@@ -1402,7 +1402,7 @@ public class ArenaManager : MonoBehaviour
                         string skin = jb.AsObject.ContainsKey(aKey: "skin") ? jb[aKey: "skin"] : null;
                         if (jb.ContainsKey(aKey: "type"))
                         {
-                            var type = EnumHelper.ParseEnum<MobType>(es: jb[aKey: "type"]);
+                            var type = EnumHelper.ParseEnum<MobType>(value: jb[aKey: "type"]);
                             obj = m_MyGameManager.m_NetworkInstantiate.InstantiateMobEverywhere(position: Vector3.zero,
                                 tag: (BaseObject.MobTag)jb[aKey: "tag"].AsInt, type: type,
                                 level: BaseObject.GetLevelFromJson(json: jb),
@@ -1411,11 +1411,11 @@ public class ArenaManager : MonoBehaviour
                         }
                         else if (jb.ContainsKey(aKey: "b_type"))
                         {
-                            var type = EnumHelper.ParseEnum<BuildingType>(es: jb[aKey: "b_type"]);
+                            var type = EnumHelper.ParseEnum<BuildingType>(value: jb[aKey: "b_type"]);
                             if (jb.ContainsKey(aKey: "p"))
                             {
-                                obj = m_MyGameManager.m_BuildingManager.ConstructBuildingForArena(net: id, type: type,
-                                    js: jb);
+                                obj = m_MyGameManager.m_BuildingManager.ConstructBuildingForArena(id: id, type: type,
+                                    json: jb);
                             }
                             else
                             {
@@ -1439,7 +1439,7 @@ public class ArenaManager : MonoBehaviour
 
                 if (obj != null)
                 {
-                    obj.Deserialize(js: jb);
+                    obj.Deserialize(json: jb);
                 }
             }
         }
@@ -1475,13 +1475,13 @@ public class ArenaManager : MonoBehaviour
                 var b_arr = av[aKey: "buffs"] as JSONArray;
                 if (b_arr != null)
                 {
-                    pl.DeserializeAllBuffs(jArr: b_arr);
+                    pl.DeserializeAllBuffs(param: b_arr);
                 }
 
                 var spl_arr = av[aKey: "activespells"] as JSONArray;
                 if (spl_arr != null)
                 {
-                    pl.DeserializeSpells(jArr: spl_arr);
+                    pl.DeserializeSpells(param: spl_arr);
                 }
             }
         }
@@ -1673,7 +1673,7 @@ public class ArenaManager : MonoBehaviour
         ressurectionAngels = GetComponentsInChildren<RessurectionAngel>();
         foreach (var angels in ressurectionAngels)
         {
-            angels.InitWithGameManager(manager: manager);
+            angels.InitWithGameManager(gm: manager);
         }
     }
 
@@ -1717,7 +1717,7 @@ public class ArenaManager : MonoBehaviour
     public void AddArenaObject(ArenaObject obj, int key)
     {
         m_ArenaObjects.Add(item: obj);
-        m_MyGameManager.m_BuildingManager.AddArenaObjectForTrace(obj: obj, key: key);
+        m_MyGameManager.m_BuildingManager.AddArenaObjectForTrace(item: obj, key: key);
     }
 
     public void SortArenaObjects()
@@ -1758,7 +1758,7 @@ public class ArenaManager : MonoBehaviour
         {
             if (arenaInfo.ContainsKey(aKey: "arena_mode"))
             {
-                ArenaMode mode = EnumHelper.ParseEnum<ArenaMode>(es: arenaInfo[aKey: "arena_mode"]);
+                ArenaMode mode = EnumHelper.ParseEnum<ArenaMode>(value: arenaInfo[aKey: "arena_mode"]);
                 if (mode != ArenaMode.None)
                 {
                     m_ArenaMode = mode;
@@ -1812,7 +1812,7 @@ public class ArenaManager : MonoBehaviour
     {
         if (m_GraphManager != null)
         {
-            m_GraphManager.OnAddInProgressPlagueZone(point: pointInfoSkirt);
+            m_GraphManager.OnAddInProgressPlagueZone(pointInfoSkirt: pointInfoSkirt);
         }
     }
 
@@ -1820,7 +1820,7 @@ public class ArenaManager : MonoBehaviour
     {
         if (m_GraphManager != null)
         {
-            m_GraphManager.OnAddInfectedPlagueZone(point: pointInfoSkirt);
+            m_GraphManager.OnAddInfectedPlagueZone(pointInfoSkirt: pointInfoSkirt);
         }
     }
 
@@ -1866,7 +1866,7 @@ public class ArenaManager : MonoBehaviour
             var basePoint = (HexGridSphereWithSkirts.PointInfoSkirt)key.Value;
             Vector3 pos = m_MyGameManager.m_BuildingManager.GetPosition(point: basePoint);
             bool walkable = !m_MyGameManager.m_BuildingManager.IsCellMountainOrFakeMountain(
-                cellKey: basePoint.m_MyKey);
+                key: basePoint.m_MyKey);
             // walkable lets a bot stand in the cell. fullyWalkable also requires that there is no
             // environment object and that any building can be walked through. A train start
             // station makes the cell not walkable at all.
@@ -1902,9 +1902,9 @@ public class ArenaManager : MonoBehaviour
 
             fullyWalkable = fullyWalkable && walkable;
             pathfindingDict.Add(key: basePoint.m_MyKey,
-                value: new OriginalHexGraphPoint(key: basePoint.m_MyKey, position: pos,
+                value: new OriginalHexGraphPoint(id: basePoint.m_MyKey, pos: pos,
                     r: r, R: R,
-                    isWalkable: walkable, isFullyWalkable: fullyWalkable));
+                    walkable: walkable, fullyWalkable: fullyWalkable));
         }
 
         foreach (var graphPair in pathfindingDict)
@@ -1926,7 +1926,7 @@ public class ArenaManager : MonoBehaviour
                 // mountain cells themselves are still added as points, just with walkable set to
                 // false.
                 if (m_MyGameManager.m_BuildingManager.IsCellMountainOrFakeMountain(
-                    cellKey: connectedHexes[i].m_MyKey))
+                    key: connectedHexes[i].m_MyKey))
                 {
                     continue;
                 }
@@ -1971,7 +1971,7 @@ public class ArenaManager : MonoBehaviour
             }
         }
 
-        m_GraphManager.AddPoints(points: pathfindingDict);
+        m_GraphManager.AddPoints(pointsDic: pathfindingDict);
     }
 
     private int CompareArenaObjects(ArenaObject o1, ArenaObject o2)
@@ -2106,7 +2106,7 @@ public class ArenaManager : MonoBehaviour
             // spree to 0.
             if (info.m_KillingSpree != 1)
             {
-                EventManager.OnPlayerKillingSpree(killer: killer, victim: victim, count: info.m_KillingSpree);
+                EventManager.OnPlayerKillingSpree(killer: killer, victim: victim, streak: info.m_KillingSpree);
             }
 
             // An ace is only announced with 6 or more players. It fires when no other avatar on
@@ -2170,7 +2170,7 @@ public class ArenaManager : MonoBehaviour
 
     private void PlayerMadeAStreak(GamePlayer killer, GamePlayer victim, byte count)
     {
-        m_MyGameManager.m_EventManager.OnPlayerStreakKilledPlayer(killer: killer, victim: victim, count: count);
+        m_MyGameManager.m_EventManager.OnPlayerStreakKilledPlayer(killer: killer, victim: victim, streak: count);
     }
 
     public void TeamWasEliminated(BaseObject.MobTag team)
@@ -2220,8 +2220,8 @@ public class ArenaManager : MonoBehaviour
         if (m_MyGameManager.m_MyPlayer == player && !m_LostRoyaleAlready)
         {
             m_LostRoyaleAlready = true;
-            GUIManager.m_Instance.OpenArenaComplete(result: ArenaResult.Lost,
-                levelName: m_MyGameManager.GetLevelName(), duration: GetArenaDuration());
+            GUIManager.m_Instance.OpenArenaComplete(results: ArenaResult.Lost,
+                name: m_MyGameManager.GetLevelName(), duration: GetArenaDuration());
         }
     }
 
@@ -2241,8 +2241,8 @@ public class ArenaManager : MonoBehaviour
                     && flag.m_LastPlayersByTeams[(int)victim.mobTag].Contains(item: victim))
                 {
                     EventManager.OnPlayerKilledPlayerDuringCapturingTerritory(
-                        pf: killer.GetPlayerInfo(),
-                        pv: victim.GetPlayerInfo());
+                        killer: killer.GetPlayerInfo(),
+                        victim: victim.GetPlayerInfo());
                 }
             }
         }
@@ -2363,7 +2363,7 @@ public class ArenaManager : MonoBehaviour
 
     public void ServerMessageArena(byte messageId, ushort id, Vector3Short pos)
     {
-        GUIEventManager.OnMapPing((ClientArenaMessageType)messageId, pos: pos.GetFloatVector(), charId: id);
+        GUIEventManager.OnMapPing((ClientArenaMessageType)messageId, pos: pos.GetFloatVector(), id: id);
     }
 
     public void ServerMessageEmotion(byte emotion, ushort charId)
@@ -2371,7 +2371,7 @@ public class ArenaManager : MonoBehaviour
         var player = m_MyGameManager.GetMobById(id: charId) as GamePlayer;
         if (player != null)
         {
-            GUIEventManager.OnPlayerSendEmoji(player: player, emotion: emotion);
+            GUIEventManager.OnPlayerSendEmoji(player: player, emoji: emotion);
         }
     }
 

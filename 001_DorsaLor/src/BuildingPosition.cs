@@ -18,11 +18,11 @@ public struct BuildingPosition
 
 	GetRotation					m_GetRotation;
 
-	public BuildingPosition(int key, GetPosition getPosition, GetRotation getRotation, byte r)
+	public BuildingPosition(int key, GetPosition getPosition, GetRotation getRotation, int r = 0)
 	{
 		m_Key = key;
 		m_Position = getPosition(key);
-		m_Rotation = r;
+		m_Rotation = (byte)r;
 		m_GetRotation = getRotation;
         m_LocalRotation = getRotation(key, ref m_Rotation);
 	}

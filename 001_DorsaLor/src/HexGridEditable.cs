@@ -517,7 +517,7 @@ public class HexGridEditable : HexGridSphereWithSkirts
             foreach (int p in point1)
             {
                 PointInfoSkirt hex = GetHexForKey(p) as PointInfoSkirt;
-                for (int i = 0; i < hex.m_ConnectedHex.Count; i++)
+                for (int i = 0; i < hex.m_ConnectedHex.Length; i++)
                 {
                     PointInfoSkirt p0 = hex.m_ConnectedHex[i];
                     if (!returnPath.ContainsKey(p0.m_MyKey) && !point2.Contains(p0.m_MyKey) && GetRoad(newValues[m_HexKeysToOrder[p0.m_MyKey]].AsInt))

@@ -23,8 +23,8 @@ public class HexGridSphereWithSkirts : HexGridSphere
 		public int m_StartVertIndex;
 		public GridType m_GridType;
 		public int m_HexHeight;
-		public List<PointInfoSkirt> m_ConnectedHex;
-		public List<HexConnectionType> m_ConnectionTypes;
+		public PointInfoSkirt[] m_ConnectedHex;
+		public HexConnectionType[] m_ConnectionTypes;
 	}
 
 	public class NeighbourInfo
@@ -102,8 +102,8 @@ public class HexGridSphereWithSkirts : HexGridSphere
 		{
 			PointInfoSkirt info = cur.Value as PointInfoSkirt;
 			int count = info.m_PointsAround.Count;
-			info.m_ConnectedHex = new List<PointInfoSkirt>(new PointInfoSkirt[count]);
-			info.m_ConnectionTypes = new List<HexConnectionType>(new HexConnectionType[count]);
+			info.m_ConnectedHex = new PointInfoSkirt[count];
+			info.m_ConnectionTypes = new HexConnectionType[count];
 		}
 		base.HexesWereGenerated();
 
@@ -445,7 +445,7 @@ public class HexGridSphereWithSkirts : HexGridSphere
 	/// Points the cell's top vertices at the grid type's square of the terrain atlas: spread over
 	/// the square, or all at its middle (a plain colour).
 	/// </summary>
-	protected void ApplyTextureToHex(PointInfoSkirt info, GridType type, Vector2[] uvs, Vector3[] vertices, bool spread)
+	protected void ApplyTextureToHex(PointInfoSkirt info, GridType type, Vector2[] uvs, Vector3[] vertices, bool spread = true)
 	{
 		if (uvs == null)
 			return;
@@ -715,6 +715,41 @@ public class HexGridSphereWithSkirts : HexGridSphere
 			UpdateSkirtsAround(hex);
 			ApplyVertexData();
 		}
+	}
+
+	/// <summary>
+	/// Breadth-first search from endPoint over road cells. On success start (which holds the first
+	/// cell) gets the cells of the shortest road path appended, ending with endPoint; the first
+	/// cell needs to be a road, endPoint need not. Returns false when the roads don't join them.
+	/// </summary>
+	protected bool FindPathBetweenPoints(ref List<int> start, int endPoint)
+	{
+		Dictionary<int, int> returnPath = new Dictionary<int, int>();
+		Queue<int> queue = new Queue<int>();
+		returnPath.Add(endPoint, endPoint);
+		queue.Enqueue(endPoint);
+		while (queue.Count > 0 && !returnPath.ContainsKey(start[0]))
+		{
+			PointInfoSkirt hex = GetHexForKey(queue.Dequeue()) as PointInfoSkirt;
+			for (int i = 0; i < hex.m_ConnectedHex.Length; i++)
+			{
+				PointInfoSkirt next = hex.m_ConnectedHex[i];
+				if (next != null && !returnPath.ContainsKey(next.m_MyKey) && IsRoad(next.m_MyKey))
+				{
+					returnPath.Add(next.m_MyKey, hex.m_MyKey);
+					queue.Enqueue(next.m_MyKey);
+				}
+			}
+		}
+		if (!returnPath.ContainsKey(start[0]))
+			return false;
+		int index = start[start.Count - 1];
+		while (index != endPoint)
+		{
+			index = returnPath[index];
+			start.Add(index);
+		}
+		return true;
 	}
 
 	public bool IsHexAvailable(BasePointInfo info)
