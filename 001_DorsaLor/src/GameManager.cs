@@ -236,7 +236,10 @@ public class GameManager : UnnyNetView
 
     public void SetGameType(GameType type)
     {
+        if (m_GameType == type)
+            return;
         m_GameType = type;
+        GUIEventManager.OnGameTypeChange();
     }
 
     /// <summary>
@@ -576,7 +579,7 @@ public class GameManager : UnnyNetView
         item.SendMessageToServer(UnnyNet.MessageType.Reliable, message, args);
     }
 
-    public void SendRPCToServer(BaseObject item, BaseObject.UnnyMessages message, params object[] args)
+    public void SendRPCToServer(GamePlayer item, BaseObject.UnnyMessages message, params object[] args)
     {
         SendRPCToServer(item, (byte)message, args);
     }
@@ -1704,6 +1707,14 @@ public class GameManager : UnnyNetView
     public void StartTutorialDefence()
     {
         SetGameType(GameType.PlanetTutorialDefence);
+    }
+
+    /// <summary>
+    /// A scripted quest is done; the server confirms with the QCom push.
+    /// </summary>
+    public void RequestQuestToComplete(int questId)
+    {
+        m_RequestManager.RequestQuestToComplete(questId, null);
     }
 
     public void LeaveSceneRequest()
