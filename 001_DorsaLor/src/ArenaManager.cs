@@ -309,7 +309,7 @@ public class ArenaManager : MonoBehaviour
                 case ArenaResult.Won:
                 case ArenaResult.FlawlessVictory:
                     EventManager.OnArenaWin(player: pi, heroType: myPl.m_HeroType,
-                        flawless: m_ArenaResult == ArenaResult.FlawlessVictory, deaths: 1);
+                        flawless: m_ArenaResult == ArenaResult.FlawlessVictory);
                     // The notification offer comes only after at least
                     // ArenaVictoriesCountForPushes (3) arena wins, and it is delayed by 4 seconds.
                     if (pi.PlayerStatistics.GetArenaWins() >= ArenaVictoriesCountForPushes)
@@ -554,7 +554,7 @@ public class ArenaManager : MonoBehaviour
         m_GameOver = true;
         Debug.LogWarning(message: "Stolen = " + stolenMagic + " ? " + starsCount);
         var player = m_MyGameManager.m_MyPlayer;
-        player.SetInputActive(active: false, smooth: false);
+        player.SetInputActive(active: false);
         m_MyGameManager.TurnOffAllBars();
         PlayerInfo pi = player.GetPlayerInfo();
         bool winner = PlanetWinner(starCount: starsCount);
@@ -587,8 +587,8 @@ public class ArenaManager : MonoBehaviour
         // already-updated rating. The winner's change is scaled by progress and the loser's by 1 -
         // progress. Example: a win at progress 0.8 uses a multiplier of 0.8, and a loss at 0.8
         // uses 0.2.
-        myPlanet.UpdateRaiting(opponentR: anotherPlanet.m_R, won: winner, disconnected: false, koeff: onePlus);
-        anotherPlanet.UpdateRaiting(opponentR: myPlanet.m_R, won: !winner, disconnected: false, koeff: onePlus);
+        myPlanet.UpdateRaiting(opponentR: anotherPlanet.m_R, won: winner, koeff: onePlus);
+        anotherPlanet.UpdateRaiting(opponentR: myPlanet.m_R, won: !winner, koeff: onePlus);
 
         if (stolenMagic != 0)
         {
@@ -636,7 +636,7 @@ public class ArenaManager : MonoBehaviour
                     {
                         float time = GetResurrectionTime(info: m_ConnectedPlayers[index: i]);
                         float left = Mathf.Max(a: 0,
-                            b: time - BaseNetwork.GetTimePassedSince(time: m_ConnectedPlayers[index: i].m_LastDeathTime));
+                            b: time - BaseNetwork.GetTimePassedSince(oldTime: m_ConnectedPlayers[index: i].m_LastDeathTime));
                         if (left <= 0)
                         {
                             m_ConnectedPlayers[index: i]
@@ -1020,7 +1020,7 @@ public class ArenaManager : MonoBehaviour
     {
         if (info.avatar != null)
         {
-            info.avatar.KillObject(killTime: UnnyNet.m_ServerTime, dropItems: true);
+            info.avatar.KillObject(time: UnnyNet.m_ServerTime);
 
             Destroy(obj: info.avatar.gameObject);
         }
@@ -1561,7 +1561,7 @@ public class ArenaManager : MonoBehaviour
         }
 
         SPlrLst_DeserializeSpells(jArr: json[aKey: "players"] as JSONArray);
-        m_MyGameManager.m_ZeroPlayer.DeserializeSpells(jArr: json[aKey: "z"].AsArray);
+        m_MyGameManager.m_ZeroPlayer.DeserializeSpells(param: json[aKey: "z"].AsArray);
 
         m_MyGameManager.DeserializeAdditionalInfo(json: json);
 
@@ -1673,7 +1673,7 @@ public class ArenaManager : MonoBehaviour
         ressurectionAngels = GetComponentsInChildren<RessurectionAngel>();
         foreach (var angels in ressurectionAngels)
         {
-            angels.InitWithGameManager(gm: manager);
+            angels.InitWithGameManager(manager: manager);
         }
     }
 
@@ -1717,7 +1717,7 @@ public class ArenaManager : MonoBehaviour
     public void AddArenaObject(ArenaObject obj, int key)
     {
         m_ArenaObjects.Add(item: obj);
-        m_MyGameManager.m_BuildingManager.AddArenaObjectForTrace(item: obj, key: key);
+        m_MyGameManager.m_BuildingManager.AddArenaObjectForTrace(obj: obj, key: key);
     }
 
     public void SortArenaObjects()
@@ -2170,7 +2170,7 @@ public class ArenaManager : MonoBehaviour
 
     private void PlayerMadeAStreak(GamePlayer killer, GamePlayer victim, byte count)
     {
-        m_MyGameManager.m_EventManager.OnPlayerStreakKilledPlayer(killer: killer, victim: victim, streak: count);
+        m_MyGameManager.m_EventManager.OnPlayerStreakKilledPlayer(killer: killer, victim: victim, count: count);
     }
 
     public void TeamWasEliminated(BaseObject.MobTag team)
@@ -2371,7 +2371,7 @@ public class ArenaManager : MonoBehaviour
         var player = m_MyGameManager.GetMobById(id: charId) as GamePlayer;
         if (player != null)
         {
-            GUIEventManager.OnPlayerSendEmoji(player: player, emoji: emotion);
+            GUIEventManager.OnPlayerSendEmoji(player: player, emotion: emotion);
         }
     }
 
