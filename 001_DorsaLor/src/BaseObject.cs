@@ -2275,7 +2275,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
 
     public float GetDefenceValue(ElementBase spell)
     {
-        return spell.m_DamageType == SpellDamageType.Magic ? GetResistanceValue() : GetArmorValue();
+        return spell.m_DamageType == DamageType.Magic ? GetResistanceValue() : GetArmorValue();
     }
 
     private float GetSpellPenetration()
@@ -2290,7 +2290,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
 
     public float GetPenetrationValue(ElementBase spell)
     {
-        return spell.m_DamageType == SpellDamageType.Magic ? GetSpellPenetration() : GetArmorPenetration();
+        return spell.m_DamageType == DamageType.Magic ? GetSpellPenetration() : GetArmorPenetration();
     }
     #endregion
 

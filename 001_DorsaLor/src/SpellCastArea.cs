@@ -17,6 +17,11 @@ public class SpellCastArea
 	public const int AllFlag = 3;
 
 	/// <summary>
+	/// The enemy flag under the name blood spells use.
+	/// </summary>
+	public const int SpellCastArea_OnlyEnemies = EnemyFlag;
+
+	/// <summary>
 	/// Non-alloc overlap queries return at most this many colliders. Any extra colliders in range
 	/// are ignored.
 	/// </summary>
@@ -285,6 +290,14 @@ public class SpellCastArea
 		return result;
 	}
 
+	/// <summary>
+	/// Both sides, each through its own ApplyEffectOnTarget branch.
+	/// </summary>
+	public static int CastSpellAreaAtPoint(SpellArea spell, Vector3 point)
+	{
+		return CastSpellAreaAtPoint(spell, point, spell.m_Radius, AllFlag);
+	}
+
 	public static int CastSpellAreaAtPoint(SpellArea spell, Vector3 point, int targetFlag)
 	{
 		return CastSpellAreaAtPoint(spell, point, spell.m_Radius, targetFlag);
@@ -380,7 +393,7 @@ public class SpellCastArea
 	/// <summary>
 	/// The tag argument is not read. This overload filters no team, only alive and damageable mobs.
 	/// </summary>
-	public static GameMobBase GetClosestMobInRadius(BaseObject sender, Vector3 point, float radius, BaseObject.MobTag tag)
+	public static GameMobBase GetClosestMobInRadius(BaseObject sender, Vector3 point, float radius, BaseObject.MobTag tag = BaseObject.MobTag.None)
 	{
 		GameManager myGameManager = sender.m_MyGameManager;
 		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(3, sender.mobTag, myGameManager.IsOneTeamLayerMode());

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SimpleJSONExt;
 using UnityEngine.UI;
 using DorsaLor.Guild;
 using DorsaLor.Network.Chat;

@@ -1,0 +1,6 @@
+/// <summary>
+/// The name burning buffs use for IInterfereNinja.
+/// </summary>
+public interface IInterfereNinjaEffect : IInterfereNinja
+{
+}
