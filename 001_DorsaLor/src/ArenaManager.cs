@@ -637,7 +637,7 @@ public class ArenaManager : MonoBehaviour
                     {
                         float time = GetResurrectionTime(info: m_ConnectedPlayers[index: i]);
                         float left = Mathf.Max(a: 0,
-                            b: time - BaseNetwork.GetTimePassedSince(oldTime: m_ConnectedPlayers[index: i].m_LastDeathTime));
+                            b: time - BaseNetwork.GetTimePassedSince(time: m_ConnectedPlayers[index: i].m_LastDeathTime));
                         if (left <= 0)
                         {
                             m_ConnectedPlayers[index: i]

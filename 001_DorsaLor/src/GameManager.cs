@@ -87,7 +87,7 @@ public class GameManager : UnnyNetView
     [NonSerialized] public PhysicsManager m_PhysicsManager;
     [NonSerialized] public RequestManager m_RequestManager;
     [NonSerialized] public ServerMessagesManager m_ServerMessagesManager;
-    [NonSerialized] public EventManager m_EventManager;
+    [NonSerialized] public LocalEventManager m_EventManager;
     [NonSerialized] public NetworkInstantiate m_NetworkInstantiate;
     [NonSerialized] public ZeroPlayer m_ZeroPlayer;
     [NonSerialized] public GameRecordPlayer m_GameRecordPlayer;
@@ -288,7 +288,7 @@ public class GameManager : UnnyNetView
         if (m_PhysicsManager == null)
             m_PhysicsManager = gameObject.AddComponent<PhysicsManager>();
         m_BuildingManager.Initialize(this);
-        m_EventManager = new EventManager();
+        m_EventManager = new LocalEventManager();
         m_RequestManager = new RequestManager(this, m_MyCharacterId);
         m_ServerMessagesManager = new ServerMessagesManager(this);
         m_ZeroPlayer = gameObject.GetComponentInChildren<ZeroPlayer>();

@@ -65,7 +65,7 @@ public class GameRecordPlayer {
 
         foreach (var item in manager.m_AllObjects) {
             var obj = item.Value;
-            obj.RessurectObject(100, forceGoToIdle: true, makeFullyExist: true);
+            obj.RessurectObject(100);
         }
 
         manager.RemoveAllTriggers();
@@ -375,7 +375,7 @@ public class GameRecordPlayer {
                             }
 
                             if (characterData.ContainsKey("res")) {
-                                arenaObj.RessurectObject(100, forceGoToIdle:true, makeFullyExist:true);
+                                arenaObj.RessurectObject(100);
                             }
 
                             if (characterData.ContainsKey("flag_t")) {
