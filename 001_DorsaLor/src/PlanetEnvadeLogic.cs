@@ -542,7 +542,7 @@ public class PlanetEnvadeLogic : QuestLogicBase
         FENNOVO.GUIManager.m_Instance.HideTalk();
 
         // Gates can't be destroyed during the intro.
-        for (int i = 0, size = m_Gates.Length; i < size; ++i)
+        for (int i = 0, count = m_Gates.Length; i < count; ++i)
         {
             ((BuildingGate)m_Gates[i]).m_CanBeDamaged = false;
         }
