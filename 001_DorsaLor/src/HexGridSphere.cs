@@ -66,7 +66,9 @@ public class HexGridSphere : MonoBehaviour
 	protected bool m_HexesGenerated;
 	List<int> m_SortedKeys;
 
-	//на плоскости нельзя горы и песок (нет ландшафта), на сфере можно всё
+	/// <summary>
+	/// Whether the editor offers the type: any of the terrain types.
+	/// </summary>
 	public static bool isGridAllowed(GridType gridType)
 	{
 		return gridType >= GridType.Grass && gridType <= GridType.Mountain2;
