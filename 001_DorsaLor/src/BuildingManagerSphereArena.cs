@@ -43,7 +43,7 @@ public class BuildingManagerSphereArena : BuildingManager
                 index = i;
             }
         }
-		JunctionPath path = m_HexGrid.m_AllPaths[index];
+		HexGridSphereWithSkirts.PathInfo path = m_HexGrid.m_AllPaths[index];
 		mob.m_WayPoints = new Vector3[path.m_Path.Count];
 		for (int j = 0; j < path.m_Path.Count; j++)
 		{
