@@ -1,29 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// A jump pad of a hex arena (ArenaManagerHex places them from the arena info). A mob that steps
-/// on it flies from the pad to the aim point; a team pad takes only its team.
+/// A jump pad of the hex arenas. Whoever of its team (any team when it has none) steps on it is
+/// thrown from the pad to its aim point: the deciding side sends the jump to every peer.
 /// </summary>
 public class ArenaTrampoline : MonoBehaviour
 {
 	private GameManager m_MyGameManager;
-	private Vector3 m_From;
-	private Vector3 m_To;
+	private Transform m_Transform;
+	private Vector3 m_ToPosition;
 	private BaseObject.MobTag m_Team = BaseObject.MobTag.None;
 
+	void Awake()
+	{
+		m_Transform = transform;
+	}
+
 	/// <summary>
-	/// aim is the landing point, in the same local space as the pad's position.
+	/// aim is the landing point, local to the game manager like the pad's own position.
 	/// </summary>
 	public void PrepareTrampoline(GameManager manager, Vector3 aim)
 	{
 		m_MyGameManager = manager;
-		m_From = transform.localPosition;
-		m_To = aim;
+		m_ToPosition = aim;
 	}
 
-	/// <summary>
-	/// None lets every team jump.
-	/// </summary>
 	public void MakeTeamTrampoline(BaseObject.MobTag team)
 	{
 		m_Team = team;
@@ -31,26 +32,23 @@ public class ArenaTrampoline : MonoBehaviour
 
 	public Vector3 GetFromPosition()
 	{
-		return m_From;
+		return m_Transform.localPosition;
 	}
 
 	public Vector3 GetToPosition()
 	{
-		return m_To;
+		return m_ToPosition;
 	}
 
-	/// <summary>
-	/// Only the deciding side starts a jump; the others get it through the zero player.
-	/// </summary>
-	private void OnTriggerEnter(Collider other)
+	void OnTriggerEnter(Collider other)
 	{
 		if (m_MyGameManager == null || !m_MyGameManager.IsResponsibleForDecisions())
 			return;
-		GameMobBase mob = CollidersLayerHelper.GetBaseObject(other) as GameMobBase;
-		if (mob == null || mob.IsDead())
+		BaseObject obj = CollidersLayerHelper.GetBaseObject(other);
+		if (obj == null || obj.IsDead() || (m_Team != BaseObject.MobTag.None && obj.mobTag != m_Team))
 			return;
-		if (m_Team != BaseObject.MobTag.None && mob.mobTag != m_Team)
-			return;
-		mob.TrampolineObject(m_From, m_To);
+		Vector3 from = GetFromPosition();
+		m_MyGameManager.SendRPCToAllConnection(obj, (byte)BaseObject.UnnyMessages.TrampolineObject, new Vector3Short(from), new Vector3Short(m_ToPosition));
+		obj.TrampolineObject(from, m_ToPosition);
 	}
 }

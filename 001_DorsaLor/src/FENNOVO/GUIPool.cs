@@ -5,10 +5,6 @@ namespace FENNOVO
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using PMessage = DorsaLor.Message;
-	using PBasePrice = PreLoad.BasePrice;
-	using PSpellPrice = PreLoad.SoftSpellPrice;
-	using PHeroSkin = PreLoad.HeroSkin;
 	using DorsaLor.Network.API;
 
 	/// <summary>
@@ -1018,7 +1014,7 @@ namespace FENNOVO
 		/// of these markers gets that arena's picture. arenaName must not be null. An unmatched
 		/// name gives null.
 		/// </summary>
-		public Sprite GetArenaImage(string arenaName, bool small)
+		public Sprite GetArenaImage(string arenaName, bool small = false)
 		{
 			// small picks the icon, otherwise the large image.
 			if (arenaName.Contains("New_GoblinArena"))
