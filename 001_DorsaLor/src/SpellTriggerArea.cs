@@ -85,7 +85,8 @@ public class SpellTriggerArea : SpellTrigger
 
 	protected virtual void Update()
 	{
-		if (!m_Active || m_Spell == null)
+		// Only the side that makes decisions resolves hits.
+		if (!m_Active || !IsResponsibleForDecisions())
 		{
 			return;
 		}
@@ -126,7 +127,7 @@ public class SpellTriggerArea : SpellTrigger
 
 	protected virtual void OnTriggerEnter(Collider other)
 	{
-		if (!m_Active || m_Spell == null)
+		if (!m_Active || !IsResponsibleForDecisions())
 		{
 			return;
 		}
