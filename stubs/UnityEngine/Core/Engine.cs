@@ -592,7 +592,24 @@ namespace UnityEngine
 				Invoke(m, target, null);
 		}
 
+		static readonly HashSet<Object> s_Destroying = new HashSet<Object>(ReferenceEqualityComparer.Instance);
+
 		static void DestroyGameObject(GameObject go)
+		{
+			// a second destroy from its own OnDisable/OnDestroy is a no-op
+			if (!s_Destroying.Add(go))
+				return;
+			try
+			{
+				DestroyTree(go);
+			}
+			finally
+			{
+				s_Destroying.Remove(go);
+			}
+		}
+
+		static void DestroyTree(GameObject go)
 		{
 			List<Transform> tree = new List<Transform>();
 			CollectSubtree(go.m_Transform, tree);
@@ -630,6 +647,21 @@ namespace UnityEngine
 		}
 
 		static void DestroyComponent(Component c)
+		{
+			if (s_Destroying.Contains(c))
+				return;
+			s_Destroying.Add(c);
+			try
+			{
+				DestroyOneComponent(c);
+			}
+			finally
+			{
+				s_Destroying.Remove(c);
+			}
+		}
+
+		static void DestroyOneComponent(Component c)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && c.m_GameObject != null && InScene(c.m_GameObject))
