@@ -584,7 +584,7 @@ public class PrefabBufferAdvanced
         return GetInstantiatedPrefab(type, skin, parent, MainObjectConstructor<PrefabInfoBallMovementArea>) as PrefabInfoBallMovementArea;
     }
 
-    public static PrefabInfoAreaSpell GetInstantiatedSpellArea(PrefabSpellsCommon type, string skin, object parent)
+    public static PrefabInfoAreaSpell GetInstantiatedSpellArea(PrefabSpellsCommon type, string skin = null, object parent = null)
     {
         return GetInstantiatedPrefab(type, skin, parent, MainObjectConstructor<PrefabInfoAreaSpell>) as PrefabInfoAreaSpell;
     }

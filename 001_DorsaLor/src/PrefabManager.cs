@@ -303,7 +303,7 @@ public class PrefabManager
     return PrefabsBuffer.GetPrefab(group, type, skin, true);
   }
 
-  public static GameObject GetInstantiatedPrefab(PrefabSpellsCommon type, string skin, bool activate = true)
+  public static GameObject GetInstantiatedPrefab(PrefabSpellsCommon type, string skin = null, bool activate = true)
   {
     return PrefabsBuffer.GetPrefab(GetSkinFromGroup(PrefabGroup.spells_common), StringBuffer.GetStringFromEnum(type), skin, activate);
   }
