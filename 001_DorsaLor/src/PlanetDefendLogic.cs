@@ -809,14 +809,14 @@ public class PlanetDefendLogic : QuestLogicBase
             yield return PrefabManager.Coroutine_WaitForSeconds01;
         }
 
-        // If the current hero is not the story's main hero, the first character of that type found
-        // is switched in.
-        if (m_GameManager.m_MyPlayer.m_HeroType != HeroType.Main)
+        // If the current hero is not the Player type, the first character of that type found is
+        // switched in.
+        if (m_GameManager.m_MyPlayer.m_HeroType != PlanetCharacter.CharacterType.Player)
         {
             Dictionary<string, DorsaLor.Info.CharacterInfo> ss = m_GameManager.m_LandLord.GetCharacters();
             foreach (KeyValuePair<string, DorsaLor.Info.CharacterInfo> kvp in ss)
             {
-                if (kvp.Value.GetPublicInfo().HeroType == HeroType.Main)
+                if (kvp.Value.GetPublicInfo().HeroType == PlanetCharacter.CharacterType.Player)
                 {
                     m_GameManager.SwitchCharacter(kvp.Key);
                     break;
