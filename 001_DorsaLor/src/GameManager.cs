@@ -64,6 +64,8 @@ public class GameManager : UnnyNetView
         ClientActivateImmune,
         ServerAddPlagueCells,
         ServerShips,
+        ServerInstantiateMob,
+        ServerInstantiateSpellObject,
         Count
     }
 
@@ -558,6 +560,22 @@ public class GameManager : UnnyNetView
             case UnnyMessages.ServerRemoveAreaTrigger:
                 if (info.m_DataSize == 5 && arg[0] is ushort && arg[1] is ushort && arg[2] is ushort && arg[3] is byte && arg[4] is byte)
                     SRmvATr((ushort)arg[0], (ushort)arg[1], (ushort)arg[2], (byte)arg[3], (byte)arg[4]);
+                else
+                    UnnyNet.WrongParameterError(this, ((UnnyMessages)cmdId).ToString());
+                break;
+            case UnnyMessages.ServerInstantiateMob:
+                if (info.m_DataSize == 7 && arg[0] is Vector3Short && arg[1] is byte && arg[2] is byte && arg[3] is byte && arg[4] is ushort && arg[5] is ushort && arg[6] is string)
+                {
+                    string skin = (string)arg[6];
+                    m_NetworkInstantiate.InstantiateMobEverywhere(((Vector3Short)arg[0]).GetFloatVector(), (BaseObject.MobTag)(byte)arg[1], (MobType)(byte)arg[2],
+                        (byte)arg[3], (ushort)arg[4], (ushort)arg[5], skin.Length == 0 ? null : skin, Vector3.zero, null);
+                }
+                else
+                    UnnyNet.WrongParameterError(this, ((UnnyMessages)cmdId).ToString());
+                break;
+            case UnnyMessages.ServerInstantiateSpellObject:
+                if (info.m_DataSize == 5 && arg[0] is Vector3Short && arg[1] is ushort && arg[2] is ushort && arg[3] is ushort && arg[4] is byte)
+                    m_NetworkInstantiate.InstantiateSpellObjectFromServer((Vector3Short)arg[0], (ushort)arg[1], (ushort)arg[2], (ushort)arg[3], (byte)arg[4]);
                 else
                     UnnyNet.WrongParameterError(this, ((UnnyMessages)cmdId).ToString());
                 break;
