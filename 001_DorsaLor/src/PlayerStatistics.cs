@@ -709,8 +709,8 @@ public class PlayerStatistics
 
         if (arenaName == null && heroType == HeroType.Count && enemyType != HeroType.Count)
         {
-            string killName = "pvp_kills_" + StringBuffer.GetStringFromEnum(enemyType);
-            return GetIntByPath("global", killName);
+            string enemyKillName = "pvp_kills_" + StringBuffer.GetStringFromEnum(enemyType);
+            return GetIntByPath("global", enemyKillName);
         }
 
         if (arenaName == null)
