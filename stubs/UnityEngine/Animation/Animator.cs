@@ -115,6 +115,11 @@ namespace UnityEngine
 		{
 		}
 
+		// The controller has no states to play.
+		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		{
+		}
+
 		public void Update(float deltaTime)
 		{
 		}
