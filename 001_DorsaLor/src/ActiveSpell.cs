@@ -24,6 +24,8 @@ public class ActiveSpell : ElementBase
 
 	public bool m_PlayVoice;
 
+	private SpellType _ParentId = SpellType.None;
+
 	/// <summary>
 	/// 0 means the spell has no charge limit.
 	/// </summary>
@@ -34,6 +36,13 @@ public class ActiveSpell : ElementBase
 	private const float c_LookAtDuration = 0.5f;
 
 	private const float c_RingHeight = 1f;
+
+	/// <summary>
+	/// For spells whose values a scene object holds (serialized fields).
+	/// </summary>
+	protected ActiveSpell()
+	{
+	}
 
 	public ActiveSpell(int damage, float cooldown, float powerScale)
 		: base(damage, cooldown, powerScale)
@@ -70,6 +79,22 @@ public class ActiveSpell : ElementBase
 					GUIEventManager.OnElemChargeChange(this);
 				}
 			}
+		}
+	}
+
+	/// <summary>
+	/// The spell whose description this one fills: itself, unless another spell holds it as a part
+	/// (a lava ball inside an earth spell).
+	/// </summary>
+	public SpellType m_ParentId
+	{
+		get
+		{
+			return (_ParentId != SpellType.None) ? _ParentId : m_SpellType;
+		}
+		set
+		{
+			_ParentId = value;
 		}
 	}
 

@@ -521,7 +521,7 @@ public class PrefabBufferAdvanced
 
     #region Floor
 
-    public static PrefabInfoFloorItem GetInstantiatedFloorItem(object parent)
+    public static PrefabInfoFloorItem GetInstantiatedFloorItem(object parent = null)
     {
         // Floor items use the fixed prefab name "ItemOnTheFloor" and no skin.
         return PrefabsBuffer.GetPrefabInfo(PrefabManager.GetSkinFromGroup(PrefabGroup.arenastuff), "ItemOnTheFloor", null, parent, MainObjectConstructor<PrefabInfoFloorItem>) as PrefabInfoFloorItem;
@@ -584,7 +584,7 @@ public class PrefabBufferAdvanced
         return GetInstantiatedPrefab(type, skin, parent, MainObjectConstructor<PrefabInfoBallMovementArea>) as PrefabInfoBallMovementArea;
     }
 
-    public static PrefabInfoAreaSpell GetInstantiatedSpellArea(PrefabSpellsCommon type, string skin, object parent)
+    public static PrefabInfoAreaSpell GetInstantiatedSpellArea(PrefabSpellsCommon type, string skin = null, object parent = null)
     {
         return GetInstantiatedPrefab(type, skin, parent, MainObjectConstructor<PrefabInfoAreaSpell>) as PrefabInfoAreaSpell;
     }

@@ -283,6 +283,7 @@ namespace FENNOVO
         public static bool SmallScreen;
 
         public static GUIManager m_Instance;
+        public static GUIManager Instance { get { return m_Instance; } }
         /// <summary>
         /// Lifetime of an all-UI block in UpdateObject seconds; see BlockAllUI and CalcAllUIBlock.
         /// </summary>
@@ -1447,7 +1448,7 @@ namespace FENNOVO
             ShowWinStarter(header, reason, LocalizationManager.c_Ok, callback);
             if (sendToAnalytics)
             {
-                DorsaLor.Scripts.AnalyticsEvents.SendConnectionErrorEvent(reason, string.Empty);
+                AnalyticsEvents.SendConnectionErrorEvent(reason, string.Empty);
             }
         }
 
@@ -1780,7 +1781,7 @@ namespace FENNOVO
             }
         }
 
-        public void SwitchCurrWinAndOpenWithScene(bool close, GUICanvasWindow.WindowType winToOpen, bool animated, bool unnyverse = false, bool alreadyBlured = false, bool old = true)
+        public void SwitchCurrWinAndOpenWithScene(bool close, GUICanvasWindow.WindowType winToOpen, bool animated = true, bool unnyverse = false, bool alreadyBlured = false, bool old = true)
         {
             // unnyverse is not used; `animated` drives both the current and the next animation.
             SwitchCurrWinAndOpenWithScene_New(close, winToOpen, animated, animated, alreadyBlured, old);
@@ -2014,11 +2015,11 @@ namespace FENNOVO
                     }
                     else if (curr.m_WType != GUICanvasWindow.WindowType.Planet && curr.m_WType != GUICanvasWindow.WindowType.Explore)
                     {
-                        curr.CloseOrHide(animateStack);
+                        curr.CloseOrHide(animateStack, true);
                     }
                     else
                     {
-                        curr.CloseOrHideWinAndOpen(GUICanvasWindow.WindowType.Shop, animateStack, animateShop);
+                        curr.CloseOrHideWinAndOpen(GUICanvasWindow.WindowType.Shop, animateStack, animateShop, false);
                         break;
                     }
                 }
@@ -2083,7 +2084,7 @@ namespace FENNOVO
             }
         }
 
-        public void CloseAndOpenInitialOrSpecified(GUICanvasWindow.WindowType specified, bool animateNext, bool ignoreSpecified = false)
+        public void CloseAndOpenInitialOrSpecified(GUICanvasWindow.WindowType specified, bool animateNext = true, bool ignoreSpecified = false)
         {
             // The initial window is Planet in GameWorld, otherwise Explore on the player's own
             // planet or in arena or dungeon. Under the blur, windows are closed from the top until
@@ -2754,7 +2755,7 @@ namespace FENNOVO
             winUse.SetParams(GUICanvasUseCrystals.UseType.HeroUnlock, callback, resource);
         }
 
-        public void OpenUseCrystalsForAnything(Price price, UnityEngine.Events.UnityAction callback, string header, string message, bool allowHideBuy)
+        public void OpenUseCrystalsForAnything(Price price, UnityEngine.Events.UnityAction callback, string header, string message, bool allowHideBuy = false)
         {
             m_WinUseCrystals.GiveData(price, callback, header, message, allowHideBuy);
             OpenWindow(GUICanvasWindow.WindowType.UseCrystals, true);
@@ -3887,7 +3888,7 @@ namespace FENNOVO
             }
         }
 
-        public void OpenWindow(GUICanvasWindow.WindowType type, bool animate)
+        public void OpenWindow(GUICanvasWindow.WindowType type, bool animate = true)
         {
             // Same as ShowWindow, but passes the requested type so a window shared by several
             // types shows as that variant. A type without a window does nothing.
@@ -4051,7 +4052,7 @@ namespace FENNOVO
         #endregion Resources
 
         #region CharactersInfo
-        public void TryUnlockHero(HeroType ht, bool unlockInstantly)
+        public void TryUnlockHero(HeroType ht, bool unlockInstantly = false)
         {
             InstanceErrors res = m_MyGameManager.CreateCharacter(ht, unlockInstantly);
             if (res == InstanceErrors.NoError)
@@ -4748,7 +4749,7 @@ namespace FENNOVO
             // Escape is ignored during any tutorial and while the splash loader is visible. On
             // Explore or Planet it hides the view and opens Settings; elsewhere the window handles
             // it.
-            if (_Tut == null || _Tut.TType == GUITut.TutorialType.None)
+            if (_Tut == null || _Tut.TType == GUITut.Tut.None)
             {
                 if (Input.GetKeyDown(KeyCode.Escape))
                 {
