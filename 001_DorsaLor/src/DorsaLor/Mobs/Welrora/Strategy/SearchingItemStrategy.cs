@@ -30,7 +30,7 @@ namespace DorsaLor.Mobs.Welrora.Strategy
                 var visionSensor = (BRVisionSensor)GetVisionSensor();
                 visionSensor.AddUntouchableItem(new UntouchableItem(currentItem,
                     UntouchableItem.UntouchabilityType.Stuck,
-                    Utilities.TotalSeconds(System.DateTime.UtcNow)));
+                    Facebook.Unity.Utilities.TotalSeconds(System.DateTime.UtcNow)));
 
                 SwitchStrategy(WaitingStrategy.Name);
             }
