@@ -273,8 +273,8 @@ public class GameManager : UnnyNetView
     }
 
     /// <summary>
-    /// Called by SceneLoader once every scene object is built. The player's id comes from the
-    /// character the network connects with.
+    /// Called by SceneLoader once every scene object is built; runs once. The player's character
+    /// id arrives later with the server information.
     /// </summary>
     public virtual void InitManagers()
     {
@@ -295,10 +295,14 @@ public class GameManager : UnnyNetView
         m_ServerMessagesManager = new ServerMessagesManager(this);
         m_ZeroPlayer = gameObject.GetComponentInChildren<ZeroPlayer>();
         if (m_ZeroPlayer == null)
+        {
             m_ZeroPlayer = new GameObject("ZeroPlayer").AddComponent<ZeroPlayer>();
+            m_ZeroPlayer.transform.SetParent(m_Transform, false);
+        }
         m_NetworkInstantiate = new NetworkInstantiate(this);
         PrefabManager.InitAll(this);
-        GUIManager.m_Instance.Init(this);
+        if (GUIManager.m_Instance != null)
+            GUIManager.m_Instance.Init(this);
     }
 
     /// <summary>
@@ -442,14 +446,22 @@ public class GameManager : UnnyNetView
         }
     }
 
+    /// <summary>
+    /// A planet (own, attacked or visited) is built once its bundles are loaded, as in replays;
+    /// then the server may start sending the scene.
+    /// </summary>
     private void InformationWasLoaded()
     {
         if (IsOnMyPlanet() || IsPlanetAttack())
-            m_BuildingManager.PreparePlanetFromJson(m_BuildingManager.m_PlanetJson, m_LandLord);
-        MakePreparationsWhenGameIsReady();
+        {
+            PrefabManager.m_Instance.PreparePlanetAssets(this);
+            GameHelper.m_Instance.AddCallbackWhenGameIsReady(PreparePlanetWhenPrefabsAreReady);
+        }
+        else
+        {
+            MakePreparationsWhenGameIsReady();
+        }
         SendClientReady();
-        if (GUIManager.m_Instance != null)
-            GUIManager.m_Instance.Init(this);
     }
 
     /// <summary>
