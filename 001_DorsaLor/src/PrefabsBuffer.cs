@@ -148,6 +148,15 @@ public static class PrefabsBuffer
     /// </summary>
     public static PrefabInfo GetPrefabInfo(string group, string name, string skin, object parent, PrefabConstructor constructor)
     {
+        return TakePrefabInfo(group, name, skin, parent, constructor, true);
+    }
+
+    /// <summary>
+    /// A returned object is switched on only when activate is set, so an object asked for
+    /// inactive never runs OnEnable/OnDisable here.
+    /// </summary>
+    private static PrefabInfo TakePrefabInfo(string group, string name, string skin, object parent, PrefabConstructor constructor, bool activate)
+    {
         ListOfGameObjects list = GetList(group, name, skin);
         PrefabInfo info = null;
         Stack<PrefabInfo> skipped = null;
@@ -187,19 +196,16 @@ public static class PrefabsBuffer
             info.m_Transform.SetParent(null, false);
         }
 
+        if (info.m_GameObject.activeSelf != activate)
+            info.m_GameObject.SetActive(activate);
         m_InUse[info.m_GameObject] = info;
-        info.m_GameObject.SetActive(true);
         return info;
     }
 
     public static GameObject GetPrefab(string group, string name, string skin, bool activate)
     {
-        PrefabInfo info = GetPrefabInfo(group, name, skin, null, null);
-        if (info == null)
-            return null;
-        if (!activate)
-            info.m_GameObject.SetActive(false);
-        return info.m_GameObject;
+        PrefabInfo info = TakePrefabInfo(group, name, skin, null, null, activate);
+        return info != null ? info.m_GameObject : null;
     }
 
     /// <summary>
