@@ -1021,7 +1021,7 @@ public class ArenaManager : MonoBehaviour
     {
         if (info.avatar != null)
         {
-            info.avatar.KillObject(time: UnnyNet.m_ServerTime);
+            info.avatar.KillObject(UnnyNet.m_ServerTime, false);
 
             Destroy(obj: info.avatar.gameObject);
         }
@@ -1162,7 +1162,7 @@ public class ArenaManager : MonoBehaviour
             // dead is killed with its recorded death time.
             if (gp.HitPoints <= 0 || gp.IsDead())
             {
-                gp.KillObject(time: info.m_LastDeathTime);
+                gp.KillObject(info.m_LastDeathTime, false);
             }
         }
     }
@@ -1454,7 +1454,7 @@ public class ArenaManager : MonoBehaviour
                     // Objects the server no longer lists are killed and destroyed here, unless
                     // they are already dead. Players were left out of this set above, so they are
                     // never removed by this step.
-                    objectToDestroy.Value.KillObject(time: 0);
+                    objectToDestroy.Value.KillObject(0, false);
                     objectToDestroy.Value.DestroyObject();
                 }
             }
@@ -1674,7 +1674,7 @@ public class ArenaManager : MonoBehaviour
         ressurectionAngels = GetComponentsInChildren<RessurectionAngel>();
         foreach (var angels in ressurectionAngels)
         {
-            angels.InitWithGameManager(manager: manager);
+            angels.InitWithGameManager(gm: manager);
         }
     }
 
@@ -1718,7 +1718,7 @@ public class ArenaManager : MonoBehaviour
     public void AddArenaObject(ArenaObject obj, int key)
     {
         m_ArenaObjects.Add(item: obj);
-        m_MyGameManager.m_BuildingManager.AddArenaObjectForTrace(obj: obj, key: key);
+        m_MyGameManager.m_BuildingManager.AddArenaObjectForTrace(item: obj, key: key);
     }
 
     public void SortArenaObjects()
@@ -2171,7 +2171,7 @@ public class ArenaManager : MonoBehaviour
 
     private void PlayerMadeAStreak(GamePlayer killer, GamePlayer victim, byte count)
     {
-        m_MyGameManager.m_EventManager.OnPlayerStreakKilledPlayer(killer: killer, victim: victim, count: count);
+        m_MyGameManager.m_EventManager.OnPlayerStreakKilledPlayer(killer: killer, victim: victim, streak: count);
     }
 
     public void TeamWasEliminated(BaseObject.MobTag team)
@@ -2372,7 +2372,7 @@ public class ArenaManager : MonoBehaviour
         var player = m_MyGameManager.GetMobById(id: charId) as GamePlayer;
         if (player != null)
         {
-            GUIEventManager.OnPlayerSendEmoji(player: player, emotion: emotion);
+            GUIEventManager.OnPlayerSendEmoji(player: player, emoji: emotion);
         }
     }
 

@@ -21,7 +21,6 @@ public class ElectricShieldCharge : MonoBehaviour
         Inactive,
         Rotating,
         Attacking,
-        Idle = Inactive,
     };
 
     public ElectricChargeState m_State;
