@@ -22,7 +22,7 @@ namespace FENNOVO
         /// <summary>
         /// Newest messages sit at index 0. The message on screen is always the last element.
         /// </summary>
-        private List<ChatMessage> m_Messages;
+        private List<DorsaLor.Network.Chat.ChatMessage> m_Messages;
 
         private float m_CurrTime;
         private bool m_Initialized;
@@ -37,7 +37,7 @@ namespace FENNOVO
 
         public void Init()
         {
-            m_Messages = new List<ChatMessage>();
+            m_Messages = new List<DorsaLor.Network.Chat.ChatMessage>();
             Clear();
 
             m_Initialized = true;
@@ -95,7 +95,7 @@ namespace FENNOVO
             m_Message.rectTransform.localScale = messageScale;
         }
 
-        public void AddMessages(List<ChatMessage> messages)
+        public void AddMessages(List<DorsaLor.Network.Chat.ChatMessage> messages)
         {
             if (messages.Count == 0)
             {
@@ -158,7 +158,7 @@ namespace FENNOVO
             }
         }
 
-        private void SetMessage(ChatMessage cmess)
+        private void SetMessage(DorsaLor.Network.Chat.ChatMessage cmess)
         {
             if(cmess == null)
                 m_Message.text = null as string;

@@ -1,6 +1,7 @@
 using FENNOVO;
 using System.Collections.Generic;
 using DorsaLor.Network.Chat;
+using ChatMessage = DorsaLor.Network.Chat.ChatMessage;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI

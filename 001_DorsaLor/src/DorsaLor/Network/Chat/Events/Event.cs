@@ -31,7 +31,7 @@ namespace DorsaLor.Network.Chat.Events
 
         private IDictionary<string, string> mMeta = new Dictionary<string, string>();
 
-        public Event(object sender, EventType type, EventArgs args)
+        public Event(object sender, EventType type, EventArgs args = null)
         {
             Args = args;
             Sender = sender;
