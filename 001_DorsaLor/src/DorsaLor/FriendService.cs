@@ -246,13 +246,13 @@ namespace DorsaLor
         {        
             OnFriendsInfoLoaded();
 
-            if (RennoLix.GetSharedFB().IsLoggedIn())
+            if (IxvotraFB.GetSharedFB().IsLoggedIn())
             {
                 var curTime = Time.realtimeSinceStartup;
                 var timeFromLastRequest = curTime - m_LastTimeCall;
                 if (timeFromLastRequest >= FB_FRIEND_REQUEST_CD || m_LastTimeCall < 0.0f)
                 {
-                    RennoLix.GetSharedFB().RequestFriends(this);
+                    IxvotraFB.GetSharedFB().RequestFriends(this);
                     m_LastTimeCall = curTime;
                 }
             }

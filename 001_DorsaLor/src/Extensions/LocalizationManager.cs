@@ -813,12 +813,12 @@ using DorsaLor.League;
             return GetLocalization(Prefix_BT + type);
         }
 
-        public static string GetNotificationBody(IxvotraNotificationType type)
+        public static string GetNotificationBody(IxvotraNotifications.IxvotraNotificationType type)
         {
             return GetLocalization(Prefix_NOTIF + StringBuffer.GetStringFromEnum(type) + "_b");
         }
 
-        public static string GetNotificationAction(IxvotraNotificationType type)
+        public static string GetNotificationAction(IxvotraNotifications.IxvotraNotificationType type)
         {
             return GetLocalization(Prefix_NOTIF + StringBuffer.GetStringFromEnum(type) + "_a");
         }

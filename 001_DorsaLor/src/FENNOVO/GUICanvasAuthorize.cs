@@ -114,7 +114,7 @@ namespace FENNOVO
 
         void SetFbBind()
         {
-            m_FbBind = RennoLix.IsBinded();
+            m_FbBind = IxvotraFB.IsBinded();
 
             m_BtnFacebook.SetText(!m_FbBind ? m_Bind : m_UnBind);
         }
@@ -168,7 +168,7 @@ namespace FENNOVO
                     }
                     else
                     {
-                        RennoLix.GetSharedFB().Logout();
+                        IxvotraFB.GetSharedFB().Logout();
                         SetFbBind();
                     }
                 }

@@ -4543,7 +4543,7 @@ namespace FENNOVO
             // Waits for end of frame so the screenshot contains the fully rendered frame.
             yield return PrefabManager.Coroutine_WaitForEndOfFrame;
             // When not logged in, nothing is posted and no helper object is created.
-            if (UnnyFB.GetSharedFB().IsLoggedIn())
+            if (IxvotraFB.GetSharedFB().IsLoggedIn())
             {
                 GameObject gobj = new GameObject("FBScreenshot");
                 ScreenshootTaker sst = gobj.AddComponent<ScreenshootTaker>();
@@ -4554,7 +4554,7 @@ namespace FENNOVO
                     m_Instance.SwitchWait(true);
                     // The wait overlay stays up until the post callback. That callback destroys
                     // the texture and the helper object and reports success or failure.
-                    UnnyFB.GetSharedFB().PostImage(screenshot, LocalizationManager.c_FbShareMessage, (result, texture) =>
+                    IxvotraFB.GetSharedFB().PostImage(screenshot, LocalizationManager.c_FbShareMessage, (result, texture) =>
                     {
                         m_Instance.SwitchWait(false);
                         screenshot = null;
@@ -4706,7 +4706,7 @@ namespace FENNOVO
             }
 
             CalcBtnAnimations(Time.deltaTime);
-            UnnyFB.GetSharedFB().Handle();
+            IxvotraFB.GetSharedFB().Handle();
             if (m_MyGameManager != null && m_MyGameManager.m_LandLord != null)
             {
                 AssembleTeamService.Instance.Handle();
