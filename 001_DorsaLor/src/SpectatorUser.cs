@@ -5,6 +5,6 @@ using UnityEngine.Events;
 /// <summary>
 /// Declares no members; only the type name is defined here.
 /// </summary>
-public class SpectatorUser 
+public class SpectatorUser : INetUser
 {
 }
