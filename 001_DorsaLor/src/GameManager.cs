@@ -43,8 +43,12 @@ public class GameManager : UnnyNetView
     }
 
     /// <summary>
-    /// Command ids of the GameManager's own net view. They go out as bytes, so the order is the
-    /// wire value. ArenaManager sends ClientArenaMessage as 1 and ServerWinner as 9 by number.
+    /// Command ids of the GameManager's own net view (its net id comes with AuthorizationComplete).
+    /// They go out as bytes, so the order is the wire value; ArenaManager sends ClientArenaMessage
+    /// as 1 and ServerWinner as 9 by number. ClientRequest carries one request JSONClass,
+    /// ServerResponse its reply ({id, status, error, reconnect}), ServerMessage one pushed message
+    /// ({type, id, …}); ServerInformation answers ClientRequestServerInformation with
+    /// {charId, player, players}.
     /// </summary>
     public enum UnnyMessages
     {
