@@ -6,8 +6,9 @@ namespace DorsaLor.Network.Chat
 {
     /// <summary>
     /// One chat room: a global or guild room on the MUC service, or a private chat with a friend.
-    /// It keeps its members and the last Chat.MAX_CHAT_MESSAGES messages; the messages not yet
-    /// taken by the chat history are kept apart until TakeNewMessages.
+    /// It keeps its members and its last c_MaxMessages messages (as many as the chat shows,
+    /// Chat.MAX_CHAT_MESSAGES); the messages not yet taken by the chat history are kept apart until
+    /// TakeNewMessages.
     /// </summary>
     public class ChatRoom
     {
@@ -28,6 +29,8 @@ namespace DorsaLor.Network.Chat
             Joined,
             Banned
         }
+
+        public const int c_MaxMessages = 20;
 
         private readonly string m_Name;
         private readonly ChatType m_Type;
@@ -108,7 +111,7 @@ namespace DorsaLor.Network.Chat
             lock (m_Messages)
             {
                 m_Messages.Add(message);
-                if (m_Messages.Count > Chat.MAX_CHAT_MESSAGES)
+                if (m_Messages.Count > c_MaxMessages)
                 {
                     m_Messages.RemoveAt(0);
                 }
