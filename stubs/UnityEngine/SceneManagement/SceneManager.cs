@@ -4,6 +4,7 @@
 // on the next frame, like the engine's.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -108,9 +109,9 @@ namespace UnityEngine.SceneManagement
 		static int s_LastHandle;
 		static int s_ActiveHandle;
 
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
+		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+		public static event UnityAction<Scene> sceneUnloaded;
+		public static event UnityAction<Scene, Scene> activeSceneChanged;
 
 		static readonly SceneData s_DontDestroyOnLoad = new SceneData { m_Handle = c_DontDestroyOnLoadHandle, m_Name = "DontDestroyOnLoad", m_BuildIndex = -1, m_Loaded = true };
 
