@@ -14,8 +14,9 @@ public static class Program
 	const string c_BootScene = "Boot";
 	const int c_DefaultFrameLimit = 600;
 
+	static readonly string[] s_StartClasses = { "ScenePreloader", "BaseNetwork", "GameHelper", "FENNOVO.GUIManager", "FENNOVO.GUIPool", "DorsaLor.Network.API.APIClientHolder" };
+
 	static Assembly s_Game;
-	static readonly List<string> s_Missing = new List<string>();
 
 	public static int Main(string[] args)
 	{
@@ -27,6 +28,14 @@ public static class Program
 		}
 		s_Game = Assembly.Load("DorsaLor");
 		EngineHost.trace = true;
+		List<string> missing = new List<string>();
+		foreach (string name in s_StartClasses)
+		{
+			if (s_Game.GetType(name) == null)
+				missing.Add(name);
+		}
+		if (missing.Count > 0)
+			Console.WriteLine("start: not in the build yet (their objects go without them): " + string.Join(", ", missing));
 
 		GameObject network = EngineHost.CreatePrefab("Network");
 		AddGameComponent(network, "BaseNetwork");
@@ -62,27 +71,16 @@ public static class Program
 		int frames = 0;
 		while (frames < frameLimit && EngineHost.RunFrame())
 			frames++;
-		if (s_Missing.Count > 0)
-			Console.WriteLine("start: not in the build yet: " + string.Join(", ", s_Missing));
 		Console.WriteLine("start: " + (EngineHost.quitRequested ? "the game quit" : "frame limit reached") + " after " + frames + " frames");
 		EngineHost.Shutdown();
 		return 0;
 	}
 
-	// The game's class of that name, added to the object; null (and noted) when it is not in the build.
+	// The game's class of that name, added to the object; null when it is not in the build.
 	static Component AddGameComponent(GameObject go, string typeName)
 	{
 		Type type = s_Game.GetType(typeName);
-		if (type == null)
-		{
-			if (!s_Missing.Contains(typeName))
-			{
-				s_Missing.Add(typeName);
-				Console.WriteLine("start: " + typeName + " is not in the build yet; '" + go.name + "' goes without it");
-			}
-			return null;
-		}
-		return go.AddComponent(type);
+		return type == null ? null : go.AddComponent(type);
 	}
 
 	static void Created(string where, GameObject root)
