@@ -85,10 +85,15 @@ public static class Program
 
 	static void Created(string where, GameObject root)
 	{
-		foreach (Component c in root.GetComponentsInChildren<Component>(true))
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
 		{
-			if (!(c is Transform))
-				Console.WriteLine("start: " + where + ": '" + c.gameObject.name + "' holds " + c.GetType().FullName);
+			List<string> scripts = new List<string>();
+			foreach (Component c in t.GetComponents<Component>())
+			{
+				if (!(c is Transform))
+					scripts.Add(c.GetType().FullName);
+			}
+			Console.WriteLine("start: " + where + ": created '" + t.name + "'" + (t.parent != null ? " under '" + t.parent.name + "'" : "") + " with " + (scripts.Count > 0 ? string.Join(", ", scripts) : "no script"));
 		}
 	}
 }
