@@ -17,4 +17,15 @@ public static class RectTransformExtension
         if (obj.activeSelf != show)
             obj.SetActive(show);
     }
+
+    /// <summary>
+    /// Moves the element under the parent with its local position, rotation and scale reset.
+    /// </summary>
+    public static void SetParentAndReset(this RectTransform element, Transform parent)
+    {
+        element.SetParent(parent, false);
+        element.localPosition = Vector3.zero;
+        element.localRotation = Quaternion.identity;
+        element.localScale = Vector3.one;
+    }
 }
