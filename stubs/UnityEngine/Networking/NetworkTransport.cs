@@ -3,7 +3,8 @@
 // connection is a handshake with a peer host, and Receive hands out the Connect/Data/Disconnect events
 // one at a time. Datagrams carry whole messages (no fragments, no resends: meant for loopback); a peer
 // silent for DisconnectTimeout is dropped. A game server stand-in (in this process or in another
-// program using this same API) reaches the game through it.
+// program using this same API) reaches the game through it; in this process it polls its own host with
+// ReceiveFromHost, since Receive hands out the events of every host.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -57,7 +58,7 @@ namespace UnityEngine.Networking
 
 		private static readonly object s_Lock = new object();
 		private static readonly List<Host> s_Hosts = new List<Host>();
-		private static readonly Queue<Event> s_Events = new Queue<Event>();
+		private static readonly List<Event> s_Events = new List<Event>();
 		private static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 		private static readonly byte[] s_ReadBuffer = new byte[c_MaxDatagram + 16];
 
@@ -128,15 +129,7 @@ namespace UnityEngine.Networking
 					return false;
 				CloseHost(host);
 				s_Hosts[hostId] = null;
-				Queue<Event> kept = new Queue<Event>();
-				foreach (Event e in s_Events)
-				{
-					if (e.m_HostId != hostId)
-						kept.Enqueue(e);
-				}
-				s_Events.Clear();
-				foreach (Event e in kept)
-					s_Events.Enqueue(e);
+				s_Events.RemoveAll(e => e.m_HostId == hostId);
 				return true;
 			}
 		}
@@ -255,40 +248,64 @@ namespace UnityEngine.Networking
 		{
 			lock (s_Lock)
 			{
-				foreach (Host host in s_Hosts.ToArray())
-				{
-					if (host != null && s_Hosts[host.m_Id] == host)
-						Pump(host);
-				}
-
-				connectionId = 0;
-				channelId = 0;
-				receivedSize = 0;
-				error = (byte)NetworkError.Ok;
+				PumpAll();
 				if (s_Events.Count == 0)
 				{
 					Host first = s_Hosts.Find(h => h != null);
 					hostId = first != null ? first.m_Id : -1;
-					return NetworkEventType.Nothing;
 				}
-
-				Event e = s_Events.Dequeue();
-				hostId = e.m_HostId;
-				connectionId = e.m_ConnectionId;
-				channelId = e.m_ChannelId;
-				error = (byte)e.m_Error;
-				if (e.m_Data != null)
+				else
 				{
-					if (e.m_Data.Length > bufferSize || e.m_Data.Length > buffer.Length)
-						error = (byte)NetworkError.MessageToLong;
-					else
-					{
-						Array.Copy(e.m_Data, buffer, e.m_Data.Length);
-						receivedSize = e.m_Data.Length;
-					}
+					hostId = s_Events[0].m_HostId;
 				}
-				return e.m_Type;
+				return Take(s_Events.Count > 0 ? 0 : -1, out connectionId, out channelId, buffer, bufferSize, out receivedSize, out error);
 			}
+		}
+
+		// The next event of one host only (a server stand-in in the same process polls its own host so).
+		public static NetworkEventType ReceiveFromHost(int hostId, out int connectionId, out int channelId, byte[] buffer, int bufferSize, out int receivedSize, out byte error)
+		{
+			lock (s_Lock)
+			{
+				PumpAll();
+				return Take(s_Events.FindIndex(e => e.m_HostId == hostId), out connectionId, out channelId, buffer, bufferSize, out receivedSize, out error);
+			}
+		}
+
+		private static void PumpAll()
+		{
+			foreach (Host host in s_Hosts.ToArray())
+			{
+				if (host != null && s_Hosts[host.m_Id] == host)
+					Pump(host);
+			}
+		}
+
+		private static NetworkEventType Take(int index, out int connectionId, out int channelId, byte[] buffer, int bufferSize, out int receivedSize, out byte error)
+		{
+			connectionId = 0;
+			channelId = 0;
+			receivedSize = 0;
+			error = (byte)NetworkError.Ok;
+			if (index < 0)
+				return NetworkEventType.Nothing;
+
+			Event e = s_Events[index];
+			s_Events.RemoveAt(index);
+			connectionId = e.m_ConnectionId;
+			channelId = e.m_ChannelId;
+			error = (byte)e.m_Error;
+			if (e.m_Data != null)
+			{
+				if (e.m_Data.Length > bufferSize || e.m_Data.Length > buffer.Length)
+					error = (byte)NetworkError.MessageToLong;
+				else
+				{
+					Array.Copy(e.m_Data, buffer, e.m_Data.Length);
+					receivedSize = e.m_Data.Length;
+				}
+			}
+			return e.m_Type;
 		}
 
 		private static Host GetHost(int hostId)
@@ -318,7 +335,7 @@ namespace UnityEngine.Networking
 		private static void Drop(Host host, Connection connection, NetworkError error)
 		{
 			host.m_Connections.Remove(connection.m_Id);
-			s_Events.Enqueue(new Event { m_Type = NetworkEventType.DisconnectEvent, m_HostId = host.m_Id, m_ConnectionId = connection.m_Id, m_Error = error });
+			s_Events.Add(new Event { m_Type = NetworkEventType.DisconnectEvent, m_HostId = host.m_Id, m_ConnectionId = connection.m_Id, m_Error = error });
 		}
 
 		// Packet: kind, the receiver's connection id (ushort), the sender's connection id (ushort), then
@@ -406,7 +423,7 @@ namespace UnityEngine.Networking
 					connection = NewConnection(host, from);
 					connection.m_RemoteId = senderId;
 					connection.m_State = State.Connected;
-					s_Events.Enqueue(new Event { m_Type = NetworkEventType.ConnectEvent, m_HostId = host.m_Id, m_ConnectionId = connection.m_Id });
+					s_Events.Add(new Event { m_Type = NetworkEventType.ConnectEvent, m_HostId = host.m_Id, m_ConnectionId = connection.m_Id });
 				}
 				connection.m_LastReceived = Now;
 				SendPacket(host, connection, c_ConnectAck, senderId, null, 0, 0);
@@ -421,7 +438,7 @@ namespace UnityEngine.Networking
 					return;
 				connection.m_RemoteId = senderId;
 				connection.m_State = State.Connected;
-				s_Events.Enqueue(new Event { m_Type = NetworkEventType.ConnectEvent, m_HostId = host.m_Id, m_ConnectionId = connection.m_Id });
+				s_Events.Add(new Event { m_Type = NetworkEventType.ConnectEvent, m_HostId = host.m_Id, m_ConnectionId = connection.m_Id });
 			}
 			else if (connection.m_RemoteId != senderId)
 			{
@@ -434,7 +451,7 @@ namespace UnityEngine.Networking
 				case c_Data:
 					byte[] data = new byte[size - 6];
 					Array.Copy(s_ReadBuffer, 6, data, 0, data.Length);
-					s_Events.Enqueue(new Event { m_Type = NetworkEventType.DataEvent, m_HostId = host.m_Id, m_ConnectionId = connection.m_Id, m_ChannelId = channelId, m_Data = data });
+					s_Events.Add(new Event { m_Type = NetworkEventType.DataEvent, m_HostId = host.m_Id, m_ConnectionId = connection.m_Id, m_ChannelId = channelId, m_Data = data });
 					break;
 				case c_Disconnect:
 					Drop(host, connection, NetworkError.Ok);
