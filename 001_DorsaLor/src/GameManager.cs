@@ -43,8 +43,12 @@ public class GameManager : UnnyNetView
     }
 
     /// <summary>
-    /// Command ids of the GameManager's own net view. They go out as bytes, so the order is the
-    /// wire value. ArenaManager sends ClientArenaMessage as 1 and ServerWinner as 9 by number.
+    /// Command ids of the GameManager's own net view (its net id comes with AuthorizationComplete).
+    /// They go out as bytes, so the order is the wire value; ArenaManager sends ClientArenaMessage
+    /// as 1 and ServerWinner as 9 by number. ClientRequest carries one request JSONClass,
+    /// ServerResponse its reply ({id, status, error, reconnect}), ServerMessage one pushed message
+    /// ({type, id, …}); ServerInformation answers ClientRequestServerInformation with
+    /// {charId, player, players}.
     /// </summary>
     public enum UnnyMessages
     {
@@ -89,7 +93,7 @@ public class GameManager : UnnyNetView
     [NonSerialized] public PhysicsManager m_PhysicsManager;
     [NonSerialized] public RequestManager m_RequestManager;
     [NonSerialized] public ServerMessagesManager m_ServerMessagesManager;
-    [NonSerialized] public EventManager m_EventManager;
+    [NonSerialized] public LocalEventManager m_EventManager;
     [NonSerialized] public NetworkInstantiate m_NetworkInstantiate;
     [NonSerialized] public ZeroPlayer m_ZeroPlayer;
     [NonSerialized] public GameRecordPlayer m_GameRecordPlayer;
@@ -273,8 +277,8 @@ public class GameManager : UnnyNetView
     }
 
     /// <summary>
-    /// Called by SceneLoader once every scene object is built. The player's id comes from the
-    /// character the network connects with.
+    /// Called by SceneLoader once every scene object is built; runs once. The player's character
+    /// id arrives later with the server information.
     /// </summary>
     public virtual void InitManagers()
     {
@@ -290,15 +294,19 @@ public class GameManager : UnnyNetView
         if (m_PhysicsManager == null)
             m_PhysicsManager = gameObject.AddComponent<PhysicsManager>();
         m_BuildingManager.Initialize(this);
-        m_EventManager = new EventManager();
+        m_EventManager = new LocalEventManager();
         m_RequestManager = new RequestManager(this, m_MyCharacterId);
         m_ServerMessagesManager = new ServerMessagesManager(this);
         m_ZeroPlayer = gameObject.GetComponentInChildren<ZeroPlayer>();
         if (m_ZeroPlayer == null)
+        {
             m_ZeroPlayer = new GameObject("ZeroPlayer").AddComponent<ZeroPlayer>();
+            m_ZeroPlayer.transform.SetParent(m_Transform, false);
+        }
         m_NetworkInstantiate = new NetworkInstantiate(this);
         PrefabManager.InitAll(this);
-        GUIManager.m_Instance.Init(this);
+        if (GUIManager.m_Instance != null)
+            GUIManager.m_Instance.Init(this);
     }
 
     /// <summary>
@@ -442,14 +450,22 @@ public class GameManager : UnnyNetView
         }
     }
 
+    /// <summary>
+    /// A planet (own, attacked or visited) is built once its bundles are loaded, as in replays;
+    /// then the server may start sending the scene.
+    /// </summary>
     private void InformationWasLoaded()
     {
         if (IsOnMyPlanet() || IsPlanetAttack())
-            m_BuildingManager.PreparePlanetFromJson(m_BuildingManager.m_PlanetJson, m_LandLord);
-        MakePreparationsWhenGameIsReady();
+        {
+            PrefabManager.m_Instance.PreparePlanetAssets(this);
+            GameHelper.m_Instance.AddCallbackWhenGameIsReady(PreparePlanetWhenPrefabsAreReady);
+        }
+        else
+        {
+            MakePreparationsWhenGameIsReady();
+        }
         SendClientReady();
-        if (GUIManager.m_Instance != null)
-            GUIManager.m_Instance.Init(this);
     }
 
     /// <summary>
