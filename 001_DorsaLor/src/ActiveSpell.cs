@@ -185,7 +185,7 @@ public class ActiveSpell : ElementBase
 
 	public override bool CreateSpellFromServer(ushort creationTime, Vector3 firstPoint, BaseObject target)
 	{
-		PlayAnimationOnNewCast(target.GetLocalPosition());
+		PlayAnimationOnNewCast((target != null) ? target.GetLocalPosition() : firstPoint);
 		if (!base.CreateSpellFromServer(creationTime, firstPoint, target))
 		{
 			return false;
