@@ -51,6 +51,12 @@ namespace UnityEngine
 		{
 			Debug.Log("ScreenCapture.CaptureScreenshot: nothing drawn to capture (" + filename + ")");
 		}
+
+		// Nothing is drawn: a blank texture of the screen's size.
+		public static Texture2D CaptureScreenshotAsTexture(int superSize = 1)
+		{
+			return new Texture2D(Screen.width * superSize, Screen.height * superSize);
+		}
 	}
 
 	// Asset bundle cache: nothing is ever cached here.
