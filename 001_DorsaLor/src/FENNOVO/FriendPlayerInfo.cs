@@ -1,0 +1,86 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using DorsaLor;
+using DorsaLor.Info;
+
+namespace FENNOVO
+{
+	/// <summary>
+	/// Row of a friend or a friend request: number, name, guild and online mark. A click on the row
+	/// opens the member menu (m_OnMemClickClbck) and selects the player (OnSelect).
+	/// </summary>
+	public class FriendPlayerInfo : MonoBehaviour, IPlayerInfo
+	{
+		public enum Type
+		{
+			Friend,
+			Request
+		}
+
+		public Text m_Number;
+		public Text m_PlayerName;
+		public Text m_GuildName;
+		public Image m_GuildIcon;
+		public GameObject m_Online;
+		public GameObject m_Request;
+		public Button m_BtnMember;
+
+		[System.NonSerialized]
+		public RectTransform m_RTransform;
+		[System.NonSerialized]
+		public string m_GuildId;
+		[System.NonSerialized]
+		public DorsaLor.Guild.GuildApi.GuildType m_GuildType;
+
+		public UnityAction<FriendPlayerInfo> m_OnMemClickClbck;
+
+		private string m_PlayerId;
+		private Type m_Type;
+
+		public string PlayerID
+		{
+			get { return m_PlayerId; }
+		}
+
+		public UnityAction<string> OnSelect { get; set; }
+
+		private void Awake()
+		{
+			m_RTransform = transform as RectTransform;
+			if (m_BtnMember != null) m_BtnMember.onClick.AddListener(MemberClick);
+		}
+
+		/// <summary>
+		/// Number 0 shows no number (requests are not numbered).
+		/// </summary>
+		public void SetData(int number, FriendData data, Type type)
+		{
+			m_Type = type;
+			m_PlayerId = data.m_Id;
+
+			if (m_Number != null) m_Number.text = number > 0 ? number.ToString() : string.Empty;
+			if (m_Request != null) m_Request.SetActive(type == Type.Request);
+			if (m_Online != null) m_Online.SetActive(type == Type.Friend && FriendData.IsFriendOnline(data.m_Id));
+
+			FriendInfo.FullInfo full = (data.m_Info != null && data.m_Info.HasFullInfo()) ? data.m_Info.GetFullInfo() : null;
+			if (m_PlayerName != null) m_PlayerName.text = full != null ? full.GetName() : string.Empty;
+
+			RequesterGuildInfo guild = (full != null && full.HasGuild()) ? full.GetGuildInfo() : null;
+			m_GuildId = guild != null ? guild.GetId() : string.Empty;
+			m_GuildType = guild != null ? guild.GetGuildType() : default(DorsaLor.Guild.GuildApi.GuildType);
+			if (m_GuildName != null) m_GuildName.text = guild != null ? guild.GetName() : string.Empty;
+			if (m_GuildIcon != null)
+			{
+				m_GuildIcon.enabled = guild != null;
+				if (guild != null) m_GuildIcon.sprite = GUIManager.GetGuildIcon(m_GuildId).sprite;
+			}
+		}
+
+		private void MemberClick()
+		{
+			if (m_OnMemClickClbck != null) m_OnMemClickClbck(this);
+			if (OnSelect != null) OnSelect(m_PlayerId);
+		}
+	}
+}
