@@ -300,7 +300,7 @@ namespace UnityEngine.UI
         {
             return !m_Locked;
         }
-        public virtual void SwitchElement(bool off, bool force)
+        public virtual void SwitchElement(bool off, bool force = false)
         {
             SwitchButton(off, force);
             BtnState = (off)?(ButtonState.SwitchedOff):(ButtonState.Normal);
@@ -338,7 +338,7 @@ namespace UnityEngine.UI
             // Likewise, a switch-off keeps it non-interactive when the tutorial block is lifted.
             if(m_Locked) SetRaycasts(false);
         }
-        public virtual void Hide(bool hide)
+        public virtual void Hide(bool hide = true)
         {
             m_Hidden = hide;
             gameObject.SetActive(!hide);
