@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DorsaLor.Common;
 using DorsaLor.Info;
 using static CommonParameters;
-using static UnityEngine.UI.BuildingCard;
 
 namespace FENNOVO
 {

@@ -42,6 +42,11 @@ namespace UnityEngine
 			return false;
 		}
 
+		public static bool GetKeyUp(KeyCode key)
+		{
+			return false;
+		}
+
 		public static bool GetMouseButton(int button)
 		{
 			return false;
