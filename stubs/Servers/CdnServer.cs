@@ -1,0 +1,69 @@
+// Stands in for the game's admin CDN (the data lists: dictionary/<release>/main/versions.json,
+// dictionary/<release>/<list>/<list>_v<N>.json, locals/<release>/Localization_<LANG>_v<N>.json) and its
+// asset CDN (Assets/<platform>/version.json and bundles). A plain file server over a folder (the game's
+// 001_DorsaLor/Data): the URL path, under an optional "public/upload/" or "public/" prefix, is the file's
+// path in the folder. Files under Assets/ are sent in the compressed form the game reads from the asset
+// host (JSONNode.LoadFromCompressedBase64: base64 of the GZip of the JSON text); the rest as stored. The
+// text "{cdn}" in a served JSON file becomes this server's own base URL, so a list that names the asset
+// host (AdminParam Assets.path, the scenes path) names this server. Only GET; a missing file is a 404.
+using System;
+using System.IO;
+using SimpleJSONExt;
+
+namespace Servers
+{
+	public sealed class CdnServer : IDisposable
+	{
+		public const string c_SelfToken = "{cdn}";
+		private readonly string m_Root;
+		private readonly HttpHost m_Host;
+
+		public CdnServer(string dataFolder, int port = 0)
+		{
+			m_Root = Path.GetFullPath(dataFolder);
+			m_Host = new HttpHost("cdn", port, Handle);
+		}
+
+		public int Port
+		{
+			get { return m_Host.Port; }
+		}
+
+		// What the game's admin URL constant (GameHelper DOMEN, ".../public/upload/") is set to.
+		public string AdminUrl
+		{
+			get { return m_Host.BaseUrl + "public/upload/"; }
+		}
+
+		// What the asset path (CommonParameters.GetAssetsPath, ".../public/Assets/") is.
+		public string AssetsUrl
+		{
+			get { return m_Host.BaseUrl + "public/Assets/"; }
+		}
+
+		private HttpReply Handle(HttpRequest request)
+		{
+			if (request.Method != "GET")
+				return HttpReply.Text(405, "only GET", "text/plain");
+			string path = request.Path;
+			if (path.StartsWith("public/upload/", StringComparison.Ordinal))
+				path = path.Substring("public/upload/".Length);
+			else if (path.StartsWith("public/", StringComparison.Ordinal))
+				path = path.Substring("public/".Length);
+			string file = Path.GetFullPath(Path.Combine(m_Root, path));
+			if (!file.StartsWith(m_Root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(file))
+				return HttpReply.Text(404, "no such file: " + path, "text/plain");
+			if (!file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
+				return new HttpReply { ContentType = "application/octet-stream", Body = File.ReadAllBytes(file) };
+			string text = File.ReadAllText(file).Replace(c_SelfToken, m_Host.BaseUrl);
+			if (path.StartsWith("Assets/", StringComparison.Ordinal))
+				text = JSONNode.Parse(text).SaveToCompressedBase64();
+			return HttpReply.Text(200, text);
+		}
+
+		public void Dispose()
+		{
+			m_Host.Dispose();
+		}
+	}
+}
