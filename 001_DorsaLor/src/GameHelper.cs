@@ -29,6 +29,21 @@ public class GameHelper : MonoBehaviour
 	/// </summary>
 	static private string DICTIONARY_PREFIX = DOMEN + DICTIONARY_PATH;
 	static private string LOCAL_PREFIX      = DOMEN + LOCAL_PATH;
+
+	/// <summary>
+	/// The release admin host the lists come from; setting it recomputes the prefixes.
+	/// </summary>
+	public static string Domen
+	{
+		get { return DOMEN; }
+		set
+		{
+			DOMEN = value;
+			DICTIONARY_PREFIX = DOMEN + DICTIONARY_PATH;
+			LOCAL_PREFIX = DOMEN + LOCAL_PATH;
+		}
+	}
+
 	public static GameHelper m_Instance = null;
 
 	public static JSONClass[] m_AllJsons;

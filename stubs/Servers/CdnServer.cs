@@ -5,7 +5,8 @@
 // path in the folder. Files under Assets/ are sent in the compressed form the game reads from the asset
 // host (JSONNode.LoadFromCompressedBase64: base64 of the GZip of the JSON text); the rest as stored. The
 // text "{cdn}" in a served JSON file becomes this server's own base URL, so a list that names the asset
-// host (AdminParam Assets.path, the scenes path) names this server. Only GET; a missing file is a 404.
+// host (AdminParam Assets.path, the scenes path) names this server. Only GET; a missing file is a 404,
+// except a bundle that the asset list names (the art is not in the repository: it is sent blank).
 using System;
 using System.IO;
 using SimpleJSONExt;
@@ -51,14 +52,38 @@ namespace Servers
 			else if (path.StartsWith("public/", StringComparison.Ordinal))
 				path = path.Substring("public/".Length);
 			string file = Path.GetFullPath(Path.Combine(m_Root, path));
-			if (!file.StartsWith(m_Root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(file))
+			if (!file.StartsWith(m_Root + Path.DirectorySeparatorChar, StringComparison.Ordinal))
 				return HttpReply.Text(404, "no such file: " + path, "text/plain");
+			if (!File.Exists(file))
+				return IsListedBundle(path) ? new HttpReply { ContentType = "application/octet-stream" } : HttpReply.Text(404, "no such file: " + path, "text/plain");
 			if (!file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
 				return new HttpReply { ContentType = "application/octet-stream", Body = File.ReadAllBytes(file) };
 			string text = File.ReadAllText(file).Replace(c_SelfToken, m_Host.BaseUrl);
 			if (path.StartsWith("Assets/", StringComparison.Ordinal))
 				text = JSONNode.Parse(text).SaveToCompressedBase64();
 			return HttpReply.Text(200, text);
+		}
+
+		// The art is not in the repository: a bundle "Assets/<platform>/<name>_v<N><quality>" that the
+		// platform's version.json lists under "<name><quality>" with v = N is sent empty (a blank bundle).
+		private bool IsListedBundle(string path)
+		{
+			string[] parts = path.Split(new[] { '/' }, 3);
+			if (parts.Length < 3 || parts[0] != "Assets")
+				return false;
+			string versions = Path.Combine(m_Root, "Assets", parts[1], "version.json");
+			int at = parts[2].LastIndexOf("_v", StringComparison.Ordinal);
+			if (at < 0 || !File.Exists(versions))
+				return false;
+			int end = at + 2;
+			while (end < parts[2].Length && char.IsDigit(parts[2][end]))
+				end++;
+			int version;
+			if (!int.TryParse(parts[2].Substring(at + 2, end - at - 2), out version))
+				return false;
+			JSONClass list = JSONNode.Parse(File.ReadAllText(versions)) as JSONClass;
+			string key = parts[2].Substring(0, at) + parts[2].Substring(end);
+			return list != null && list.ContainsKey(key) && list[key]["v"].AsInt == version;
 		}
 
 		public void Dispose()

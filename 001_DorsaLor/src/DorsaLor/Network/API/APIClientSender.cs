@@ -52,24 +52,27 @@ namespace DorsaLor.Network.API
 			}
 		}
 
-		private const string DEF_API = "api.game.example";
-		private const string DEF_AUTH = "auth.game.example";
+		/// <summary>
+		/// Host names; "{0}" is the region prefix.
+		/// </summary>
+		public static string DEF_API = "{0}-api.game.example";
+		public static string DEF_AUTH = "{0}-auth.game.example";
 
 		private IAPI m_API;
 
 		/// <summary>
 		/// Static, so SwitchToPreRelease and Init share the same address state across instances.
 		/// </summary>
-		private static string m_APIAddress = DEF_API;
+		private static string m_APIAddress = "api.game.example";
 
 		private static string m_Pre_Release_APIAddress = "pre-release-api.game.example";
 		private static string m_Pre_Release_AuthAddress = "pre-release-auth.game.example";
 
 		private static int m_Pre_Release_APIPort = 8089;
-		private static int m_APIPort = 443;
+		public static int m_APIPort = 443;
 		public bool m_APISSL = true;
 
-		private static string m_AuthAddress = DEF_AUTH;
+		private static string m_AuthAddress = "auth.game.example";
 		public bool m_AuthSSL = true;
 
 		private Subscriptions m_Subscriptions;
@@ -251,8 +254,8 @@ namespace DorsaLor.Network.API
 			CloseConnections ();
 			if ( !IsPrerelease() ) {
 				string prefix = string.IsNullOrEmpty(reg) ? PlayerPrefsHelper.GetRegionPrefix() : reg;
-				m_APIAddress = prefix + "-" + DEF_API;
-				m_AuthAddress = prefix + "-" + DEF_AUTH;
+				m_APIAddress = string.Format(DEF_API, prefix);
+				m_AuthAddress = string.Format(DEF_AUTH, prefix);
 			} 
 
 			Auth.Init (m_AuthSSL, m_AuthAddress);

@@ -29,7 +29,7 @@ namespace DorsaLor.Network.API
 		private string m_Token;
 		private string m_Adress;
 		private static int m_Pre_Release_AuthPort = 8082;
-		private static int m_Port = 443;
+		public static int m_Port = 443;
 		private bool m_SSL = true;
 		private IHttpRequest request;
 

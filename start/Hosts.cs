@@ -1,0 +1,96 @@
+// The hosts part of the start: runs the stand-in servers (stubs/Servers: the admin/asset CDN over
+// 001_DorsaLor/Data, the API and auth servers, the game server) on 127.0.0.1 and points the game's own
+// host settings at them, so that no run reaches the addresses written in the code:
+// GameHelper.Domen (admin lists), APIClientSender.DEF_API/DEF_AUTH and m_APIPort, Auth.m_Port; the
+// asset host (AdminParam Assets.path) and the game server come from the servers' own answers.
+// Settings are set by name, as Program adds the game's classes: a class not in the build yet is named.
+using System;
+using System.IO;
+using System.Reflection;
+using Servers;
+
+public static class Hosts
+{
+	static CdnServer s_Cdn;
+	static ApiServer s_Api;
+	static GameServer s_Game;
+
+	// Starts the servers and sets the game's host settings; call before the first scene loads.
+	public static void Start(Assembly game)
+	{
+		HttpHost.Log = Console.Out;
+		s_Cdn = new CdnServer(FindData());
+		s_Api = new ApiServer();
+		s_Game = new GameServer(s_Api);
+		s_Api.GameServerPort = s_Game.Port;
+		UsePacker(game);
+		Console.WriteLine("hosts: admin/asset CDN " + s_Cdn.AdminUrl + ", API :" + s_Api.ApiPort + ", auth :" + s_Api.AuthPort + ", game server :" + s_Game.Port);
+
+		Set(game, "GameHelper", "Domen", s_Cdn.AdminUrl);
+		Set(game, "DorsaLor.Network.API.APIClientSender", "DEF_API", "127.0.0.1");
+		Set(game, "DorsaLor.Network.API.APIClientSender", "DEF_AUTH", "127.0.0.1");
+		Set(game, "DorsaLor.Network.API.APIClientSender", "m_APIPort", s_Api.ApiPort);
+		Set(game, "DorsaLor.Network.API.Auth", "m_Port", s_Api.AuthPort);
+	}
+
+	public static void Stop()
+	{
+		if (s_Game != null)
+			s_Game.Dispose();
+		if (s_Api != null)
+			s_Api.Dispose();
+		if (s_Cdn != null)
+			s_Cdn.Dispose();
+	}
+
+	// The game server packs and unpacks messages with the game's own packer (UnnyNetPacker).
+	static void UsePacker(Assembly game)
+	{
+		Type packer = game.GetType("UnnyNetPacker");
+		MethodInfo pack = packer == null ? null : packer.GetMethod("PackObject", BindingFlags.Public | BindingFlags.Static);
+		MethodInfo unpack = packer == null ? null : packer.GetMethod("UnpackObject", BindingFlags.Public | BindingFlags.Static);
+		if (pack == null || unpack == null)
+		{
+			Console.WriteLine("hosts: UnnyNetPacker is not in the build yet; the game server can't read messages");
+			return;
+		}
+		s_Game.Pack = args =>
+		{
+			object[] call = { 0, args };
+			byte[] message = (byte[])pack.Invoke(null, call);
+			return Tuple.Create(message, (int)call[0]);
+		};
+		s_Game.Unpack = (message, size) => (object[])unpack.Invoke(null, new object[] { message, size, 0 });
+	}
+
+	// 001_DorsaLor/Data, looked for from the working folder and the program's folder upwards.
+	static string FindData()
+	{
+		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+		{
+			for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+			{
+				string data = Path.Combine(dir.FullName, "001_DorsaLor", "Data");
+				if (Directory.Exists(data))
+					return data;
+			}
+		}
+		throw new DirectoryNotFoundException("001_DorsaLor/Data not found above " + Directory.GetCurrentDirectory());
+	}
+
+	// Sets a public static field or property of one of the game's classes.
+	static void Set(Assembly game, string typeName, string member, object value)
+	{
+		Type type = game.GetType(typeName);
+		if (type == null)
+		{
+			Console.WriteLine("hosts: " + typeName + " is not in the build yet; its " + member + " keeps the address in the code");
+			return;
+		}
+		FieldInfo field = type.GetField(member, BindingFlags.Public | BindingFlags.Static);
+		if (field != null)
+			field.SetValue(null, value);
+		else
+			type.GetProperty(member, BindingFlags.Public | BindingFlags.Static).SetValue(null, value);
+	}
+}

@@ -1,0 +1,253 @@
+// Stands in for the game's game server (the instance GO_TO_PLANET names: UNet LLAPI, binary RPC). A
+// plain server on a UDP socket on 127.0.0.1 that speaks the datagram layout of the NetworkTransport
+// stand-in (stubs/UnityEngine/Networking: kind, receiver's and sender's connection ids, channel, then
+// the message), so the game's NetworkTransport.Connect reaches it. A message is the game's own: bytes
+// 0-1 the net view id, byte 2 the command, then the arguments packed by the game's packer, which the
+// start hands in (Pack, Unpack) so that both sides share one wire form. It answers:
+// * net view 0 (the network itself): Authorization(password, charId) with AuthorizationComplete(the
+//   GameManager's view id, its zero player's view id) when the API server handed out that ticket,
+//   else (0, 0); TimeSync(stamp) with TimeSyncResponce(stamp, server time in sync frames);
+// * the GameManager's view: ClientRequestServerInformation with ServerInformation {charId, player,
+//   players}, a ClientRequest {id, type, ...} with ServerResponse {id, status "ok", error 0}.
+// The player's profile is the plain one of a new character: its ids, name, hero and level, with the
+// profile sections empty.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using SimpleJSONExt;
+
+namespace Servers
+{
+	public sealed class GameServer : IDisposable
+	{
+		// The NetworkTransport stand-in's packet kinds.
+		private const byte c_ConnectRequest = 1;
+		private const byte c_ConnectAck = 2;
+		private const byte c_Data = 3;
+		private const byte c_Disconnect = 4;
+		private const byte c_Ping = 5;
+		private const byte c_Pong = 6;
+
+		// BaseNetwork's commands on view 0, IxvotraNet's time commands and GameManager's commands.
+		private const byte c_TimeSync = 0;
+		private const byte c_TimeSyncResponce = 1;
+		private const byte c_Authorization = 3;
+		private const byte c_AuthorizationComplete = 4;
+		private const byte c_ClientRequest = 0;
+		private const byte c_ServerResponse = 2;
+		private const byte c_ClientRequestServerInformation = 4;
+		private const byte c_ServerInformation = 5;
+		private const ushort c_GameManagerView = 1;
+		private const ushort c_ZeroPlayerView = 2;
+		// IxvotraNet's sync frame: two physics frames of 0.02 s.
+		private const double c_SyncFrame = 0.04;
+
+		private sealed class Client
+		{
+			public int m_Id;
+			public int m_RemoteId;
+			public IPEndPoint m_Remote;
+			public ApiServer.Ticket m_Ticket;
+		}
+
+		private readonly ApiServer m_Api;
+		private readonly Socket m_Socket;
+		private readonly Dictionary<int, Client> m_Clients = new Dictionary<int, Client>();
+		private readonly Stopwatch m_Clock = Stopwatch.StartNew();
+		private int m_NextId = 1;
+		private volatile bool m_Stopped;
+
+		// The game's packer: the arguments to a message with 3 header bytes free in front (and its
+		// length), and a message back to its arguments.
+		public Func<object[], Tuple<byte[], int>> Pack;
+		public Func<byte[], int, object[]> Unpack;
+
+		public GameServer(ApiServer api, int port = 0)
+		{
+			m_Api = api;
+			m_Socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			m_Socket.Bind(new IPEndPoint(IPAddress.Loopback, port));
+			Port = ((IPEndPoint)m_Socket.LocalEndPoint).Port;
+			new Thread(Loop) { IsBackground = true, Name = "game server" }.Start();
+		}
+
+		public int Port { get; private set; }
+
+		private void Loop()
+		{
+			byte[] buffer = new byte[65536];
+			while (!m_Stopped)
+			{
+				EndPoint from = new IPEndPoint(IPAddress.Any, 0);
+				int size;
+				try
+				{
+					size = m_Socket.ReceiveFrom(buffer, ref from);
+				}
+				catch (SocketException)
+				{
+					continue;
+				}
+				catch (ObjectDisposedException)
+				{
+					return;
+				}
+				if (size < 6)
+					continue;
+				try
+				{
+					Handle((IPEndPoint)from, buffer, size);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("game server: " + e.GetType().Name + ": " + e.Message);
+				}
+			}
+		}
+
+		private void Handle(IPEndPoint from, byte[] packet, int size)
+		{
+			byte kind = packet[0];
+			int receiverId = packet[1] | (packet[2] << 8);
+			int senderId = packet[3] | (packet[4] << 8);
+			int channel = packet[5];
+			Client client;
+			if (kind == c_ConnectRequest)
+			{
+				client = Find(from, senderId);
+				if (client == null)
+				{
+					client = new Client { m_Id = m_NextId++, m_RemoteId = senderId, m_Remote = from };
+					m_Clients.Add(client.m_Id, client);
+				}
+				Send(client, c_ConnectAck, null, 0, 0);
+				return;
+			}
+			if (!m_Clients.TryGetValue(receiverId, out client) || !client.m_Remote.Equals(from) || client.m_RemoteId != senderId)
+				return;
+			switch (kind)
+			{
+				case c_Ping:
+					byte[] stamp = new byte[8];
+					Array.Copy(packet, 6, stamp, 0, Math.Min(8, size - 6));
+					Send(client, c_Pong, stamp, 8, 0);
+					break;
+				case c_Disconnect:
+					m_Clients.Remove(client.m_Id);
+					break;
+				case c_Data:
+					if (size >= 9 && Unpack != null)
+					{
+						byte[] message = new byte[size - 6];
+						Array.Copy(packet, 6, message, 0, message.Length);
+						Message(client, channel, BitConverter.ToUInt16(message, 0), message[2], Unpack(message, message.Length));
+					}
+					break;
+			}
+		}
+
+		private Client Find(IPEndPoint from, int remoteId)
+		{
+			foreach (Client client in m_Clients.Values)
+			{
+				if (client.m_RemoteId == remoteId && client.m_Remote.Equals(from))
+					return client;
+			}
+			return null;
+		}
+
+		private void Message(Client client, int channel, ushort view, byte command, object[] args)
+		{
+			if (view == 0)
+			{
+				if (command == c_Authorization && args.Length == 2)
+				{
+					client.m_Ticket = m_Api.TakeTicket(args[1] as string, args[0] as string);
+					bool ok = client.m_Ticket != null;
+					Reply(client, channel, 0, c_AuthorizationComplete, ok ? c_GameManagerView : (ushort)0, ok ? c_ZeroPlayerView : (ushort)0);
+				}
+				else if (command == c_TimeSync && args.Length == 1 && args[0] is ushort)
+				{
+					Reply(client, channel, 0, c_TimeSyncResponce, args[0], (ushort)(m_Clock.Elapsed.TotalSeconds / c_SyncFrame));
+				}
+				return;
+			}
+			if (view != c_GameManagerView || client.m_Ticket == null)
+				return;
+			if (command == c_ClientRequestServerInformation)
+			{
+				JSONClass info = new JSONClass();
+				info["charId"] = client.m_Ticket.m_CharId;
+				info["player"] = Profile(client.m_Ticket);
+				info["players"] = new JSONArray();
+				Reply(client, channel, view, c_ServerInformation, info);
+			}
+			else if (command == c_ClientRequest && args.Length == 1 && args[0] is JSONClass)
+			{
+				JSONClass request = (JSONClass)args[0];
+				JSONClass response = new JSONClass();
+				response["id"].AsInt = request["id"].AsInt;
+				response["status"] = "ok";
+				response["error"].AsInt = 0;
+				Reply(client, channel, view, c_ServerResponse, response);
+			}
+		}
+
+		private static JSONClass Profile(ApiServer.Ticket ticket)
+		{
+			int separator = ticket.m_CharId.IndexOf("_*_", StringComparison.Ordinal);
+			JSONClass player = new JSONClass();
+			player["player_id"] = separator < 0 ? ticket.m_CharId : ticket.m_CharId.Substring(0, separator);
+			player["l"].AsInt = 1;
+			JSONClass pub = new JSONClass();
+			pub["herotype"] = ticket.m_HeroType;
+			pub["l"].AsInt = 1;
+			player["public"] = pub;
+			foreach (string section in new[] { "private", "planet", "scrolls", "skins", "quests", "achievements", "bonuses", "friends", "league", "statistics", "ScrollTasks" })
+				player[section] = new JSONClass();
+			player["ltalents"] = new JSONArray();
+			return player;
+		}
+
+		private void Reply(Client client, int channel, ushort view, byte command, params object[] args)
+		{
+			if (Pack == null)
+				return;
+			Tuple<byte[], int> packed = Pack(args);
+			byte[] message = packed.Item1;
+			message[0] = (byte)view;
+			message[1] = (byte)(view >> 8);
+			message[2] = command;
+			Send(client, c_Data, message, packed.Item2, channel);
+		}
+
+		private void Send(Client client, byte kind, byte[] data, int size, int channel)
+		{
+			byte[] packet = new byte[6 + size];
+			packet[0] = kind;
+			packet[1] = (byte)client.m_RemoteId;
+			packet[2] = (byte)(client.m_RemoteId >> 8);
+			packet[3] = (byte)client.m_Id;
+			packet[4] = (byte)(client.m_Id >> 8);
+			packet[5] = (byte)channel;
+			if (size > 0)
+				Array.Copy(data, 0, packet, 6, size);
+			try
+			{
+				m_Socket.SendTo(packet, client.m_Remote);
+			}
+			catch (SocketException)
+			{
+			}
+		}
+
+		public void Dispose()
+		{
+			m_Stopped = true;
+			m_Socket.Close();
+		}
+	}
+}
