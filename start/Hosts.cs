@@ -3,11 +3,12 @@
 // host settings at them, so that no run reaches the addresses written in the code:
 // GameHelper.Domen (admin lists), APIClientSender.DEF_API/DEF_AUTH and m_APIPort, Auth.m_Port; the
 // asset host (AdminParam Assets.path) and the game server come from the servers' own answers.
-// Settings are set by name, as Program adds the game's classes: a class not in the build yet is named.
+// The game server answers on the game's thread, once a frame (HostsPump). Settings are set by name, as Program adds the game's classes: a class not in the build yet is named.
 using System;
 using System.IO;
 using System.Reflection;
 using Servers;
+using UnityEngine;
 
 public static class Hosts
 {
@@ -24,6 +25,9 @@ public static class Hosts
 		s_Game = new GameServer(s_Api);
 		s_Api.GameServerPort = s_Game.Port;
 		UsePacker(game);
+		GameObject pump = new GameObject("Hosts");
+		pump.AddComponent<HostsPump>();
+		UnityEngine.Object.DontDestroyOnLoad(pump);
 		Console.WriteLine("hosts: admin/asset CDN " + s_Cdn.AdminUrl + ", API :" + s_Api.ApiPort + ", auth :" + s_Api.AuthPort + ", game server :" + s_Game.Port);
 
 		Set(game, "GameHelper", "Domen", s_Cdn.AdminUrl);
@@ -31,6 +35,12 @@ public static class Hosts
 		Set(game, "DorsaLor.Network.API.APIClientSender", "DEF_AUTH", "127.0.0.1");
 		Set(game, "DorsaLor.Network.API.APIClientSender", "m_APIPort", s_Api.ApiPort);
 		Set(game, "DorsaLor.Network.API.Auth", "m_Port", s_Api.AuthPort);
+	}
+
+	public static void Poll()
+	{
+		if (s_Game != null)
+			s_Game.Poll();
 	}
 
 	public static void Stop()
@@ -92,5 +102,14 @@ public static class Hosts
 			field.SetValue(null, value);
 		else
 			type.GetProperty(member, BindingFlags.Public | BindingFlags.Static).SetValue(null, value);
+	}
+}
+
+// Lets the game server answer once a frame, on the game's thread.
+public class HostsPump : MonoBehaviour
+{
+	void Update()
+	{
+		Hosts.Poll();
 	}
 }

@@ -3,7 +3,9 @@
 // stand-in (stubs/UnityEngine/Networking: kind, receiver's and sender's connection ids, channel, then
 // the message), so the game's NetworkTransport.Connect reaches it. A message is the game's own: bytes
 // 0-1 the net view id, byte 2 the command, then the arguments packed by the game's packer, which the
-// start hands in (Pack, Unpack) so that both sides share one wire form. It answers:
+// start hands in (Pack, Unpack) so that both sides share one wire form. The socket is served on a
+// thread of its own (connections, keep-alive); messages wait until Poll, which the start calls once a
+// frame on the game's thread, since the game's packer is not made for two threads. It answers:
 // * net view 0 (the network itself): Authorization(password, charId) with AuthorizationComplete(the
 //   GameManager's view id, its zero player's view id) when the API server handed out that ticket,
 //   else (0, 0); TimeSync(stamp) with TimeSyncResponce(stamp, server time in sync frames);
@@ -12,6 +14,7 @@
 // The player's profile is the plain one of a new character: its ids, name, hero and level, with the
 // profile sections empty.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
@@ -56,6 +59,7 @@ namespace Servers
 		private readonly ApiServer m_Api;
 		private readonly Socket m_Socket;
 		private readonly Dictionary<int, Client> m_Clients = new Dictionary<int, Client>();
+		private readonly ConcurrentQueue<Tuple<Client, int, byte[]>> m_Messages = new ConcurrentQueue<Tuple<Client, int, byte[]>>();
 		private readonly Stopwatch m_Clock = Stopwatch.StartNew();
 		private int m_NextId = 1;
 		private volatile bool m_Stopped;
@@ -139,13 +143,26 @@ namespace Servers
 					m_Clients.Remove(client.m_Id);
 					break;
 				case c_Data:
-					if (size >= 9 && Unpack != null)
+					if (size >= 9)
 					{
 						byte[] message = new byte[size - 6];
 						Array.Copy(packet, 6, message, 0, message.Length);
-						Message(client, channel, BitConverter.ToUInt16(message, 0), message[2], Unpack(message, message.Length));
+						m_Messages.Enqueue(Tuple.Create(client, channel, message));
 					}
 					break;
+			}
+		}
+
+		// Answers the messages received since the last call.
+		public void Poll()
+		{
+			Tuple<Client, int, byte[]> item;
+			while (Unpack != null && m_Messages.TryDequeue(out item))
+			{
+				byte[] message = item.Item3;
+				object[] args = Unpack(message, message.Length);
+				if (args != null)
+					Message(item.Item1, item.Item2, BitConverter.ToUInt16(message, 0), message[2], args);
 			}
 		}
 
