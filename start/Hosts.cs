@@ -24,12 +24,12 @@ public static class Hosts
 		s_Api = new ApiServer();
 		s_Game = new GameServer(s_Api);
 		s_Api.GameServerPort = s_Game.Port;
-		UsePacker(game);
 		GameObject pump = new GameObject("Hosts");
 		pump.AddComponent<HostsPump>();
 		UnityEngine.Object.DontDestroyOnLoad(pump);
 		Console.WriteLine("hosts: admin/asset CDN " + s_Cdn.AdminUrl + ", API :" + s_Api.ApiPort + ", auth :" + s_Api.AuthPort + ", game server :" + s_Game.Port);
 
+		UsePacker(game);
 		Set(game, "GameHelper", "Domen", s_Cdn.AdminUrl);
 		Set(game, "DorsaLor.Network.API.APIClientSender", "DEF_API", "127.0.0.1");
 		Set(game, "DorsaLor.Network.API.APIClientSender", "DEF_AUTH", "127.0.0.1");
@@ -94,7 +94,7 @@ public static class Hosts
 		Type type = game.GetType(typeName);
 		if (type == null)
 		{
-			Console.WriteLine("hosts: " + typeName + " is not in the build yet; its " + member + " keeps the address in the code");
+			Console.WriteLine("hosts: " + typeName + " is not in the build yet; its " + member + " is not set");
 			return;
 		}
 		FieldInfo field = type.GetField(member, BindingFlags.Public | BindingFlags.Static);
