@@ -5,7 +5,8 @@
 // path in the folder. Files under Assets/ are sent in the compressed form the game reads from the asset
 // host (JSONNode.LoadFromCompressedBase64: base64 of the GZip of the JSON text); the rest as stored. The
 // text "{cdn}" in a served JSON file becomes this server's own base URL, so a list that names the asset
-// host (AdminParam Assets.path, the scenes path) names this server. Only GET; a missing file is a 404,
+// host (AdminParam Assets.path, the scenes path, the statistics) names this server. Only GET; a missing
+// file is a 404 with no body,
 // except a bundle that the asset list names (the art is not in the repository: it is sent blank).
 using System;
 using System.IO;
@@ -53,9 +54,9 @@ namespace Servers
 				path = path.Substring("public/".Length);
 			string file = Path.GetFullPath(Path.Combine(m_Root, path));
 			if (!file.StartsWith(m_Root + Path.DirectorySeparatorChar, StringComparison.Ordinal))
-				return HttpReply.Text(404, "no such file: " + path, "text/plain");
+				return NotFound();
 			if (!File.Exists(file))
-				return IsListedBundle(path) ? new HttpReply { ContentType = "application/octet-stream" } : HttpReply.Text(404, "no such file: " + path, "text/plain");
+				return IsListedBundle(path) ? new HttpReply { ContentType = "application/octet-stream" } : NotFound();
 			if (!file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
 				return new HttpReply { ContentType = "application/octet-stream", Body = File.ReadAllBytes(file) };
 			string text = File.ReadAllText(file).Replace(c_SelfToken, m_Host.BaseUrl);
@@ -84,6 +85,13 @@ namespace Servers
 			JSONClass list = JSONNode.Parse(File.ReadAllText(versions)) as JSONClass;
 			string key = parts[2].Substring(0, at) + parts[2].Substring(end);
 			return list != null && list.ContainsKey(key) && list[key]["v"].AsInt == version;
+		}
+
+		// No body: the game's Request counts any HTTP answer as received, and its readers take an
+		// empty body as "no data" (AsJson gives null).
+		private static HttpReply NotFound()
+		{
+			return new HttpReply { Status = 404, ContentType = "text/plain" };
 		}
 
 		public void Dispose()
