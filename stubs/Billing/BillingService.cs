@@ -50,7 +50,8 @@ namespace Billing
 				onAnswer(receipt != null ? PurchaseAnswer.Paid : PurchaseAnswer.Unpaid, receipt);
 		}
 
-		internal static void SetNextPurchasePaid(string productId, string receipt)
+		// For tests only: the game never calls it.
+		public static void SetNextPurchasePaid(string productId, string receipt)
 		{
 			lock (s_PaidReceipts)
 				s_PaidReceipts[productId] = receipt;
