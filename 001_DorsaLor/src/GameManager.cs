@@ -107,7 +107,7 @@ public class GameManager : UnnyNetView
     /// </summary>
     [NonSerialized] public PlayerInfo m_LandLord;
     [NonSerialized] public GamePlayer m_MyPlayer;
-    [NonSerialized] public GamePlayer m_Spectator;
+    [NonSerialized] public SpectatorUser m_Spectator;
     [NonSerialized] public string m_MyCharacterId;
     [NonSerialized] public string m_MyPlayerId;
 

@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Declares no members; only the type name is defined here.
+/// A user who watches an arena; Player is the hero the spectator follows.
 /// </summary>
 public class SpectatorUser : INetUser
 {
+	public GamePlayer Player;
 }

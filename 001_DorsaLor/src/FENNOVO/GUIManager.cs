@@ -2974,7 +2974,7 @@ namespace FENNOVO
             }
         }
 
-        public void ShowScrollChest(DropChests.DropInfo dropInfo, bool closeCurr)
+        public void ShowScrollChest(DropChests.DropInfo dropInfo, bool closeCurr = true)
         {
             // Opens without animation; the drop data is given after the switch has started.
             CloseOrHideCurrWinAndOpen(GUICanvasWindow.WindowType.ReceiveScrollChest, false, closeCurr);

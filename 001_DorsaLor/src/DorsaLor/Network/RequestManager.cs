@@ -853,7 +853,7 @@ namespace DorsaLor.Network
             m_AllRequests.Add(new DeleteGuildRequest(callback));
         }
         
-        public void KickPersonFromGuild(string charId, string name, BaseRequest.EventCallback callback)
+        public void KickPersonFromGuild(string charId, string name, BaseRequest.EventCallback callback = null)
         {
             m_AllRequests.Add(new KickPersonFromGuildRequest(charId, name, callback));
         }
