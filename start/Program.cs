@@ -27,6 +27,7 @@ public static class Program
 			return 2;
 		}
 		s_Game = Assembly.Load("DorsaLor");
+		Hosts.Start(s_Game);
 		EngineHost.trace = true;
 		List<string> missing = new List<string>();
 		foreach (string name in s_StartClasses)
@@ -72,6 +73,7 @@ public static class Program
 		while (frames < frameLimit && EngineHost.RunFrame())
 			frames++;
 		Console.WriteLine("start: " + (EngineHost.quitRequested ? "the game quit" : "frame limit reached") + " after " + frames + " frames");
+		Hosts.Stop();
 		EngineHost.Shutdown();
 		return 0;
 	}
