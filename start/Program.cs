@@ -2,7 +2,8 @@
 // Scenes and prefabs are not in the repository, so this makes what they hold with the game's own classes
 // (found by name in the game's assembly): the boot scene's ScenePreloader, the Resources prefab
 // "PermanentPrefabs/Network" (BaseNetwork, GameHelper), the "GUI" scene (GUIManager, GUIPool) and the
-// "APILogin" scene (APIClientHolder). Then it drives frames until the game quits or the frame limit passes.
+// "APILogin" scene (APIClientHolder). It starts the stand-in servers and points the game's host settings at
+// them (Hosts), then drives frames until the game quits or the frame limit passes.
 // Usage: Start [frame limit, default 600]
 using System;
 using System.Collections.Generic;
@@ -67,12 +68,14 @@ public static class Program
 			Created("scene APILogin", holder);
 		});
 
+		Hosts.Start(s_Game);
 		EngineHost.LoadFirstScene(c_BootScene);
 		int frames = 0;
 		while (frames < frameLimit && EngineHost.RunFrame())
 			frames++;
 		Console.WriteLine("start: " + (EngineHost.quitRequested ? "the game quit" : "frame limit reached") + " after " + frames + " frames");
 		EngineHost.Shutdown();
+		Hosts.Stop();
 		return 0;
 	}
 
