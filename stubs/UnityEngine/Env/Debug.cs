@@ -51,7 +51,25 @@ namespace UnityEngine
 
 		public void LogException(Exception exception, Object context)
 		{
-			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, GameFrames(exception.StackTrace));
+		}
+
+		// the frames of the game's and the engine's code, without the reflection the engine calls scripts through
+		static string GameFrames(string stackTrace)
+		{
+			if (string.IsNullOrEmpty(stackTrace))
+				return "";
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			foreach (string line in stackTrace.Split('\n'))
+			{
+				string l = line.TrimEnd('\r');
+				if (l.TrimStart().StartsWith("at System.Reflection.") || l.TrimStart().StartsWith("at System.RuntimeMethodHandle."))
+					continue;
+				if (sb.Length > 0)
+					sb.Append('\n');
+				sb.Append(l);
+			}
+			return sb.ToString();
 		}
 
 		internal static void Write(LogType logType, string message, string stackTrace)
