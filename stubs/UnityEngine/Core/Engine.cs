@@ -1234,7 +1234,6 @@ namespace UnityEngine
 			Time.s_UnscaledTime += unscaled;
 			Time.s_DeltaTime = unscaled * Time.timeScale;
 			Time.s_Time += Time.s_DeltaTime;
-			Time.s_SmoothDeltaTime = Time.s_SmoothDeltaTime * 0.8f + Time.s_DeltaTime * 0.2f;
 
 			RunSceneLoads();
 			PollOperations();
@@ -1244,7 +1243,6 @@ namespace UnityEngine
 			while (Time.s_FixedTime + Time.fixedDeltaTime <= Time.s_Time && steps++ < 10)
 			{
 				Time.s_FixedTime += Time.fixedDeltaTime;
-				Time.s_FixedUnscaledTime += Time.fixedDeltaTime;
 				Time.s_InFixedStep = true;
 				try
 				{
@@ -1292,7 +1290,6 @@ namespace UnityEngine
 		internal static void Shutdown()
 		{
 			BroadcastToAll("OnApplicationQuit", null, false);
-			Application.RaiseQuitting();
 			foreach (GameObject go in s_GameObjects.ToArray())
 			{
 				if (!go.m_Destroyed && go.m_Transform.m_Parent == null)

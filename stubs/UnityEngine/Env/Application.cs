@@ -75,8 +75,7 @@ namespace UnityEngine
 		Vietnamese,
 		ChineseSimplified,
 		ChineseTraditional,
-		Unknown,
-		Hugarian = 18
+		Unknown
 	}
 
 	public enum NetworkReachability
@@ -84,14 +83,6 @@ namespace UnityEngine
 		NotReachable = 0,
 		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2
-	}
-
-	public enum ThreadPriority
-	{
-		Low = 0,
-		BelowNormal = 1,
-		Normal = 2,
-		High = 4
 	}
 
 	public class UnityException : Exception
@@ -113,37 +104,17 @@ namespace UnityEngine
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-		public delegate void LowMemoryCallback();
-
 		static string s_PersistentDataPath;
 
 		public static event LogCallback logMessageReceived;
-		public static event LogCallback logMessageReceivedThreaded;
-		public static event LowMemoryCallback lowMemory;
-		public static event Action quitting;
 
 		internal static bool s_QuitRequested;
 
 		internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
 		{
-			LogCallback threaded = logMessageReceivedThreaded;
-			if (threaded != null)
-				threaded(condition, stackTrace, type);
 			LogCallback main = logMessageReceived;
 			if (main != null && Engine.IsMainThread)
 				main(condition, stackTrace, type);
-		}
-
-		internal static void RaiseQuitting()
-		{
-			if (quitting != null)
-				quitting();
-		}
-
-		[Obsolete]
-		public static void RegisterLogCallback(LogCallback handler)
-		{
-			logMessageReceived += handler;
 		}
 
 		public static string persistentDataPath
@@ -164,16 +135,6 @@ namespace UnityEngine
 					s_PersistentDataPath = path.Replace('\\', '/');
 				}
 				return s_PersistentDataPath;
-			}
-		}
-
-		public static string temporaryCachePath
-		{
-			get
-			{
-				string path = persistentDataPath + "/cache";
-				Directory.CreateDirectory(path);
-				return path;
 			}
 		}
 
@@ -199,23 +160,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static bool isConsolePlatform { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isFocused { get { return true; } }
-		public static bool isBatchMode { get { return true; } }
-		public static bool runInBackground { get; set; }
 		public static string version { get; set; } = "1.0";
-		public static string unityVersion { get { return "2018.4.0f1"; } }
-		public static string identifier { get; set; } = "com.example.dorsalor";
-		public static string productName { get { return "DorsaLor"; } }
-		public static string companyName { get { return "DorsaLor"; } }
-		public static string cloudProjectId { get { return ""; } }
-		public static bool genuine { get { return true; } }
-		public static bool genuineCheckAvailable { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
 		public static SystemLanguage systemLanguage
 		{
@@ -252,35 +199,9 @@ namespace UnityEngine
 			s_QuitRequested = true;
 		}
 
-		public static void Quit(int exitCode)
-		{
-			Quit();
-		}
-
 		public static void OpenURL(string url)
 		{
 			Debug.Log("Application.OpenURL: " + url);
 		}
-
-		public static bool CanStreamedLevelBeLoaded(string levelName)
-		{
-			return true;
-		}
-
-		public static bool HasUserAuthorization(UserAuthorization mode)
-		{
-			return false;
-		}
-
-		public static AsyncOperation RequestUserAuthorization(UserAuthorization mode)
-		{
-			return AsyncOperation.Done();
-		}
-	}
-
-	public enum UserAuthorization
-	{
-		WebCam = 1,
-		Microphone = 2
 	}
 }

@@ -212,19 +212,6 @@ namespace UnityEngine
 			get { return s_Logger; }
 		}
 
-		[Obsolete]
-		public static ILogger logger
-		{
-			get { return s_Logger; }
-		}
-
-		public static bool isDebugBuild
-		{
-			get { return true; }
-		}
-
-		public static bool developerConsoleVisible { get; set; }
-
 		public static void Log(object message) { s_Logger.Log(LogType.Log, message); }
 		public static void Log(object message, Object context) { s_Logger.Log(LogType.Log, message, context); }
 		public static void LogWarning(object message) { s_Logger.Log(LogType.Warning, message); }
@@ -240,54 +227,7 @@ namespace UnityEngine
 		public static void LogErrorFormat(string format, params object[] args) { s_Logger.LogFormat(LogType.Error, format, args); }
 		public static void LogErrorFormat(Object context, string format, params object[] args) { s_Logger.LogFormat(LogType.Error, format, args); }
 
-		public static void LogAssertion(object message)
-		{
-			s_Logger.Log(LogType.Assert, message);
-		}
-
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-				s_Logger.Log(LogType.Assert, "Assertion failed");
-		}
-
-		public static void Assert(bool condition, object message)
-		{
-			if (!condition)
-				s_Logger.Log(LogType.Assert, message);
-		}
-
-		public static void Assert(bool condition, string message)
-		{
-			if (!condition)
-				s_Logger.Log(LogType.Assert, message);
-		}
-
-		public static void Assert(bool condition, object message, Object context)
-		{
-			if (!condition)
-				s_Logger.Log(LogType.Assert, message, context);
-		}
-
-		public static void AssertFormat(bool condition, string format, params object[] args)
-		{
-			if (!condition)
-				s_Logger.LogFormat(LogType.Assert, format, args);
-		}
-
-		public static void Break()
-		{
-		}
-
-		public static void ClearDeveloperConsole()
-		{
-		}
-
 		// lines are drawn in the scene view only: nothing to show here
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true)
-		{
-		}
-
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f, bool depthTest = true)
 		{
 		}

@@ -13,25 +13,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ScreenOrientation
-	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5,
-		Landscape = 3
-	}
-
-	public enum FullScreenMode
-	{
-		ExclusiveFullScreen = 0,
-		FullScreenWindow = 1,
-		MaximizedWindow = 2,
-		Windowed = 3
-	}
-
 	public static class Screen
 	{
 		static int s_Width = 1280;
@@ -41,18 +22,7 @@ namespace UnityEngine
 		public static int height { get { return s_Height; } }
 		public static float dpi { get { return 96f; } }
 		public static bool fullScreen { get; set; }
-		public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout { get; set; } = -2;
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; } = true;
-		public static bool autorotateToLandscapeRight { get; set; } = true;
-
-		public static Rect safeArea
-		{
-			get { return new Rect(0f, 0f, s_Width, s_Height); }
-		}
 
 		public static Resolution currentResolution
 		{

@@ -13,25 +13,16 @@ namespace UnityEngine
 		internal static float s_UnscaledTime;
 		internal static float s_UnscaledDeltaTime;
 		internal static float s_FixedTime;
-		internal static float s_FixedUnscaledTime;
 		internal static float s_LevelLoadTime;
 		internal static int s_FrameCount;
 		internal static bool s_InFixedStep;
-		internal static float s_SmoothDeltaTime;
 
 		public static float time { get { return s_InFixedStep ? s_FixedTime : s_Time; } }
 		public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
 		public static float unscaledTime { get { return s_UnscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float fixedTime { get { return s_FixedTime; } }
-		public static float fixedUnscaledTime { get { return s_FixedUnscaledTime; } }
-		public static float fixedUnscaledDeltaTime { get { return s_FixedDeltaTime; } }
-		public static float smoothDeltaTime { get { return s_SmoothDeltaTime; } }
 		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
-		public static int renderedFrameCount { get { return s_FrameCount; } }
-		public static bool inFixedTimeStep { get { return s_InFixedStep; } }
-		public static int captureFramerate { get; set; }
 
 		public static float realtimeSinceStartup
 		{
@@ -51,6 +42,5 @@ namespace UnityEngine
 		}
 
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-		public static float maximumParticleDeltaTime { get; set; } = 0.03f;
 	}
 }
