@@ -20,16 +20,12 @@ namespace UnityEngine.Networking
 	public class UnityWebRequest : IDisposable
 	{
 		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbHEAD = "HEAD";
 		public const string kHttpVerbPOST = "POST";
 		public const string kHttpVerbPUT = "PUT";
-		public const string kHttpVerbCREATE = "CREATE";
-		public const string kHttpVerbDELETE = "DELETE";
 
 		static readonly HttpClient s_Client = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = true, MaxAutomaticRedirections = 32 }) { Timeout = Timeout.InfiniteTimeSpan };
 
 		readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-		Dictionary<string, string> m_ResponseHeaders;
 		readonly object m_Lock = new object();
 		CancellationTokenSource m_Cancel;
 		bool m_Sent;
@@ -39,7 +35,6 @@ namespace UnityEngine.Networking
 		long m_ResponseCode;
 		bool m_NetworkError;
 		float m_DownloadProgress;
-		ulong m_DownloadedBytes;
 
 		public UnityWebRequest()
 		{
@@ -49,10 +44,6 @@ namespace UnityEngine.Networking
 		public UnityWebRequest(string url) : this()
 		{
 			this.url = url;
-		}
-
-		public UnityWebRequest(Uri uri) : this(uri.AbsoluteUri)
-		{
 		}
 
 		public UnityWebRequest(string url, string method) : this(url)
@@ -68,26 +59,10 @@ namespace UnityEngine.Networking
 
 		public string url { get; set; }
 
-		public Uri uri
-		{
-			get { return new Uri(url); }
-			set { url = value.AbsoluteUri; }
-		}
-
 		public string method { get; set; }
 		public int timeout { get; set; }
-		public int redirectLimit { get; set; } = 32;
-		public bool chunkedTransfer { get; set; }
-		public bool useHttpContinue { get; set; } = true;
-		public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-		public bool disposeUploadHandlerOnDispose { get; set; } = true;
 		public DownloadHandler downloadHandler { get; set; }
 		public UploadHandler uploadHandler { get; set; }
-
-		public bool isModifiable
-		{
-			get { return !m_Sent; }
-		}
 
 		public bool isDone
 		{
@@ -119,21 +94,6 @@ namespace UnityEngine.Networking
 			get { lock (m_Lock) { return m_Done ? 1f : m_Sent ? m_DownloadProgress : -1f; } }
 		}
 
-		public float uploadProgress
-		{
-			get { return m_Done ? 1f : m_Sent ? 0f : -1f; }
-		}
-
-		public ulong downloadedBytes
-		{
-			get { lock (m_Lock) { return m_DownloadedBytes; } }
-		}
-
-		public ulong uploadedBytes
-		{
-			get { return uploadHandler != null && m_Done && uploadHandler.data != null ? (ulong)uploadHandler.data.Length : 0ul; }
-		}
-
 		public void SetRequestHeader(string name, string value)
 		{
 			if (m_Sent)
@@ -141,29 +101,6 @@ namespace UnityEngine.Networking
 			if (string.IsNullOrEmpty(name))
 				throw new ArgumentException("Cannot set a Request Header with a null or empty name");
 			m_RequestHeaders[name] = value;
-		}
-
-		public string GetRequestHeader(string name)
-		{
-			string value;
-			return m_RequestHeaders.TryGetValue(name, out value) ? value : "";
-		}
-
-		public string GetResponseHeader(string name)
-		{
-			lock (m_Lock)
-			{
-				string value;
-				return m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out value) ? value : null;
-			}
-		}
-
-		public Dictionary<string, string> GetResponseHeaders()
-		{
-			lock (m_Lock)
-			{
-				return m_ResponseHeaders == null ? null : new Dictionary<string, string>(m_ResponseHeaders);
-			}
 		}
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
@@ -181,12 +118,6 @@ namespace UnityEngine.Networking
 			return op;
 		}
 
-		[Obsolete("Use SendWebRequest")]
-		public AsyncOperation Send()
-		{
-			return SendWebRequest();
-		}
-
 		public void Abort()
 		{
 			lock (m_Lock)
@@ -202,9 +133,9 @@ namespace UnityEngine.Networking
 		{
 			if (m_Sent && !m_Done)
 				Abort();
-			if (disposeDownloadHandlerOnDispose && downloadHandler != null)
+			if (downloadHandler != null)
 				downloadHandler.Dispose();
-			if (disposeUploadHandlerOnDispose && uploadHandler != null)
+			if (uploadHandler != null)
 				uploadHandler.Dispose();
 		}
 
@@ -230,24 +161,16 @@ namespace UnityEngine.Networking
 				}
 				using (HttpResponseMessage response = await s_Client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, token).ConfigureAwait(false))
 				{
-					Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
-						headers[h.Key] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers)
-						headers[h.Key] = string.Join(", ", h.Value);
 					lock (m_Lock)
 					{
-						m_ResponseHeaders = headers;
 						m_ResponseCode = (long)response.StatusCode;
 					}
 					byte[] body = await response.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
-					string contentType;
-					headers.TryGetValue("Content-Type", out contentType);
+					string contentType = response.Content.Headers.ContentType != null ? response.Content.Headers.ContentType.ToString() : null;
 					if (downloadHandler != null)
 						downloadHandler.Receive(body, contentType);
 					lock (m_Lock)
 					{
-						m_DownloadedBytes = (ulong)body.Length;
 						m_DownloadProgress = 1f;
 						if (m_ResponseCode >= 400)
 							m_Error = "HTTP/" + response.Version.ToString(2) + " " + m_ResponseCode + " " + response.ReasonPhrase;
@@ -295,45 +218,12 @@ namespace UnityEngine.Networking
 			return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 		}
 
-		public static UnityWebRequest Get(Uri uri)
-		{
-			return Get(uri.AbsoluteUri);
-		}
-
-		public static UnityWebRequest Delete(string uri)
-		{
-			return new UnityWebRequest(uri, kHttpVerbDELETE);
-		}
-
-		public static UnityWebRequest Head(string uri)
-		{
-			return new UnityWebRequest(uri, kHttpVerbHEAD);
-		}
-
 		// the string is sent URL-encoded as a form body, like the engine's
 		public static UnityWebRequest Post(string uri, string postData)
 		{
 			UnityWebRequest request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
 			byte[] data = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(WebUtility.UrlEncode(postData));
 			request.uploadHandler = new UploadHandlerRaw(data);
-			request.uploadHandler.contentType = "application/x-www-form-urlencoded";
-			return request;
-		}
-
-		public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-		{
-			UnityWebRequest request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
-			StringBuilder sb = new StringBuilder();
-			if (formFields != null)
-			{
-				foreach (KeyValuePair<string, string> f in formFields)
-				{
-					if (sb.Length > 0)
-						sb.Append('&');
-					sb.Append(WebUtility.UrlEncode(f.Key)).Append('=').Append(WebUtility.UrlEncode(f.Value));
-				}
-			}
-			request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(sb.ToString()));
 			request.uploadHandler.contentType = "application/x-www-form-urlencoded";
 			return request;
 		}
@@ -348,50 +238,9 @@ namespace UnityEngine.Networking
 			return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
 		}
 
-		[Obsolete("Use UnityWebRequestAssetBundle.GetAssetBundle")]
-		public static UnityWebRequest GetAssetBundle(string uri)
-		{
-			return GetAssetBundle(uri, 0u);
-		}
-
-		[Obsolete("Use UnityWebRequestAssetBundle.GetAssetBundle")]
-		public static UnityWebRequest GetAssetBundle(string uri, uint crc)
-		{
-			return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-		}
-
-		[Obsolete("Use UnityWebRequestAssetBundle.GetAssetBundle")]
 		public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
 		{
 			return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerAssetBundle(uri, version, crc), null);
-		}
-
-		public static string EscapeURL(string s)
-		{
-			return s == null ? null : WebUtility.UrlEncode(s);
-		}
-
-		public static string UnEscapeURL(string s)
-		{
-			return s == null ? null : WebUtility.UrlDecode(s);
-		}
-	}
-
-	public static class UnityWebRequestAssetBundle
-	{
-		public static UnityWebRequest GetAssetBundle(string uri)
-		{
-			return GetAssetBundle(uri, 0u);
-		}
-
-		public static UnityWebRequest GetAssetBundle(string uri, uint crc)
-		{
-			return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-		}
-
-		public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
-		{
-			return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, version, crc), null);
 		}
 	}
 
@@ -461,26 +310,15 @@ namespace UnityEngine.Networking
 
 	public sealed class DownloadHandlerBuffer : DownloadHandler
 	{
-		public static string GetContent(UnityWebRequest www)
-		{
-			return www.downloadHandler == null ? null : www.downloadHandler.text;
-		}
 	}
 
 	// The bundle's art is missing: any answer gives a blank bundle (see AssetBundle).
 	public sealed class DownloadHandlerAssetBundle : DownloadHandler
 	{
-		readonly string m_Url;
 		AssetBundle m_Bundle;
-
-		public DownloadHandlerAssetBundle(string url, uint crc)
-		{
-			m_Url = url;
-		}
 
 		public DownloadHandlerAssetBundle(string url, uint version, uint crc)
 		{
-			m_Url = url;
 		}
 
 		public AssetBundle assetBundle
@@ -502,23 +340,12 @@ namespace UnityEngine.Networking
 		{
 			throw new NotSupportedException("String access is not supported for asset bundles");
 		}
-
-		public static AssetBundle GetContent(UnityWebRequest www)
-		{
-			DownloadHandlerAssetBundle handler = www.downloadHandler as DownloadHandlerAssetBundle;
-			return handler == null ? null : handler.assetBundle;
-		}
 	}
 
 	public class UploadHandler : IDisposable
 	{
 		public byte[] data { get; protected set; }
 		public string contentType { get; set; }
-
-		public float progress
-		{
-			get { return 0f; }
-		}
 
 		public virtual void Dispose()
 		{

@@ -4,10 +4,6 @@ namespace UnityEngine.Networking
 {
 	public static class UnityWebRequestTexture
 	{
-		public static UnityWebRequest GetTexture(string uri)
-		{
-			return GetTexture(uri, false);
-		}
 
 		public static UnityWebRequest GetTexture(string uri, bool nonReadable)
 		{
@@ -19,11 +15,6 @@ namespace UnityEngine.Networking
 	{
 		readonly bool m_Readable;
 		Texture2D m_Texture;
-
-		public DownloadHandlerTexture()
-		{
-			m_Readable = true;
-		}
 
 		public DownloadHandlerTexture(bool readable)
 		{
@@ -41,12 +32,6 @@ namespace UnityEngine.Networking
 				}
 				return m_Texture;
 			}
-		}
-
-		public static Texture2D GetContent(UnityWebRequest www)
-		{
-			DownloadHandlerTexture handler = www.downloadHandler as DownloadHandlerTexture;
-			return handler == null ? null : handler.texture;
 		}
 	}
 }
