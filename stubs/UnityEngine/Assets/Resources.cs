@@ -69,35 +69,5 @@ namespace UnityEngine
 				result[i] = (T)all[i];
 			return result;
 		}
-
-		public static T GetBuiltinResource<T>(string path) where T : Object
-		{
-			return (T)EngineHost.Placeholder(typeof(T), path);
-		}
-
-		public static Object[] FindObjectsOfTypeAll(Type type)
-		{
-			return Engine.FindObjects(type, true).ToArray();
-		}
-
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object
-		{
-			List<Object> all = Engine.FindObjects(typeof(T), true);
-			T[] result = new T[all.Count];
-			for (int i = 0; i < all.Count; i++)
-				result[i] = (T)all[i];
-			return result;
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
-		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			AsyncOperation op = new AsyncOperation();
-			Engine.CompleteNextFrame(op);
-			return op;
-		}
 	}
 }
