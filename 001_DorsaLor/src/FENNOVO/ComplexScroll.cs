@@ -6,10 +6,10 @@ using UnityEngine.UI;
 namespace FENNOVO
 {
     /// <summary>
-    /// Base of the element scrolls: a list of element transforms inside m_RTrsContent. On
-    /// initialisation (Start, or ForceInitialize before it) each element is offered to
-    /// m_OnSetupSubscriptionClbck and then m_OnInitClbck runs. Subclasses place the elements in
-    /// UpdateElementPositions and report new data through OnElementChange.
+    /// Base of the horizontal element scrolls: a list of element transforms inside m_RTrsContent.
+    /// On initialisation (Start, or ForceInitialize before it) each element is offered to
+    /// m_OnSetupSubscriptionClbck and then m_OnInitClbck runs. UpdateElementPositions places them;
+    /// subclasses report new data through OnElementChange.
     /// </summary>
     public class ComplexScroll : MonoBehaviour, IUpdateble
     {
@@ -21,12 +21,13 @@ namespace FENNOVO
         public UnityAction<RectTransform, int> m_OnSetupSubscriptionClbck;
         public UnityAction<RectTransform, int> m_OnElementChangeClbck;
 
-        protected ICanParentScale m_Parent;
         /// <summary>
         /// Space before the first element and between two elements.
         /// </summary>
-        protected float m_Border;
-        protected float m_Displacement;
+        public float m_Border = 0f;
+        public float m_Displacement = 0f;
+
+        protected ICanParentScale m_Parent;
         /// <summary>
         /// Offset of the content given by the owner (TryInit, Setup).
         /// </summary>
@@ -114,8 +115,27 @@ namespace FENNOVO
             m_IniContDisp = iniContentDisp;
         }
 
+        /// <summary>
+        /// Places the elements left to right after the content offset and m_Border, m_Displacement
+        /// apart, and makes the content wide enough to scroll the last one to the same offset from
+        /// the right. Example: offset 0, border 20, two elements 100 wide, gap 10: centres at 70 and
+        /// 180, content 250 wide.
+        /// </summary>
         public virtual void UpdateElementPositions()
         {
+            float x = m_IniContDisp + m_Border;
+            for (int i = 0; i < m_List.Count; i++)
+            {
+                Vector2 pos = m_List[i].anchoredPosition;
+                pos.x = x + m_List[i].sizeDelta.x / 2f;
+                m_List[i].anchoredPosition = pos;
+                x += m_List[i].sizeDelta.x + m_Displacement;
+            }
+
+            float width = m_List.Count > 0 ? x - m_Displacement + m_Border + m_IniContDisp : 0f;
+            float parentWidth = m_Parent != null ? m_Parent.GetWidth() : 0f;
+            m_RTrsContent.offsetMin = new Vector2(0, 0);
+            m_RTrsContent.offsetMax = new Vector2(Mathf.Max(0f, width - parentWidth), 0);
         }
 
         public virtual void Tutorial()
