@@ -9,7 +9,7 @@ public class SpellExplosion : SpellArea
 {
 	private DebuffBase m_Debuff;
 
-	public SpellExplosion(int damage, float cooldown, float powerScale)
+	public SpellExplosion(int damage, float cooldown, float powerScale = 0f)
 		: base(damage, cooldown, powerScale)
 	{
 	}
