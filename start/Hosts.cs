@@ -20,7 +20,9 @@ public static class Hosts
 	public static void Start(Assembly game)
 	{
 		HttpHost.Log = Console.Out;
-		s_Cdn = new CdnServer(FindData());
+		string data = FindData();
+		RegisterTextAssets(Path.Combine(data, "Resources"));
+		s_Cdn = new CdnServer(data);
 		s_Api = new ApiServer();
 		s_Game = new GameServer(s_Api);
 		s_Api.GameServerPort = s_Game.Port;
@@ -71,6 +73,19 @@ public static class Hosts
 			return Tuple.Create(message, (int)call[0]);
 		};
 		s_Game.Unpack = (message, size) => (object[])unpack.Invoke(null, new object[] { message, size, 0 });
+	}
+
+	// The text assets the game ships in Resources (001_DorsaLor/Data/Resources, e.g. the local assets-version
+	// map), each as Resources.Load gives it: the path under the folder without its extension, the text as stored.
+	static void RegisterTextAssets(string folder)
+	{
+		if (!Directory.Exists(folder))
+			return;
+		foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+		{
+			string path = Path.GetRelativePath(folder, file).Replace(Path.DirectorySeparatorChar, '/');
+			EngineHost.RegisterResource(path.Substring(0, path.Length - Path.GetExtension(path).Length), new TextAsset(File.ReadAllText(file)));
+		}
 	}
 
 	// 001_DorsaLor/Data, looked for from the working folder and the program's folder upwards.
