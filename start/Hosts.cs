@@ -20,6 +20,12 @@ public static class Hosts
 	public static void Start(Assembly game)
 	{
 		HttpHost.Log = Console.Out;
+		// The servers keep nothing between runs and take new ports each run, so the game's own saved files
+		// (cached lists naming this run's hosts, the stored login) start afresh too, unless a folder is given.
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DORSALOR_DATA_PATH")))
+		{
+			Environment.SetEnvironmentVariable("DORSALOR_DATA_PATH", Directory.CreateTempSubdirectory("dorsalor-").FullName);
+		}
 		string data = FindData();
 		RegisterTextAssets(Path.Combine(data, "Resources"));
 		s_Cdn = new CdnServer(data);
@@ -29,6 +35,7 @@ public static class Hosts
 		GameObject pump = new GameObject("Hosts");
 		pump.AddComponent<HostsPump>();
 		UnityEngine.Object.DontDestroyOnLoad(pump);
+		Console.WriteLine("hosts: the game's files in " + Application.persistentDataPath);
 		Console.WriteLine("hosts: admin/asset CDN " + s_Cdn.AdminUrl + ", API :" + s_Api.ApiPort + ", auth :" + s_Api.AuthPort + ", game server :" + s_Game.Port);
 
 		UsePacker(game);
