@@ -38,11 +38,6 @@ namespace UnityEngine.SceneManagement
 			get { return Data != null ? Data.m_Name : null; }
 		}
 
-		public string path
-		{
-			get { return Data != null ? "Assets/Scenes/" + Data.m_Name + ".unity" : null; }
-		}
-
 		public int buildIndex
 		{
 			get { return Data != null ? Data.m_BuildIndex : -1; }
@@ -53,16 +48,6 @@ namespace UnityEngine.SceneManagement
 			get { return Data != null && Data.m_Loaded; }
 		}
 
-		public bool isDirty
-		{
-			get { return false; }
-		}
-
-		public int rootCount
-		{
-			get { return GetRootGameObjects().Length; }
-		}
-
 		public bool IsValid()
 		{
 			return Data != null;
@@ -71,18 +56,12 @@ namespace UnityEngine.SceneManagement
 		public GameObject[] GetRootGameObjects()
 		{
 			List<GameObject> roots = new List<GameObject>();
-			GetRootGameObjects(roots);
-			return roots.ToArray();
-		}
-
-		public void GetRootGameObjects(List<GameObject> rootGameObjects)
-		{
-			rootGameObjects.Clear();
 			foreach (GameObject go in Engine.LiveGameObjects())
 			{
 				if (go.transform.parent == null && go.m_SceneHandle == m_Handle)
-					rootGameObjects.Add(go);
+					roots.Add(go);
 			}
+			return roots.ToArray();
 		}
 
 		public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
@@ -110,8 +89,6 @@ namespace UnityEngine.SceneManagement
 		static int s_ActiveHandle;
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-		public static event UnityAction<Scene> sceneUnloaded;
-		public static event UnityAction<Scene, Scene> activeSceneChanged;
 
 		static readonly SceneData s_DontDestroyOnLoad = new SceneData { m_Handle = c_DontDestroyOnLoadHandle, m_Name = "DontDestroyOnLoad", m_BuildIndex = -1, m_Loaded = true };
 
@@ -146,55 +123,9 @@ namespace UnityEngine.SceneManagement
 			return data;
 		}
 
-		public static int sceneCount
-		{
-			get { return s_LoadedOrder.Count; }
-		}
-
-		public static int sceneCountInBuildSettings
-		{
-			get { return EngineHost.SceneNames.Count; }
-		}
-
 		public static Scene GetActiveScene()
 		{
 			return new Scene(ActiveHandle);
-		}
-
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!scene.isLoaded)
-				return false;
-			Scene old = GetActiveScene();
-			s_ActiveHandle = scene.handle;
-			if (activeSceneChanged != null)
-				activeSceneChanged(old, scene);
-			return true;
-		}
-
-		public static Scene GetSceneAt(int index)
-		{
-			return new Scene(s_LoadedOrder[index].m_Handle);
-		}
-
-		public static Scene GetSceneByName(string name)
-		{
-			foreach (SceneData data in s_LoadedOrder)
-			{
-				if (data.m_Name == name)
-					return new Scene(data.m_Handle);
-			}
-			return new Scene(0);
-		}
-
-		public static Scene GetSceneByBuildIndex(int buildIndex)
-		{
-			foreach (SceneData data in s_LoadedOrder)
-			{
-				if (data.m_BuildIndex == buildIndex)
-					return new Scene(data.m_Handle);
-			}
-			return new Scene(0);
 		}
 
 		public static void LoadScene(string sceneName)
@@ -207,34 +138,9 @@ namespace UnityEngine.SceneManagement
 			LoadSceneAsync(sceneName, mode);
 		}
 
-		public static void LoadScene(int sceneBuildIndex)
-		{
-			LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-		}
-
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-		{
-			LoadSceneAsync(sceneBuildIndex, mode);
-		}
-
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-		{
-			return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-		{
-			if (sceneBuildIndex < 0 || sceneBuildIndex >= EngineHost.SceneNames.Count)
-			{
-				Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings");
-				return null;
-			}
-			return LoadSceneAsync(EngineHost.SceneNames[sceneBuildIndex], mode);
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
@@ -249,40 +155,6 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 
-		// Unloads run at once here; the operation completes on the next frame.
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
-		{
-			return UnloadSceneAsync(GetSceneByName(sceneName));
-		}
-
-		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
-		{
-			return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-		}
-
-		public static AsyncOperation UnloadSceneAsync(Scene scene)
-		{
-			SceneData data = scene.Data;
-			if (data == null || !data.m_Loaded)
-				return null;
-			Unload(data);
-			AsyncOperation op = new AsyncOperation();
-			Engine.CompleteNextFrame(op);
-			return op;
-		}
-
-		[Obsolete]
-		public static bool UnloadScene(string sceneName)
-		{
-			return UnloadSceneAsync(sceneName) != null;
-		}
-
-		public static void MoveGameObjectToScene(GameObject go, Scene scene)
-		{
-			if (go != null && go.transform.parent == null && scene.isLoaded)
-				go.m_SceneHandle = scene.handle;
-		}
-
 		static void Unload(SceneData data)
 		{
 			foreach (GameObject go in new Scene(data.m_Handle).GetRootGameObjects())
@@ -292,8 +164,6 @@ namespace UnityEngine.SceneManagement
 			s_Scenes.Remove(data.m_Handle);
 			if (s_ActiveHandle == data.m_Handle)
 				s_ActiveHandle = s_LoadedOrder.Count > 0 ? s_LoadedOrder[0].m_Handle : 0;
-			if (sceneUnloaded != null)
-				sceneUnloaded(new Scene(data.m_Handle));
 		}
 
 		static void Load(string sceneName, LoadSceneMode mode)
@@ -305,13 +175,9 @@ namespace UnityEngine.SceneManagement
 			}
 			SceneData data = NewScene(sceneName, EngineHost.SceneNames.IndexOf(sceneName));
 			int previous = s_ActiveHandle;
+			s_ActiveHandle = data.m_Handle;
 			if (mode == LoadSceneMode.Single)
-			{
-				s_ActiveHandle = data.m_Handle;
 				Time.s_LevelLoadTime = Time.s_Time;
-			}
-			else
-				s_ActiveHandle = data.m_Handle;
 			Engine.BeginDeferAwake();
 			try
 			{
@@ -324,8 +190,6 @@ namespace UnityEngine.SceneManagement
 					s_ActiveHandle = previous != 0 ? previous : data.m_Handle;
 				Engine.EndDeferAwake();
 			}
-			if (mode == LoadSceneMode.Single && activeSceneChanged != null)
-				activeSceneChanged(new Scene(previous), new Scene(data.m_Handle));
 			if (sceneLoaded != null)
 				sceneLoaded(new Scene(data.m_Handle), mode);
 		}
