@@ -154,13 +154,6 @@ namespace UnityEngine
 			return index;
 		}
 
-		internal static IEnumerable<Transform> Subtree(Transform root)
-		{
-			List<Transform> list = new List<Transform>();
-			CollectSubtree(root, list);
-			return list;
-		}
-
 		static void CollectSubtree(Transform t, List<Transform> list)
 		{
 			list.Add(t);
@@ -438,7 +431,6 @@ namespace UnityEngine
 			bool nowLive = InScene(go) && go.activeInHierarchy;
 			if (wasLive != nowLive)
 				ActivationChanged(go, nowLive);
-			t.hasChanged = true;
 		}
 
 		static string MethodKey(Type type, string name, int parameters)
@@ -759,8 +751,6 @@ namespace UnityEngine
 			go.m_ActiveSelf = s.m_ActiveSelf;
 			go.layer = s.layer;
 			go.tag = s.tag;
-			go.isStatic = s.isStatic;
-			go.hideFlags = s.hideFlags;
 			Transform t = go.m_Transform;
 			t.m_LocalPosition = src.m_LocalPosition;
 			t.m_LocalRotation = src.m_LocalRotation;

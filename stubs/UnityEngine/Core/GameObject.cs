@@ -108,8 +108,6 @@ namespace UnityEngine
 			set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
 		}
 
-		public bool isStatic { get; set; }
-
 		public Scene scene
 		{
 			get { return new Scene(transform.root.gameObject.m_SceneHandle); }
@@ -312,58 +310,11 @@ namespace UnityEngine
 			Engine.SendMessage(this, methodName, value, true, options);
 		}
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = transform; t != null; t = t.parent)
-				received |= Engine.SendMessage(t.gameObject, methodName, value, value != null, SendMessageOptions.DontRequireReceiver);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (Transform t in Engine.Subtree(transform))
-			{
-				if (t.gameObject.activeInHierarchy)
-					received |= Engine.SendMessage(t.gameObject, methodName, value, value != null, SendMessageOptions.DontRequireReceiver);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
 		// Finding
 
 		public static GameObject Find(string name)
 		{
 			return Engine.FindGameObject(name);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.LiveGameObjects())
-			{
-				if (go.activeInHierarchy && go.m_Tag == tag)
-					return go;
-			}
-			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Engine.LiveGameObjects())
-			{
-				if (go.activeInHierarchy && go.m_Tag == tag)
-					list.Add(go);
-			}
-			return list.ToArray();
 		}
 
 		// A primitive is a plain object with the primitive's name; its mesh and collider belong to the rendering and physics stand-ins.

@@ -12,10 +12,6 @@ namespace UnityEngine
 		internal bool m_StartQueued;
 		internal bool m_Live;
 
-		public bool useGUILayout { get; set; }
-
-		public bool runInEditMode { get; set; }
-
 		public static void print(object message)
 		{
 			Debug.Log(message);
@@ -42,12 +38,6 @@ namespace UnityEngine
 			if (routine == null)
 				return null;
 			return Engine.StartCoroutine(this, routine, methodName);
-		}
-
-		[Obsolete]
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
 		}
 
 		public void StopCoroutine(IEnumerator routine)

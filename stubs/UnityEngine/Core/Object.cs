@@ -20,8 +20,6 @@ namespace UnityEngine
 			set { m_Name = value ?? ""; }
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		// A shallow copy with its own id, for Instantiate of an object that is not a GameObject or component.
 		internal Object CloneObject()
 		{
@@ -189,17 +187,4 @@ namespace UnityEngine
 		}
 	}
 
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
 }

@@ -13,26 +13,24 @@ namespace UnityEngine
 		internal Quaternion m_LocalRotation = Quaternion.identity;
 		internal Vector3 m_LocalScale = Vector3.one;
 
-		public bool hasChanged { get; set; }
-
 		// Local values
 
 		public Vector3 localPosition
 		{
 			get { return m_LocalPosition; }
-			set { m_LocalPosition = value; hasChanged = true; }
+			set { m_LocalPosition = value; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return m_LocalRotation; }
-			set { m_LocalRotation = value.Normalized(); hasChanged = true; }
+			set { m_LocalRotation = value.Normalized(); }
 		}
 
 		public Vector3 localScale
 		{
 			get { return m_LocalScale; }
-			set { m_LocalScale = value; hasChanged = true; }
+			set { m_LocalScale = value; }
 		}
 
 		public Vector3 localEulerAngles
@@ -82,12 +80,6 @@ namespace UnityEngine
 		{
 			get { return rotation * Vector3.up; }
 			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		}
-
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
 		}
 
 		public Matrix4x4 localToWorldMatrix
@@ -152,11 +144,6 @@ namespace UnityEngine
 		public Vector3 TransformVector(Vector3 vector)
 		{
 			return rotation * Vector3.Scale(lossyScale, vector);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			return DivideByScale(Quaternion.Inverse(rotation) * vector, lossyScale);
 		}
 
 		static Vector3 DivideByScale(Vector3 v, Vector3 s)
