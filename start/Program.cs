@@ -69,13 +69,11 @@ public static class Program
 			Created("scene APILogin", holder);
 		});
 
-		Hosts.Start(s_Game);
 		EngineHost.LoadFirstScene(c_BootScene);
 		int frames = 0;
 		while (frames < frameLimit && EngineHost.RunFrame())
 			frames++;
 		Console.WriteLine("start: " + (EngineHost.quitRequested ? "the game quit" : "frame limit reached") + " after " + frames + " frames");
-		Hosts.Stop();
 		EngineHost.Shutdown();
 		Hosts.Stop();
 		return 0;
