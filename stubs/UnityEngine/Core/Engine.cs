@@ -154,13 +154,6 @@ namespace UnityEngine
 			return index;
 		}
 
-		internal static IEnumerable<Transform> Subtree(Transform root)
-		{
-			List<Transform> list = new List<Transform>();
-			CollectSubtree(root, list);
-			return list;
-		}
-
 		static void CollectSubtree(Transform t, List<Transform> list)
 		{
 			list.Add(t);
@@ -438,7 +431,6 @@ namespace UnityEngine
 			bool nowLive = InScene(go) && go.activeInHierarchy;
 			if (wasLive != nowLive)
 				ActivationChanged(go, nowLive);
-			t.hasChanged = true;
 		}
 
 		static string MethodKey(Type type, string name, int parameters)
@@ -759,8 +751,6 @@ namespace UnityEngine
 			go.m_ActiveSelf = s.m_ActiveSelf;
 			go.layer = s.layer;
 			go.tag = s.tag;
-			go.isStatic = s.isStatic;
-			go.hideFlags = s.hideFlags;
 			Transform t = go.m_Transform;
 			t.m_LocalPosition = src.m_LocalPosition;
 			t.m_LocalRotation = src.m_LocalRotation;
@@ -1234,7 +1224,6 @@ namespace UnityEngine
 			Time.s_UnscaledTime += unscaled;
 			Time.s_DeltaTime = unscaled * Time.timeScale;
 			Time.s_Time += Time.s_DeltaTime;
-			Time.s_SmoothDeltaTime = Time.s_SmoothDeltaTime * 0.8f + Time.s_DeltaTime * 0.2f;
 
 			RunSceneLoads();
 			PollOperations();
@@ -1244,7 +1233,6 @@ namespace UnityEngine
 			while (Time.s_FixedTime + Time.fixedDeltaTime <= Time.s_Time && steps++ < 10)
 			{
 				Time.s_FixedTime += Time.fixedDeltaTime;
-				Time.s_FixedUnscaledTime += Time.fixedDeltaTime;
 				Time.s_InFixedStep = true;
 				try
 				{
@@ -1292,7 +1280,6 @@ namespace UnityEngine
 		internal static void Shutdown()
 		{
 			BroadcastToAll("OnApplicationQuit", null, false);
-			Application.RaiseQuitting();
 			foreach (GameObject go in s_GameObjects.ToArray())
 			{
 				if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
