@@ -22,10 +22,16 @@ namespace UnityEngine
 		static readonly List<Object> s_PendingDestroys = new List<Object>();
 		static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
 		static readonly List<KeyValuePair<Func<bool>, Action>> s_SceneLoads = new List<KeyValuePair<Func<bool>, Action>>();
-		static readonly List<MonoBehaviour> s_DeferredAwake = new List<MonoBehaviour>();
 		static readonly Dictionary<string, MethodInfo> s_MethodCache = new Dictionary<string, MethodInfo>();
+		// per thread, so that tests running side by side don't hold back each other's Awake
+		[ThreadStatic]
 		static int s_DeferDepth;
+		[ThreadStatic]
+		static List<MonoBehaviour> t_DeferredAwake;
+		// the registries may be touched from more than one thread (tests side by side): their list operations take this lock
+		static readonly object s_Lock = new object();
 		static int s_MainThreadId = Environment.CurrentManagedThreadId;
+		[ThreadStatic]
 		internal static bool s_CreatingAsset;
 		internal static bool s_Trace;
 
@@ -35,6 +41,35 @@ namespace UnityEngine
 			internal string m_Method;
 			internal float m_Due;
 			internal float m_Repeat;
+		}
+
+		static List<MonoBehaviour> s_DeferredAwake
+		{
+			get { return t_DeferredAwake ?? (t_DeferredAwake = new List<MonoBehaviour>()); }
+		}
+
+		static void Add<T>(List<T> list, T item)
+		{
+			lock (s_Lock)
+			{
+				list.Add(item);
+			}
+		}
+
+		static void Remove<T>(List<T> list, T item)
+		{
+			lock (s_Lock)
+			{
+				list.Remove(item);
+			}
+		}
+
+		static T[] Snapshot<T>(List<T> list)
+		{
+			lock (s_Lock)
+			{
+				return list.ToArray();
+			}
 		}
 
 		internal static bool IsMainThread
@@ -53,7 +88,7 @@ namespace UnityEngine
 		{
 			go.m_IsAsset = s_CreatingAsset;
 			go.m_SceneHandle = s_CreatingAsset ? 0 : SceneManager.ActiveHandle;
-			s_GameObjects.Add(go);
+			Add(s_GameObjects, go);
 		}
 
 		internal static bool InScene(GameObject go)
@@ -68,7 +103,7 @@ namespace UnityEngine
 		internal static List<GameObject> LiveGameObjects()
 		{
 			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in s_GameObjects)
+			foreach (GameObject go in Snapshot(s_GameObjects))
 			{
 				if (!go.m_Destroyed && InScene(go))
 					list.Add(go);
@@ -84,7 +119,7 @@ namespace UnityEngine
 		internal static List<Object> FindObjects(Type type, bool includeInactiveAndAssets)
 		{
 			List<Object> list = new List<Object>();
-			foreach (GameObject go in s_GameObjects)
+			foreach (GameObject go in Snapshot(s_GameObjects))
 			{
 				if (go.m_Destroyed)
 					continue;
@@ -144,7 +179,7 @@ namespace UnityEngine
 		{
 			int index = 0;
 			int scene = t.m_GameObject.m_SceneHandle;
-			foreach (GameObject go in s_GameObjects)
+			foreach (GameObject go in Snapshot(s_GameObjects))
 			{
 				if (go.m_Transform == t)
 					return index;
@@ -313,7 +348,7 @@ namespace UnityEngine
 			if (mb.m_Awoken || mb.m_Destroyed)
 				return;
 			mb.m_Awoken = true;
-			s_Behaviours.Add(mb);
+			Add(s_Behaviours, mb);
 			Call(mb, "Awake");
 			if (!mb.m_Destroyed && mb.m_Enabled && mb.m_GameObject.activeInHierarchy)
 				DoEnable(mb);
@@ -410,8 +445,8 @@ namespace UnityEngine
 			else
 			{
 				// a root leaves its place among the roots; keep the order of the others
-				s_GameObjects.Remove(go);
-				s_GameObjects.Add(go);
+				Remove(s_GameObjects, go);
+				Add(s_GameObjects, go);
 			}
 			t.m_Parent = parent;
 			if (parent != null)
@@ -542,9 +577,15 @@ namespace UnityEngine
 			if (ReferenceEquals(obj, null) || obj.m_Destroyed)
 				return;
 			if (t > 0f)
-				s_DelayedDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-			else if (!s_PendingDestroys.Contains(obj))
-				s_PendingDestroys.Add(obj);
+				Add(s_DelayedDestroys, new KeyValuePair<Object, float>(obj, Time.time + t));
+			else
+			{
+				lock (s_Lock)
+				{
+					if (!s_PendingDestroys.Contains(obj))
+						s_PendingDestroys.Add(obj);
+				}
+			}
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -634,7 +675,7 @@ namespace UnityEngine
 				foreach (Component c in g.m_Components)
 					Forget(c);
 				g.m_Destroyed = true;
-				s_GameObjects.Remove(g);
+				Remove(s_GameObjects, g);
 			}
 		}
 
@@ -674,7 +715,7 @@ namespace UnityEngine
 			if (mb != null)
 			{
 				mb.m_Live = false;
-				s_Behaviours.Remove(mb);
+				Remove(s_Behaviours, mb);
 				StopAllCoroutines(mb);
 				CancelInvoke(mb, null);
 			}
@@ -757,10 +798,10 @@ namespace UnityEngine
 			t.m_LocalScale = src.m_LocalScale;
 			if (parent != null)
 			{
-				s_GameObjects.Remove(go);
+				Remove(s_GameObjects, go);
 				t.m_Parent = parent;
 				parent.m_Children.Add(t);
-				s_GameObjects.Add(go);
+				Add(s_GameObjects, go);
 			}
 			map[s] = go;
 			map[src] = t;
@@ -905,7 +946,7 @@ namespace UnityEngine
 			co.m_MethodName = methodName;
 			co.m_Stack.Push(routine);
 			co.m_StartFrame = Time.frameCount;
-			s_Coroutines.Add(co);
+			Add(s_Coroutines, co);
 			if (s_Trace)
 				Trace("coroutine " + CoroutineName(co) + " started");
 			Step(co);
@@ -932,7 +973,7 @@ namespace UnityEngine
 				Trace("coroutine " + CoroutineName(co) + " ended (started in frame " + co.m_StartFrame + ")");
 			co.m_Done = true;
 			co.m_Stack.Clear();
-			s_Coroutines.Remove(co);
+			Remove(s_Coroutines, co);
 		}
 
 		// Runs the coroutine to its next wait.
@@ -966,7 +1007,7 @@ namespace UnityEngine
 					{
 						Finish(co);
 						// a coroutine that waits on this one goes on at once
-						foreach (Coroutine waiter in s_Coroutines.ToArray())
+						foreach (Coroutine waiter in Snapshot(s_Coroutines))
 						{
 							if (waiter.m_Wait == co && !waiter.m_Done)
 								Step(waiter);
@@ -1020,7 +1061,7 @@ namespace UnityEngine
 
 		static void ResumeCoroutines(Phase phase)
 		{
-			foreach (Coroutine co in s_Coroutines.ToArray())
+			foreach (Coroutine co in Snapshot(s_Coroutines))
 			{
 				if (!co.m_Done && Ready(co, phase))
 					Step(co);
@@ -1029,7 +1070,7 @@ namespace UnityEngine
 
 		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, Coroutine coroutine, string methodName)
 		{
-			foreach (Coroutine co in s_Coroutines.ToArray())
+			foreach (Coroutine co in Snapshot(s_Coroutines))
 			{
 				if (co.m_Owner != owner)
 					continue;
@@ -1040,7 +1081,7 @@ namespace UnityEngine
 
 		internal static void StopAllCoroutines(MonoBehaviour owner)
 		{
-			foreach (Coroutine co in s_Coroutines.ToArray())
+			foreach (Coroutine co in Snapshot(s_Coroutines))
 			{
 				if (co.m_Owner == owner)
 					Finish(co);
@@ -1061,28 +1102,37 @@ namespace UnityEngine
 			e.m_Method = methodName;
 			e.m_Due = Time.time + Mathf.Max(0f, time);
 			e.m_Repeat = repeatRate;
-			s_Invokes.Add(e);
+			Add(s_Invokes, e);
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string methodName)
 		{
-			s_Invokes.RemoveAll(e => e.m_Owner == owner && (methodName == null || e.m_Method == methodName));
+			lock (s_Lock)
+			{
+				s_Invokes.RemoveAll(e => e.m_Owner == owner && (methodName == null || e.m_Method == methodName));
+			}
 		}
 
 		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
 		{
-			return s_Invokes.Exists(e => e.m_Owner == owner && (methodName == null || e.m_Method == methodName));
+			lock (s_Lock)
+			{
+				return s_Invokes.Exists(e => e.m_Owner == owner && (methodName == null || e.m_Method == methodName));
+			}
 		}
 
 		static void RunInvokes()
 		{
-			foreach (InvokeEntry e in s_Invokes.ToArray())
+			foreach (InvokeEntry e in Snapshot(s_Invokes))
 			{
-				if (!s_Invokes.Contains(e))
-					continue;
+				lock (s_Lock)
+				{
+					if (!s_Invokes.Contains(e))
+						continue;
+				}
 				if (e.m_Owner.m_Destroyed)
 				{
-					s_Invokes.Remove(e);
+					Remove(s_Invokes, e);
 					continue;
 				}
 				if (Time.time < e.m_Due)
@@ -1090,7 +1140,7 @@ namespace UnityEngine
 				if (e.m_Repeat > 0f)
 					e.m_Due += e.m_Repeat;
 				else
-					s_Invokes.Remove(e);
+					Remove(s_Invokes, e);
 				CallByName(e.m_Owner, e.m_Method, null, false, false);
 			}
 		}
@@ -1169,7 +1219,7 @@ namespace UnityEngine
 
 		static MonoBehaviour[] Running()
 		{
-			return s_Behaviours.ToArray();
+			return Snapshot(s_Behaviours);
 		}
 
 		static void RunStarts()
@@ -1252,11 +1302,11 @@ namespace UnityEngine
 			ResumeCoroutines(Phase.Update);
 			CallAll("LateUpdate");
 
-			foreach (KeyValuePair<Object, float> d in s_DelayedDestroys.ToArray())
+			foreach (KeyValuePair<Object, float> d in Snapshot(s_DelayedDestroys))
 			{
 				if (Time.time >= d.Value)
 				{
-					s_DelayedDestroys.Remove(d);
+					Remove(s_DelayedDestroys, d);
 					Destroy(d.Key, 0f);
 				}
 			}
@@ -1267,10 +1317,16 @@ namespace UnityEngine
 
 		static void DestroyPending()
 		{
-			while (s_PendingDestroys.Count > 0)
+			while (true)
 			{
-				Object[] list = s_PendingDestroys.ToArray();
-				s_PendingDestroys.Clear();
+				Object[] list;
+				lock (s_Lock)
+				{
+					if (s_PendingDestroys.Count == 0)
+						return;
+					list = s_PendingDestroys.ToArray();
+					s_PendingDestroys.Clear();
+				}
 				foreach (Object o in list)
 					DestroyNow(o);
 			}
@@ -1280,7 +1336,7 @@ namespace UnityEngine
 		internal static void Shutdown()
 		{
 			BroadcastToAll("OnApplicationQuit", null, false);
-			foreach (GameObject go in s_GameObjects.ToArray())
+			foreach (GameObject go in Snapshot(s_GameObjects))
 			{
 				if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
 					DestroyNow(go);
