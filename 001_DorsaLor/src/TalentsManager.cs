@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using SimpleJSONExt;
-using DorsaLor.Info;
 using DorsaLor; using DorsaLor.Info;
 
 /// <summary>
