@@ -21,7 +21,7 @@ public class SpellBloodBoil : SpellMassBuff, ISpellWithPrice
 
     public override int GetTargetFlag()
     {
-        return SpellCastArea.EnemyFlag;
+        return SpellCastArea.SpellCastArea_OnlyEnemies;
     }
 
     protected override BuffBase MakeEnemyBuff()

@@ -16,14 +16,14 @@ public class SpellBloodLink : SpellLink
     {
         vectorsWereChanged = false;
 
-        GameMobBase target1 = SpellCastArea.GetClosestMobInRadius(m_Parent, FirstPoint, 5, SpellCastArea.EnemyFlag);
+        GameMobBase target1 = SpellCastArea.GetClosestMobInRadius(m_Parent, FirstPoint, 5, SpellCastArea.SpellCastArea_OnlyEnemies);
         // If either lookup fails, the points are tried the other way round, so the link can be
         // drawn in either direction.
         GameMobBase target2 = SpellCastArea.GetClosestMobInRadius(m_Parent, SecondPoint, 5, 1);
 
         if (target1 == null || target2 == null)
         {
-            target1 = SpellCastArea.GetClosestMobInRadius(m_Parent, SecondPoint, 5, SpellCastArea.EnemyFlag);
+            target1 = SpellCastArea.GetClosestMobInRadius(m_Parent, SecondPoint, 5, SpellCastArea.SpellCastArea_OnlyEnemies);
             target2 = SpellCastArea.GetClosestMobInRadius(m_Parent, FirstPoint, 5, 1);
         }
 

@@ -18,7 +18,7 @@ public class SpellBloodScream : SpellMassBuff
 
     public override int GetTargetFlag()
     {
-        return SpellCastArea.EnemyFlag;
+        return SpellCastArea.SpellCastArea_OnlyEnemies;
     }
 
     /// <summary>
