@@ -10,7 +10,8 @@
 //   GameManager's view id, its zero player's view id) when the API server handed out that ticket,
 //   else (0, 0); TimeSync(stamp) with TimeSyncResponce(stamp, server time in sync frames);
 // * the GameManager's view: ClientRequestServerInformation with ServerInformation {charId, player,
-//   players}, a ClientRequest {id, type, ...} with ServerResponse {id, status "ok", error 0}.
+//   players}, a ClientRequest {id, type, ...} with ServerResponse {id, status "ok", error 0}; an
+//   InAppRequest (a purchase's receipt to validate) with status "error", error 1: no purchase passes.
 // The player's profile is the plain one of a new character: its ids, name, hero and level, with the
 // profile sections empty.
 using System;
@@ -207,8 +208,10 @@ namespace Servers
 				JSONClass request = (JSONClass)args[0];
 				JSONClass response = new JSONClass();
 				response["id"].AsInt = request["id"].AsInt;
-				response["status"] = "ok";
-				response["error"].AsInt = 0;
+				// No store can validate a purchase's receipt here, so the purchase is refused, never taken as paid.
+				bool purchase = (string)request["type"] == "DorsaLor.Network.Request.Planet.InAppRequest";
+				response["status"] = purchase ? "error" : "ok";
+				response["error"].AsInt = purchase ? 1 : 0;
 				Reply(client, channel, view, c_ServerResponse, response);
 			}
 		}
