@@ -800,7 +800,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
     /// Health and state are set before m_MobWasKilled fires, so handlers already see a dead object.
     /// killTime is not read here.
     /// </summary>
-    public virtual void KillObject(ushort killTime = 0, bool dropItems = false)
+    public virtual void KillObject(ushort killTime, bool dropItems)
     {
         m_HitPoints = 0;
         m_ObjectState = ObjectDeadState;
