@@ -1562,7 +1562,7 @@ public class ArenaManager : MonoBehaviour
         }
 
         SPlrLst_DeserializeSpells(jArr: json[aKey: "players"] as JSONArray);
-        m_MyGameManager.m_ZeroPlayer.DeserializeSpells(param: json[aKey: "z"].AsArray);
+        m_MyGameManager.m_ZeroPlayer.DeserializeSpells(jArr: json[aKey: "z"].AsArray);
 
         m_MyGameManager.DeserializeAdditionalInfo(json: json);
 
