@@ -1103,7 +1103,7 @@ namespace DorsaLor.Info
 
             // Utils.GetPlayerId is applied to the current character id. When that id does not
             // belong to this player, the cached choice is dropped so the getter picks again.
-            if(!string.IsNullOrEmpty(PlayerId) && !string.Equals(Network.Utils.GetPlayerId(CurChar), PlayerId))
+            if(!string.IsNullOrEmpty(PlayerId) && !string.Equals(Utils.GetPlayerId(CurChar), PlayerId))
             {
                 // При нарушении идентификаторов - сбросить и подставить первого найденого
                 ResetCurChar();
