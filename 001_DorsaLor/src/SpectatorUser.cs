@@ -5,7 +5,7 @@ using UnityEngine.Events;
 /// <summary>
 /// A user who watches an arena; Player is the hero the spectator follows.
 /// </summary>
-public class SpectatorUser : INetUser
+public class SpectatorUser 
 {
 	public GamePlayer Player;
 }
