@@ -1,0 +1,43 @@
+using SimpleJSONExt;
+using Xunit;
+
+public class SpellTests
+{
+	// The spell list as the server sends it: shared "params" and one "params" per level.
+	private const string c_Spells = "{\"FireBall\":{\"params\":{\"damage\":20,\"cd\":2,\"powerscale\":0.5,\"velocity\":12,\"distance\":18},"
+		+ "\"levels\":[{\"params\":{\"damage\":25}},{\"params\":{\"damage\":40,\"cd\":3}}]}}";
+
+	[Fact]
+	public void SpellManagerBuildsTheFireBallFromItsLevelDataAndHasteShortensItsCooldown()
+	{
+		SpellManager.PrepareSpells(JSONNode.Parse(c_Spells).AsObject);
+
+		SpellFireBall ball = SpellManager.GetSpell(SpellType.FireBall, 2) as SpellFireBall;
+
+		Assert.NotNull(ball);
+		Assert.Equal(SpellType.FireBall, ball.m_SpellType);
+		// Level 2 overrides damage and cooldown; velocity and distance come from the shared params.
+		Assert.Equal(40, ball.m_Damage);
+		Assert.Equal(3f, ball.c_CooldownSpell);
+		Assert.Equal(12f, ball.m_Velocity);
+		Assert.Equal(18f, ball.GetDistanceForUI());
+		ball.CalculateHastedCooldown(0.25f);
+		Assert.Equal(2.25f, ball.c_CooldownSpell, 3);
+		// The description keeps the unhasted cooldown and the full damage.
+		Assert.Equal("3 40", ball.InsertParamsInLocalization("[cooldown] [damage]", null));
+	}
+
+	[Fact]
+	public void ItemChargesFillALimitedSpellUpToItsMaximum()
+	{
+		SpellManager.PrepareSpells(JSONNode.Parse(c_Spells).AsObject);
+		ActiveSpell ball = SpellManager.GetSpell(SpellType.FireBall, 1) as ActiveSpell;
+		ball.MaxSpellCharges = 3;
+
+		Assert.False(ball.IsEnoughCharges());
+		ball.AddChanges(5);
+		Assert.Equal(3, ball.SpellChargesCount);
+		Assert.True(ball.IsMaximumCharges());
+		Assert.True(ball.IsEnoughCharges());
+	}
+}
