@@ -1,7 +1,8 @@
 // Stands in for a part of the SimpleJSONExt library: what a missing key or a position past the end
 // of an array reads as. It equals null, reads as 0 / "" / false / null object, chains further reads,
 // and on the first write puts the written node into its parent (so `json["k"].AsInt = 5` creates "k",
-// and `arr[arr.Count].AsInt = 5` appends). Later writes and reads go to the node it created.
+// and `arr[arr.Count].AsInt = 5` appends; reading it AsArray puts an empty array there). Later writes and
+// reads go to the node it created.
 using System.Text;
 
 namespace SimpleJSONExt
@@ -112,9 +113,11 @@ namespace SimpleJSONExt
             get { return (object)m_Created != null ? m_Created.AsObject : null; }
         }
 
+        // Reading a missing key as an array puts an empty array there, which the caller fills
+        // (GetSceneInfoRequest: `var list = m_Request["characters"].AsArray; list.Add(...)`).
         public override JSONArray AsArray
         {
-            get { return (object)m_Created != null ? m_Created.AsArray : null; }
+            get { return (object)m_Created != null ? m_Created.AsArray : (JSONArray)Target(() => new JSONArray()); }
         }
 
         internal override void WriteTo(StringBuilder sb)
