@@ -10,7 +10,8 @@
 //   GameManager's view id, its zero player's view id) when the API server handed out that ticket,
 //   else (0, 0); TimeSync(stamp) with TimeSyncResponce(stamp, server time in sync frames);
 // * the GameManager's view: ClientRequestServerInformation with ServerInformation {charId, player,
-//   players}, a ClientRequest {id, type, ...} with ServerResponse {id, status "ok", error 0}.
+//   players}, a ClientRequest {id, type, ...} with ServerResponse {id, status "ok", error 0}, plus for a
+//   GetSceneInfoRequest the planet, statistics or characters it asks for (SceneInfo).
 // The player's profile is the plain one of a new character: its ids, name, hero and level, with the
 // profile sections empty.
 using System;
@@ -43,6 +44,10 @@ namespace Servers
 		private const byte c_ServerResponse = 2;
 		private const byte c_ClientRequestServerInformation = 4;
 		private const byte c_ServerInformation = 5;
+		// GetSceneInfoRequest.RequestType values the server answers.
+		private const int c_MyPlanet = 0;
+		private const int c_MyStatistics = 2;
+		private const int c_MyCharactersFullInfo = 7;
 		private const ushort c_GameManagerView = 1;
 		private const ushort c_ZeroPlayerView = 2;
 		// IxvotraNet's sync frame: two physics frames of 0.02 s.
@@ -209,6 +214,8 @@ namespace Servers
 				response["id"].AsInt = request["id"].AsInt;
 				response["status"] = "ok";
 				response["error"].AsInt = 0;
+				if (((string)request["type"] ?? "").EndsWith("GetSceneInfoRequest", StringComparison.Ordinal))
+					SceneInfo(client.m_Ticket, request, response);
 				Reply(client, channel, view, c_ServerResponse, response);
 			}
 		}
@@ -226,7 +233,43 @@ namespace Servers
 			foreach (string section in new[] { "private", "planet", "scrolls", "skins", "quests", "achievements", "bonuses", "friends", "league", "statistics", "ScrollTasks" })
 				player[section] = new JSONClass();
 			player["ltalents"] = new JSONArray();
+			JSONClass character = new JSONClass();
+			character["id"] = ticket.m_CharId;
+			player["characters"] = new JSONArray();
+			player["characters"].Add(character);
 			return player;
+		}
+
+		// GetSceneInfoRequest ("r": GetSceneInfoRequest.RequestType): the home planet (empty), the statistics
+		// (empty) and the full records of the player's characters (the one this ticket plays: id, player_id,
+		// public {herotype, l}, private {}); other kinds get the bare "ok".
+		private static void SceneInfo(ApiServer.Ticket ticket, JSONClass request, JSONClass response)
+		{
+			switch (request["r"].AsInt)
+			{
+				case c_MyPlanet:
+					response["planet"] = new JSONClass();
+					response["planet"]["buildings"] = new JSONClass();
+					break;
+				case c_MyStatistics:
+					response["statistics"] = new JSONClass();
+					break;
+				case c_MyCharactersFullInfo:
+					JSONClass profile = Profile(ticket);
+					JSONClass character = new JSONClass();
+					character["id"] = ticket.m_CharId;
+					character["player_id"] = profile["player_id"];
+					character["public"] = profile["public"];
+					character["private"] = new JSONClass();
+					response["characters"] = new JSONArray();
+					JSONArray asked = request["characters"].AsArray;
+					for (int i = 0; asked != null && i < asked.Count; i++)
+					{
+						if ((string)asked[i] == ticket.m_CharId)
+							response["characters"].Add(character);
+					}
+					break;
+			}
 		}
 
 		private void Reply(Client client, int channel, ushort view, byte command, params object[] args)
