@@ -121,4 +121,15 @@ public class NetworkTests
 		// A body that is not a JSON object is not a chat message.
 		Assert.Null(ChatMessage.Parse("p3@localhost", "plain text", 5));
 	}
+
+	[Fact]
+	public void SceneInfoRequestForCharactersSendsTheAskedSliceOfIds()
+	{
+		JSONArray ids = new JSONArray();
+		foreach (string id in new[] { "p1_*_1", "p1_*_2", "p1_*_3" })
+			ids.Add(id);
+		var request = new DorsaLor.Network.Request.Base.GetSceneInfoRequest(DorsaLor.Network.Request.Base.GetSceneInfoRequest.RequestType.MyCharactersFullInfo, ids, 1, 2, null);
+		Assert.Equal(7, request.m_Request["r"].AsInt);
+		Assert.Equal("[\"p1_*_2\",\"p1_*_3\"]", request.m_Request["characters"].ToString());
+	}
 }
