@@ -15,7 +15,7 @@ using FENNOVO;
 /// GameManager prefab; GameManagerHex, GameManagerDungeon and GameManagerBattleRoyale change the
 /// building manager and a few mode rules.
 /// </summary>
-public class GameManager : UnnyNetView
+public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 {
     public enum GameType
     {
@@ -486,7 +486,7 @@ public class GameManager : UnnyNetView
         cbs.IsPlayerMine = playerId => string.Equals(playerId, m_MyPlayerId);
         cbs.MobFairy = () => m_Fairy;
         cbs.CurrentGamePlayer = () => m_MyPlayer;
-        cbs.FriendsListener = () => null;
+        cbs.FriendsListener = () => this;
         cbs.IsSameGameManager = building => building != null && building.m_MyGameManager == this;
         PlayerInfo info;
         string playerId = json["player_id"];
@@ -496,6 +496,26 @@ public class GameManager : UnnyNetView
         if (info.PlayerId != null)
             m_PlayersInfo[info.PlayerId] = info;
         return info;
+    }
+
+    /// <summary>
+    /// Friends of the local player, the only profile that carries a "friends" section: the
+    /// profiles missing from the cache are fetched and handed back to its FriendsInfo.
+    /// </summary>
+    public void OnRefreshFriendsCache(List<string> friends)
+    {
+        m_RequestManager.GetFriendsInfo(friends, FriendsInfoWasLoaded);
+    }
+
+    private void FriendsInfoWasLoaded(BaseRequest request)
+    {
+        if (request.m_Status == RequestStatus.Success && m_LandLord != null)
+            m_LandLord.GetFriendsInfo().RefreshFriendsInfo(request.m_Responce["friends"].AsArray);
+    }
+
+    public void OnFriendsFullInfoLoaded(List<FriendInfo> friends, List<FriendInfo> requests)
+    {
+        GUIEventManager.OnFriendsFullInfoLoaded(friends, requests);
     }
 
     /// <summary>
