@@ -232,6 +232,8 @@ namespace Servers
 			player["public"] = pub;
 			foreach (string section in new[] { "private", "planet", "scrolls", "skins", "quests", "achievements", "bonuses", "friends", "league", "statistics", "ScrollTasks" })
 				player[section] = new JSONClass();
+			// PlayerInfo reads the party from private.chat whenever there is a private section.
+			player["private"]["chat"] = new JSONClass();
 			player["ltalents"] = new JSONArray();
 			JSONClass character = new JSONClass();
 			character["id"] = ticket.m_CharId;
@@ -240,7 +242,7 @@ namespace Servers
 			return player;
 		}
 
-		// GetSceneInfoRequest ("r": GetSceneInfoRequest.RequestType): the home planet (empty), the statistics
+		// GetSceneInfoRequest ("r": GetSceneInfoRequest.RequestType): the home planet (no buildings, no skins), the statistics
 		// (empty) and the full records of the player's characters (the one this ticket plays: id, player_id,
 		// public {herotype, l}, private {}); other kinds get the bare "ok".
 		private static void SceneInfo(ApiServer.Ticket ticket, JSONClass request, JSONClass response)
@@ -250,6 +252,7 @@ namespace Servers
 				case c_MyPlanet:
 					response["planet"] = new JSONClass();
 					response["planet"]["buildings"] = new JSONClass();
+					response["planet"]["PlanetSkins"]["skins"] = new JSONClass();
 					break;
 				case c_MyStatistics:
 					response["statistics"] = new JSONClass();
