@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DorsaLor.Network.API;
+using DorsaLor.Scripts;
+using FENNOVO;
+using Servers;
+using SimpleJSONExt;
+using UnityEngine;
+using Xunit;
+
+// The game's objects and settings are process-wide (one engine, one frame loop, one GameManager):
+// tests that run frames must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class JobsA_SignInTests
+{
+	/// <summary>
+	/// The API and auth hosts on one loopback port: keeps each command with its data and answers
+	/// from the test's table (command → reply JSON); a command the table lacks gets no answer.
+	/// </summary>
+	private sealed class Hosts : IDisposable
+	{
+		public readonly List<string> m_Signs = new List<string>();
+		public readonly List<KeyValuePair<string, JSONClass>> m_Sent = new List<KeyValuePair<string, JSONClass>>();
+		public readonly Dictionary<string, string> m_Replies = new Dictionary<string, string>();
+		public readonly APIClient m_Client;
+		public APIClient.ApiSubscriptions m_Ui;
+		private readonly HttpHost m_Host;
+
+		public Hosts()
+		{
+			m_Host = new HttpHost("jobs-a", 0, request =>
+			{
+				string reply;
+				lock (m_Sent)
+				{
+					m_Signs.Add(request.Path + ":" + request.Header("X-Sign"));
+					m_Sent.Add(new KeyValuePair<string, JSONClass>(request.Path, (JSONClass)JSONNode.Parse(request.BodyText)["data"]));
+					if (!m_Replies.TryGetValue(request.Path, out reply))
+						reply = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"test_stop\"}}";
+				}
+				return HttpReply.Text(200, reply);
+			});
+			APIClientSender.DEF_API = "127.0.0.1";
+			APIClientSender.DEF_AUTH = "127.0.0.1";
+			APIClientSender.m_APIPort = m_Host.Port;
+			Auth.m_Port = m_Host.Port;
+			m_Client = new GameObject("APIClient").AddComponent<APIClient>();
+			// The GUI windows are scene content: the UI events go to the test instead.
+			typeof(APIClient).GetField("m_Subscriptions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m_Client, default(APIClient.ApiSubscriptions));
+			m_Client.Subscribe(m_Ui);
+			APIClientSender sender = m_Client.GetComponent<APIClientSender>();
+			sender.m_APISSL = false;
+			sender.m_AuthSSL = false;
+		}
+
+		public int Count(string command)
+		{
+			lock (m_Sent)
+				return m_Sent.FindAll(p => p.Key == command).Count;
+		}
+
+		public string[] Commands()
+		{
+			lock (m_Sent)
+				return m_Sent.ConvertAll(p => p.Key).ToArray();
+		}
+
+		public JSONClass Data(string command)
+		{
+			lock (m_Sent)
+				return m_Sent.FindLast(p => p.Key == command).Value;
+		}
+
+		public void SignIn(string login, string pas)
+		{
+			PlayerPrefsHelper.SetRegionPrefix("eu-west");
+			PlayerPrefsHelper.SetLogin(login);
+			PlayerPrefsHelper.SetPassword(pas);
+			m_Client.OnChoseRegion("eu-west");
+		}
+
+		public void RunUntil(Func<bool> done)
+		{
+			for (int i = 0; i < 300 && !done(); i++)
+				EngineHost.RunFrame();
+		}
+
+		public void Dispose()
+		{
+			m_Host.Dispose();
+			UnityEngine.Object.DestroyImmediate(m_Client.gameObject);
+		}
+	}
+
+	[Fact]
+	public void RegisterChainsAuthCharactersAndCreatesTheDefaultHero()
+	{
+		using (Hosts hosts = new Hosts())
+		{
+			hosts.m_Client.OnChoseRegion("eu-west");
+			Assert.Equal("eu-west", PlayerPrefsHelper.GetRegionPrefix());
+			hosts.m_Replies["REGISTER"] = "{\"status\":\"OK\",\"data\":{\"id\":\"77\",\"pas\":\"secret\"}}";
+			hosts.m_Replies["AUTH"] = "{\"status\":\"OK\",\"data\":{\"token\":\"tok\",\"binds\":[]}}";
+			hosts.m_Replies["CHARACTERS"] = "{\"status\":\"OK\",\"data\":{\"name\":\"n\",\"v\":2,\"characters\":[]}}";
+			hosts.m_Replies["CREATE_CHAR"] = "{\"status\":\"OK\",\"data\":{\"herotype\":\"Destruction\",\"charId\":\"77_*_1\"}}";
+			PlayerPrefsHelper.SetSkillLevel("pro");
+
+			hosts.m_Client.RegisterPlayer();
+			hosts.RunUntil(() => Array.IndexOf(hosts.Commands(), "GO_TO_PLANET") >= 0);
+
+			Assert.Equal(new[] { "REGISTER", "AUTH", "CHARACTERS", "CREATE_CHAR", "GO_TO_PLANET" }, hosts.Commands());
+			Assert.Equal("pro", (string)hosts.Data("REGISTER")["skillLevel"]);
+			Assert.Equal("77", PlayerPrefsHelper.GetLogin());
+			Assert.Equal("secret", (string)hosts.Data("AUTH")["pas"]);
+			Assert.Equal("Destruction", (string)hosts.Data("CREATE_CHAR")["herotype"]);
+			Assert.Equal("77_*_1", (string)hosts.Data("GO_TO_PLANET")["charId"]);
+		}
+	}
+
+	[Fact]
+	public void StoredLoginSignsInAndSignsTheCharacterListWithTheNewToken()
+	{
+		using (Hosts hosts = new Hosts())
+		{
+			hosts.SignIn("41", "pw41");
+			PlayerPrefsHelper.DeleteUseLastPlayer();
+			hosts.m_Replies["AUTH"] = "{\"status\":\"OK\",\"data\":{\"token\":\"tok41\",\"binds\":[{\"id\":\"a@b.c\",\"type\":\"mail\"}]}}";
+			hosts.m_Replies["CHARACTERS"] = "{\"status\":\"OK\",\"data\":{\"name\":\"n\",\"v\":2,\"current\":\"41_*_2\",\"characters\":[{\"id\":\"41_*_1\",\"public\":{\"l\":3}},{\"id\":\"41_*_2\",\"public\":{\"l\":1}}]}}";
+
+			hosts.m_Client.SetUserState(UserState.Init);
+			hosts.RunUntil(() => hosts.Count("CHARACTERS") == 1);
+			hosts.RunUntil(() => hosts.m_Client.GetUseLastPlayer() != null);
+
+			Assert.Equal(new[] { "AUTH", "CHARACTERS" }, hosts.Commands());
+			Assert.Equal("41", (string)hosts.Data("AUTH")["id"]);
+			Assert.Equal("pw41", (string)hosts.Data("AUTH")["pas"]);
+			Assert.Equal("a@b.c", PlayerPrefsHelper.GetMail());
+			Assert.Equal("41", (string)hosts.Data("CHARACTERS")["login"]);
+			Assert.False(hosts.m_Signs[1].EndsWith(":"), "CHARACTERS goes signed with the token AUTH gave");
+			Assert.Equal(2, hosts.m_Client.GetPlayer().GetCharacters().Count);
+			Assert.Equal("41_*_2", hosts.m_Client.GetUseLastPlayer());
+		}
+	}
+
+	[Fact]
+	public void MailRegistersWithoutALoginAndOpensTheConflictWhenBoundElsewhere()
+	{
+		using (Hosts hosts = new Hosts())
+		{
+			hosts.SignIn("", "");
+			hosts.m_Replies["REGISTER"] = "{\"status\":\"OK\",\"data\":{\"id\":\"52\",\"pas\":\"pw52\",\"mail\":\"m@x.y\"}}";
+			hosts.m_Client.MailBind("m@x.y", "mailpw");
+			hosts.RunUntil(() => Array.IndexOf(hosts.Commands(), "AUTH") >= 0);
+			JSONClass register = hosts.Data("REGISTER");
+			Assert.Equal("mail", (string)register["type"]);
+			Assert.Equal("m@x.y", (string)register["bindid"]);
+			Assert.Equal("mailpw", (string)register["token"]);
+			Assert.Equal("m@x.y", PlayerPrefsHelper.GetMail());
+			Assert.Equal("52", PlayerPrefsHelper.GetLogin());
+
+			// Signed in: the address is bound to this account; the server finds it on another.
+			JSONClass current = null, connected = null, bind = null;
+			hosts.m_Ui.OnOpenConflict += (con, cur, b) => { connected = con; current = cur; bind = b; };
+			hosts.m_Client.Subscribe(hosts.m_Ui);
+			hosts.m_Replies["BIND"] = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"already_bound\",\"original\":{\"mail\":\"m@x.y\"},\"current\":{\"id\":\"52\"},\"connected\":{\"id\":\"9\"}}}";
+			hosts.m_Client.MailBind("m@x.y", "mailpw");
+			hosts.RunUntil(() => bind != null);
+			Assert.Equal("52", (string)hosts.Data("BIND")["login"]);
+			Assert.Equal("m@x.y", (string)hosts.Data("BIND")["bindid"]);
+			Assert.Equal("9", (string)connected["id"]);
+			Assert.Equal("52", (string)current["id"]);
+			Assert.Equal("mailpw", (string)bind["token"]);
+		}
+	}
+
+	[Fact]
+	public void ResolvingToTheConnectedAccountSignsInWithItAndOldAccountsAutoMergeTheBestHero()
+	{
+		using (Hosts hosts = new Hosts())
+		{
+			hosts.SignIn("60", "pw60");
+			bool? resolved = null;
+			UnityEngine.Events.UnityAction merge = null, dismiss = null;
+			hosts.m_Ui.OnOkErrorMessage += (action, header, text, send) => dismiss = action;
+			hosts.m_Ui.OnResolveSocConflict += ok => resolved = ok;
+			hosts.m_Ui.OnShowWinStarter += (action, close) => merge = action;
+			hosts.m_Client.Subscribe(hosts.m_Ui);
+			hosts.m_Replies["RESOLVE"] = "{\"status\":\"OK\",\"data\":{\"type\":\"mail\",\"id\":\"61\",\"pas\":\"pw61\"}}";
+			hosts.m_Replies["AUTH"] = "{\"status\":\"OK\",\"data\":{\"token\":\"t61\"}}";
+			// An old (v1) account: no "v" in the list.
+			hosts.m_Replies["CHARACTERS"] = "{\"status\":\"OK\",\"data\":{\"name\":\"n\",\"characters\":[{\"id\":\"61_*_1\",\"public\":{\"l\":5}},{\"id\":\"61_*_2\",\"public\":{\"l\":9}}]}}";
+
+			hosts.m_Client.ResolveConflict("61", BindType.mail, "m@x.y", "mailpw");
+			hosts.RunUntil(() => dismiss != null);
+
+			JSONClass resolve = hosts.Data("RESOLVE");
+			Assert.Equal("60", (string)resolve["login"]);
+			Assert.Equal("61", (string)resolve["playerToUse"]);
+			Assert.Equal("m@x.y", (string)resolve["bindid"]);
+			Assert.True(resolved);
+			Assert.Equal("61", (string)hosts.Data("AUTH")["id"]);
+			Assert.Equal("pw61", (string)hosts.Data("AUTH")["pas"]);
+
+			// The "bound" message is dismissed; then the two old heroes are offered for merging.
+			dismiss();
+			Assert.NotNull(merge);
+			hosts.m_Replies["MERGE_CHARS"] = "{\"status\":\"OK\",\"data\":{}}";
+			merge();
+			hosts.RunUntil(() => hosts.Count("AUTH") == 2);
+			Assert.Equal("61_*_2", (string)hosts.Data("MERGE_CHARS")["charId"]);
+			Assert.Equal(2, hosts.Count("AUTH"));
+		}
+	}
+
+	[Fact]
+	public void TransferAsksTheServerAndAnAccountMovedToAnotherRegionSignsInThere()
+	{
+		using (Hosts hosts = new Hosts())
+		{
+			hosts.SignIn("70", "pw70");
+			hosts.m_Replies["TRANSFER"] = "{\"status\":\"OK\",\"data\":{}}";
+			hosts.m_Replies["AUTH"] = "{\"status\":\"OK\",\"data\":{\"token\":\"t70\"}}";
+			// Signing in again after the transfer: the account now lives in the other region.
+			hosts.m_Replies["CHARACTERS"] = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"err_transfer\",\"id\":\"71\",\"pas\":\"pw71\",\"region\":\"us-central\"}}";
+
+			hosts.m_Client.Transfer("us-central");
+			hosts.RunUntil(() => hosts.Count("AUTH") == 2);
+
+			Assert.Equal("70", (string)hosts.Data("TRANSFER")["login"]);
+			Assert.Equal("us-central", (string)hosts.Data("TRANSFER")["region"]);
+			Assert.Equal("us-central", PlayerPrefsHelper.GetRegionPrefix());
+			Assert.Equal("71", (string)hosts.Data("AUTH")["id"]);
+			Assert.Equal("pw71", (string)hosts.Data("AUTH")["pas"]);
+		}
+	}
+}
