@@ -46,6 +46,9 @@ public class JobsA_SignInTests
 			APIClientSender.DEF_AUTH = "127.0.0.1";
 			APIClientSender.m_APIPort = m_Host.Port;
 			Auth.m_Port = m_Host.Port;
+			// The lobby: no game scene, so no GameManager left by an earlier test.
+			if (GameManager.GetGameManager() != null)
+				UnityEngine.Object.DestroyImmediate(GameManager.GetGameManager().gameObject);
 			m_Client = new GameObject("APIClient").AddComponent<APIClient>();
 			// The GUI windows are scene content: the UI events go to the test instead.
 			typeof(APIClient).GetField("m_Subscriptions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(m_Client, default(APIClient.ApiSubscriptions));
