@@ -9,10 +9,6 @@ using SimpleJSONExt;
 using UnityEngine;
 using Xunit;
 
-// The game's objects and settings are process-wide (one engine, one frame loop, one GameManager):
-// tests that run frames must not run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class JobsA_SignInTests
 {
 	/// <summary>

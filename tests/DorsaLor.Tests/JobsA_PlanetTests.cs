@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using DorsaLor.Network;
+using SimpleJSONExt;
+using UnityEngine;
+using Xunit;
+
+public class JobsA_PlanetTests
+{
+	/// <summary>
+	/// The game server's end of the connection: keeps every JSON request the client sends.
+	/// </summary>
+	private class ServerEnd : UnnyNet
+	{
+		public readonly List<JSONClass> m_Requests = new List<JSONClass>();
+
+		public override bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
+		{
+			if (cmdId == (byte)GameManager.UnnyMessages.ClientRequest)
+				m_Requests.Add((JSONClass)arg[0]);
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// A home-planet GameManager signed in as player "5" with the given profile, its requests
+	/// going to a ServerEnd.
+	/// </summary>
+	private sealed class Planet : System.IDisposable
+	{
+		public readonly GameManager m_Manager;
+		public readonly ServerEnd m_Server = new ServerEnd();
+		private int m_PushId;
+
+		public Planet(string characters = "[]")
+		{
+			// The admin parameters list, as the admin CDN serves it, read by the game's helper (here
+			// one that fetches nothing).
+			if (GameHelper.m_Instance == null)
+			{
+				GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
+				helper.enabled = false;
+				helper.m_CheckingUpdates = true;
+			}
+			string data = System.AppContext.BaseDirectory;
+			while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "001_DorsaLor")))
+				data = System.IO.Path.GetDirectoryName(data);
+			CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(
+				System.IO.Path.Combine(data, "001_DorsaLor/Data/dictionary/release/adminparams/adminparams_v1.json"))));
+			PrefabManager.InitFirstPrefabs();
+			m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
+			m_Manager.m_UnnyNet = m_Server;
+			m_Manager.InitManagers();
+			m_Manager.m_RequestManager.m_LandLord = "5_*_1";
+			m_Manager.m_LandLord = m_Manager.UpdatePlayerInfo((JSONClass)JSONNode.Parse(
+				"{\"player_id\":\"5\",\"l\":1,\"private\":{\"chests\":{},\"mhlevel\":1,\"chat\":{}},\"characters\":" + characters + "}"));
+		}
+
+		/// <summary>
+		/// Sends what is queued and gives back the last request, of the expected type.
+		/// </summary>
+		public JSONClass Sent(string type)
+		{
+			m_Manager.m_RequestManager.UpdateRequests();
+			JSONClass sent = m_Server.m_Requests[m_Server.m_Requests.Count - 1];
+			Assert.Equal("DorsaLor.Network.Request." + type, (string)sent["type"]);
+			return sent;
+		}
+
+		public void Reply(JSONClass request, string fields = "")
+		{
+			Receive(GameManager.UnnyMessages.ServerResponse, "{\"id\":" + request["id"].AsInt + ",\"status\":\"ok\"" + fields + "}");
+			m_Manager.m_RequestManager.UpdateRequests();
+		}
+
+		public void Push(string type, string fields)
+		{
+			Receive(GameManager.UnnyMessages.ServerMessage, "{\"type\":\"" + type + "\",\"id\":" + (++m_PushId) + fields + "}");
+		}
+
+		/// <summary>
+		/// Leaves the planet: no GameManager stays behind for later tests.
+		/// </summary>
+		public void Dispose()
+		{
+			UnityEngine.Object.DestroyImmediate(m_Manager.gameObject);
+		}
+
+		private void Receive(GameManager.UnnyMessages command, string json)
+		{
+			UnnyNet.MessageInfo info = new UnnyNet.MessageInfo();
+			info.m_UnpackedData = new object[] { JSONNode.Parse(json) };
+			info.m_DataSize = 1;
+			m_Manager.MessageWasReceived((byte)command, info);
+		}
+	}
+
+	[Fact]
+	public void LinkingCodeIsAskedForAndTheCodeAndTheOtherAccountArriveByPush()
+	{
+		using Planet planet = new Planet();
+		string code = null, id = null, pas = null;
+		UnityEngine.Events.UnityAction<string> created = c => code = c;
+		UnityEngine.Events.UnityAction<string, string> used = (i, p) => { id = i; pas = p; };
+		GUIEventManager.m_OnLinkingCodeCreatedCallBack += created;
+		GUIEventManager.m_OnLinkingCodeUsedCallBack += used;
+		try
+		{
+			planet.m_Manager.CreateLinkingCode();
+			planet.Reply(planet.Sent("Planet.CreateLinkingCodeRequest"));
+			planet.Push("CLC", ",\"code\":\"K7Q2\"");
+			Assert.Equal("K7Q2", code);
+
+			planet.m_Manager.UseLinkingCode("Z9X8");
+			Assert.Equal("Z9X8", (string)planet.Sent("Planet.UseLinkingCodeRequest")["code"]);
+			planet.Push("ULC", ",\"value\":{\"id\":\"88\",\"pas\":\"pw88\"}");
+			Assert.Equal("88", id);
+			Assert.Equal("pw88", pas);
+		}
+		finally
+		{
+			GUIEventManager.m_OnLinkingCodeCreatedCallBack -= created;
+			GUIEventManager.m_OnLinkingCodeUsedCallBack -= used;
+		}
+	}
+
+	[Fact]
+	public void NewHeroIsAskedForWithTheCurrentCharacterAndJoinsThePlayerByPush()
+	{
+		using Planet planet = new Planet("[{\"id\":\"5_*_1\",\"public\":{\"herotype\":\"Destruction\",\"l\":4}}]");
+		Assert.True(planet.m_Manager.m_LandLord.HasCharacter("5_*_1"));
+
+		Assert.Equal(InstanceErrors.NoError, planet.m_Manager.CreateCharacter(HeroType.Druid, true));
+		JSONClass sent = planet.Sent("Planet.CreateCharRequest");
+		Assert.Equal("Druid", (string)sent["t"]);
+		Assert.Equal("5_*_1", (string)sent["charId"]);
+		Assert.True(sent["inst"].AsBool);
+
+		planet.Push("CC", ",\"character\":{\"id\":\"5_*_2\",\"public\":{\"herotype\":\"Druid\",\"l\":1}}");
+		Assert.True(planet.m_Manager.m_LandLord.HasCharacter(HeroType.Druid));
+		planet.Push("CD", ",\"charId\":\"5_*_2\"");
+		Assert.False(planet.m_Manager.m_LandLord.HasCharacter("5_*_2"));
+	}
+}
