@@ -31,7 +31,7 @@ public class JobsA_PlanetTests
 		public readonly ServerEnd m_Server = new ServerEnd();
 		private int m_PushId;
 
-		public Planet(string characters = "[]")
+		public Planet(string characters = "[]", int crystals = 0)
 		{
 			// The admin parameters list, as the admin CDN serves it, read by the game's helper (here
 			// one that fetches nothing).
@@ -52,7 +52,7 @@ public class JobsA_PlanetTests
 			m_Manager.InitManagers();
 			m_Manager.m_RequestManager.m_LandLord = "5_*_1";
 			m_Manager.m_LandLord = m_Manager.UpdatePlayerInfo((JSONClass)JSONNode.Parse(
-				"{\"player_id\":\"5\",\"l\":1,\"private\":{\"chests\":{},\"mhlevel\":1,\"chat\":{}},\"characters\":" + characters + "}"));
+				"{\"player_id\":\"5\",\"l\":1,\"private\":{\"chests\":{},\"mhlevel\":1,\"chat\":{},\"Crystals\":" + crystals + "},\"characters\":" + characters + "}"));
 		}
 
 		/// <summary>
@@ -139,5 +139,36 @@ public class JobsA_PlanetTests
 		Assert.True(planet.m_Manager.m_LandLord.HasCharacter(HeroType.Druid));
 		planet.Push("CD", ",\"charId\":\"5_*_2\"");
 		Assert.False(planet.m_Manager.m_LandLord.HasCharacter("5_*_2"));
+	}
+
+	[Fact]
+	public void BuilderIsBoughtForItsListedPriceAndTheServerSetsCrystalsAndBuilders()
+	{
+		using Planet planet = new Planet(crystals: 300);
+		BuildingManager buildings = planet.m_Manager.m_BuildingManager;
+		// The planet as loaded: one builder. The admin list prices the second at 250, the third at 500.
+		buildings.m_BuildersCount = 1;
+		RequestStatus? bought = null;
+		UnityEngine.Events.UnityAction<RequestStatus> onBuy = status => bought = status;
+		GUIEventManager.m_BuilderBuyClbck += onBuy;
+		try
+		{
+			Assert.Equal(InstanceErrors.NoError, buildings.BuyNextBuilder());
+			Assert.Equal(50, planet.m_Manager.m_LandLord.Crystals);
+			Assert.Equal(2, buildings.m_BuildersCount);
+			planet.Reply(planet.Sent("Planet.BuyNextBuilderRequest"), ",\"Crystals\":60,\"builders\":2");
+			Assert.Equal(RequestStatus.Success, bought);
+			Assert.Equal(60, planet.m_Manager.m_LandLord.Crystals);
+
+			int sent = planet.m_Server.m_Requests.Count;
+			Assert.Equal(InstanceErrors.NotEnoughCrystals, buildings.BuyNextBuilder());
+			planet.m_Manager.m_RequestManager.UpdateRequests();
+			Assert.Equal(sent, planet.m_Server.m_Requests.Count);
+			Assert.Equal(2, buildings.m_BuildersCount);
+		}
+		finally
+		{
+			GUIEventManager.m_BuilderBuyClbck -= onBuy;
+		}
 	}
 }
