@@ -2071,12 +2071,12 @@ public class GameManager : UnnyNetView
 
     public void OnInviteToParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnInvitedToParty(party);
+        m_LandLord.GetPartyInfo().OnPlayerInvite(party);
     }
 
     public void OnAcceptInviteToParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerAcceptedInvite(party);
+        m_LandLord.GetPartyInfo().OnAcceptInvite(party);
     }
 
     public void OnPlayerAcceptedInvite(JSONClass party)
@@ -2086,7 +2086,7 @@ public class GameManager : UnnyNetView
 
     public void OnPartyInfo(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerStatusChanged(party);
+        m_LandLord.GetPartyInfo().PartyInfoLoaded(party);
     }
 
     public void OnLeaveParty(JSONClass party)
@@ -2101,7 +2101,7 @@ public class GameManager : UnnyNetView
 
     public void OnPlayerKickFromParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerLeftParty(party);
+        m_LandLord.GetPartyInfo().OnPlayerWasKicked(party);
     }
 
     public void OnPlayerLeftParty(JSONClass party)
@@ -2116,7 +2116,7 @@ public class GameManager : UnnyNetView
 
     public void OnPlayerDeclinedInviteParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerLeftParty(party);
+        m_LandLord.GetPartyInfo().OnPlayerDeclinedInvite(party);
     }
 
     public void OnCreateCustomMatch(JSONClass party)
@@ -2156,6 +2156,7 @@ public class GameManager : UnnyNetView
 
     public void OnBecomeASpectator(JSONClass party)
     {
+        m_LandLord.GetPartyInfo().OnBecomeSpectator();
         GUIEventManager.OnBecomeASpectator();
     }
 

@@ -1,0 +1,219 @@
+using System.Collections.Generic;
+using DorsaLor.Info;
+using DorsaLor.Network;
+using SimpleJSONExt;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A game manager joined to a stand-in game server end that keeps every message the client sends.
+/// </summary>
+public class JobsB_Game
+{
+	public class ServerEnd : UnnyNet
+	{
+		public List<JSONClass> m_Requests = new List<JSONClass>();
+		public List<byte> m_Commands = new List<byte>();
+
+		public override bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
+		{
+			m_Commands.Add(cmdId);
+			if (cmdId == (byte)GameManager.UnnyMessages.ClientRequest)
+				m_Requests.Add((JSONClass)arg[0]);
+			return true;
+		}
+	}
+
+	public GameManager m_Manager;
+	public ServerEnd m_Server = new ServerEnd();
+	// A hero not yet bound to a character answers to player id "Test" (GamePlayer's default).
+	public const string c_Player = "Test";
+	public const string c_Char = "Test_*_c1";
+
+	public JobsB_Game(string playerJson = "{}")
+	{
+		// Kept inactive, so it doesn't become the scene's GameManager that other tests see.
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		m_Manager = scene.AddComponent<GameManager>();
+		m_Manager.m_UnnyNet = m_Server;
+		m_Manager.m_MyCharacterId = c_Char;
+		m_Manager.m_MyPlayerId = c_Player;
+		m_Manager.m_BuildingManager = new GameObject("Buildings").AddComponent<BuildingManager>();
+		m_Manager.m_RequestManager = new RequestManager(m_Manager, c_Char);
+		m_Manager.m_ServerMessagesManager = new ServerMessagesManager(m_Manager);
+		JSONClass json = (JSONClass)JSONNode.Parse(playerJson);
+		json["player_id"] = c_Player;
+		json["private"]["chat"] = new JSONClass();
+		json["World_Rating"] = new JSONClass();
+		json["characters"][0]["id"] = c_Char;
+		// The admin parameters are not loaded here: the profile is read as in a dungeon, where
+		// energy is left as the server sent it.
+		m_Manager.m_GameType = GameManager.GameType.Dungeon;
+		m_Manager.m_LandLord = m_Manager.UpdatePlayerInfo(json);
+		m_Manager.m_GameType = GameManager.GameType.Planet;
+	}
+
+	/// <summary>Pumps the request queue once and gives the request that went to the server.</summary>
+	public JSONClass Sent()
+	{
+		int count = m_Server.m_Requests.Count;
+		m_Manager.m_RequestManager.UpdateRequests();
+		Assert.Equal(count + 1, m_Server.m_Requests.Count);
+		return m_Server.m_Requests[count];
+	}
+
+	/// <summary>The server answers the request in flight; the answer is handled on the next pump.</summary>
+	public void Reply(JSONClass sent, string fields = "{}")
+	{
+		JSONClass reply = (JSONClass)JSONNode.Parse(fields);
+		reply["id"].AsInt = sent["id"].AsInt;
+		if (!reply.ContainsKey("status"))
+			reply["status"] = "ok";
+		Receive(GameManager.UnnyMessages.ServerResponse, reply);
+		m_Manager.m_RequestManager.UpdateRequests();
+	}
+
+	private static int s_PushId;
+
+	public void Push(string json)
+	{
+		JSONClass message = (JSONClass)JSONNode.Parse(json);
+		message["id"].AsInt = ++s_PushId;
+		Receive(GameManager.UnnyMessages.ServerMessage, message);
+	}
+
+	private void Receive(GameManager.UnnyMessages command, JSONClass json)
+	{
+		UnnyNet.MessageInfo info = new UnnyNet.MessageInfo();
+		info.m_UnpackedData = new object[] { json };
+		info.m_DataSize = 1;
+		m_Manager.MessageWasReceived((byte)command, info);
+	}
+}
+
+public class JobsB_BattleTests
+{
+	[Fact]
+	public void Job13_WalkingModeOpensTheExploreWindowAndBuildingModeEndsIt()
+	{
+		JobsB_Game game = new JobsB_Game();
+		FENNOVO.GUIManager gui = new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
+		try
+		{
+			game.m_Manager.SwitchToWalkingMode(true, true);
+		}
+		finally
+		{
+			FENNOVO.GUIManager.m_Instance = null;
+		}
+		Assert.True(game.m_Manager.IsPlanetWalking());
+		game.m_Manager.SwitchToBuildingPlanet();
+		Assert.True(game.m_Manager.IsPlanetBuilding());
+	}
+
+	[Fact]
+	public void Job14_ArenaQueueRequestThenCancelAndTheServerCancelPush()
+	{
+		JobsB_Game game = new JobsB_Game();
+		GamePlayer me = new GameObject("Me").AddComponent<GamePlayer>();
+		me.m_MyGameManager = game.m_Manager;
+		game.m_Manager.m_MyPlayer = me;
+		BuildingArenaPortal portal = new GameObject("Portal").AddComponent<BuildingArenaPortal>();
+		portal.m_MyGameManager = game.m_Manager;
+		RequestManager requests = game.m_Manager.m_RequestManager;
+
+		portal.AskForArena("RandomArena");
+		JSONClass ask = game.Sent();
+		Assert.Equal("DorsaLor.Network.Request.ArenaDungeon.AskForArenaRequest", (string)ask["type"]);
+		Assert.Equal(JobsB_Game.c_Char, (string)ask["charId"]);
+		game.Reply(ask);
+		Assert.True(requests.IsInQueue());
+
+		portal.CancelArena();
+		Assert.True(requests.CanAddToQueue());
+		JSONClass cancel = game.Sent();
+		Assert.EndsWith("CancelSceneRequest", (string)cancel["type"]);
+
+		requests.PutInQueue(RequestManager.QueueType.Arena);
+		game.Push("{\"type\": \"ACnld\"}");
+		Assert.True(requests.CanAddToQueue());
+	}
+
+	[Fact]
+	public void Job15_PartyInviteGoesOutAndThePartyPushesBuildAndEndThePartyOnTheClient()
+	{
+		JobsB_Game game = new JobsB_Game();
+		PartyInfo party = game.m_Manager.m_LandLord.GetPartyInfo();
+
+		game.m_Manager.InviteToParty("p2");
+		JSONClass invite = game.Sent();
+		Assert.EndsWith("InviteToPartyRequest", (string)invite["type"]);
+		Assert.Equal("p2", (string)invite["player_id"]);
+		Assert.Equal(JobsB_Game.c_Char, (string)invite["charId"]);
+		game.Reply(invite);
+
+		game.Push("{\"type\": \"PInv\", \"party\": {\"created\": true, \"id\": \"p2\", \"name\": \"two\", \"party\": {\"id\": \"party1\", \"creator\": \"Test\", \"members\": []}}}");
+		Assert.Equal("party1", party.GetPartyId());
+		Assert.Equal(1, party.GetPartyMembersCount());
+		game.Push("{\"type\": \"PInfo\", \"party\": {\"status\": \"error\", \"reason\": \"no_party\"}}");
+		Assert.Equal(0, party.GetPartyMembersCount());
+
+		OnPartyInvitedEventArgs invited = null;
+		GUIEventManager.AddPartyInviteListener(args => invited = args);
+		game.Push("{\"type\": \"PInvd\", \"party\": {\"id\": \"Test\", \"partyId\": \"party2\", \"inviterId\": \"p3\"}}");
+		invited.Accept();
+		JSONClass accept = game.Sent();
+		Assert.EndsWith("AcceptPartyInviteRequest", (string)accept["type"]);
+	}
+
+	[Fact]
+	public void Job16_PlanetAttackLandsOnlyOncePerTargetAndLeaves()
+	{
+		JobsB_Game game = new JobsB_Game();
+		RequestManager requests = game.m_Manager.m_RequestManager;
+
+		requests.LandAtPosition(7, null);
+		requests.LandAtPosition(8, null);
+		JSONClass land = game.Sent();
+		Assert.EndsWith("LandRequest", (string)land["type"]);
+		Assert.Equal(7, land["key"].AsInt);
+		game.Reply(land);
+		game.m_Manager.m_RequestManager.UpdateRequests();
+		Assert.Single(game.m_Server.m_Requests);
+
+		game.m_Manager.LeavePlanetRequest();
+		Assert.EndsWith("LeavePlanetAttackRequest", (string)game.Sent()["type"]);
+	}
+
+	[Fact]
+	public void Job17_RevengeNeedsEnergyAndGoesOutWithTheHistoryOfTheAttack()
+	{
+		JobsB_Game game = new JobsB_Game("{\"private\": {\"energy\": {\"value\": 0}}}");
+		Assert.Equal(InstanceErrors.NotEnoughEnergy, game.m_Manager.AskForRevenge(JobsB_Game.c_Char, "p2", "h1", null));
+		game.m_Manager.m_RequestManager.UpdateRequests();
+		Assert.Empty(game.m_Server.m_Requests);
+
+		game.m_Manager.m_RequestManager.AskForRevenge(JobsB_Game.c_Char, "p2", "h1");
+		JSONClass revenge = game.Sent();
+		Assert.Equal("p2", (string)revenge["target"]);
+		Assert.Equal("h1", (string)revenge["historyId"]);
+
+		JSONNode history = null;
+		GUIEventManager.m_OnPlanetAttackHistoryClbck += json => history = json;
+		game.Push("{\"type\": \"PAH\", \"attacks\": []}");
+		Assert.NotNull(history);
+	}
+
+	[Fact]
+	public void Job18_PickingUpAnItemAsksTheServerForIt()
+	{
+		JobsB_Game game = new JobsB_Game();
+		BaseRequest answered = null;
+		game.m_Manager.m_RequestManager.PickUpItemRequest(12, request => answered = request);
+		JSONClass pick = game.Sent();
+		Assert.Equal(12, pick["item"].AsInt);
+		game.Reply(pick, "{\"status\": \"error\"}");
+		Assert.Equal(RequestStatus.Failed, answered.m_Status);
+	}
+}
