@@ -1,0 +1,243 @@
+using System.Collections.Generic;
+using System.IO;
+using DorsaLor.Info;
+using DorsaLor.Network;
+using SimpleJSONExt;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A game manager with the local player's profile, joined to a game server end that keeps what
+/// the client sends; the admin parameters come from the data lists the repository ships.
+/// </summary>
+public class JobsC_Game
+{
+	public class ServerEnd : UnnyNet
+	{
+		public List<JSONClass> m_Requests = new List<JSONClass>();
+
+		public override bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
+		{
+			if (cmdId == (byte)GameManager.UnnyMessages.ClientRequest)
+				m_Requests.Add((JSONClass)arg[0]);
+			return true;
+		}
+	}
+
+	public const string c_Char = "p1_*_c1";
+	public GameManager m_Manager;
+	public ServerEnd m_Server = new ServerEnd();
+	public GamePlayer m_Player;
+	private static int s_PushId;
+
+	public static string DataFile(string path)
+	{
+		string dir = System.AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "001_DorsaLor", "Data")))
+			dir = Path.GetDirectoryName(dir);
+		return Path.Combine(dir, "001_DorsaLor", "Data", path);
+	}
+
+	public JobsC_Game(string profile = "{}")
+	{
+		if (GameHelper.m_Instance == null)
+			new GameObject("Network").AddComponent<GameHelper>();
+		CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
+		if (ShopParameters.m_AllInApps.Count == 0)
+		{
+			// The shipped shop list with a badge colour table and one crystal pack added.
+			JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
+			shop["BadgeColors"] = JSONNode.Parse("{\"levels\": []}");
+			shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}]}");
+			ShopParameters.InitShop(shop);
+		}
+		m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
+		m_Manager.m_UnnyNet = m_Server;
+		m_Manager.m_BuildingManager = new GameObject("Buildings").AddComponent<BuildingManager>();
+		m_Manager.m_MyCharacterId = c_Char;
+		m_Manager.m_MyPlayerId = "p1";
+		m_Manager.m_RequestManager = new RequestManager(m_Manager, c_Char);
+		m_Manager.m_ServerMessagesManager = new ServerMessagesManager(m_Manager);
+		JSONClass json = (JSONClass)JSONNode.Parse("{\"player_id\": \"p1\", \"public\": {\"name\": \"Ann\"}, \"private\": {\"mhlevel\": 1, \"Crystals\": 500, \"Unics\": 0, \"magic\": 0, \"chat\": {}}, \"statistics\": {}, \"characters\": [{\"id\": \"p1_*_c1\", \"public\": {\"herotype\": \"Destruction\"}}]}");
+		foreach (KeyValuePair<string, JSONNode> pair in (JSONClass)JSONNode.Parse(profile))
+			json[pair.Key] = pair.Value;
+		json["characters"][0]["id"] = c_Char;
+		m_Manager.m_LandLord = m_Manager.UpdatePlayerInfo(json);
+		m_Player = new GameObject("Hero").AddComponent<GamePlayer>();
+		m_Player.m_MyGameManager = m_Manager;
+		// The hero's own init needs its model; only the player id it would set is set here.
+		typeof(GamePlayer).GetField("m_PlayerId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(m_Player, "p1");
+		m_Manager.m_MyPlayer = m_Player;
+	}
+
+	public PlayerInfo Info
+	{
+		get { return m_Manager.m_LandLord; }
+	}
+
+	/// <summary>Pumps the request queue once and gives the request that went to the server.</summary>
+	public JSONClass Sent()
+	{
+		int count = m_Server.m_Requests.Count;
+		m_Manager.m_RequestManager.UpdateRequests();
+		Assert.Equal(count + 1, m_Server.m_Requests.Count);
+		return m_Server.m_Requests[count];
+	}
+
+	/// <summary>The server answers the request in flight; the answer is handled on the next pump.</summary>
+	public void Reply(JSONClass sent, string fields = "{}")
+	{
+		JSONClass reply = (JSONClass)JSONNode.Parse(fields);
+		reply["id"].AsInt = sent["id"].AsInt;
+		if (!reply.ContainsKey("status"))
+			reply["status"] = "ok";
+		Receive(GameManager.UnnyMessages.ServerResponse, reply);
+		m_Manager.m_RequestManager.UpdateRequests();
+	}
+
+	public void Push(string json)
+	{
+		JSONClass message = (JSONClass)JSONNode.Parse(json);
+		message["id"].AsInt = ++s_PushId;
+		Receive(GameManager.UnnyMessages.ServerMessage, message);
+	}
+
+	private void Receive(GameManager.UnnyMessages command, JSONClass json)
+	{
+		UnnyNet.MessageInfo info = new UnnyNet.MessageInfo();
+		info.m_UnpackedData = new object[] { json };
+		info.m_DataSize = 1;
+		m_Manager.MessageWasReceived((byte)command, info);
+	}
+}
+
+public class JobsC_Tests
+{
+	// Job 25: a hero skin is switched only to one the character owns and that is not active.
+	[Fact]
+	public void SkinChangeAsksTheServerOnlyForAnOwnedInactiveSkin()
+	{
+		JobsC_Game game = new JobsC_Game("{\"characters\": [{\"public\": {\"herotype\": \"Destruction\", \"skins\": {\"skins\": {\"red\": {}}, \"a_skin\": \"blue\"}}}]}");
+		Assert.Equal(InstanceErrors.YouDontHaveThisSkin, game.m_Player.ChangeSkin(JobsC_Game.c_Char, "gold"));
+		Assert.Equal(InstanceErrors.ThisSkinIsAlreadyActive, game.m_Player.ChangeSkin(JobsC_Game.c_Char, "blue"));
+		Assert.Equal(InstanceErrors.NoError, game.m_Player.ChangeSkin(JobsC_Game.c_Char, "red"));
+		JSONClass sent = game.Sent();
+		Assert.Equal("DorsaLor.Network.Request.Planet.ChangeSkinRequest", (string)sent["type"]);
+		Assert.Equal("red", (string)sent["skin"]);
+		Assert.Equal(JobsC_Game.c_Char, (string)sent["charId"]);
+	}
+
+	// Job 27: the code goes to the server; its push credits the player; a second try inside the
+	// cool-down is refused without a request.
+	[Fact]
+	public void PromoCodeIsSentOnceAndItsPushCreditsThePlayer()
+	{
+		JobsC_Game game = new JobsC_Game();
+		Assert.Equal(InstanceErrors.NoError, game.m_Player.RedeemPromocode("GIFT"));
+		JSONClass sent = game.Sent();
+		Assert.Equal("GIFT", (string)sent["code"]);
+		game.Reply(sent);
+		Assert.Equal(InstanceErrors.CantRequestInfoVeryOften, game.m_Player.RedeemPromocode("GIFT2"));
+		game.Push("{\"type\": \"RCode\", \"Crystals\": 30}");
+		Assert.Equal(530, game.Info.Crystals);
+	}
+
+	// Job 30: the mail list arrives by push; claiming sends the mail's id and the reply applies the
+	// attachments and drops the mail; an unknown mail is refused.
+	[Fact]
+	public void MailIsListedByPushAndAClaimedRewardIsCreditedAndTheMailRemoved()
+	{
+		JobsC_Game game = new JobsC_Game();
+		DorsaLor.Mail.IMail mail = game.Info.GetMyMail();
+		mail.UpdateInformation();
+		JSONClass asked = game.Sent();
+		Assert.Equal("DorsaLor.Network.Request.Mail.GetMailsRequest", (string)asked["type"]);
+		game.Reply(asked);
+		game.Push("{\"type\": \"MInfo\", \"status\": \"ok\", \"value\": {\"mails\": [{\"id\": \"m1\", \"type\": \"RegularWithAttachments\", \"attachments\": [{\"type\": \"Crystals\", \"value\": 40}]}]}}");
+		Assert.Single(mail.GetMails());
+		Assert.Equal(InstanceErrors.NoSuchMail, mail.ClaimMailReward("m2"));
+		Assert.Equal(InstanceErrors.NoError, mail.ClaimMailReward("m1"));
+		JSONClass sent = game.Sent();
+		Assert.Equal("m1", (string)sent["mailId"]);
+		game.Reply(sent);
+		Assert.Equal(540, game.Info.Crystals);
+		Assert.Empty(mail.GetMails());
+	}
+
+	// Job 31: an incoming friend request (push) can be accepted; the request goes out and the
+	// player becomes a friend; a player who asked nothing can't be accepted.
+	[Fact]
+	public void IncomingFriendRequestIsAcceptedThroughTheFriendService()
+	{
+		JobsC_Game game = new JobsC_Game();
+		game.Push("{\"type\": \"FIR\", \"friend\": {\"info\": {\"id\": \"p2\", \"public\": {\"name\": \"Cy\", \"badgesInfo\": {\"active\": 1}}}, \"bindings\": []}}");
+		Assert.True(game.Info.GetFriendsInfo().IsInIncomeRequests("p2"));
+		game.m_Manager.AcceptFriend("p3");
+		game.m_Manager.m_RequestManager.UpdateRequests();
+		Assert.Empty(game.m_Server.m_Requests);
+		DorsaLor.FriendService.GetFriendService().AcceptFriend("p2");
+		JSONClass sent = game.Sent();
+		Assert.Equal("DorsaLor.Network.Request.Planet.AcceptFriendRequest", (string)sent["type"]);
+		Assert.Equal("p2", (string)sent["player_id"]);
+		Assert.True(game.Info.GetFriendsInfo().IsFriend("p2"));
+	}
+
+	// Job 32: the new name goes to the server; a paid change's reply takes the crystals the server
+	// reports; only free changes count towards the two free ones.
+	[Fact]
+	public void NameChangeIsSentAndAPaidChangeTakesTheCrystalsTheServerReports()
+	{
+		JobsC_Game game = new JobsC_Game();
+		DorsaLor.Network.Request.Planet.ChangeNameRequest answered = null;
+		game.m_Manager.m_RequestManager.AskToChangeName(JobsC_Game.c_Char, "Bob", request => answered = (DorsaLor.Network.Request.Planet.ChangeNameRequest)request);
+		JSONClass sent = game.Sent();
+		Assert.Equal("Bob", (string)sent["name"]);
+		game.Reply(sent, "{\"paid_name_change\": true, \"Crystals\": 400}");
+		Assert.True(answered.IsPaid());
+		Assert.Equal(400, game.Info.Crystals);
+		game.Info.ChangeName("Bob", answered.IsPaid());
+		game.Info.ChangeName("Bob", false);
+		Assert.Equal("Bob", game.Info.m_PlayerName);
+		Assert.True(game.Info.CanChangeNameForFree());
+		game.Info.ChangeName("Cy", false);
+		Assert.False(game.Info.CanChangeNameForFree());
+	}
+
+	// Job 34: the rate window's "five stars" tells the server the rating was given.
+	[Fact]
+	public void RateStatusGoesToTheServerUnderGlobal()
+	{
+		JobsC_Game game = new JobsC_Game();
+		game.m_Manager.m_RequestManager.RequestWinRateStatus(-1, null);
+		JSONClass sent = game.Sent();
+		Assert.Equal("DorsaLor.Network.Request.Planet.WinRateStatusRequest", (string)sent["type"]);
+		Assert.Equal(-1, sent["global"]["w_rate_status"].AsInt);
+	}
+
+	// Outside the table: a dungeon is asked for by name.
+	[Fact]
+	public void DungeonRequestNamesTheDungeon()
+	{
+		JobsC_Game game = new JobsC_Game();
+		game.m_Manager.m_RequestManager.AskForDungeon("crypt", null);
+		JSONClass sent = game.Sent();
+		Assert.Equal("DorsaLor.Network.Request.ArenaDungeon.AskForDungeonRequest", (string)sent["type"]);
+		Assert.Equal("crypt", (string)sent["select"]);
+	}
+
+	// Job 29: the chat is configured, but the XMPP licence check refuses the placeholder key, so
+	// the chat closes without logging in.
+	[Fact]
+	public void ChatStopsAtTheXmppLicenceRefusal()
+	{
+		DorsaLor.Network.Chat.IChat chat = DorsaLor.Network.Chat.Chat.GetInstance();
+		chat.Configure("p1", "pas", new JSONClass());
+		Assert.True(chat.IsConfigured());
+		((DorsaLor.Network.Chat.Chat)chat).Connect();
+		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+		while (!chat.IsClosed() && watch.ElapsedMilliseconds < 5000)
+			System.Threading.Thread.Sleep(10);
+		Assert.True(chat.IsClosed());
+		Assert.False(chat.IsLogin());
+	}
+}
