@@ -993,6 +993,8 @@ public class ShopParameters
 
         m_ShopPrices = new ConcurrentDictionary<string, ItemPriceParams>();
         m_EventBundles = new ConcurrentList<EventBundlesInfo>();
+        m_AllInApps.Clear();
+        m_AllProducts.Clear();
 
         //InApps ==================================================================
         if (json.ContainsKey("InApps"))

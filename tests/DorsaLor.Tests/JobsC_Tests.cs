@@ -10,7 +10,7 @@ using Xunit;
 /// A game manager with the local player's profile, joined to a game server end that keeps what
 /// the client sends; the admin parameters come from the data lists the repository ships.
 /// </summary>
-public class JobsC_Game
+public class JobsC_Game : System.IDisposable
 {
 	public class ServerEnd : UnnyNet
 	{
@@ -43,14 +43,11 @@ public class JobsC_Game
 		if (GameHelper.m_Instance == null)
 			new GameObject("Network").AddComponent<GameHelper>();
 		CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
-		if (ShopParameters.m_AllInApps.Count == 0)
-		{
-			// The shipped shop list with a badge colour table and one crystal pack added.
-			JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
-			shop["BadgeColors"] = JSONNode.Parse("{\"levels\": []}");
-			shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}]}");
-			ShopParameters.InitShop(shop);
-		}
+		// The shipped shop list with a badge colour table and one crystal pack added.
+		JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
+		shop["BadgeColors"] = JSONNode.Parse("{\"levels\": []}");
+		shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}]}");
+		ShopParameters.InitShop(shop);
 		m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
 		m_Manager.m_UnnyNet = m_Server;
 		m_Manager.m_BuildingManager = new GameObject("Buildings").AddComponent<BuildingManager>();
@@ -68,6 +65,14 @@ public class JobsC_Game
 		// The hero's own init needs its model; only the player id it would set is set here.
 		typeof(GamePlayer).GetField("m_PlayerId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(m_Player, "p1");
 		m_Manager.m_MyPlayer = m_Player;
+	}
+
+	/// <summary>Takes the scene's objects down again, so no later test finds this game manager.</summary>
+	public void Dispose()
+	{
+		Object.DestroyImmediate(m_Player.gameObject);
+		Object.DestroyImmediate(m_Manager.m_BuildingManager.gameObject);
+		Object.DestroyImmediate(m_Manager.gameObject);
 	}
 
 	public PlayerInfo Info
@@ -117,7 +122,7 @@ public class JobsC_Tests
 	[Fact]
 	public void SkinChangeAsksTheServerOnlyForAnOwnedInactiveSkin()
 	{
-		JobsC_Game game = new JobsC_Game("{\"characters\": [{\"public\": {\"herotype\": \"Destruction\", \"skins\": {\"skins\": {\"red\": {}}, \"a_skin\": \"blue\"}}}]}");
+		using JobsC_Game game = new JobsC_Game("{\"characters\": [{\"public\": {\"herotype\": \"Destruction\", \"skins\": {\"skins\": {\"red\": {}}, \"a_skin\": \"blue\"}}}]}");
 		Assert.Equal(InstanceErrors.YouDontHaveThisSkin, game.m_Player.ChangeSkin(JobsC_Game.c_Char, "gold"));
 		Assert.Equal(InstanceErrors.ThisSkinIsAlreadyActive, game.m_Player.ChangeSkin(JobsC_Game.c_Char, "blue"));
 		Assert.Equal(InstanceErrors.NoError, game.m_Player.ChangeSkin(JobsC_Game.c_Char, "red"));
@@ -132,7 +137,7 @@ public class JobsC_Tests
 	[Fact]
 	public void PromoCodeIsSentOnceAndItsPushCreditsThePlayer()
 	{
-		JobsC_Game game = new JobsC_Game();
+		using JobsC_Game game = new JobsC_Game();
 		Assert.Equal(InstanceErrors.NoError, game.m_Player.RedeemPromocode("GIFT"));
 		JSONClass sent = game.Sent();
 		Assert.Equal("GIFT", (string)sent["code"]);
@@ -147,7 +152,7 @@ public class JobsC_Tests
 	[Fact]
 	public void MailIsListedByPushAndAClaimedRewardIsCreditedAndTheMailRemoved()
 	{
-		JobsC_Game game = new JobsC_Game();
+		using JobsC_Game game = new JobsC_Game();
 		DorsaLor.Mail.IMail mail = game.Info.GetMyMail();
 		mail.UpdateInformation();
 		JSONClass asked = game.Sent();
@@ -169,7 +174,7 @@ public class JobsC_Tests
 	[Fact]
 	public void IncomingFriendRequestIsAcceptedThroughTheFriendService()
 	{
-		JobsC_Game game = new JobsC_Game();
+		using JobsC_Game game = new JobsC_Game();
 		game.Push("{\"type\": \"FIR\", \"friend\": {\"info\": {\"id\": \"p2\", \"public\": {\"name\": \"Cy\", \"badgesInfo\": {\"active\": 1}}}, \"bindings\": []}}");
 		Assert.True(game.Info.GetFriendsInfo().IsInIncomeRequests("p2"));
 		game.m_Manager.AcceptFriend("p3");
@@ -187,7 +192,7 @@ public class JobsC_Tests
 	[Fact]
 	public void NameChangeIsSentAndAPaidChangeTakesTheCrystalsTheServerReports()
 	{
-		JobsC_Game game = new JobsC_Game();
+		using JobsC_Game game = new JobsC_Game();
 		DorsaLor.Network.Request.Planet.ChangeNameRequest answered = null;
 		game.m_Manager.m_RequestManager.AskToChangeName(JobsC_Game.c_Char, "Bob", request => answered = (DorsaLor.Network.Request.Planet.ChangeNameRequest)request);
 		JSONClass sent = game.Sent();
@@ -207,7 +212,7 @@ public class JobsC_Tests
 	[Fact]
 	public void RateStatusGoesToTheServerUnderGlobal()
 	{
-		JobsC_Game game = new JobsC_Game();
+		using JobsC_Game game = new JobsC_Game();
 		game.m_Manager.m_RequestManager.RequestWinRateStatus(-1, null);
 		JSONClass sent = game.Sent();
 		Assert.Equal("DorsaLor.Network.Request.Planet.WinRateStatusRequest", (string)sent["type"]);
@@ -218,7 +223,7 @@ public class JobsC_Tests
 	[Fact]
 	public void DungeonRequestNamesTheDungeon()
 	{
-		JobsC_Game game = new JobsC_Game();
+		using JobsC_Game game = new JobsC_Game();
 		game.m_Manager.m_RequestManager.AskForDungeon("crypt", null);
 		JSONClass sent = game.Sent();
 		Assert.Equal("DorsaLor.Network.Request.ArenaDungeon.AskForDungeonRequest", (string)sent["type"]);
@@ -239,5 +244,35 @@ public class JobsC_Tests
 			System.Threading.Thread.Sleep(10);
 		Assert.True(chat.IsClosed());
 		Assert.False(chat.IsLogin());
+	}
+
+	// Job 26: a crystal pack the store answers unpaid sends nothing; one the store answers paid
+	// (only by the test's own call) sends the receipt to the game server, whose answer credits it.
+	[Fact]
+	public void InAppPurchaseReachesTheGameServerOnlyWhenTheStoreAnswersPaid()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		// The GUI scene's wait overlay, which the purchase shows while the server validates.
+		FENNOVO.GUIManager gui = new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
+		gui.m_WinWait = new GameObject("WinWait").AddComponent<FENNOVO.GUICanvasWait>();
+		gui.m_WinWait.m_Loader = new GameObject("Loader");
+		gui.m_WinWait.m_Blur = new GameObject("Blur").AddComponent<FENNOVO.BluringObject>();
+		gui.m_WinWait.m_Blur.m_Background = gui.m_WinWait.m_Blur.gameObject.AddComponent<UnityEngine.UI.Image>();
+		ShopParameters.RefreshStoreProducts();
+		string id = ShopParameters.GetInAppPurchase("crystals1").m_PurchaseId;
+		ShopParameters.BuyItem(id);
+		game.m_Manager.m_RequestManager.UpdateRequests();
+		Assert.Empty(game.m_Server.m_Requests);
+
+		Billing.BillingService.SetNextPurchasePaid(id, "receipt-2");
+		ShopParameters.BuyItem(id);
+		JSONClass sent = game.Sent();
+		Assert.Equal("receipt-2", (string)sent["receipt"]);
+		Assert.Equal(id, (string)sent["item_id"]);
+		Assert.Equal(JobsC_Game.c_Char, (string)sent["charId"]);
+		game.Reply(sent);
+		Assert.Equal(600, game.Info.Crystals);
+		Object.DestroyImmediate(gui.gameObject);
+		FENNOVO.GUIManager.m_Instance = null;
 	}
 }
