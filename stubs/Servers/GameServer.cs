@@ -11,7 +11,8 @@
 //   else (0, 0); TimeSync(stamp) with TimeSyncResponce(stamp, server time in sync frames);
 // * the GameManager's view: ClientRequestServerInformation with ServerInformation {charId, player,
 //   players}, a ClientRequest {id, type, ...} with ServerResponse {id, status "ok", error 0}, plus for a
-//   GetSceneInfoRequest the planet, statistics or characters it asks for (SceneInfo).
+//   GetSceneInfoRequest the planet, statistics or characters it asks for (SceneInfo); an InAppRequest
+//   (a purchase's receipt to validate) with status "error", error 1: no purchase passes.
 // The player's profile is the plain one of a new character: its ids, name, hero and level, with the
 // profile sections empty.
 using System;
@@ -212,8 +213,10 @@ namespace Servers
 				JSONClass request = (JSONClass)args[0];
 				JSONClass response = new JSONClass();
 				response["id"].AsInt = request["id"].AsInt;
-				response["status"] = "ok";
-				response["error"].AsInt = 0;
+				// No store can validate a purchase's receipt here, so the purchase is refused, never taken as paid.
+				bool purchase = (string)request["type"] == "DorsaLor.Network.Request.Planet.InAppRequest";
+				response["status"] = purchase ? "error" : "ok";
+				response["error"].AsInt = purchase ? 1 : 0;
 				if (((string)request["type"] ?? "").EndsWith("GetSceneInfoRequest", StringComparison.Ordinal))
 					SceneInfo(client.m_Ticket, request, response);
 				Reply(client, channel, view, c_ServerResponse, response);
