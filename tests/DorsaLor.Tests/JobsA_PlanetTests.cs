@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DorsaLor.Info;
 using DorsaLor.Network;
 using SimpleJSONExt;
 using UnityEngine;
@@ -31,7 +32,7 @@ public class JobsA_PlanetTests
 		public readonly ServerEnd m_Server = new ServerEnd();
 		private int m_PushId;
 
-		public Planet(string characters = "[]", int crystals = 0)
+		public Planet(string characters = "[]", int crystals = 0, string ltalents = "[]")
 		{
 			// The admin parameters list, as the admin CDN serves it, read by the game's helper (here
 			// one that fetches nothing).
@@ -52,7 +53,7 @@ public class JobsA_PlanetTests
 			m_Manager.InitManagers();
 			m_Manager.m_RequestManager.m_LandLord = "5_*_1";
 			m_Manager.m_LandLord = m_Manager.UpdatePlayerInfo((JSONClass)JSONNode.Parse(
-				"{\"player_id\":\"5\",\"l\":1,\"private\":{\"chests\":{},\"mhlevel\":1,\"chat\":{},\"Crystals\":" + crystals + "},\"characters\":" + characters + "}"));
+				"{\"player_id\":\"5\",\"l\":1,\"private\":{\"chests\":{},\"mhlevel\":1,\"chat\":{},\"Crystals\":" + crystals + "},\"characters\":" + characters + ",\"ltalents\":" + ltalents + "}"));
 		}
 
 		/// <summary>
@@ -170,5 +171,44 @@ public class JobsA_PlanetTests
 		{
 			GUIEventManager.m_BuilderBuyClbck -= onBuy;
 		}
+	}
+
+	[Fact]
+	public void FinishedScrollResearchLevelsTheScrollUpAndActivatesItWhenTheServerAgrees()
+	{
+		long now = ServerTime.GetServerTime();
+		// Hero 5_*_1 knows scroll 101, whose research has ended, and 102, still under research.
+		using Planet planet = new Planet("[{\"id\":\"5_*_1\",\"public\":{\"herotype\":\"Destruction\",\"l\":4," +
+			"\"scrolls\":{\"scrolls\":{\"101\":{\"count\":3},\"102\":{\"count\":1}},\"active\":[]}}}]", ltalents:
+			"[{\"state\":\"Learning\",\"time\":" + (now - 5) + ",\"talent\":101,\"charId\":\"5_*_1\"}," +
+			"{\"state\":\"Learning\",\"time\":" + (now + 600) + ",\"talent\":102,\"charId\":\"5_*_1\"}]");
+		// The talent list (it follows the admin parameters): two passive talents of the Destruction hero.
+		TalentsManager.PrepareTalents((JSONClass)JSONNode.Parse("{\"1\":{\"params\":{\"herotype\":\"Destruction\"},\"childs\":" +
+			"{\"101\":{\"params\":{\"talenttype\":\"PassiveBuff\",\"rarity\":\"common\",\"slot\":1}}," +
+			"\"102\":{\"params\":{\"talenttype\":\"PassiveBuff\",\"rarity\":\"common\",\"slot\":2}}}}," +
+			"\"73493\":{\"params\":{},\"childs\":{}}}"));
+		// The scroll tree's hero object (its prefab is not in the repository: only the player id
+		// that InitPlayerInfo gives it is set); the hero on the field is another one.
+		GamePlayer hero = new GameObject("Hero").AddComponent<GamePlayer>();
+		hero.m_MyGameManager = planet.m_Manager;
+		typeof(GamePlayer).GetField("m_PlayerId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(hero, "5");
+		ScrollsInfo scrolls = planet.m_Manager.m_LandLord.GetCharacter("5_*_1").GetPublicInfo().GetScrollsInfo();
+		TalentBase ready = TalentsManager.GetTalentByShortId(HeroType.Destruction, 101);
+		float time = 0;
+
+		Assert.Equal(InstanceErrors.TalentIsNotLearntYet, hero.TryUpgradeScrollFinish("5_*_1", TalentsManager.GetTalentByShortId(HeroType.Destruction, 102), ref time));
+		Assert.InRange(time, 590, 600);
+		Assert.Equal(InstanceErrors.NoError, hero.TryUpgradeScrollFinish("5_*_1", ready, ref time));
+		JSONClass finish = planet.Sent("Planet.UpgradeScrollFinishRequest");
+		Assert.Equal(101, finish["talent"].AsInt);
+		Assert.Equal(1, scrolls.GetScroll("101").GetLevel());
+
+		planet.Reply(finish);
+		Assert.Equal(2, scrolls.GetScroll("101").GetLevel());
+		Assert.Equal(InstanceErrors.TalentIsAlreadyLearnt, hero.TryUpgradeScrollFinish("5_*_1", ready, ref time));
+		// A passive talent is switched on as soon as it is learnt.
+		JSONClass activate = planet.Sent("Planet.ActivateScrollRequest");
+		Assert.Equal(101, activate["talent"].AsInt);
+		Assert.Equal("5_*_1", (string)activate["charId"]);
 	}
 }
