@@ -116,15 +116,24 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
-	public void Job24_BuyingAChestSendsItsNumberForTheCurrentHero()
+	public void Job24_AChestIsBoughtOnlyWithEnoughCrystalsWhichAreTakenBeforeTheServerAnswers()
 	{
-		JobsB_Game game = new JobsB_Game();
+		DropChests.Initialize((JSONClass)JSONNode.Parse("{\"levels\": [{\"text\": \"Chest_2\", \"params\": {\"price\": {\"Crystals\": 100}}}]}"));
+		JobsB_Game game = new JobsB_Game("{\"private\": {\"Crystals\": 50}}");
 		GamePlayer me = new GameObject("Me").AddComponent<GamePlayer>();
 		me.m_MyGameManager = game.m_Manager;
+		PlayerInfo info = game.m_Manager.m_LandLord;
+		Assert.NotEqual(InstanceErrors.NoError, me.BuyChest(2));
+		game.m_Manager.m_RequestManager.UpdateRequests();
+		Assert.Empty(game.m_Server.m_Requests);
+
+		info.Crystals = 150;
 		Assert.Equal(InstanceErrors.NoError, me.BuyChest(2));
+		Assert.Equal(50, info.Crystals);
 		JSONClass buy = game.Sent();
 		Assert.EndsWith("BuyChestRequest", (string)buy["type"]);
 		Assert.Equal(JobsB_Game.c_Char, (string)buy["charId"]);
 		Assert.Equal(2, buy["number"].AsInt);
+		DropChests.Initialize(null);
 	}
 }
