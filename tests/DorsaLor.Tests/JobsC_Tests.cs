@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using DorsaLor.Guild;
 using DorsaLor.Info;
 using DorsaLor.Network;
 using SimpleJSONExt;
@@ -258,6 +259,9 @@ public class JobsC_Tests
 		gui.m_WinWait.m_Loader = new GameObject("Loader");
 		gui.m_WinWait.m_Blur = new GameObject("Blur").AddComponent<FENNOVO.BluringObject>();
 		gui.m_WinWait.m_Blur.m_Background = gui.m_WinWait.m_Blur.gameObject.AddComponent<UnityEngine.UI.Image>();
+		// Purchases that earlier runs left unvalidated are not this test's: set aside while it runs.
+		int saved = PlayerPrefs.GetInt("all_inapps", 0);
+		PlayerPrefs.SetInt("all_inapps", 0);
 		ShopParameters.RefreshStoreProducts();
 		string id = ShopParameters.GetInAppPurchase("crystals1").m_PurchaseId;
 		ShopParameters.BuyItem(id);
@@ -272,7 +276,48 @@ public class JobsC_Tests
 		Assert.Equal(JobsC_Game.c_Char, (string)sent["charId"]);
 		game.Reply(sent);
 		Assert.Equal(600, game.Info.Crystals);
+		Assert.Equal(0, PlayerPrefs.GetInt("all_inapps", 0));
+		PlayerPrefs.SetInt("all_inapps", saved);
 		Object.DestroyImmediate(gui.gameObject);
 		FENNOVO.GUIManager.m_Instance = null;
+	}
+
+	// Job 28: a guild is asked for by name and type; the server's GNew push makes the player its
+	// member.
+	[Fact]
+	public void GuildCreatedOnTheServerBecomesThePlayersGuild()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		game.m_Manager.m_BuildingManager.m_MainHouse = new GameObject("MainHouse").AddComponent<BuildingMainHouse>();
+		game.m_Manager.m_RequestManager.CreateGuild(JobsC_Game.c_Char, "Wolves", GuildApi.GuildType.PUBLIC, "", new GuildApi.GuildRequirements(DorsaLor.League.League.Bronze, 1), null);
+		JSONClass sent = game.Sent();
+		Assert.Equal("Wolves", (string)sent["guildName"]);
+		Assert.Equal((int)GuildApi.GuildType.PUBLIC, sent["guildType"].AsInt);
+		game.Reply(sent);
+		Assert.Null(game.Info.Guild);
+		game.Push("{\"type\": \"GNew\", \"guildId\": \"g7\", \"guildName\": \"Wolves\", \"guildType\": 0, \"badgesInfo\": {\"active\": 1}}");
+		Assert.Equal("g7", game.Info.Guild.GetGuildId());
+	}
+
+	// Outside the table: the server's visit push shows another player's planet; one without the
+	// planet's information changes nothing.
+	[Fact]
+	public void VisitPushShowsTheOtherPlanet()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		// The planet scene's physics with its hex grid, which the buildings stand on.
+		game.m_Manager.m_PhysicsManager = game.m_Manager.gameObject.AddComponent<PhysicsManager>();
+		GameObject planet = new GameObject("Planet");
+		planet.transform.SetParent(game.m_Manager.transform, false);
+		planet.AddComponent<MeshFilter>();
+		planet.AddComponent<HexGridSphereWithSkirts>().m_Depth = 2;
+		EngineHost.RunFrame();
+		game.m_Manager.m_BuildingManager.Initialize(game.m_Manager);
+		game.Push("{\"type\": \"VPl\"}");
+		Assert.False(game.m_Manager.IsPlanetVisit());
+		game.Push("{\"type\": \"VPl\", \"info\": {\"buildings\": {}, \"obstacles\": {}}}");
+		Assert.True(game.m_Manager.IsPlanetVisit());
+		Assert.NotNull(VisitManager.m_Instance);
+		VisitManager.m_Instance = null;
 	}
 }
