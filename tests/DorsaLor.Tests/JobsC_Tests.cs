@@ -3,6 +3,7 @@ using System.IO;
 using DorsaLor.Guild;
 using DorsaLor.Info;
 using DorsaLor.Network;
+using DorsaLor.Scripts;
 using SimpleJSONExt;
 using UnityEngine;
 using Xunit;
@@ -319,5 +320,32 @@ public class JobsC_Tests
 		Assert.True(game.m_Manager.IsPlanetVisit());
 		Assert.NotNull(VisitManager.m_Instance);
 		VisitManager.m_Instance = null;
+	}
+
+	// Job 33: a language picked in the settings is saved, and the game's language update puts that
+	// language's list (here the one cached on the device) into the localisation at once.
+	[Fact]
+	public void LanguageChoiceTakesTheListOfThatLanguage()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		SystemLanguage before = PlayerPrefsHelper.GetLanguage();
+		string english = File.ReadAllText(JobsC_Game.DataFile("locals/release/Localization_EN_v1.json"));
+		JSONClass russian = (JSONClass)JSONNode.Parse(english);
+		russian["win_ok"] = "Da";
+		string cache = PrefabManager.GetPathForFile("Localization__releaseRU");
+		russian.SaveToFile(cache);
+		try
+		{
+			PlayerPrefsHelper.SetLanguage(SystemLanguage.Russian);
+			GameHelper.m_Instance.UpdateLanguage();
+			Assert.Equal("RU", PlayerPrefsHelper.GetLanguageShort());
+			Assert.Equal("Da", LocalizationManager.GetLocalization("win_ok"));
+		}
+		finally
+		{
+			File.Delete(cache);
+			PlayerPrefsHelper.SetLanguage(before);
+			LocalizationManager.PrepareLocalization((JSONClass)JSONNode.Parse(english));
+		}
 	}
 }
