@@ -15,9 +15,6 @@ using SimpleJSONExt;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in runs one frame loop, as Unity does: tests that drive frames must not run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class NetworkTests
 {
 	[Fact]

@@ -1,0 +1,27 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit.Sdk;
+
+// The engine stand-in runs one frame loop, as Unity does: tests that drive frames must not run side by side.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+[assembly: EngineReset]
+
+/// <summary>
+/// Every test starts from an empty world: after each test the engine stand-in destroys what the test
+/// made, and the GUI's event hub forgets its listeners (a GUIManager subscribes for the life of the
+/// game and never lets go, so one made by a test would answer the next test's events).
+/// </summary>
+public class EngineResetAttribute : BeforeAfterTestAttribute
+{
+	public override void After(MethodInfo methodUnderTest)
+	{
+		EngineHost.Shutdown();
+		foreach (FieldInfo field in typeof(GUIEventManager).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+				field.SetValue(null, null);
+		}
+		FENNOVO.GUIManager.m_Instance = null;
+	}
+}
