@@ -347,6 +347,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         if (area == null)
             return;
         m_AIMesh = new AIMesh(area, this);
+        m_AIMesh.m_MyGameManager = this;
         m_AIMesh.BuildMesh();
     }
 
