@@ -1,0 +1,75 @@
+using UnityEngine;
+using Xunit;
+
+public class Rules_DamageTests
+{
+	private static BaseObject Make(string name, GameManager manager)
+	{
+		BaseObject obj = new GameObject(name).AddComponent<BaseObject>();
+		obj.m_MyGameManager = manager;
+		obj.ChangeHitPoints(200);
+		return obj;
+	}
+
+	[Fact]
+	public void ArmourCutsPhysicalAndResistanceMagicDamageLessTheCastersPenetration()
+	{
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		BaseObject caster = Make("Caster", manager);
+		BaseObject target = Make("Target", manager);
+		target.AddBuffCharacteristic(CharacteristicType.Armor, 0.4f);
+		target.AddBuffCharacteristic(CharacteristicType.Resistance, 0.5f);
+		caster.AddBuffCharacteristic(CharacteristicType.ArmorPenetration, 0.25f);
+		BuffBase spell = new BuffBase();
+		spell.m_Parent = caster;
+
+		byte flag = 0;
+		int damage = 100;
+		spell.m_DamageType = DamageType.Physic;
+		Assert.Equal(70, target.DamageMob(spell, ref flag, ref damage));
+		damage = 100;
+		spell.m_DamageType = DamageType.Magic;
+		// Magic meets resistance, and the caster's armour penetration does not pierce it.
+		Assert.Equal(50, target.DamageMob(spell, ref flag, ref damage));
+		Assert.Equal(80, target.HitPoints);
+	}
+
+	[Fact]
+	public void ARepeatedBuffStacksUpToItsMaximumKeepingTheLongerDurationAndTheStrongerBase()
+	{
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		BaseObject caster = Make("Caster", manager);
+		BaseObject target = Make("Target", manager);
+		BuffBase template = new BuffBase();
+		template.m_Parent = caster;
+		template.m_MaxStacksCount = 3;
+		template.m_Damage = 10;
+		template.SetDuration(5f);
+
+		BuffBase buff = target.AddBuff(template);
+		Assert.NotSame(template, buff);
+		Assert.Same(target, buff.m_Target);
+
+		BuffBase stronger = template.ShallowCopy();
+		stronger.m_Damage = 15;
+		stronger.SetDuration(8f);
+		Assert.Same(buff, target.AddBuff(stronger));
+		Assert.Same(buff, target.AddBuff(template));
+		Assert.Same(buff, target.AddBuff(template));
+		// Three stacks at most, each worth the stronger base; the shorter refresh leaves 8 s.
+		Assert.Equal(3, buff.m_StacksCount);
+		Assert.Equal(45, buff.m_Damage);
+		Assert.Equal(8f, buff.GetDuration());
+		Assert.Equal(1, target.GetMobBuffs().Count);
+
+		buff.UpdateBuff(8f);
+		Assert.False(buff.isActive());
+		Assert.False(buff.ShouldHaveBeenRemoved());
+		target.m_CanApplyBuffs = false;
+		Assert.Null(target.AddBuff(new BuffBase()));
+	}
+}
