@@ -64,7 +64,7 @@ public class Rules_DamageTests
 		Assert.Equal(3, buff.m_StacksCount);
 		Assert.Equal(45, buff.m_Damage);
 		Assert.Equal(8f, buff.GetDuration());
-		Assert.Equal(1, target.GetMobBuffs().Count);
+		Assert.Single(target.GetMobBuffs());
 
 		buff.UpdateBuff(8f);
 		Assert.False(buff.isActive());
