@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using DorsaLor.Info;
 using DorsaLor.Network;
 using SimpleJSONExt;
 using UnityEngine;
@@ -60,5 +63,28 @@ public class GameManagerTests
 		Reply(manager, reply);
 		requests.UpdateRequests();
 		Assert.Equal(RequestStatus.Success, answered.m_Status);
+	}
+
+	[Fact]
+	public void LocalPlayersFriendsMissingFromTheCacheAreAskedOfTheServer()
+	{
+		GameManager manager = new GameObject("GameManager").AddComponent<GameManager>();
+		ServerEnd server = new ServerEnd();
+		manager.m_UnnyNet = server;
+		manager.m_RequestManager = new RequestManager(manager, "p1_*_1");
+		manager.SetGameType(GameManager.GameType.Dungeon);
+		string friendId = Guid.NewGuid().ToString();
+		JSONClass profile = new JSONClass();
+		profile["player_id"] = "p1";
+		profile["private"]["chat"] = new JSONClass();
+		profile["friends"]["friends"][0]["id"] = friendId;
+		List<FriendInfo> shown = null;
+		GUIEventManager.m_OnFriendsFullInfoLoadedCallBack = (friends, requests) => shown = friends;
+
+		manager.UpdatePlayerInfo(profile);
+		manager.m_RequestManager.UpdateRequests();
+		JSONClass sent = (JSONClass)server.m_Args[0];
+		Assert.Equal(friendId, (string)sent["friends"][0]);
+		Assert.Null(shown);
 	}
 }
