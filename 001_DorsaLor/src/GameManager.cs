@@ -2091,12 +2091,12 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void OnInviteToParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnInvitedToParty(party);
+        m_LandLord.GetPartyInfo().OnPlayerInvite(party);
     }
 
     public void OnAcceptInviteToParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerAcceptedInvite(party);
+        m_LandLord.GetPartyInfo().OnAcceptInvite(party);
     }
 
     public void OnPlayerAcceptedInvite(JSONClass party)
@@ -2106,7 +2106,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void OnPartyInfo(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerStatusChanged(party);
+        m_LandLord.GetPartyInfo().PartyInfoLoaded(party);
     }
 
     public void OnLeaveParty(JSONClass party)
@@ -2121,7 +2121,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void OnPlayerKickFromParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerLeftParty(party);
+        m_LandLord.GetPartyInfo().OnPlayerWasKicked(party);
     }
 
     public void OnPlayerLeftParty(JSONClass party)
@@ -2136,7 +2136,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void OnPlayerDeclinedInviteParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerLeftParty(party);
+        m_LandLord.GetPartyInfo().OnPlayerDeclinedInvite(party);
     }
 
     public void OnCreateCustomMatch(JSONClass party)
@@ -2176,6 +2176,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void OnBecomeASpectator(JSONClass party)
     {
+        m_LandLord.GetPartyInfo().OnBecomeSpectator();
         GUIEventManager.OnBecomeASpectator();
     }
 
