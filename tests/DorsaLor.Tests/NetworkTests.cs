@@ -15,10 +15,6 @@ using SimpleJSONExt;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in runs one frame loop on one thread: tests that drive frames must not run beside
-// tests that make objects (a test class runs in parallel with the others by default).
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class NetworkTests
 {
 	[Fact]
