@@ -42,13 +42,16 @@ public class JobsA_PlanetTests
 				helper.enabled = false;
 				helper.m_CheckingUpdates = true;
 			}
-			string data = System.AppContext.BaseDirectory;
-			while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "001_DorsaLor")))
-				data = System.IO.Path.GetDirectoryName(data);
-			CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(
-				System.IO.Path.Combine(data, "001_DorsaLor/Data/dictionary/release/adminparams/adminparams_v1.json"))));
+			CommonParameters.PrepareParameters(List("adminparams/adminparams_v1.json"));
 			PrefabManager.InitFirstPrefabs();
 			m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
+			// The planet scene's surface: the physics with its hex grid.
+			GameObject surface = new GameObject("Planet");
+			surface.transform.SetParent(m_Manager.transform, false);
+			surface.AddComponent<MeshFilter>();
+			surface.AddComponent<HexGridSphereWithSkirts>().m_Depth = 2;
+			m_Manager.gameObject.AddComponent<PhysicsManager>();
+			EngineHost.RunFrame();
 			m_Manager.m_UnnyNet = m_Server;
 			m_Manager.InitManagers();
 			m_Manager.m_RequestManager.m_LandLord = "5_*_1";
@@ -59,6 +62,14 @@ public class JobsA_PlanetTests
 		/// <summary>
 		/// Sends what is queued and gives back the last request, of the expected type.
 		/// </summary>
+		public static JSONClass List(string path)
+		{
+			string data = System.AppContext.BaseDirectory;
+			while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "001_DorsaLor")))
+				data = System.IO.Path.GetDirectoryName(data);
+			return (JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "001_DorsaLor/Data/dictionary/release", path)));
+		}
+
 		public JSONClass Sent(string type)
 		{
 			m_Manager.m_RequestManager.UpdateRequests();
@@ -210,5 +221,29 @@ public class JobsA_PlanetTests
 		JSONClass activate = planet.Sent("Planet.ActivateScrollRequest");
 		Assert.Equal(101, activate["talent"].AsInt);
 		Assert.Equal("5_*_1", (string)activate["charId"]);
+	}
+
+	[Fact]
+	public void BuildingFromThePlanetListIsPlacedAndItsUpgradeIsRefusedWithoutTheMagicItCosts()
+	{
+		using Planet planet = new Planet();
+		BuildingsInfo.PrepareBuildings(Planet.List("buildings/buildings_v1.json"));
+		BuildingsInfo.PrepareBuildingsPerLevel(Planet.List("buildings/buildings2_v1.json"));
+		BuildingManager buildings = planet.m_Manager.m_BuildingManager;
+		buildings.m_BuildersCount = 1;
+		// Level 2 of the main house costs 1000 magic (buildings list).
+		planet.m_Manager.m_LandLord.Magic = 900;
+		int cell = planet.m_Manager.GetComponentInChildren<HexGridSphereWithSkirts>().GetSortedKeys()[0];
+
+		BuildingBase house = buildings.ConstructBuildingFromJson(7, (JSONClass)JSONNode.Parse("{\"type\":\"MainHouse\",\"l\":1,\"x\":" + cell + "}"));
+		Assert.IsType<BuildingMainHouse>(house);
+		Assert.Same(house, buildings.m_MainHouse);
+		Assert.Equal(7, house.m_InstanceId);
+
+		Assert.Equal(InstanceErrors.NotEnoughMagic, house.UpgradeBuilding());
+		Assert.Equal(1, house.m_Level);
+		Assert.Equal(900, planet.m_Manager.m_LandLord.Magic);
+		planet.m_Manager.m_RequestManager.UpdateRequests();
+		Assert.Empty(planet.m_Server.m_Requests);
 	}
 }
