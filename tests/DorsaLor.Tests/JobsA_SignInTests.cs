@@ -20,6 +20,10 @@ public class JobsA_SignInTests
 		public readonly List<string> m_Signs = new List<string>();
 		public readonly List<KeyValuePair<string, JSONClass>> m_Sent = new List<KeyValuePair<string, JSONClass>>();
 		public readonly Dictionary<string, string> m_Replies = new Dictionary<string, string>();
+		/// <summary>
+		/// Replies given once, before the table's.
+		/// </summary>
+		public readonly Dictionary<string, string> m_FirstReplies = new Dictionary<string, string>();
 		public readonly APIClient m_Client;
 		public APIClient.ApiSubscriptions m_Ui;
 		private readonly HttpHost m_Host;
@@ -33,7 +37,9 @@ public class JobsA_SignInTests
 				{
 					m_Signs.Add(request.Path + ":" + request.Header("X-Sign"));
 					m_Sent.Add(new KeyValuePair<string, JSONClass>(request.Path, (JSONClass)JSONNode.Parse(request.BodyText)["data"]));
-					if (!m_Replies.TryGetValue(request.Path, out reply))
+					if (m_FirstReplies.TryGetValue(request.Path, out reply))
+						m_FirstReplies.Remove(request.Path);
+					else if (!m_Replies.TryGetValue(request.Path, out reply))
 						reply = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"test_stop\"}}";
 				}
 				return HttpReply.Text(200, reply);
@@ -232,6 +238,43 @@ public class JobsA_SignInTests
 			Assert.Equal("us-central", PlayerPrefsHelper.GetRegionPrefix());
 			Assert.Equal("71", (string)hosts.Data("AUTH")["id"]);
 			Assert.Equal("pw71", (string)hosts.Data("AUTH")["pas"]);
+		}
+	}
+
+	[Fact]
+	public void ARequestRefusedForAnOldTokenIsSentAgainAfterSigningInAgain()
+	{
+		using (Hosts hosts = new Hosts())
+		{
+			hosts.SignIn("80", "pw80");
+			hosts.m_Replies["AUTH"] = "{\"status\":\"OK\",\"data\":{\"token\":\"t80\"}}";
+			hosts.m_FirstReplies["CHARACTERS"] = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"auth_error\"}}";
+			hosts.m_Replies["CHARACTERS"] = "{\"status\":\"OK\",\"data\":{\"name\":\"n\",\"v\":2,\"characters\":[{\"id\":\"80_*_1\",\"public\":{\"l\":1}}]}}";
+
+			hosts.m_Client.GetCharacters("80");
+			hosts.RunUntil(() => hosts.Count("CHARACTERS") == 2);
+
+			Assert.Equal(new[] { "CHARACTERS", "AUTH", "CHARACTERS" }, hosts.Commands());
+			Assert.Equal("80", (string)hosts.Data("AUTH")["id"]);
+			Assert.Equal("pw80", (string)hosts.Data("AUTH")["pas"]);
+		}
+	}
+
+	[Fact]
+	public void UnbindingTheMailForgetsTheStoredAddress()
+	{
+		using (Hosts hosts = new Hosts())
+		{
+			hosts.SignIn("90", "pw90");
+			PlayerPrefsHelper.SetMail("u@v.w");
+			hosts.m_Replies["UNBIND"] = "{\"status\":\"OK\",\"data\":{\"type\":\"mail\"}}";
+
+			hosts.m_Client.UnbindSocial(BindType.mail);
+			hosts.RunUntil(() => !PlayerPrefsHelper.HasMail());
+
+			Assert.Equal("90", (string)hosts.Data("UNBIND")["login"]);
+			Assert.Equal("mail", (string)hosts.Data("UNBIND")["type"]);
+			Assert.False(PlayerPrefsHelper.HasMail());
 		}
 	}
 }
