@@ -37,12 +37,12 @@ public class JobsA_PlanetTests
 			// The admin parameters list, as the admin CDN serves it, read by the game's helper (here
 			// one that fetches nothing).
 			if (GameHelper.m_Instance == null)
-			{
-				GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
-				helper.enabled = false;
-				helper.m_CheckingUpdates = true;
-			}
+				new GameObject("Network").AddComponent<GameHelper>().enabled = false;
+			// As while checking for updates: the asset versions list is not fetched here.
+			bool checking = GameHelper.m_Instance.m_CheckingUpdates;
+			GameHelper.m_Instance.m_CheckingUpdates = true;
 			CommonParameters.PrepareParameters(List("adminparams/adminparams_v1.json"));
+			GameHelper.m_Instance.m_CheckingUpdates = checking;
 			PrefabManager.InitFirstPrefabs();
 			m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
 			// The planet scene's surface: the physics with its hex grid.
@@ -214,7 +214,17 @@ public class JobsA_PlanetTests
 		Assert.Equal(101, finish["talent"].AsInt);
 		Assert.Equal(1, scrolls.GetScroll("101").GetLevel());
 
-		planet.Reply(finish);
+		// No GUI scene here: listeners that a GUIManager of another test left behind are set aside.
+		UnityEngine.Events.UnityAction<string, TalentBase> gui = GUIEventManager.m_OnTalentResearchEndClbck;
+		GUIEventManager.m_OnTalentResearchEndClbck = null;
+		try
+		{
+			planet.Reply(finish);
+		}
+		finally
+		{
+			GUIEventManager.m_OnTalentResearchEndClbck = gui;
+		}
 		Assert.Equal(2, scrolls.GetScroll("101").GetLevel());
 		Assert.Equal(InstanceErrors.TalentIsAlreadyLearnt, hero.TryUpgradeScrollFinish("5_*_1", ready, ref time));
 		// A passive talent is switched on as soon as it is learnt.
