@@ -147,8 +147,22 @@ public class JobsA_PlanetTests
 		Assert.Equal("5_*_1", (string)sent["charId"]);
 		Assert.True(sent["inst"].AsBool);
 
-		planet.Push("CC", ",\"character\":{\"id\":\"5_*_2\",\"public\":{\"herotype\":\"Druid\",\"l\":1}}");
-		Assert.True(planet.m_Manager.m_LandLord.HasCharacter(HeroType.Druid));
+		string switched = null;
+		UnityEngine.Events.UnityAction<bool, bool> onSwitch = (ok, created) => switched = ok + "/" + created;
+		GUIEventManager.m_OnSwitchCharacterClbck += onSwitch;
+		try
+		{
+			planet.Push("CC", ",\"character\":{\"id\":\"5_*_2\",\"public\":{\"herotype\":\"Druid\",\"l\":1}}");
+			Assert.True(planet.m_Manager.m_LandLord.HasCharacter(HeroType.Druid));
+			Assert.Equal("True/True", switched);
+			// Only a hero of this player can be switched to.
+			planet.m_Manager.SwitchCharacter("5_*_9");
+			Assert.Equal("False/False", switched);
+		}
+		finally
+		{
+			GUIEventManager.m_OnSwitchCharacterClbck -= onSwitch;
+		}
 		planet.Push("CD", ",\"charId\":\"5_*_2\"");
 		Assert.False(planet.m_Manager.m_LandLord.HasCharacter("5_*_2"));
 	}
