@@ -270,4 +270,29 @@ public class JobsA_PlanetTests
 		planet.m_Manager.m_RequestManager.UpdateRequests();
 		Assert.Empty(planet.m_Server.m_Requests);
 	}
+
+	[Fact]
+	public void CollectingMagicTakesTheCoreFirstThenTheMinesUpToTheRoomInStorage()
+	{
+		using Planet planet = new Planet();
+		// The shipped building lists, with a magic core and a magic mine added.
+		JSONClass list = Planet.List("buildings/buildings_v1.json");
+		list["MagicCore"] = JSONNode.Parse("{\"params\":{},\"levels\":[{\"params\":{\"capacity\":500,\"productionrate\":10}}]}");
+		list["MagicMine"] = JSONNode.Parse("{\"params\":{},\"levels\":[{\"params\":{\"capacity\":500,\"productionrate\":10}}]}");
+		BuildingsInfo.PrepareBuildings(list);
+		BuildingManager buildings = planet.m_Manager.m_BuildingManager;
+		List<int> cells = planet.m_Manager.GetComponentInChildren<HexGridSphereWithSkirts>().GetSortedKeys();
+		BuildingProduction core = (BuildingProduction)buildings.ConstructBuildingFromJson(1, (JSONClass)JSONNode.Parse("{\"type\":\"MagicCore\",\"l\":1,\"x\":" + cells[0] + "}"));
+		BuildingProduction mine = (BuildingProduction)buildings.ConstructBuildingFromJson(2, (JSONClass)JSONNode.Parse("{\"type\":\"MagicMine\",\"l\":1,\"x\":" + cells[1] + "}"));
+		planet.m_Manager.m_LandLord.MagicMax = 1000;
+		planet.m_Manager.m_LandLord.Magic = 700;
+		core.m_StorageResources = 120;
+		mine.m_StorageResources = 200;
+
+		Assert.Equal(300, core.CollectResources());
+		Assert.Equal(1000, planet.m_Manager.m_LandLord.Magic);
+		Assert.Equal(0, core.m_StorageResources);
+		Assert.Equal(20, mine.m_StorageResources);
+		planet.Sent("Construction.CollectResourcesRequest");
+	}
 }
