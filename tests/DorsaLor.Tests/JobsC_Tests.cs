@@ -328,6 +328,11 @@ public class JobsC_Tests
 	public void LanguageChoiceTakesTheListOfThatLanguage()
 	{
 		using JobsC_Game game = new JobsC_Game();
+		// A GameHelper of its own, not one that another test left in the middle of an update check
+		// (during one, a language list waits for the check to end).
+		GameHelper previous = GameHelper.m_Instance;
+		JSONClass[] lists = GameHelper.m_AllJsons;
+		GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
 		SystemLanguage before = PlayerPrefsHelper.GetLanguage();
 		string english = File.ReadAllText(JobsC_Game.DataFile("locals/release/Localization_EN_v1.json"));
 		JSONClass russian = (JSONClass)JSONNode.Parse(english);
@@ -337,7 +342,7 @@ public class JobsC_Tests
 		try
 		{
 			PlayerPrefsHelper.SetLanguage(SystemLanguage.Russian);
-			GameHelper.m_Instance.UpdateLanguage();
+			helper.UpdateLanguage();
 			Assert.Equal("RU", PlayerPrefsHelper.GetLanguageShort());
 			Assert.Equal("Da", LocalizationManager.GetLocalization("win_ok"));
 		}
@@ -346,6 +351,9 @@ public class JobsC_Tests
 			File.Delete(cache);
 			PlayerPrefsHelper.SetLanguage(before);
 			LocalizationManager.PrepareLocalization((JSONClass)JSONNode.Parse(english));
+			Object.DestroyImmediate(helper.gameObject);
+			GameHelper.m_Instance = previous;
+			GameHelper.m_AllJsons = lists;
 		}
 	}
 }
