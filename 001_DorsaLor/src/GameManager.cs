@@ -1961,8 +1961,12 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         GUIEventManager.OnPlanetAttackHistory(json);
     }
 
+    /// <summary>
+    /// The player was banned in the chat: the chat keeps the ban until it ends.
+    /// </summary>
     public void OnUserWasBanned(JSONClass ban)
     {
+        DorsaLor.Network.Chat.Chat.GetInstance().Baned(ban);
         GUIEventManager.OnBanned();
     }
 

@@ -356,4 +356,24 @@ public class JobsC_Tests
 			GameHelper.m_AllJsons = lists;
 		}
 	}
+
+	// Job 29: a report carries the reported player's messages; the server's ban push bans the
+	// player in the chat until the ban's end.
+	[Fact]
+	public void ReportCarriesTheMessagesAndTheBanPushBansThePlayerInTheChat()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		List<JSONClass> messages = new List<JSONClass> { (JSONClass)JSONNode.Parse("{\"m\": \"spam\"}"), (JSONClass)JSONNode.Parse("{\"m\": \"more\"}") };
+		game.m_Manager.m_RequestManager.ReportUser("p2", messages);
+		JSONClass sent = game.Sent();
+		Assert.Equal("p2", (string)sent["player_id"]);
+		Assert.Equal("more", (string)sent["msgs"][1]["m"]);
+
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		game.Push("{\"type\": \"UWB\", \"chat\": {\"reason\": \"spam\", \"duration\": 3600, \"date\": " + now + ", \"adminName\": \"mod\"}}");
+		Assert.True(DorsaLor.Network.Chat.Chat.GetInstance().IsBaned());
+		Assert.Equal("spam", DorsaLor.Network.Chat.Chat.GetInstance().GetBanInfo().Reason);
+		game.Push("{\"type\": \"UWB\", \"chat\": {\"reason\": \"spam\", \"duration\": 3600, \"date\": " + (now - 7200) + "}}");
+		Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsBaned());
+	}
 }
