@@ -1709,7 +1709,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     }
 
     /// <summary>
-    /// The badge joins the player's badges once the server confirms the purchase.
+    /// The badge joins the player's badges once the server confirms the purchase; the badge
+    /// screen hears the answer either way.
     /// </summary>
     public InstanceErrors BuyBadge(int id)
     {
@@ -1721,6 +1722,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         {
             if (request.m_Status == RequestStatus.Success)
                 m_LandLord.GetBadgesInfo().AddBadge(id);
+            GUIEventManager.OnBuyBadge(request.m_Status);
         });
         return InstanceErrors.NoError;
     }
@@ -1732,7 +1734,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     {
         int packed = badge.ToInt();
         m_LandLord.GetBadgesInfo().SetActive(packed);
-        m_RequestManager.SwitchBadgeRequest(packed, null);
+        m_RequestManager.SwitchBadgeRequest(packed, request => GUIEventManager.OnSwitchBadge(request.m_Status));
     }
 
     public InstanceErrors SwitchPlanetSkin(string skin)

@@ -376,4 +376,38 @@ public class JobsC_Tests
 		game.Push("{\"type\": \"UWB\", \"chat\": {\"reason\": \"spam\", \"duration\": 3600, \"date\": " + (now - 7200) + "}}");
 		Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsBaned());
 	}
+
+	// Job 25: a badge not owned yet is bought on the server's word, and the badge screen hears
+	// the answer; an owned one is refused; switching sends the packed badge.
+	[Fact]
+	public void BadgeIsBoughtOnTheServersWordAndTheBadgeScreenHearsIt()
+	{
+		using JobsC_Game game = new JobsC_Game("{\"public\": {\"name\": \"Ann\", \"badgesInfo\": {\"active\": 0, \"badges\": [3]}}}");
+		List<RequestStatus> heard = new List<RequestStatus>();
+		UnityEngine.Events.UnityAction<RequestStatus> listener = heard.Add;
+		GUIEventManager.m_OnBuyBadgeClbck += listener;
+		GUIEventManager.m_OnSwitchBadgeClbck += listener;
+		try
+		{
+			Assert.Equal(InstanceErrors.AlreadyHaveThisItem, game.m_Manager.BuyBadge(3));
+			Assert.Equal(InstanceErrors.NoError, game.m_Manager.BuyBadge(5));
+			JSONClass sent = game.Sent();
+			Assert.Equal("DorsaLor.Network.Request.Planet.BuyBadgeRequest", (string)sent["type"]);
+			Assert.Equal(5, sent["active"].AsInt);
+			game.Reply(sent);
+			Assert.True(game.Info.GetBadgesInfo().HasBadge(5));
+
+			BadgeData badge = new BadgeData(5, 1, 0);
+			game.m_Manager.SwitchBadge(badge);
+			sent = game.Sent();
+			Assert.Equal(badge.ToInt(), sent["active"].AsInt);
+			game.Reply(sent);
+			Assert.Equal(new List<RequestStatus> { RequestStatus.Success, RequestStatus.Success }, heard);
+		}
+		finally
+		{
+			GUIEventManager.m_OnBuyBadgeClbck -= listener;
+			GUIEventManager.m_OnSwitchBadgeClbck -= listener;
+		}
+	}
 }
