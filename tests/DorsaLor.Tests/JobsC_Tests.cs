@@ -328,6 +328,11 @@ public class JobsC_Tests
 	public void LanguageChoiceTakesTheListOfThatLanguage()
 	{
 		using JobsC_Game game = new JobsC_Game();
+		// A GameHelper of its own, not one that another test left in the middle of an update check
+		// (during one, a language list waits for the check to end).
+		GameHelper previous = GameHelper.m_Instance;
+		JSONClass[] lists = GameHelper.m_AllJsons;
+		GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
 		SystemLanguage before = PlayerPrefsHelper.GetLanguage();
 		string english = File.ReadAllText(JobsC_Game.DataFile("locals/release/Localization_EN_v1.json"));
 		JSONClass russian = (JSONClass)JSONNode.Parse(english);
@@ -337,7 +342,7 @@ public class JobsC_Tests
 		try
 		{
 			PlayerPrefsHelper.SetLanguage(SystemLanguage.Russian);
-			GameHelper.m_Instance.UpdateLanguage();
+			helper.UpdateLanguage();
 			Assert.Equal("RU", PlayerPrefsHelper.GetLanguageShort());
 			Assert.Equal("Da", LocalizationManager.GetLocalization("win_ok"));
 		}
@@ -346,6 +351,63 @@ public class JobsC_Tests
 			File.Delete(cache);
 			PlayerPrefsHelper.SetLanguage(before);
 			LocalizationManager.PrepareLocalization((JSONClass)JSONNode.Parse(english));
+			Object.DestroyImmediate(helper.gameObject);
+			GameHelper.m_Instance = previous;
+			GameHelper.m_AllJsons = lists;
+		}
+	}
+
+	// Job 29: a report carries the reported player's messages; the server's ban push bans the
+	// player in the chat until the ban's end.
+	[Fact]
+	public void ReportCarriesTheMessagesAndTheBanPushBansThePlayerInTheChat()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		List<JSONClass> messages = new List<JSONClass> { (JSONClass)JSONNode.Parse("{\"m\": \"spam\"}"), (JSONClass)JSONNode.Parse("{\"m\": \"more\"}") };
+		game.m_Manager.m_RequestManager.ReportUser("p2", messages);
+		JSONClass sent = game.Sent();
+		Assert.Equal("p2", (string)sent["player_id"]);
+		Assert.Equal("more", (string)sent["msgs"][1]["m"]);
+
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		game.Push("{\"type\": \"UWB\", \"chat\": {\"reason\": \"spam\", \"duration\": 3600, \"date\": " + now + ", \"adminName\": \"mod\"}}");
+		Assert.True(DorsaLor.Network.Chat.Chat.GetInstance().IsBaned());
+		Assert.Equal("spam", DorsaLor.Network.Chat.Chat.GetInstance().GetBanInfo().Reason);
+		game.Push("{\"type\": \"UWB\", \"chat\": {\"reason\": \"spam\", \"duration\": 3600, \"date\": " + (now - 7200) + "}}");
+		Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsBaned());
+	}
+
+	// Job 25: a badge not owned yet is bought on the server's word, and the badge screen hears
+	// the answer; an owned one is refused; switching sends the packed badge.
+	[Fact]
+	public void BadgeIsBoughtOnTheServersWordAndTheBadgeScreenHearsIt()
+	{
+		using JobsC_Game game = new JobsC_Game("{\"public\": {\"name\": \"Ann\", \"badgesInfo\": {\"active\": 0, \"badges\": [3]}}}");
+		List<RequestStatus> heard = new List<RequestStatus>();
+		UnityEngine.Events.UnityAction<RequestStatus> listener = heard.Add;
+		GUIEventManager.m_OnBuyBadgeClbck += listener;
+		GUIEventManager.m_OnSwitchBadgeClbck += listener;
+		try
+		{
+			Assert.Equal(InstanceErrors.AlreadyHaveThisItem, game.m_Manager.BuyBadge(3));
+			Assert.Equal(InstanceErrors.NoError, game.m_Manager.BuyBadge(5));
+			JSONClass sent = game.Sent();
+			Assert.Equal("DorsaLor.Network.Request.Planet.BuyBadgeRequest", (string)sent["type"]);
+			Assert.Equal(5, sent["active"].AsInt);
+			game.Reply(sent);
+			Assert.True(game.Info.GetBadgesInfo().HasBadge(5));
+
+			BadgeData badge = new BadgeData(5, 1, 0);
+			game.m_Manager.SwitchBadge(badge);
+			sent = game.Sent();
+			Assert.Equal(badge.ToInt(), sent["active"].AsInt);
+			game.Reply(sent);
+			Assert.Equal(new List<RequestStatus> { RequestStatus.Success, RequestStatus.Success }, heard);
+		}
+		finally
+		{
+			GUIEventManager.m_OnBuyBadgeClbck -= listener;
+			GUIEventManager.m_OnSwitchBadgeClbck -= listener;
 		}
 	}
 }
