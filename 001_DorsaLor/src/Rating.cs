@@ -13,6 +13,7 @@ public class Rating
     /// </summary>
     public int m_Streak;
     public int m_Strike;
+    public long m_ShieldEnd;
 
     const float m_M = 0.1f;
     const float m_Q = 0.5f;
@@ -25,6 +26,7 @@ public class Rating
         m_HR = original.m_HR;
         m_Streak = original.m_Streak;
         m_Strike = original.m_Strike;
+        m_ShieldEnd = original.m_ShieldEnd;
     }
 
     public Rating()
@@ -46,6 +48,7 @@ public class Rating
         m_HR = json["HR"].AsFloat;
         m_Streak = json["streak"].AsInt;
         m_Strike = json["strike"].AsInt;
+        m_ShieldEnd = json["shieldEnd"].AsLong;
     }
 
     public static JSONClass GetDeffaultValue()
@@ -156,6 +159,8 @@ public class Rating
             m_Strike = rating["strike"].AsInt;
         if (rating.ContainsKey("streak"))
             m_Streak = rating["streak"].AsInt;
+        if (rating.ContainsKey("shieldEnd"))
+            m_ShieldEnd = rating["shieldEnd"].AsLong;
     }
 
     /// <summary>

@@ -45,7 +45,8 @@ public class JobsB_Game
 		JSONClass json = (JSONClass)JSONNode.Parse(playerJson);
 		json["player_id"] = c_Player;
 		json["private"]["chat"] = new JSONClass();
-		json["World_Rating"] = new JSONClass();
+		if (!json.ContainsKey("World_Rating"))
+			json["World_Rating"] = new JSONClass();
 		json["characters"][0]["id"] = c_Char;
 		// The admin parameters are not loaded here: the profile is read as in a dungeon, where
 		// energy is left as the server sent it.
@@ -168,22 +169,37 @@ public class JobsB_BattleTests
 	}
 
 	[Fact]
-	public void Job16_PlanetAttackLandsOnlyOncePerTargetAndLeaves()
+	public void Job16_PlanetAttackCutsTheOwnShieldAndLandsOnlyOncePerTarget()
 	{
-		JobsB_Game game = new JobsB_Game();
-		RequestManager requests = game.m_Manager.m_RequestManager;
+		long now = ServerTime.GetServerTime();
+		JobsB_Game game = new JobsB_Game("{\"World_Rating\": {\"shieldEnd\": " + (now + 3600) + "}}");
+		// Resource requests read the scene's GameManager.
+		game.m_Manager.gameObject.SetActive(true);
+		try
+		{
+			RequestManager requests = game.m_Manager.m_RequestManager;
+			requests.AskForPlanetToAttack(JobsB_Game.c_Char);
+			JSONClass ask = game.Sent();
+			Assert.EndsWith("AskForPlanetAttackRequest", (string)ask["type"]);
+			Assert.True(game.m_Manager.m_LandLord.GetShieldEndTime() > now);
+			game.Reply(ask);
+			Assert.True(game.m_Manager.m_LandLord.GetShieldEndTime() <= ServerTime.GetServerTime());
 
-		requests.LandAtPosition(7, null);
-		requests.LandAtPosition(8, null);
-		JSONClass land = game.Sent();
-		Assert.EndsWith("LandRequest", (string)land["type"]);
-		Assert.Equal(7, land["key"].AsInt);
-		game.Reply(land);
-		game.m_Manager.m_RequestManager.UpdateRequests();
-		Assert.Single(game.m_Server.m_Requests);
+			requests.LandAtPosition(7, null);
+			requests.LandAtPosition(8, null);
+			JSONClass land = game.Sent();
+			Assert.Equal(7, land["key"].AsInt);
+			game.Reply(land);
+			requests.UpdateRequests();
+			Assert.Equal(2, game.m_Server.m_Requests.Count);
 
-		game.m_Manager.LeavePlanetRequest();
-		Assert.EndsWith("LeavePlanetAttackRequest", (string)game.Sent()["type"]);
+			game.m_Manager.LeavePlanetRequest();
+			Assert.EndsWith("LeavePlanetAttackRequest", (string)game.Sent()["type"]);
+		}
+		finally
+		{
+			Object.DestroyImmediate(game.m_Manager.gameObject);
+		}
 	}
 
 	[Fact]

@@ -1469,18 +1469,16 @@ namespace DorsaLor.Info
         }
 
         /// <summary>
-        /// Stored in the world rating JSON, so the rating must be loaded.
+        /// Kept with the world rating ("shieldEnd" of its JSON), so the rating must be loaded.
         /// </summary>
         public void SetShieldEndTime(long time)
         {
-            JSONClass json = GetWorldRating().GetJson();
-            json["shieldEnd"].AsLong = time;
+            GetWorldRating().m_ShieldEnd = time;
         }
 
         public long GetShieldEndTime()
         {
-            JSONClass json = GetWorldRating().GetJson();
-            return json["shieldEnd"].AsLong;
+            return GetWorldRating().m_ShieldEnd;
         }
 
         /// <summary>
