@@ -13,11 +13,9 @@ public class JobsB_Game
 	public class ServerEnd : UnnyNet
 	{
 		public List<JSONClass> m_Requests = new List<JSONClass>();
-		public List<byte> m_Commands = new List<byte>();
 
 		public override bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
 		{
-			m_Commands.Add(cmdId);
 			if (cmdId == (byte)GameManager.UnnyMessages.ClientRequest)
 				m_Requests.Add((JSONClass)arg[0]);
 			return true;
@@ -30,6 +28,7 @@ public class JobsB_Game
 	public const string c_Player = "Test";
 	public const string c_Char = "Test_*_c1";
 
+	/// <summary>Builds the local player's profile from the given profile JSON.</summary>
 	public JobsB_Game(string playerJson = "{}")
 	{
 		// Kept inactive, so it doesn't become the scene's GameManager that other tests see.
@@ -64,7 +63,7 @@ public class JobsB_Game
 		return m_Server.m_Requests[count];
 	}
 
-	/// <summary>The server answers the request in flight; the answer is handled on the next pump.</summary>
+	/// <summary>The server answers the request in flight, and the queue handles the answer.</summary>
 	public void Reply(JSONClass sent, string fields = "{}")
 	{
 		JSONClass reply = (JSONClass)JSONNode.Parse(fields);
