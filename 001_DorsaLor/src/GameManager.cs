@@ -347,6 +347,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         if (area == null)
             return;
         m_AIMesh = new AIMesh(area, this);
+        m_AIMesh.m_MyGameManager = this;
         m_AIMesh.BuildMesh();
     }
 
@@ -1709,7 +1710,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     }
 
     /// <summary>
-    /// The badge joins the player's badges once the server confirms the purchase.
+    /// The badge joins the player's badges once the server confirms the purchase; the badge
+    /// screen hears the answer either way.
     /// </summary>
     public InstanceErrors BuyBadge(int id)
     {
@@ -1721,6 +1723,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         {
             if (request.m_Status == RequestStatus.Success)
                 m_LandLord.GetBadgesInfo().AddBadge(id);
+            GUIEventManager.OnBuyBadge(request.m_Status);
         });
         return InstanceErrors.NoError;
     }
@@ -1732,7 +1735,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     {
         int packed = badge.ToInt();
         m_LandLord.GetBadgesInfo().SetActive(packed);
-        m_RequestManager.SwitchBadgeRequest(packed, null);
+        m_RequestManager.SwitchBadgeRequest(packed, request => GUIEventManager.OnSwitchBadge(request.m_Status));
     }
 
     public InstanceErrors SwitchPlanetSkin(string skin)
@@ -1961,8 +1964,12 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         GUIEventManager.OnPlanetAttackHistory(json);
     }
 
+    /// <summary>
+    /// The player was banned in the chat: the chat keeps the ban until it ends.
+    /// </summary>
     public void OnUserWasBanned(JSONClass ban)
     {
+        DorsaLor.Network.Chat.Chat.GetInstance().Baned(ban);
         GUIEventManager.OnBanned();
     }
 

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using DorsaLor.Guild;
 using DorsaLor.Info;
 using DorsaLor.Network;
+using DorsaLor.Scripts;
 using SimpleJSONExt;
 using UnityEngine;
 using Xunit;
@@ -258,6 +260,9 @@ public class JobsC_Tests
 		gui.m_WinWait.m_Loader = new GameObject("Loader");
 		gui.m_WinWait.m_Blur = new GameObject("Blur").AddComponent<FENNOVO.BluringObject>();
 		gui.m_WinWait.m_Blur.m_Background = gui.m_WinWait.m_Blur.gameObject.AddComponent<UnityEngine.UI.Image>();
+		// Purchases that earlier runs left unvalidated are not this test's: set aside while it runs.
+		int saved = PlayerPrefs.GetInt("all_inapps", 0);
+		PlayerPrefs.SetInt("all_inapps", 0);
 		ShopParameters.RefreshStoreProducts();
 		string id = ShopParameters.GetInAppPurchase("crystals1").m_PurchaseId;
 		ShopParameters.BuyItem(id);
@@ -272,7 +277,137 @@ public class JobsC_Tests
 		Assert.Equal(JobsC_Game.c_Char, (string)sent["charId"]);
 		game.Reply(sent);
 		Assert.Equal(600, game.Info.Crystals);
+		Assert.Equal(0, PlayerPrefs.GetInt("all_inapps", 0));
+		PlayerPrefs.SetInt("all_inapps", saved);
 		Object.DestroyImmediate(gui.gameObject);
 		FENNOVO.GUIManager.m_Instance = null;
+	}
+
+	// Job 28: a guild is asked for by name and type; the server's GNew push makes the player its
+	// member.
+	[Fact]
+	public void GuildCreatedOnTheServerBecomesThePlayersGuild()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		game.m_Manager.m_BuildingManager.m_MainHouse = new GameObject("MainHouse").AddComponent<BuildingMainHouse>();
+		game.m_Manager.m_RequestManager.CreateGuild(JobsC_Game.c_Char, "Wolves", GuildApi.GuildType.PUBLIC, "", new GuildApi.GuildRequirements(DorsaLor.League.League.Bronze, 1), null);
+		JSONClass sent = game.Sent();
+		Assert.Equal("Wolves", (string)sent["guildName"]);
+		Assert.Equal((int)GuildApi.GuildType.PUBLIC, sent["guildType"].AsInt);
+		game.Reply(sent);
+		Assert.Null(game.Info.Guild);
+		game.Push("{\"type\": \"GNew\", \"guildId\": \"g7\", \"guildName\": \"Wolves\", \"guildType\": 0, \"badgesInfo\": {\"active\": 1}}");
+		Assert.Equal("g7", game.Info.Guild.GetGuildId());
+	}
+
+	// Outside the table: the server's visit push shows another player's planet; one without the
+	// planet's information changes nothing.
+	[Fact]
+	public void VisitPushShowsTheOtherPlanet()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		// The planet scene's physics with its hex grid, which the buildings stand on.
+		game.m_Manager.m_PhysicsManager = game.m_Manager.gameObject.AddComponent<PhysicsManager>();
+		GameObject planet = new GameObject("Planet");
+		planet.transform.SetParent(game.m_Manager.transform, false);
+		planet.AddComponent<MeshFilter>();
+		planet.AddComponent<HexGridSphereWithSkirts>().m_Depth = 2;
+		EngineHost.RunFrame();
+		game.m_Manager.m_BuildingManager.Initialize(game.m_Manager);
+		game.Push("{\"type\": \"VPl\"}");
+		Assert.False(game.m_Manager.IsPlanetVisit());
+		game.Push("{\"type\": \"VPl\", \"info\": {\"buildings\": {}, \"obstacles\": {}}}");
+		Assert.True(game.m_Manager.IsPlanetVisit());
+		Assert.NotNull(VisitManager.m_Instance);
+		VisitManager.m_Instance = null;
+	}
+
+	// Job 33: a language picked in the settings is saved, and the game's language update puts that
+	// language's list (here the one cached on the device) into the localisation at once.
+	[Fact]
+	public void LanguageChoiceTakesTheListOfThatLanguage()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		// A GameHelper of its own, not one that another test left in the middle of an update check
+		// (during one, a language list waits for the check to end).
+		GameHelper previous = GameHelper.m_Instance;
+		JSONClass[] lists = GameHelper.m_AllJsons;
+		GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
+		SystemLanguage before = PlayerPrefsHelper.GetLanguage();
+		string english = File.ReadAllText(JobsC_Game.DataFile("locals/release/Localization_EN_v1.json"));
+		JSONClass russian = (JSONClass)JSONNode.Parse(english);
+		russian["win_ok"] = "Da";
+		string cache = PrefabManager.GetPathForFile("Localization__releaseRU");
+		russian.SaveToFile(cache);
+		try
+		{
+			PlayerPrefsHelper.SetLanguage(SystemLanguage.Russian);
+			helper.UpdateLanguage();
+			Assert.Equal("RU", PlayerPrefsHelper.GetLanguageShort());
+			Assert.Equal("Da", LocalizationManager.GetLocalization("win_ok"));
+		}
+		finally
+		{
+			File.Delete(cache);
+			PlayerPrefsHelper.SetLanguage(before);
+			LocalizationManager.PrepareLocalization((JSONClass)JSONNode.Parse(english));
+			Object.DestroyImmediate(helper.gameObject);
+			GameHelper.m_Instance = previous;
+			GameHelper.m_AllJsons = lists;
+		}
+	}
+
+	// Job 29: a report carries the reported player's messages; the server's ban push bans the
+	// player in the chat until the ban's end.
+	[Fact]
+	public void ReportCarriesTheMessagesAndTheBanPushBansThePlayerInTheChat()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		List<JSONClass> messages = new List<JSONClass> { (JSONClass)JSONNode.Parse("{\"m\": \"spam\"}"), (JSONClass)JSONNode.Parse("{\"m\": \"more\"}") };
+		game.m_Manager.m_RequestManager.ReportUser("p2", messages);
+		JSONClass sent = game.Sent();
+		Assert.Equal("p2", (string)sent["player_id"]);
+		Assert.Equal("more", (string)sent["msgs"][1]["m"]);
+
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		game.Push("{\"type\": \"UWB\", \"chat\": {\"reason\": \"spam\", \"duration\": 3600, \"date\": " + now + ", \"adminName\": \"mod\"}}");
+		Assert.True(DorsaLor.Network.Chat.Chat.GetInstance().IsBaned());
+		Assert.Equal("spam", DorsaLor.Network.Chat.Chat.GetInstance().GetBanInfo().Reason);
+		game.Push("{\"type\": \"UWB\", \"chat\": {\"reason\": \"spam\", \"duration\": 3600, \"date\": " + (now - 7200) + "}}");
+		Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsBaned());
+	}
+
+	// Job 25: a badge not owned yet is bought on the server's word, and the badge screen hears
+	// the answer; an owned one is refused; switching sends the packed badge.
+	[Fact]
+	public void BadgeIsBoughtOnTheServersWordAndTheBadgeScreenHearsIt()
+	{
+		using JobsC_Game game = new JobsC_Game("{\"public\": {\"name\": \"Ann\", \"badgesInfo\": {\"active\": 0, \"badges\": [3]}}}");
+		List<RequestStatus> heard = new List<RequestStatus>();
+		UnityEngine.Events.UnityAction<RequestStatus> listener = heard.Add;
+		GUIEventManager.m_OnBuyBadgeClbck += listener;
+		GUIEventManager.m_OnSwitchBadgeClbck += listener;
+		try
+		{
+			Assert.Equal(InstanceErrors.AlreadyHaveThisItem, game.m_Manager.BuyBadge(3));
+			Assert.Equal(InstanceErrors.NoError, game.m_Manager.BuyBadge(5));
+			JSONClass sent = game.Sent();
+			Assert.Equal("DorsaLor.Network.Request.Planet.BuyBadgeRequest", (string)sent["type"]);
+			Assert.Equal(5, sent["active"].AsInt);
+			game.Reply(sent);
+			Assert.True(game.Info.GetBadgesInfo().HasBadge(5));
+
+			BadgeData badge = new BadgeData(5, 1, 0);
+			game.m_Manager.SwitchBadge(badge);
+			sent = game.Sent();
+			Assert.Equal(badge.ToInt(), sent["active"].AsInt);
+			game.Reply(sent);
+			Assert.Equal(new List<RequestStatus> { RequestStatus.Success, RequestStatus.Success }, heard);
+		}
+		finally
+		{
+			GUIEventManager.m_OnBuyBadgeClbck -= listener;
+			GUIEventManager.m_OnSwitchBadgeClbck -= listener;
+		}
 	}
 }
