@@ -13,11 +13,9 @@ public class JobsB_Game
 	public class ServerEnd : UnnyNet
 	{
 		public List<JSONClass> m_Requests = new List<JSONClass>();
-		public List<byte> m_Commands = new List<byte>();
 
 		public override bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
 		{
-			m_Commands.Add(cmdId);
 			if (cmdId == (byte)GameManager.UnnyMessages.ClientRequest)
 				m_Requests.Add((JSONClass)arg[0]);
 			return true;
@@ -30,6 +28,7 @@ public class JobsB_Game
 	public const string c_Player = "Test";
 	public const string c_Char = "Test_*_c1";
 
+	/// <summary>Builds the local player's profile from the given profile JSON.</summary>
 	public JobsB_Game(string playerJson = "{}")
 	{
 		// Kept inactive, so it doesn't become the scene's GameManager that other tests see.
@@ -45,7 +44,8 @@ public class JobsB_Game
 		JSONClass json = (JSONClass)JSONNode.Parse(playerJson);
 		json["player_id"] = c_Player;
 		json["private"]["chat"] = new JSONClass();
-		json["World_Rating"] = new JSONClass();
+		if (!json.ContainsKey("World_Rating"))
+			json["World_Rating"] = new JSONClass();
 		json["characters"][0]["id"] = c_Char;
 		// The admin parameters are not loaded here: the profile is read as in a dungeon, where
 		// energy is left as the server sent it.
@@ -63,7 +63,7 @@ public class JobsB_Game
 		return m_Server.m_Requests[count];
 	}
 
-	/// <summary>The server answers the request in flight; the answer is handled on the next pump.</summary>
+	/// <summary>The server answers the request in flight, and the queue handles the answer.</summary>
 	public void Reply(JSONClass sent, string fields = "{}")
 	{
 		JSONClass reply = (JSONClass)JSONNode.Parse(fields);
@@ -168,22 +168,37 @@ public class JobsB_BattleTests
 	}
 
 	[Fact]
-	public void Job16_PlanetAttackLandsOnlyOncePerTargetAndLeaves()
+	public void Job16_PlanetAttackCutsTheOwnShieldAndLandsOnlyOncePerTarget()
 	{
-		JobsB_Game game = new JobsB_Game();
-		RequestManager requests = game.m_Manager.m_RequestManager;
+		long now = ServerTime.GetServerTime();
+		JobsB_Game game = new JobsB_Game("{\"World_Rating\": {\"shieldEnd\": " + (now + 3600) + "}}");
+		// Resource requests read the scene's GameManager.
+		game.m_Manager.gameObject.SetActive(true);
+		try
+		{
+			RequestManager requests = game.m_Manager.m_RequestManager;
+			requests.AskForPlanetToAttack(JobsB_Game.c_Char);
+			JSONClass ask = game.Sent();
+			Assert.EndsWith("AskForPlanetAttackRequest", (string)ask["type"]);
+			Assert.True(game.m_Manager.m_LandLord.GetShieldEndTime() > now);
+			game.Reply(ask);
+			Assert.True(game.m_Manager.m_LandLord.GetShieldEndTime() <= ServerTime.GetServerTime());
 
-		requests.LandAtPosition(7, null);
-		requests.LandAtPosition(8, null);
-		JSONClass land = game.Sent();
-		Assert.EndsWith("LandRequest", (string)land["type"]);
-		Assert.Equal(7, land["key"].AsInt);
-		game.Reply(land);
-		game.m_Manager.m_RequestManager.UpdateRequests();
-		Assert.Single(game.m_Server.m_Requests);
+			requests.LandAtPosition(7, null);
+			requests.LandAtPosition(8, null);
+			JSONClass land = game.Sent();
+			Assert.Equal(7, land["key"].AsInt);
+			game.Reply(land);
+			requests.UpdateRequests();
+			Assert.Equal(2, game.m_Server.m_Requests.Count);
 
-		game.m_Manager.LeavePlanetRequest();
-		Assert.EndsWith("LeavePlanetAttackRequest", (string)game.Sent()["type"]);
+			game.m_Manager.LeavePlanetRequest();
+			Assert.EndsWith("LeavePlanetAttackRequest", (string)game.Sent()["type"]);
+		}
+		finally
+		{
+			Object.DestroyImmediate(game.m_Manager.gameObject);
+		}
 	}
 
 	[Fact]
