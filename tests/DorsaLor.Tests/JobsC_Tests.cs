@@ -237,6 +237,7 @@ public class JobsC_Tests
 	[Fact]
 	public void ChatStopsAtTheXmppLicenceRefusal()
 	{
+		using JobsC_Game game = new JobsC_Game();
 		DorsaLor.Network.Chat.IChat chat = DorsaLor.Network.Chat.Chat.GetInstance();
 		chat.Configure("p1", "pas", new JSONClass());
 		Assert.True(chat.IsConfigured());
