@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DorsaLor.Info;
 using DorsaLor.Network;
 using SimpleJSONExt;
 using UnityEngine;
@@ -31,33 +32,44 @@ public class JobsA_PlanetTests
 		public readonly ServerEnd m_Server = new ServerEnd();
 		private int m_PushId;
 
-		public Planet(string characters = "[]", int crystals = 0)
+		public Planet(string characters = "[]", int crystals = 0, string ltalents = "[]")
 		{
 			// The admin parameters list, as the admin CDN serves it, read by the game's helper (here
 			// one that fetches nothing).
 			if (GameHelper.m_Instance == null)
-			{
-				GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
-				helper.enabled = false;
-				helper.m_CheckingUpdates = true;
-			}
-			string data = System.AppContext.BaseDirectory;
-			while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "001_DorsaLor")))
-				data = System.IO.Path.GetDirectoryName(data);
-			CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(
-				System.IO.Path.Combine(data, "001_DorsaLor/Data/dictionary/release/adminparams/adminparams_v1.json"))));
+				new GameObject("Network").AddComponent<GameHelper>().enabled = false;
+			// As while checking for updates: the asset versions list is not fetched here.
+			bool checking = GameHelper.m_Instance.m_CheckingUpdates;
+			GameHelper.m_Instance.m_CheckingUpdates = true;
+			CommonParameters.PrepareParameters(List("adminparams/adminparams_v1.json"));
+			GameHelper.m_Instance.m_CheckingUpdates = checking;
 			PrefabManager.InitFirstPrefabs();
 			m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
+			// The planet scene's surface: the physics with its hex grid.
+			GameObject surface = new GameObject("Planet");
+			surface.transform.SetParent(m_Manager.transform, false);
+			surface.AddComponent<MeshFilter>();
+			surface.AddComponent<HexGridSphereWithSkirts>().m_Depth = 2;
+			m_Manager.gameObject.AddComponent<PhysicsManager>();
+			EngineHost.RunFrame();
 			m_Manager.m_UnnyNet = m_Server;
 			m_Manager.InitManagers();
 			m_Manager.m_RequestManager.m_LandLord = "5_*_1";
 			m_Manager.m_LandLord = m_Manager.UpdatePlayerInfo((JSONClass)JSONNode.Parse(
-				"{\"player_id\":\"5\",\"l\":1,\"private\":{\"chests\":{},\"mhlevel\":1,\"chat\":{},\"Crystals\":" + crystals + "},\"characters\":" + characters + "}"));
+				"{\"player_id\":\"5\",\"l\":1,\"private\":{\"chests\":{},\"mhlevel\":1,\"chat\":{},\"Crystals\":" + crystals + "},\"characters\":" + characters + ",\"ltalents\":" + ltalents + "}"));
 		}
 
 		/// <summary>
 		/// Sends what is queued and gives back the last request, of the expected type.
 		/// </summary>
+		public static JSONClass List(string path)
+		{
+			string data = System.AppContext.BaseDirectory;
+			while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "001_DorsaLor")))
+				data = System.IO.Path.GetDirectoryName(data);
+			return (JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "001_DorsaLor/Data/dictionary/release", path)));
+		}
+
 		public JSONClass Sent(string type)
 		{
 			m_Manager.m_RequestManager.UpdateRequests();
@@ -135,8 +147,22 @@ public class JobsA_PlanetTests
 		Assert.Equal("5_*_1", (string)sent["charId"]);
 		Assert.True(sent["inst"].AsBool);
 
-		planet.Push("CC", ",\"character\":{\"id\":\"5_*_2\",\"public\":{\"herotype\":\"Druid\",\"l\":1}}");
-		Assert.True(planet.m_Manager.m_LandLord.HasCharacter(HeroType.Druid));
+		string switched = null;
+		UnityEngine.Events.UnityAction<bool, bool> onSwitch = (ok, created) => switched = ok + "/" + created;
+		GUIEventManager.m_OnSwitchCharacterClbck += onSwitch;
+		try
+		{
+			planet.Push("CC", ",\"character\":{\"id\":\"5_*_2\",\"public\":{\"herotype\":\"Druid\",\"l\":1}}");
+			Assert.True(planet.m_Manager.m_LandLord.HasCharacter(HeroType.Druid));
+			Assert.Equal("True/True", switched);
+			// Only a hero of this player can be switched to.
+			planet.m_Manager.SwitchCharacter("5_*_9");
+			Assert.Equal("False/False", switched);
+		}
+		finally
+		{
+			GUIEventManager.m_OnSwitchCharacterClbck -= onSwitch;
+		}
 		planet.Push("CD", ",\"charId\":\"5_*_2\"");
 		Assert.False(planet.m_Manager.m_LandLord.HasCharacter("5_*_2"));
 	}
@@ -170,5 +196,103 @@ public class JobsA_PlanetTests
 		{
 			GUIEventManager.m_BuilderBuyClbck -= onBuy;
 		}
+	}
+
+	[Fact]
+	public void FinishedScrollResearchLevelsTheScrollUpAndActivatesItWhenTheServerAgrees()
+	{
+		long now = ServerTime.GetServerTime();
+		// Hero 5_*_1 knows scroll 101, whose research has ended, and 102, still under research.
+		using Planet planet = new Planet("[{\"id\":\"5_*_1\",\"public\":{\"herotype\":\"Destruction\",\"l\":4," +
+			"\"scrolls\":{\"scrolls\":{\"101\":{\"count\":3},\"102\":{\"count\":1}},\"active\":[]}}}]", ltalents:
+			"[{\"state\":\"Learning\",\"time\":" + (now - 5) + ",\"talent\":101,\"charId\":\"5_*_1\"}," +
+			"{\"state\":\"Learning\",\"time\":" + (now + 600) + ",\"talent\":102,\"charId\":\"5_*_1\"}]");
+		// The talent list (it follows the admin parameters): two passive talents of the Destruction hero.
+		TalentsManager.PrepareTalents((JSONClass)JSONNode.Parse("{\"1\":{\"params\":{\"herotype\":\"Destruction\"},\"childs\":" +
+			"{\"101\":{\"params\":{\"talenttype\":\"PassiveBuff\",\"rarity\":\"common\",\"slot\":1}}," +
+			"\"102\":{\"params\":{\"talenttype\":\"PassiveBuff\",\"rarity\":\"common\",\"slot\":2}}}}," +
+			"\"73493\":{\"params\":{},\"childs\":{}}}"));
+		// The scroll tree's hero object (its prefab is not in the repository: only the player id
+		// that InitPlayerInfo gives it is set); the hero on the field is another one.
+		GamePlayer hero = new GameObject("Hero").AddComponent<GamePlayer>();
+		hero.m_MyGameManager = planet.m_Manager;
+		typeof(GamePlayer).GetField("m_PlayerId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(hero, "5");
+		ScrollsInfo scrolls = planet.m_Manager.m_LandLord.GetCharacter("5_*_1").GetPublicInfo().GetScrollsInfo();
+		TalentBase ready = TalentsManager.GetTalentByShortId(HeroType.Destruction, 101);
+		float time = 0;
+
+		Assert.Equal(InstanceErrors.TalentIsNotLearntYet, hero.TryUpgradeScrollFinish("5_*_1", TalentsManager.GetTalentByShortId(HeroType.Destruction, 102), ref time));
+		Assert.InRange(time, 590, 600);
+		Assert.Equal(InstanceErrors.NoError, hero.TryUpgradeScrollFinish("5_*_1", ready, ref time));
+		JSONClass finish = planet.Sent("Planet.UpgradeScrollFinishRequest");
+		Assert.Equal(101, finish["talent"].AsInt);
+		Assert.Equal(1, scrolls.GetScroll("101").GetLevel());
+
+		// No GUI scene here: listeners that a GUIManager of another test left behind are set aside.
+		UnityEngine.Events.UnityAction<string, TalentBase> gui = GUIEventManager.m_OnTalentResearchEndClbck;
+		GUIEventManager.m_OnTalentResearchEndClbck = null;
+		try
+		{
+			planet.Reply(finish);
+		}
+		finally
+		{
+			GUIEventManager.m_OnTalentResearchEndClbck = gui;
+		}
+		Assert.Equal(2, scrolls.GetScroll("101").GetLevel());
+		Assert.Equal(InstanceErrors.TalentIsAlreadyLearnt, hero.TryUpgradeScrollFinish("5_*_1", ready, ref time));
+		// A passive talent is switched on as soon as it is learnt.
+		JSONClass activate = planet.Sent("Planet.ActivateScrollRequest");
+		Assert.Equal(101, activate["talent"].AsInt);
+		Assert.Equal("5_*_1", (string)activate["charId"]);
+	}
+
+	[Fact]
+	public void BuildingFromThePlanetListIsPlacedAndItsUpgradeIsRefusedWithoutTheMagicItCosts()
+	{
+		using Planet planet = new Planet();
+		BuildingsInfo.PrepareBuildings(Planet.List("buildings/buildings_v1.json"));
+		BuildingsInfo.PrepareBuildingsPerLevel(Planet.List("buildings/buildings2_v1.json"));
+		BuildingManager buildings = planet.m_Manager.m_BuildingManager;
+		buildings.m_BuildersCount = 1;
+		// Level 2 of the main house costs 1000 magic (buildings list).
+		planet.m_Manager.m_LandLord.Magic = 900;
+		int cell = planet.m_Manager.GetComponentInChildren<HexGridSphereWithSkirts>().GetSortedKeys()[0];
+
+		BuildingBase house = buildings.ConstructBuildingFromJson(7, (JSONClass)JSONNode.Parse("{\"type\":\"MainHouse\",\"l\":1,\"x\":" + cell + "}"));
+		Assert.IsType<BuildingMainHouse>(house);
+		Assert.Same(house, buildings.m_MainHouse);
+		Assert.Equal(7, house.m_InstanceId);
+
+		Assert.Equal(InstanceErrors.NotEnoughMagic, house.UpgradeBuilding());
+		Assert.Equal(1, house.m_Level);
+		Assert.Equal(900, planet.m_Manager.m_LandLord.Magic);
+		planet.m_Manager.m_RequestManager.UpdateRequests();
+		Assert.Empty(planet.m_Server.m_Requests);
+	}
+
+	[Fact]
+	public void CollectingMagicTakesTheCoreFirstThenTheMinesUpToTheRoomInStorage()
+	{
+		using Planet planet = new Planet();
+		// The shipped building lists, with a magic core and a magic mine added.
+		JSONClass list = Planet.List("buildings/buildings_v1.json");
+		list["MagicCore"] = JSONNode.Parse("{\"params\":{},\"levels\":[{\"params\":{\"capacity\":500,\"productionrate\":10}}]}");
+		list["MagicMine"] = JSONNode.Parse("{\"params\":{},\"levels\":[{\"params\":{\"capacity\":500,\"productionrate\":10}}]}");
+		BuildingsInfo.PrepareBuildings(list);
+		BuildingManager buildings = planet.m_Manager.m_BuildingManager;
+		List<int> cells = planet.m_Manager.GetComponentInChildren<HexGridSphereWithSkirts>().GetSortedKeys();
+		BuildingProduction core = (BuildingProduction)buildings.ConstructBuildingFromJson(1, (JSONClass)JSONNode.Parse("{\"type\":\"MagicCore\",\"l\":1,\"x\":" + cells[0] + "}"));
+		BuildingProduction mine = (BuildingProduction)buildings.ConstructBuildingFromJson(2, (JSONClass)JSONNode.Parse("{\"type\":\"MagicMine\",\"l\":1,\"x\":" + cells[1] + "}"));
+		planet.m_Manager.m_LandLord.MagicMax = 1000;
+		planet.m_Manager.m_LandLord.Magic = 700;
+		core.m_StorageResources = 120;
+		mine.m_StorageResources = 200;
+
+		Assert.Equal(300, core.CollectResources());
+		Assert.Equal(1000, planet.m_Manager.m_LandLord.Magic);
+		Assert.Equal(0, core.m_StorageResources);
+		Assert.Equal(20, mine.m_StorageResources);
+		planet.Sent("Construction.CollectResourcesRequest");
 	}
 }
