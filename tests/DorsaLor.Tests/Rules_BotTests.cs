@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using DorsaLor.Mobs.Welrora;
+using DorsaLor.Mobs.Welrora.Strategy;
+using UnityEngine;
+using Xunit;
+
+public class Rules_BotTests
+{
+	[Fact]
+	public void BotPathPrefersFullyWalkableHexesSkipsUnwalkableOnesAndIsRecomputedOnlyInBattleRoyale()
+	{
+		// 1 reaches 3 through 2 (open) or 4 (partly walkable, dearer); 6 is shut, so 7 behind it is out of reach.
+		Dictionary<int, HexGraphPoint> hexes = new Dictionary<int, HexGraphPoint>();
+		foreach (int key in new[] { 1, 2, 3, 4, 6, 7 })
+			hexes[key] = new HexGraphPoint(new OriginalHexGraphPoint(key, Vector3.zero, 1f, 1f, key != 6, key != 4));
+		hexes[1].ReInitRelations(new List<IGraphPoint> { hexes[2], hexes[4], hexes[6] });
+		hexes[2].ReInitRelations(new List<IGraphPoint> { hexes[1], hexes[3] });
+		hexes[4].ReInitRelations(new List<IGraphPoint> { hexes[1], hexes[3] });
+		hexes[6].ReInitRelations(new List<IGraphPoint> { hexes[1], hexes[7] });
+
+		// The path runs finish first and leaves out the start.
+		Assert.Equal(new[] { 3, 2 }, Dijkstras.FindPath("Rules_Arena", hexes, 1, 3));
+		Assert.Null(Dijkstras.FindPath("Rules_Arena", hexes, 1, 7));
+		Assert.Empty(Dijkstras.FindPath("Rules_Arena", hexes, 1, 1));
+
+		// With the open way gone, an arena keeps the path it found; the battle royale looks again.
+		Assert.Equal(new[] { 3, 2 }, Dijkstras.FindPath("Planet_BattleRoyale", hexes, 1, 3));
+		hexes[1].RemoveReleation(2);
+		Assert.Equal(new[] { 3, 2 }, Dijkstras.FindPath("Rules_Arena", hexes, 1, 3));
+		Assert.Equal(new[] { 3, 4 }, Dijkstras.FindPath("Planet_BattleRoyale", hexes, 1, 3));
+	}
+}
