@@ -42,8 +42,10 @@ public class JobsC_Game : System.IDisposable
 
 	public JobsC_Game(string profile = "{}")
 	{
+		// The lists' holder, which the parameters need; disabled, so that no frame starts its
+		// download of the lists from the admin host named in the code.
 		if (GameHelper.m_Instance == null)
-			new GameObject("Network").AddComponent<GameHelper>();
+			new GameObject("Network").AddComponent<GameHelper>().enabled = false;
 		CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
 		// The shipped shop list with a badge colour table and one crystal pack added.
 		JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
@@ -258,8 +260,10 @@ public class JobsC_Tests
 		// The GUI scene's wait overlay, which the purchase shows while the server validates.
 		FENNOVO.GUIManager gui = new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
 		gui.m_WinWait = new GameObject("WinWait").AddComponent<FENNOVO.GUICanvasWait>();
+		gui.m_WinWait.transform.SetParent(gui.transform, false);
 		gui.m_WinWait.m_Loader = new GameObject("Loader");
-		gui.m_WinWait.m_Blur = new GameObject("Blur").AddComponent<FENNOVO.BluringObject>();
+		gui.m_WinWait.m_Loader.transform.SetParent(gui.transform, false);
+		gui.m_WinWait.m_Blur = gui.m_WinWait.m_Loader.AddComponent<FENNOVO.BluringObject>();
 		gui.m_WinWait.m_Blur.m_Background = gui.m_WinWait.m_Blur.gameObject.AddComponent<UnityEngine.UI.Image>();
 		// Purchases that earlier runs left unvalidated are not this test's: set aside while it runs.
 		int saved = PlayerPrefs.GetInt("all_inapps", 0);
@@ -290,7 +294,9 @@ public class JobsC_Tests
 	public void GuildCreatedOnTheServerBecomesThePlayersGuild()
 	{
 		using JobsC_Game game = new JobsC_Game();
-		game.m_Manager.m_BuildingManager.m_MainHouse = new GameObject("MainHouse").AddComponent<BuildingMainHouse>();
+		GameObject house = new GameObject("MainHouse");
+		house.transform.SetParent(game.m_Manager.m_BuildingManager.transform, false);
+		game.m_Manager.m_BuildingManager.m_MainHouse = house.AddComponent<BuildingMainHouse>();
 		game.m_Manager.m_RequestManager.CreateGuild(JobsC_Game.c_Char, "Wolves", GuildApi.GuildType.PUBLIC, "", new GuildApi.GuildRequirements(DorsaLor.League.League.Bronze, 1), null);
 		JSONClass sent = game.Sent();
 		Assert.Equal("Wolves", (string)sent["guildName"]);
@@ -334,6 +340,7 @@ public class JobsC_Tests
 		GameHelper previous = GameHelper.m_Instance;
 		JSONClass[] lists = GameHelper.m_AllJsons;
 		GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
+		helper.enabled = false;
 		SystemLanguage before = PlayerPrefsHelper.GetLanguage();
 		string english = File.ReadAllText(JobsC_Game.DataFile("locals/release/Localization_EN_v1.json"));
 		JSONClass russian = (JSONClass)JSONNode.Parse(english);
