@@ -50,6 +50,7 @@ public class JobsC_Game : System.IDisposable
 		// The shipped shop list with a badge colour table and one crystal pack added.
 		JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
 		shop["BadgeColors"] = JSONNode.Parse("{\"levels\": []}");
+		shop["PlanetSkins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"lava\", \"params\": {\"enable\": 1, \"camera\": \"516D32FF\", \"color\": \"12426AFF\", \"Crystals\": 200}}]}");
 		shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}]}");
 		ShopParameters.InitShop(shop);
 		m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
@@ -417,5 +418,20 @@ public class JobsC_Tests
 			GUIEventManager.m_OnBuyBadgeClbck -= listener;
 			GUIEventManager.m_OnSwitchBadgeClbck -= listener;
 		}
+	}
+
+	// Job 25: a planet skin is bought for its shop price, taken at once; an owned one is refused.
+	[Fact]
+	public void PlanetSkinIsBoughtForItsShopPrice()
+	{
+		using JobsC_Game game = new JobsC_Game("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}}}}}");
+		BuildingManager buildings = game.m_Manager.m_BuildingManager;
+		buildings.m_MyGameManager = game.m_Manager;
+		Assert.Equal(InstanceErrors.YouAlreadyHaveThisSkin, buildings.BuyPlanetSkin("ice"));
+		Assert.Equal(InstanceErrors.NoError, buildings.BuyPlanetSkin("lava"));
+		Assert.Equal(300, game.Info.Crystals);
+		JSONClass sent = game.Sent();
+		Assert.Equal("DorsaLor.Network.Request.Planet.BuyPlanetSkinRequest", (string)sent["type"]);
+		Assert.Equal("lava", (string)sent["skin"]);
 	}
 }
