@@ -42,12 +42,15 @@ public class JobsC_Game : System.IDisposable
 
 	public JobsC_Game(string profile = "{}")
 	{
+		// The lists' holder, which the parameters need; disabled, so that no frame starts its
+		// download of the lists from the admin host named in the code.
 		if (GameHelper.m_Instance == null)
-			new GameObject("Network").AddComponent<GameHelper>();
+			new GameObject("Network").AddComponent<GameHelper>().enabled = false;
 		CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
 		// The shipped shop list with a badge colour table and one crystal pack added.
 		JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
 		shop["BadgeColors"] = JSONNode.Parse("{\"levels\": []}");
+		shop["PlanetSkins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"lava\", \"params\": {\"enable\": 1, \"camera\": \"516D32FF\", \"color\": \"12426AFF\", \"Crystals\": 200}}]}");
 		shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}]}");
 		ShopParameters.InitShop(shop);
 		m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
@@ -258,8 +261,10 @@ public class JobsC_Tests
 		// The GUI scene's wait overlay, which the purchase shows while the server validates.
 		FENNOVO.GUIManager gui = new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
 		gui.m_WinWait = new GameObject("WinWait").AddComponent<FENNOVO.GUICanvasWait>();
+		gui.m_WinWait.transform.SetParent(gui.transform, false);
 		gui.m_WinWait.m_Loader = new GameObject("Loader");
-		gui.m_WinWait.m_Blur = new GameObject("Blur").AddComponent<FENNOVO.BluringObject>();
+		gui.m_WinWait.m_Loader.transform.SetParent(gui.transform, false);
+		gui.m_WinWait.m_Blur = gui.m_WinWait.m_Loader.AddComponent<FENNOVO.BluringObject>();
 		gui.m_WinWait.m_Blur.m_Background = gui.m_WinWait.m_Blur.gameObject.AddComponent<UnityEngine.UI.Image>();
 		// Purchases that earlier runs left unvalidated are not this test's: set aside while it runs.
 		int saved = PlayerPrefs.GetInt("all_inapps", 0);
@@ -290,7 +295,9 @@ public class JobsC_Tests
 	public void GuildCreatedOnTheServerBecomesThePlayersGuild()
 	{
 		using JobsC_Game game = new JobsC_Game();
-		game.m_Manager.m_BuildingManager.m_MainHouse = new GameObject("MainHouse").AddComponent<BuildingMainHouse>();
+		GameObject house = new GameObject("MainHouse");
+		house.transform.SetParent(game.m_Manager.m_BuildingManager.transform, false);
+		game.m_Manager.m_BuildingManager.m_MainHouse = house.AddComponent<BuildingMainHouse>();
 		game.m_Manager.m_RequestManager.CreateGuild(JobsC_Game.c_Char, "Wolves", GuildApi.GuildType.PUBLIC, "", new GuildApi.GuildRequirements(DorsaLor.League.League.Bronze, 1), null);
 		JSONClass sent = game.Sent();
 		Assert.Equal("Wolves", (string)sent["guildName"]);
@@ -334,6 +341,7 @@ public class JobsC_Tests
 		GameHelper previous = GameHelper.m_Instance;
 		JSONClass[] lists = GameHelper.m_AllJsons;
 		GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
+		helper.enabled = false;
 		SystemLanguage before = PlayerPrefsHelper.GetLanguage();
 		string english = File.ReadAllText(JobsC_Game.DataFile("locals/release/Localization_EN_v1.json"));
 		JSONClass russian = (JSONClass)JSONNode.Parse(english);
@@ -410,5 +418,20 @@ public class JobsC_Tests
 			GUIEventManager.m_OnBuyBadgeClbck -= listener;
 			GUIEventManager.m_OnSwitchBadgeClbck -= listener;
 		}
+	}
+
+	// Job 25: a planet skin is bought for its shop price, taken at once; an owned one is refused.
+	[Fact]
+	public void PlanetSkinIsBoughtForItsShopPrice()
+	{
+		using JobsC_Game game = new JobsC_Game("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}}}}}");
+		BuildingManager buildings = game.m_Manager.m_BuildingManager;
+		buildings.m_MyGameManager = game.m_Manager;
+		Assert.Equal(InstanceErrors.YouAlreadyHaveThisSkin, buildings.BuyPlanetSkin("ice"));
+		Assert.Equal(InstanceErrors.NoError, buildings.BuyPlanetSkin("lava"));
+		Assert.Equal(300, game.Info.Crystals);
+		JSONClass sent = game.Sent();
+		Assert.Equal("DorsaLor.Network.Request.Planet.BuyPlanetSkinRequest", (string)sent["type"]);
+		Assert.Equal("lava", (string)sent["skin"]);
 	}
 }
