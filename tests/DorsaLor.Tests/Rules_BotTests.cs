@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DorsaLor.Mobs.Welrora;
+using DorsaLor.Mobs.Welrora.Messages;
 using DorsaLor.Mobs.Welrora.Strategy;
 using UnityEngine;
 using Xunit;
@@ -28,5 +29,31 @@ public class Rules_BotTests
 		hexes[1].RemoveReleation(2);
 		Assert.Equal(new[] { 3, 2 }, Dijkstras.FindPath("Rules_Arena", hexes, 1, 3));
 		Assert.Equal(new[] { 3, 4 }, Dijkstras.FindPath("Planet_BattleRoyale", hexes, 1, 3));
+	}
+
+	[Fact]
+	public void ABotMessageReachesTheSendersTeammatesOnly()
+	{
+		BotMessageManager messages = new BotMessageManager();
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		GamePlayer[] bots = new GamePlayer[3];
+		for (int i = 0; i < 3; i++)
+		{
+			bots[i] = new GameObject("Bot" + i).AddComponent<GamePlayer>();
+			bots[i].m_MyGameManager = manager;
+			bots[i].m_CharacterId = "c" + i;
+			bots[i].mobTag = i < 2 ? BaseObject.MobTag.Team1 : BaseObject.MobTag.Team2;
+			messages.AddPlayer(bots[i]);
+		}
+
+		messages.SendMessage(BaseObject.MobTag.Team1, new BotMessage(BotMessage.MessageType.CapturingHouse, "c0"));
+
+		Assert.False(messages.GetQueueInfo((int)BaseObject.MobTag.Team1, "c0").HasMessages());
+		Assert.Equal(BotMessage.MessageType.CapturingHouse, messages.GetQueueInfo((int)BaseObject.MobTag.Team1, "c1").GetMessages()[0].GetMessageType());
+		Assert.False(messages.GetQueueInfo((int)BaseObject.MobTag.Team2, "c2").HasMessages());
+		messages.RemovePlayer(bots[1]);
+		Assert.Null(messages.GetQueueInfo((int)BaseObject.MobTag.Team1, "c1"));
 	}
 }
