@@ -72,4 +72,30 @@ public class Rules_DamageTests
 		target.m_CanApplyBuffs = false;
 		Assert.Null(target.AddBuff(new BuffBase()));
 	}
+
+	[Fact]
+	public void AnAbsorbShieldSoaksHitsUntilItsPoolRunsOutThenTheRestMeetsArmour()
+	{
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		BaseObject caster = Make("Caster", manager);
+		BaseObject target = Make("Target", manager);
+		target.AddBuffCharacteristic(CharacteristicType.Armor, 0.5f);
+		BuffAbsorbDamage shield = new BuffAbsorbDamage(10f, 50);
+		shield.m_Parent = target;
+		shield = (BuffAbsorbDamage)target.AddBuff(shield);
+		BuffBase spell = new BuffBase();
+		spell.m_Parent = caster;
+
+		byte flag = 0;
+		int damage = 30;
+		Assert.Equal(0, target.DamageMob(spell, ref flag, ref damage));
+		Assert.Equal(200, target.HitPoints);
+		// 20 left in the pool: 20 of the next 60 get through, halved by armour, and the shield ends.
+		damage = 60;
+		Assert.Equal(20, target.DamageMob(spell, ref flag, ref damage));
+		Assert.Equal(180, target.HitPoints);
+		Assert.False(shield.isActive());
+	}
 }
