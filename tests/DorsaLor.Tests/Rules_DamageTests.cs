@@ -34,6 +34,12 @@ public class Rules_DamageTests
 		// Magic meets resistance, and the caster's armour penetration does not pierce it.
 		Assert.Equal(50, target.DamageMob(spell, ref flag, ref damage));
 		Assert.Equal(80, target.HitPoints);
+		// A sure critical hit doubles the damage before the defence and flags it.
+		caster.AddBuffCharacteristic(CharacteristicType.CriticalRaiting, 1f);
+		flag = 0;
+		damage = 10;
+		Assert.Equal(10, target.DamageMob(spell, ref flag, ref damage));
+		Assert.Equal(1, flag);
 	}
 
 	[Fact]
@@ -97,5 +103,9 @@ public class Rules_DamageTests
 		Assert.Equal(20, target.DamageMob(spell, ref flag, ref damage));
 		Assert.Equal(180, target.HitPoints);
 		Assert.False(shield.isActive());
+		// A heal stops at the maximum and reports only what it restored.
+		int heal = 50;
+		Assert.Equal(20, target.AddHitPoints(spell, ref flag, ref heal));
+		Assert.Equal(200, target.HitPoints);
 	}
 }
