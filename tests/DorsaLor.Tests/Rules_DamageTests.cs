@@ -108,4 +108,30 @@ public class Rules_DamageTests
 		Assert.Equal(20, target.AddHitPoints(spell, ref flag, ref heal));
 		Assert.Equal(200, target.HitPoints);
 	}
+
+	[Fact]
+	public void EnemiesDispelBuffsFriendsDispelDebuffsAndPassiveOnesStay()
+	{
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		BaseObject target = Make("Target", manager);
+		BuffBase buff = new BuffBase();
+		DebuffBase debuff = new DebuffBase(5f);
+		BuffBase passive = new BuffBase();
+		passive.m_Passive = true;
+		// One caster each, so none of them counts as a refresh of another.
+		buff.m_Parent = Make("Friend", manager);
+		debuff.m_Parent = Make("Enemy", manager);
+		passive.m_Parent = target;
+		buff.SetDuration(5f);
+		target.AddBuff(buff);
+		target.AddBuff(debuff);
+		target.AddBuff(passive);
+
+		Assert.Equal(1, target.RemoveAllPositiveBuffs());
+		Assert.Equal(1, target.RemoveAllNegativeDeBuffs());
+		Assert.Equal(0, target.RemoveAllNegativeDeBuffs());
+		Assert.True(Assert.Single(target.GetMobBuffs()).m_Passive);
+	}
 }
