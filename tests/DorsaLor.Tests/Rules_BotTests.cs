@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DorsaLor.Mobs.Welrora;
 using DorsaLor.Mobs.Welrora.Messages;
+using DorsaLor.Mobs.Welrora.Sensor;
 using DorsaLor.Mobs.Welrora.Strategy;
 using UnityEngine;
 using Xunit;
@@ -55,5 +56,19 @@ public class Rules_BotTests
 		Assert.False(messages.GetQueueInfo((int)BaseObject.MobTag.Team2, "c2").HasMessages());
 		messages.RemovePlayer(bots[1]);
 		Assert.Null(messages.GetQueueInfo((int)BaseObject.MobTag.Team1, "c1"));
+	}
+
+	[Fact]
+	public void AnItemABotMustNotTouchIsFreeAgainAfterItsKindsTimeOrNever()
+	{
+		UntouchableItem lowerStacks = new UntouchableItem(null, UntouchableItem.UntouchabilityType.TeammateWithLowerStacks, 100);
+		UntouchableItem taking = new UntouchableItem(null, UntouchableItem.UntouchabilityType.TeammateTaking, 100);
+		UntouchableItem forever = new UntouchableItem(null, UntouchableItem.UntouchabilityType.Forever, 100);
+
+		Assert.False(lowerStacks.IsExpired(104));
+		Assert.True(lowerStacks.IsExpired(105));
+		Assert.False(taking.IsExpired(107));
+		Assert.True(taking.IsExpired(108));
+		Assert.False(forever.IsExpired(100000));
 	}
 }
