@@ -6,6 +6,7 @@ public class Rules_PrefsTests
 	[Fact]
 	public void AccountsAreStoredPerRegionAndANewOneKeepsThePreviousAsTheOldLogin()
 	{
+		string region = PlayerPrefsHelper.GetRegionPrefix();
 		PlayerPrefsHelper.ClearAccountInfo("asia");
 		PlayerPrefsHelper.SetRegionPrefix("brazil");
 		PlayerPrefsHelper.SetLogin("11");
@@ -23,6 +24,7 @@ public class Rules_PrefsTests
 		Assert.Equal("p12", PlayerPrefsHelper.GetPassword("brazil"));
 		PlayerPrefsHelper.ClearAccountInfo("brazil");
 		Assert.Null(PlayerPrefsHelper.GetLogin("brazil"));
+		PlayerPrefsHelper.SetRegionPrefix(region);
 	}
 
 	[Fact]

@@ -16,6 +16,7 @@ public class Rules_ServerTimeTests
 		CommonParameters.PrepareParameters(json);
 		// The shipped list names no default region: another region falls back to 15.
 		Assert.Equal(15, CommonParameters.GetTimingsInfo().GetRefreshHour("asia"));
+		string region = PlayerPrefsHelper.GetRegionPrefix();
 		PlayerPrefsHelper.SetRegionPrefix("us-central");
 		Assert.Equal(10, CommonParameters.GetTimingsInfo().GetRefreshHour(PlayerPrefsHelper.GetRegionPrefix()));
 
@@ -28,6 +29,7 @@ public class Rules_ServerTimeTests
 		json.Remove("Timings");
 		CommonParameters.PrepareParameters(json);
 		Assert.Equal(15, ServerTime.GetNextDayRefreshDate().Hour);
+		PlayerPrefsHelper.SetRegionPrefix(region);
 	}
 
 	[Fact]
