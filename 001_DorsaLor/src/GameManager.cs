@@ -15,7 +15,7 @@ using FENNOVO;
 /// GameManager prefab; GameManagerHex, GameManagerDungeon and GameManagerBattleRoyale change the
 /// building manager and a few mode rules.
 /// </summary>
-public class GameManager : UnnyNetView
+public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 {
     public enum GameType
     {
@@ -347,6 +347,7 @@ public class GameManager : UnnyNetView
         if (area == null)
             return;
         m_AIMesh = new AIMesh(area, this);
+        m_AIMesh.m_MyGameManager = this;
         m_AIMesh.BuildMesh();
     }
 
@@ -486,7 +487,7 @@ public class GameManager : UnnyNetView
         cbs.IsPlayerMine = playerId => string.Equals(playerId, m_MyPlayerId);
         cbs.MobFairy = () => m_Fairy;
         cbs.CurrentGamePlayer = () => m_MyPlayer;
-        cbs.FriendsListener = () => null;
+        cbs.FriendsListener = () => this;
         cbs.IsSameGameManager = building => building != null && building.m_MyGameManager == this;
         PlayerInfo info;
         string playerId = json["player_id"];
@@ -496,6 +497,26 @@ public class GameManager : UnnyNetView
         if (info.PlayerId != null)
             m_PlayersInfo[info.PlayerId] = info;
         return info;
+    }
+
+    /// <summary>
+    /// Friends of the local player, the only profile that carries a "friends" section: the
+    /// profiles missing from the cache are fetched and handed back to its FriendsInfo.
+    /// </summary>
+    public void OnRefreshFriendsCache(List<string> friends)
+    {
+        m_RequestManager.GetFriendsInfo(friends, FriendsInfoWasLoaded);
+    }
+
+    private void FriendsInfoWasLoaded(BaseRequest request)
+    {
+        if (request.m_Status == RequestStatus.Success && m_LandLord != null)
+            m_LandLord.GetFriendsInfo().RefreshFriendsInfo(request.m_Responce["friends"].AsArray);
+    }
+
+    public void OnFriendsFullInfoLoaded(List<FriendInfo> friends, List<FriendInfo> requests)
+    {
+        GUIEventManager.OnFriendsFullInfoLoaded(friends, requests);
     }
 
     /// <summary>
@@ -1689,7 +1710,8 @@ public class GameManager : UnnyNetView
     }
 
     /// <summary>
-    /// The badge joins the player's badges once the server confirms the purchase.
+    /// The badge joins the player's badges once the server confirms the purchase; the badge
+    /// screen hears the answer either way.
     /// </summary>
     public InstanceErrors BuyBadge(int id)
     {
@@ -1701,6 +1723,7 @@ public class GameManager : UnnyNetView
         {
             if (request.m_Status == RequestStatus.Success)
                 m_LandLord.GetBadgesInfo().AddBadge(id);
+            GUIEventManager.OnBuyBadge(request.m_Status);
         });
         return InstanceErrors.NoError;
     }
@@ -1712,7 +1735,7 @@ public class GameManager : UnnyNetView
     {
         int packed = badge.ToInt();
         m_LandLord.GetBadgesInfo().SetActive(packed);
-        m_RequestManager.SwitchBadgeRequest(packed, null);
+        m_RequestManager.SwitchBadgeRequest(packed, request => GUIEventManager.OnSwitchBadge(request.m_Status));
     }
 
     public InstanceErrors SwitchPlanetSkin(string skin)
@@ -1941,8 +1964,12 @@ public class GameManager : UnnyNetView
         GUIEventManager.OnPlanetAttackHistory(json);
     }
 
+    /// <summary>
+    /// The player was banned in the chat: the chat keeps the ban until it ends.
+    /// </summary>
     public void OnUserWasBanned(JSONClass ban)
     {
+        DorsaLor.Network.Chat.Chat.GetInstance().Baned(ban);
         GUIEventManager.OnBanned();
     }
 
@@ -2071,12 +2098,12 @@ public class GameManager : UnnyNetView
 
     public void OnInviteToParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnInvitedToParty(party);
+        m_LandLord.GetPartyInfo().OnPlayerInvite(party);
     }
 
     public void OnAcceptInviteToParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerAcceptedInvite(party);
+        m_LandLord.GetPartyInfo().OnAcceptInvite(party);
     }
 
     public void OnPlayerAcceptedInvite(JSONClass party)
@@ -2086,7 +2113,7 @@ public class GameManager : UnnyNetView
 
     public void OnPartyInfo(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerStatusChanged(party);
+        m_LandLord.GetPartyInfo().PartyInfoLoaded(party);
     }
 
     public void OnLeaveParty(JSONClass party)
@@ -2101,7 +2128,7 @@ public class GameManager : UnnyNetView
 
     public void OnPlayerKickFromParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerLeftParty(party);
+        m_LandLord.GetPartyInfo().OnPlayerWasKicked(party);
     }
 
     public void OnPlayerLeftParty(JSONClass party)
@@ -2116,7 +2143,7 @@ public class GameManager : UnnyNetView
 
     public void OnPlayerDeclinedInviteParty(JSONClass party)
     {
-        m_LandLord.GetPartyInfo().OnPlayerLeftParty(party);
+        m_LandLord.GetPartyInfo().OnPlayerDeclinedInvite(party);
     }
 
     public void OnCreateCustomMatch(JSONClass party)
@@ -2156,6 +2183,7 @@ public class GameManager : UnnyNetView
 
     public void OnBecomeASpectator(JSONClass party)
     {
+        m_LandLord.GetPartyInfo().OnBecomeSpectator();
         GUIEventManager.OnBecomeASpectator();
     }
 

@@ -15,9 +15,6 @@ using SimpleJSONExt;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in runs one frame loop, as Unity does: tests that drive frames must not run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class NetworkTests
 {
 	[Fact]
@@ -123,5 +120,16 @@ public class NetworkTests
 
 		// A body that is not a JSON object is not a chat message.
 		Assert.Null(ChatMessage.Parse("p3@localhost", "plain text", 5));
+	}
+
+	[Fact]
+	public void SceneInfoRequestForCharactersSendsTheAskedSliceOfIds()
+	{
+		JSONArray ids = new JSONArray();
+		foreach (string id in new[] { "p1_*_1", "p1_*_2", "p1_*_3" })
+			ids.Add(id);
+		var request = new DorsaLor.Network.Request.Base.GetSceneInfoRequest(DorsaLor.Network.Request.Base.GetSceneInfoRequest.RequestType.MyCharactersFullInfo, ids, 1, 2, null);
+		Assert.Equal(7, request.m_Request["r"].AsInt);
+		Assert.Equal("[\"p1_*_2\",\"p1_*_3\"]", request.m_Request["characters"].ToString());
 	}
 }
