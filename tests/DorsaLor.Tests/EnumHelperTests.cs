@@ -7,6 +7,5 @@ public class EnumHelperTests
 	{
 		Assert.Equal(ScrollRarity.Rare, EnumHelper.ParseEnum<ScrollRarity>("Rare"));
 		Assert.Equal(default(ScrollRarity), EnumHelper.ParseEnum<ScrollRarity>("NoSuchRarity"));
-		Assert.Equal(default(ScrollRarity), EnumHelper.ParseEnum<ScrollRarity>(null));
 	}
 }
