@@ -8,21 +8,6 @@ using Xunit;
 public class JobsA_PlanetTests
 {
 	/// <summary>
-	/// The game server's end of the connection: keeps every JSON request the client sends.
-	/// </summary>
-	private class ServerEnd : UnnyNet
-	{
-		public readonly List<JSONClass> m_Requests = new List<JSONClass>();
-
-		public override bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
-		{
-			if (cmdId == (byte)GameManager.UnnyMessages.ClientRequest)
-				m_Requests.Add((JSONClass)arg[0]);
-			return true;
-		}
-	}
-
-	/// <summary>
 	/// A home-planet GameManager signed in as player "5" with the given profile, its requests
 	/// going to a ServerEnd.
 	/// </summary>
@@ -30,7 +15,6 @@ public class JobsA_PlanetTests
 	{
 		public readonly GameManager m_Manager;
 		public readonly ServerEnd m_Server = new ServerEnd();
-		private int m_PushId;
 
 		public Planet(string characters = "[]", int crystals = 0, string ltalents = "[]")
 		{
@@ -64,10 +48,7 @@ public class JobsA_PlanetTests
 		/// </summary>
 		public static JSONClass List(string path)
 		{
-			string data = System.AppContext.BaseDirectory;
-			while (!System.IO.Directory.Exists(System.IO.Path.Combine(data, "001_DorsaLor")))
-				data = System.IO.Path.GetDirectoryName(data);
-			return (JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data, "001_DorsaLor/Data/dictionary/release", path)));
+			return (JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(ServerEnd.DataFile("dictionary/release/" + path)));
 		}
 
 		public JSONClass Sent(string type)
@@ -80,13 +61,12 @@ public class JobsA_PlanetTests
 
 		public void Reply(JSONClass request, string fields = "")
 		{
-			Receive(GameManager.UnnyMessages.ServerResponse, "{\"id\":" + request["id"].AsInt + ",\"status\":\"ok\"" + fields + "}");
-			m_Manager.m_RequestManager.UpdateRequests();
+			ServerEnd.Reply(m_Manager, request, (JSONClass)JSONNode.Parse("{\"status\":\"ok\"" + fields + "}"));
 		}
 
 		public void Push(string type, string fields)
 		{
-			Receive(GameManager.UnnyMessages.ServerMessage, "{\"type\":\"" + type + "\",\"id\":" + (++m_PushId) + fields + "}");
+			ServerEnd.Push(m_Manager, (JSONClass)JSONNode.Parse("{\"type\":\"" + type + "\"" + fields + "}"));
 		}
 
 		/// <summary>
@@ -95,14 +75,6 @@ public class JobsA_PlanetTests
 		public void Dispose()
 		{
 			UnityEngine.Object.DestroyImmediate(m_Manager.gameObject);
-		}
-
-		private void Receive(GameManager.UnnyMessages command, string json)
-		{
-			UnnyNet.MessageInfo info = new UnnyNet.MessageInfo();
-			info.m_UnpackedData = new object[] { JSONNode.Parse(json) };
-			info.m_DataSize = 1;
-			m_Manager.MessageWasReceived((byte)command, info);
 		}
 	}
 

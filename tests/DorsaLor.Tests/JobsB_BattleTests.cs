@@ -10,18 +10,6 @@ using Xunit;
 /// </summary>
 public class JobsB_Game
 {
-	public class ServerEnd : UnnyNet
-	{
-		public List<JSONClass> m_Requests = new List<JSONClass>();
-
-		public override bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
-		{
-			if (cmdId == (byte)GameManager.UnnyMessages.ClientRequest)
-				m_Requests.Add((JSONClass)arg[0]);
-			return true;
-		}
-	}
-
 	public GameManager m_Manager;
 	public ServerEnd m_Server = new ServerEnd();
 	// A hero not yet bound to a character answers to player id "Test" (GamePlayer's default).
@@ -63,32 +51,14 @@ public class JobsB_Game
 		return m_Server.m_Requests[count];
 	}
 
-	/// <summary>The server answers the request in flight, and the queue handles the answer.</summary>
 	public void Reply(JSONClass sent, string fields = "{}")
 	{
-		JSONClass reply = (JSONClass)JSONNode.Parse(fields);
-		reply["id"].AsInt = sent["id"].AsInt;
-		if (!reply.ContainsKey("status"))
-			reply["status"] = "ok";
-		Receive(GameManager.UnnyMessages.ServerResponse, reply);
-		m_Manager.m_RequestManager.UpdateRequests();
+		ServerEnd.Reply(m_Manager, sent, (JSONClass)JSONNode.Parse(fields));
 	}
-
-	private static int s_PushId;
 
 	public void Push(string json)
 	{
-		JSONClass message = (JSONClass)JSONNode.Parse(json);
-		message["id"].AsInt = ++s_PushId;
-		Receive(GameManager.UnnyMessages.ServerMessage, message);
-	}
-
-	private void Receive(GameManager.UnnyMessages command, JSONClass json)
-	{
-		UnnyNet.MessageInfo info = new UnnyNet.MessageInfo();
-		info.m_UnpackedData = new object[] { json };
-		info.m_DataSize = 1;
-		m_Manager.MessageWasReceived((byte)command, info);
+		ServerEnd.Push(m_Manager, (JSONClass)JSONNode.Parse(json));
 	}
 }
 

@@ -14,30 +14,14 @@ using Xunit;
 /// </summary>
 public class JobsC_Game : System.IDisposable
 {
-	public class ServerEnd : UnnyNet
-	{
-		public List<JSONClass> m_Requests = new List<JSONClass>();
-
-		public override bool AddMessageToQueue(UnnyNetView view, MessageType type, UnnyNetPlayer player, byte cmdId, bool forceSend, params object[] arg)
-		{
-			if (cmdId == (byte)GameManager.UnnyMessages.ClientRequest)
-				m_Requests.Add((JSONClass)arg[0]);
-			return true;
-		}
-	}
-
 	public const string c_Char = "p1_*_c1";
 	public GameManager m_Manager;
 	public ServerEnd m_Server = new ServerEnd();
 	public GamePlayer m_Player;
-	private static int s_PushId;
 
 	public static string DataFile(string path)
 	{
-		string dir = System.AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "001_DorsaLor", "Data")))
-			dir = Path.GetDirectoryName(dir);
-		return Path.Combine(dir, "001_DorsaLor", "Data", path);
+		return ServerEnd.DataFile(path);
 	}
 
 	public JobsC_Game(string profile = "{}")
@@ -94,30 +78,14 @@ public class JobsC_Game : System.IDisposable
 		return m_Server.m_Requests[count];
 	}
 
-	/// <summary>The server answers the request in flight; the answer is handled on the next pump.</summary>
 	public void Reply(JSONClass sent, string fields = "{}")
 	{
-		JSONClass reply = (JSONClass)JSONNode.Parse(fields);
-		reply["id"].AsInt = sent["id"].AsInt;
-		if (!reply.ContainsKey("status"))
-			reply["status"] = "ok";
-		Receive(GameManager.UnnyMessages.ServerResponse, reply);
-		m_Manager.m_RequestManager.UpdateRequests();
+		ServerEnd.Reply(m_Manager, sent, (JSONClass)JSONNode.Parse(fields));
 	}
 
 	public void Push(string json)
 	{
-		JSONClass message = (JSONClass)JSONNode.Parse(json);
-		message["id"].AsInt = ++s_PushId;
-		Receive(GameManager.UnnyMessages.ServerMessage, message);
-	}
-
-	private void Receive(GameManager.UnnyMessages command, JSONClass json)
-	{
-		UnnyNet.MessageInfo info = new UnnyNet.MessageInfo();
-		info.m_UnpackedData = new object[] { json };
-		info.m_DataSize = 1;
-		m_Manager.MessageWasReceived((byte)command, info);
+		ServerEnd.Push(m_Manager, (JSONClass)JSONNode.Parse(json));
 	}
 }
 
