@@ -3,10 +3,9 @@
 // host settings at them, so that no run reaches the addresses written in the code:
 // GameHelper.Domen (admin lists), APIClientSender.DEF_API/DEF_AUTH and m_APIPort, Auth.m_Port; the
 // asset host (AdminParam Assets.path) and the game server come from the servers' own answers.
-// The game server answers on the game's thread, once a frame (HostsPump). Settings are set by name, as Program adds the game's classes: a class not in the build yet is named.
+// The game server answers on the game's thread, once a frame (HostsPump).
 using System;
 using System.IO;
-using System.Reflection;
 using Servers;
 using UnityEngine;
 
@@ -17,7 +16,7 @@ public static class Hosts
 	static GameServer s_Game;
 
 	// Starts the servers and sets the game's host settings; call before the first scene loads.
-	public static void Start(Assembly game)
+	public static void Start()
 	{
 		HttpHost.Log = Console.Out;
 		// The servers keep nothing between runs and take new ports each run, so the game's own saved files
@@ -38,12 +37,22 @@ public static class Hosts
 		Console.WriteLine("hosts: the game's files in " + Application.persistentDataPath);
 		Console.WriteLine("hosts: admin/asset CDN " + s_Cdn.AdminUrl + ", API :" + s_Api.ApiPort + ", auth :" + s_Api.AuthPort + ", game server :" + s_Game.Port);
 
-		UsePacker(game);
-		Set(game, "GameHelper", "Domen", s_Cdn.AdminUrl);
-		Set(game, "DorsaLor.Network.API.APIClientSender", "DEF_API", "127.0.0.1");
-		Set(game, "DorsaLor.Network.API.APIClientSender", "DEF_AUTH", "127.0.0.1");
-		Set(game, "DorsaLor.Network.API.APIClientSender", "m_APIPort", s_Api.ApiPort);
-		Set(game, "DorsaLor.Network.API.Auth", "m_Port", s_Api.AuthPort);
+		s_Game.Pack = args =>
+		{
+			int size;
+			byte[] message = UnnyNetPacker.PackObject(out size, args);
+			return Tuple.Create(message, size);
+		};
+		s_Game.Unpack = (message, size) =>
+		{
+			int count;
+			return UnnyNetPacker.UnpackObject(message, size, out count);
+		};
+		GameHelper.Domen = s_Cdn.AdminUrl;
+		DorsaLor.Network.API.APIClientSender.DEF_API = "127.0.0.1";
+		DorsaLor.Network.API.APIClientSender.DEF_AUTH = "127.0.0.1";
+		DorsaLor.Network.API.APIClientSender.m_APIPort = s_Api.ApiPort;
+		DorsaLor.Network.API.Auth.m_Port = s_Api.AuthPort;
 	}
 
 	public static void Poll()
@@ -60,26 +69,6 @@ public static class Hosts
 			s_Api.Dispose();
 		if (s_Cdn != null)
 			s_Cdn.Dispose();
-	}
-
-	// The game server packs and unpacks messages with the game's own packer (UnnyNetPacker).
-	static void UsePacker(Assembly game)
-	{
-		Type packer = game.GetType("UnnyNetPacker");
-		MethodInfo pack = packer == null ? null : packer.GetMethod("PackObject", BindingFlags.Public | BindingFlags.Static);
-		MethodInfo unpack = packer == null ? null : packer.GetMethod("UnpackObject", BindingFlags.Public | BindingFlags.Static);
-		if (pack == null || unpack == null)
-		{
-			Console.WriteLine("hosts: UnnyNetPacker is not in the build yet; the game server can't read messages");
-			return;
-		}
-		s_Game.Pack = args =>
-		{
-			object[] call = { 0, args };
-			byte[] message = (byte[])pack.Invoke(null, call);
-			return Tuple.Create(message, (int)call[0]);
-		};
-		s_Game.Unpack = (message, size) => (object[])unpack.Invoke(null, new object[] { message, size, 0 });
 	}
 
 	// The text assets the game ships in Resources (001_DorsaLor/Data/Resources, e.g. the local assets-version
@@ -108,22 +97,6 @@ public static class Hosts
 			}
 		}
 		throw new DirectoryNotFoundException("001_DorsaLor/Data not found above " + Directory.GetCurrentDirectory());
-	}
-
-	// Sets a public static field or property of one of the game's classes.
-	static void Set(Assembly game, string typeName, string member, object value)
-	{
-		Type type = game.GetType(typeName);
-		if (type == null)
-		{
-			Console.WriteLine("hosts: " + typeName + " is not in the build yet; its " + member + " is not set");
-			return;
-		}
-		FieldInfo field = type.GetField(member, BindingFlags.Public | BindingFlags.Static);
-		if (field != null)
-			field.SetValue(null, value);
-		else
-			type.GetProperty(member, BindingFlags.Public | BindingFlags.Static).SetValue(null, value);
 	}
 }
 

@@ -1,23 +1,18 @@
 // The program's start: the host's part of what Unity does when it loads the boot scene.
-// Scenes and prefabs are not in the repository, so this makes what they hold with the game's own classes
-// (found by name in the game's assembly): the boot scene's ScenePreloader, the Resources prefab
+// Scenes and prefabs are not in the repository, so this makes what they hold with the game's own classes:
+// the boot scene's ScenePreloader, the Resources prefab
 // "PermanentPrefabs/Network" (BaseNetwork, GameHelper), the "GUI" scene (GUIManager, GUIPool) and the
 // "APILogin" scene (APIClientHolder). It starts the stand-in servers and points the game's host settings at
 // them (Hosts), then drives frames until the game quits or the frame limit passes.
 // Usage: Start [frame limit, default 600]
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static class Program
 {
 	const string c_BootScene = "Boot";
 	const int c_DefaultFrameLimit = 600;
-
-	static readonly string[] s_StartClasses = { "ScenePreloader", "BaseNetwork", "GameHelper", "FENNOVO.GUIManager", "FENNOVO.GUIPool", "DorsaLor.Network.API.APIClientHolder" };
-
-	static Assembly s_Game;
 
 	public static int Main(string[] args)
 	{
@@ -27,45 +22,34 @@ public static class Program
 			Console.Error.WriteLine("usage: Start [frame limit, default " + c_DefaultFrameLimit + "]");
 			return 2;
 		}
-		s_Game = Assembly.Load("DorsaLor");
-		Hosts.Start(s_Game);
+		Hosts.Start();
 		EngineHost.trace = true;
-		List<string> missing = new List<string>();
-		foreach (string name in s_StartClasses)
-		{
-			if (s_Game.GetType(name) == null)
-				missing.Add(name);
-		}
-		if (missing.Count > 0)
-			Console.WriteLine("start: not in the build yet (their objects go without them): " + string.Join(", ", missing));
 
 		GameObject network = EngineHost.CreatePrefab("Network");
-		AddGameComponent(network, "BaseNetwork");
-		AddGameComponent(network, "GameHelper");
+		network.AddComponent<BaseNetwork>();
+		network.AddComponent<GameHelper>();
 		EngineHost.RegisterResource("PermanentPrefabs/Network", network);
 		Created("prefab PermanentPrefabs/Network", network);
 
 		EngineHost.RegisterScene(c_BootScene, () =>
 		{
 			GameObject preloader = new GameObject("ScenePreloader");
-			Component p = AddGameComponent(preloader, "ScenePreloader");
-			if (p != null)
-				p.GetType().GetField("m_SceneName").SetValue(p, "APILogin");
+			preloader.AddComponent<ScenePreloader>().m_SceneName = "APILogin";
 			Created("scene " + c_BootScene, preloader);
 		});
 		EngineHost.RegisterScene("GUI", () =>
 		{
 			GameObject manager = new GameObject("GUIManager");
-			AddGameComponent(manager, "FENNOVO.GUIManager");
+			manager.AddComponent<FENNOVO.GUIManager>();
 			GameObject pool = new GameObject("GUIPool");
 			pool.transform.SetParent(manager.transform, false);
-			AddGameComponent(pool, "FENNOVO.GUIPool");
+			pool.AddComponent<FENNOVO.GUIPool>();
 			Created("scene GUI", manager);
 		});
 		EngineHost.RegisterScene("APILogin", () =>
 		{
 			GameObject holder = new GameObject("APIClientHolder");
-			AddGameComponent(holder, "DorsaLor.Network.API.APIClientHolder");
+			holder.AddComponent<DorsaLor.Network.API.APIClientHolder>();
 			Created("scene APILogin", holder);
 		});
 
@@ -77,13 +61,6 @@ public static class Program
 		EngineHost.Shutdown();
 		Hosts.Stop();
 		return 0;
-	}
-
-	// The game's class of that name, added to the object; null when it is not in the build.
-	static Component AddGameComponent(GameObject go, string typeName)
-	{
-		Type type = s_Game.GetType(typeName);
-		return type == null ? null : go.AddComponent(type);
 	}
 
 	static void Created(string where, GameObject root)
