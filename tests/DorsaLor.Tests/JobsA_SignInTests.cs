@@ -121,6 +121,15 @@ public class JobsA_SignInTests
 			Assert.Equal("secret", (string)hosts.Data("AUTH")["pas"]);
 			Assert.Equal("Destruction", (string)hosts.Data("CREATE_CHAR")["herotype"]);
 			Assert.Equal("77_*_1", (string)hosts.Data("GO_TO_PLANET")["charId"]);
+
+			// A hero the server refuses: its word is shown.
+			string shown = null;
+			hosts.m_Ui.OnOkErrorMessage += (action, header, text, send) => shown = text;
+			hosts.m_Client.Subscribe(hosts.m_Ui);
+			hosts.m_Replies["CREATE_CHAR"] = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"char_limit\"}}";
+			hosts.m_Client.CreateNewCharacter(HeroType.Druid);
+			hosts.RunUntil(() => shown != null);
+			Assert.Equal("char_limit", shown);
 		}
 	}
 

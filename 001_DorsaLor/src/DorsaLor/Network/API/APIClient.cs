@@ -913,7 +913,8 @@ namespace DorsaLor.Network.API
 
 		private void SetErrorMessage(string message)
 		{
-			
+			m_Subscriptions.FireEvent(new ApiSubscriptions.UnityActionEvent(
+				null, ApiSubscriptions.ApiEventType.OnOkErrorMessage, LocalizationManager.GetLocalization("win_error"), message));
 		}
 
 		private void SetSocial(bool value)
