@@ -1706,7 +1706,11 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void UseLinkingCode(string code)
     {
-        m_RequestManager.UseLinkingCode(code);
+        m_RequestManager.UseLinkingCode(code, request =>
+        {
+            if (request.m_Status == RequestStatus.Failed)
+                GUIEventManager.OnLinkingCodeUsedWithError(request.m_Responce["error"]);
+        });
     }
 
     /// <summary>

@@ -99,11 +99,21 @@ public class JobsA_PlanetTests
 			planet.Push("ULC", ",\"value\":{\"id\":\"88\",\"pas\":\"pw88\"}");
 			Assert.Equal("88", id);
 			Assert.Equal("pw88", pas);
+
+			// A wrong code: the server refuses it and the linking window hears so (a failed request
+			// reports the address of the game's net view).
+			UnnyNet.m_UnnyInstance = planet.m_Server;
+			string error = null;
+			GUIEventManager.m_OnLinkingCodeUsedWithErrorCallBack += e => error = e;
+			planet.m_Manager.UseLinkingCode("BAD1");
+			ServerEnd.Reply(planet.m_Manager, planet.Sent("Planet.UseLinkingCodeRequest"), (JSONClass)JSONNode.Parse("{\"status\":\"error\",\"error\":5}"));
+			Assert.Equal("5", error);
 		}
 		finally
 		{
 			GUIEventManager.m_OnLinkingCodeCreatedCallBack -= created;
 			GUIEventManager.m_OnLinkingCodeUsedCallBack -= used;
+			UnnyNet.m_UnnyInstance = null;
 		}
 	}
 

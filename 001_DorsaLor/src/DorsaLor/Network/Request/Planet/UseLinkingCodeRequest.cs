@@ -13,5 +13,8 @@ namespace DorsaLor.Network.Request.Planet
             // Sends the linking code as given, with no trimming or validation.
             m_Request["code"] = code;
         }
+
+        // A refused code is told by the linking window (OnLinkingCodeUsedWithError), not the error dialog.
+        protected override bool IsErrorMessage() { return false; }
     }
 }
