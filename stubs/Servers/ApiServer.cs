@@ -5,7 +5,8 @@
 // AUTH checks id/pas and hands out a fresh token (the previous one stops working) with the binds;
 // commands sent with a login must carry X-Sign, the Base64 HMAC-SHA1 of the body's ASCII bytes keyed
 // with that login's token (Connection.cs), else "no_token"/"auth_error". CHARACTERS, CHAR,
-// CREATE_CHAR, DELETE_CHAR, GO_TO_PLANET, BIND, UNBIND, HAS_ACCOUNT work on those accounts;
+// CREATE_CHAR, DELETE_CHAR, GO_TO_PLANET, BIND, UNBIND, HAS_ACCOUNT work on those accounts (a BIND of
+// an id that another account holds answers already_bound with the bind and both accounts);
 // GO_TO_PLANET hands out the game server's address with a one-time password that the game server
 // stand-in (GameServer) takes back through TakeTicket. TRANSFER, MIGRATION, RESOLVE and MERGE_CHARS
 // (other regions, old accounts) have nothing to act on here and answer an error.
@@ -200,6 +201,9 @@ namespace Servers
 			JSONClass reply = new JSONClass();
 			reply["id"] = account.m_Id;
 			reply["pas"] = account.m_Pas;
+			string mail;
+			if (account.m_Binds.TryGetValue("mail", out mail))
+				reply["mail"] = mail;
 			return Ok(reply);
 		}
 
@@ -311,28 +315,48 @@ namespace Servers
 		{
 			if (string.IsNullOrEmpty(type) || string.IsNullOrEmpty(bindId))
 				return Error("bad_request");
-			foreach (Account other in m_Accounts.Values)
-			{
-				string id;
-				if (other != account && other.m_Binds.TryGetValue(type, out id) && id == bindId)
-					return Error("already_bound_another_acc");
-			}
-			if (account.m_Binds.ContainsKey(type))
-				return Error("already_bound");
-			account.m_Binds[type] = bindId;
 			JSONClass reply = new JSONClass();
 			reply["type"] = type;
 			reply["id"] = bindId;
 			if (type == "mail")
 				reply["mail"] = bindId;
+			foreach (Account other in m_Accounts.Values)
+			{
+				string id;
+				if (other != account && other.m_Binds.TryGetValue(type, out id) && id == bindId)
+				{
+					// The conflict: the bind asked for, this account and the one that holds it.
+					JSONClass conflict = Error("already_bound");
+					conflict["data"]["original"] = reply;
+					conflict["data"]["current"] = AccountJson(account);
+					conflict["data"]["connected"] = AccountJson(other);
+					return conflict;
+				}
+			}
+			account.m_Binds[type] = bindId;
 			return Ok(reply);
+		}
+
+		// An account as the conflict window shows it: its id, name and characters.
+		private static JSONClass AccountJson(Account account)
+		{
+			JSONClass json = new JSONClass();
+			json["id"] = account.m_Id;
+			json["public"]["name"] = account.m_Name;
+			JSONArray chars = new JSONArray();
+			foreach (Character character in account.m_Chars)
+				chars.Add(CharJson(account, character));
+			json["chars"] = chars;
+			return json;
 		}
 
 		private JSONClass Unbind(Account account, string type)
 		{
 			if (type == null || !account.m_Binds.Remove(type))
 				return Error("no_such_record");
-			return Ok(new JSONClass());
+			JSONClass reply = new JSONClass();
+			reply["type"] = type;
+			return Ok(reply);
 		}
 
 		private static JSONClass Ok(JSONClass data)

@@ -27,8 +27,10 @@ public class JobsA_SignInTests
 		public readonly APIClient m_Client;
 		public APIClient.ApiSubscriptions m_Ui;
 		private readonly HttpHost m_Host;
+		private readonly ApiServer m_Api;
 
-		public Hosts()
+		/// <param name="apiStandIn">the API and auth stand-in (its own accounts) answers instead of the table</param>
+		public Hosts(bool apiStandIn = false)
 		{
 			m_Host = new HttpHost("jobs-a", 0, request =>
 			{
@@ -48,6 +50,12 @@ public class JobsA_SignInTests
 			APIClientSender.DEF_AUTH = "127.0.0.1";
 			APIClientSender.m_APIPort = m_Host.Port;
 			Auth.m_Port = m_Host.Port;
+			if (apiStandIn)
+			{
+				m_Api = new ApiServer();
+				APIClientSender.m_APIPort = m_Api.ApiPort;
+				Auth.m_Port = m_Api.AuthPort;
+			}
 			// The lobby: no game scene, so no GameManager left by an earlier test.
 			if (GameManager.GetGameManager() != null)
 				UnityEngine.Object.DestroyImmediate(GameManager.GetGameManager().gameObject);
@@ -92,9 +100,25 @@ public class JobsA_SignInTests
 				EngineHost.RunFrame();
 		}
 
+		/// <summary>
+		/// A new account on the stand-in, with the mail or without, signed in up to its first hero.
+		/// </summary>
+		public void Register(string mail = null)
+		{
+			SignIn("", "");
+			PlayerPrefsHelper.DeleteUseLastPlayer();
+			if (mail == null)
+				m_Client.RegisterPlayer();
+			else
+				m_Client.MailBind(mail, "mailpw");
+			RunUntil(() => m_Client.GetUseLastPlayer() != null);
+		}
+
 		public void Dispose()
 		{
 			m_Host.Dispose();
+			if (m_Api != null)
+				m_Api.Dispose();
 			UnityEngine.Object.DestroyImmediate(m_Client.gameObject);
 		}
 	}
@@ -161,30 +185,26 @@ public class JobsA_SignInTests
 	[Fact]
 	public void MailRegistersWithoutALoginAndOpensTheConflictWhenBoundElsewhere()
 	{
-		using (Hosts hosts = new Hosts())
+		using (Hosts hosts = new Hosts(true))
 		{
-			hosts.SignIn("", "");
-			hosts.m_Replies["REGISTER"] = "{\"status\":\"OK\",\"data\":{\"id\":\"52\",\"pas\":\"pw52\",\"mail\":\"m@x.y\"}}";
-			hosts.m_Client.MailBind("m@x.y", "mailpw");
-			hosts.RunUntil(() => Array.IndexOf(hosts.Commands(), "AUTH") >= 0);
-			JSONClass register = hosts.Data("REGISTER");
-			Assert.Equal("mail", (string)register["type"]);
-			Assert.Equal("m@x.y", (string)register["bindid"]);
-			Assert.Equal("mailpw", (string)register["token"]);
+			hosts.Register("m@x.y");
+			string first = PlayerPrefsHelper.GetLogin();
+			Assert.False(string.IsNullOrEmpty(first));
 			Assert.Equal("m@x.y", PlayerPrefsHelper.GetMail());
-			Assert.Equal("52", PlayerPrefsHelper.GetLogin());
+			// A mail account's password is the one given with the address.
+			Assert.Equal("mailpw", PlayerPrefsHelper.GetPassword());
 
-			// Signed in: the address is bound to this account; the server finds it on another.
+			// Another account asks for the same address: the stand-in finds it on the first.
+			hosts.Register();
 			JSONClass current = null, connected = null, bind = null;
 			hosts.m_Ui.OnOpenConflict += (con, cur, b) => { connected = con; current = cur; bind = b; };
 			hosts.m_Client.Subscribe(hosts.m_Ui);
-			hosts.m_Replies["BIND"] = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"already_bound\",\"original\":{\"mail\":\"m@x.y\"},\"current\":{\"id\":\"52\"},\"connected\":{\"id\":\"9\"}}}";
 			hosts.m_Client.MailBind("m@x.y", "mailpw");
 			hosts.RunUntil(() => bind != null);
-			Assert.Equal("52", (string)hosts.Data("BIND")["login"]);
-			Assert.Equal("m@x.y", (string)hosts.Data("BIND")["bindid"]);
-			Assert.Equal("9", (string)connected["id"]);
-			Assert.Equal("52", (string)current["id"]);
+			Assert.Equal(first, (string)connected["id"]);
+			Assert.Equal(PlayerPrefsHelper.GetLogin(), (string)current["id"]);
+			Assert.Equal(1, connected["chars"].Count);
+			Assert.Equal("m@x.y", (string)bind["bindid"]);
 			Assert.Equal("mailpw", (string)bind["token"]);
 		}
 	}
@@ -272,17 +292,14 @@ public class JobsA_SignInTests
 	[Fact]
 	public void UnbindingTheMailForgetsTheStoredAddress()
 	{
-		using (Hosts hosts = new Hosts())
+		using (Hosts hosts = new Hosts(true))
 		{
-			hosts.SignIn("90", "pw90");
-			PlayerPrefsHelper.SetMail("u@v.w");
-			hosts.m_Replies["UNBIND"] = "{\"status\":\"OK\",\"data\":{\"type\":\"mail\"}}";
+			hosts.Register("u@v.w");
+			Assert.True(PlayerPrefsHelper.HasMail());
 
 			hosts.m_Client.UnbindSocial(BindType.mail);
 			hosts.RunUntil(() => !PlayerPrefsHelper.HasMail());
 
-			Assert.Equal("90", (string)hosts.Data("UNBIND")["login"]);
-			Assert.Equal("mail", (string)hosts.Data("UNBIND")["type"]);
 			Assert.False(PlayerPrefsHelper.HasMail());
 		}
 	}
