@@ -1,8 +1,9 @@
 // The hosts part of the start: runs the stand-in servers (stubs/Servers: the admin/asset CDN over
-// 001_DorsaLor/Data, the API and auth servers, the game server) on 127.0.0.1 and points the game's own
-// host settings at them, so that no run reaches the addresses written in the code:
-// GameHelper.Domen (admin lists), APIClientSender.DEF_API/DEF_AUTH and m_APIPort, Auth.m_Port; the
-// asset host (AdminParam Assets.path) and the game server come from the servers' own answers.
+// 001_DorsaLor/Data, the API and auth servers, the game server, the tournament site) on 127.0.0.1 and
+// points the game's own host settings at them, so that no run reaches the addresses written in the code:
+// GameHelper.Domen (admin lists), APIClientSender.DEF_API/DEF_AUTH and m_APIPort, Auth.m_Port,
+// GUITournamentRegistration.URL (tournament sign-up); the asset host (AdminParam Assets.path) and the
+// game server come from the servers' own answers.
 // The game server answers on the game's thread, once a frame (HostsPump).
 using System;
 using System.IO;
@@ -14,6 +15,7 @@ public static class Hosts
 	static CdnServer s_Cdn;
 	static ApiServer s_Api;
 	static GameServer s_Game;
+	static TournamentServer s_Tournament;
 
 	// Starts the servers and sets the game's host settings; call before the first scene loads.
 	public static void Start()
@@ -31,6 +33,7 @@ public static class Hosts
 		s_Api = new ApiServer();
 		s_Game = new GameServer(s_Api);
 		s_Api.GameServerPort = s_Game.Port;
+		s_Tournament = new TournamentServer();
 		GameObject pump = new GameObject("Hosts");
 		pump.AddComponent<HostsPump>();
 		UnityEngine.Object.DontDestroyOnLoad(pump);
@@ -53,6 +56,7 @@ public static class Hosts
 		DorsaLor.Network.API.APIClientSender.DEF_AUTH = "127.0.0.1";
 		DorsaLor.Network.API.APIClientSender.m_APIPort = s_Api.ApiPort;
 		DorsaLor.Network.API.Auth.m_Port = s_Api.AuthPort;
+		FENNOVO.GUITournamentRegistration.URL = s_Tournament.RegistrationUrl;
 	}
 
 	public static void Poll()
@@ -69,6 +73,8 @@ public static class Hosts
 			s_Api.Dispose();
 		if (s_Cdn != null)
 			s_Cdn.Dispose();
+		if (s_Tournament != null)
+			s_Tournament.Dispose();
 	}
 
 	// The text assets the game ships in Resources (001_DorsaLor/Data/Resources, e.g. the local assets-version

@@ -192,6 +192,52 @@ public class JobsC_Tests
 		Assert.Equal(-1, sent["global"]["w_rate_status"].AsInt);
 	}
 
+	// Job 34: the tournament sign-up goes to the tournament site (its stand-in here) with the
+	// player's region, mail and id, and the site's answer shows the "registered" panel.
+	[Fact]
+	public void TournamentSignUpRegistersThePlayerOnTheSite()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		using Servers.TournamentServer site = new Servers.TournamentServer();
+		FENNOVO.GUITournamentRegistration.URL = site.RegistrationUrl;
+		FENNOVO.GUIManager gui = new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
+		gui.m_WinWait = new GameObject("WinWait").AddComponent<FENNOVO.GUICanvasWait>();
+		gui.m_WinWait.m_Loader = new GameObject("Loader");
+		gui.m_WinWait.m_Blur = gui.m_WinWait.m_Loader.AddComponent<FENNOVO.BluringObject>();
+		gui.m_WinWait.m_Blur.m_Background = gui.m_WinWait.m_Loader.AddComponent<UnityEngine.UI.Image>();
+		FENNOVO.GUIManager.m_MyGameManager = game.m_Manager;
+		PlayerPrefsHelper.SetRegionPrefix("eu-west");
+		// The window's scene content: a control of each field's kind, and its three state panels.
+		GameObject root = new GameObject("WinTournament");
+		root.SetActive(false);
+		FENNOVO.GUITournamentRegistration win = root.AddComponent<FENNOVO.GUITournamentRegistration>();
+		foreach (System.Reflection.FieldInfo field in typeof(FENNOVO.GUITournamentRegistration).GetFields())
+		{
+			if (field.DeclaringType == typeof(FENNOVO.GUITournamentRegistration) && typeof(Component).IsAssignableFrom(field.FieldType))
+				field.SetValue(win, new GameObject(field.Name).AddComponent(field.FieldType));
+		}
+		win.m_StatePanels = new[] { new GameObject("Default"), new GameObject("InProgress"), new GameObject("Registered") };
+		root.SetActive(true);
+		try
+		{
+			win.m_FldMail.text = "t@u.v";
+			// The GUI takes no click in the first tenth of a second.
+			System.Threading.Thread.Sleep(150);
+			win.m_TextButton.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Left });
+			for (int i = 0; i < 300 && win.m_StatePanels[0].activeSelf; i++)
+				EngineHost.RunFrame();
+		}
+		finally
+		{
+			FENNOVO.GUIManager.m_MyGameManager = null;
+		}
+		Assert.True(win.m_StatePanels[2].activeSelf);
+		Dictionary<string, string> registration = Assert.Single(site.Registrations);
+		Assert.Equal("Europe", registration["region"]);
+		Assert.Equal("t@u.v", registration["email"]);
+		Assert.Equal("p1", registration["playerid"]);
+	}
+
 	// Outside the table: a dungeon is asked for by name.
 	[Fact]
 	public void DungeonRequestNamesTheDungeon()
