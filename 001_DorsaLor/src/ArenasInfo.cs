@@ -6,7 +6,8 @@ using SimpleJSONExt;
 /// arena's parameters. Besides the keys the scenes read ("l" the arena portal level it needs,
 /// "levelrequired", "teamMembers", "arena_mode", …) it reads "hex" (the level is a hex grid file,
 /// loaded into the hexes scene), "tut" (the scene has a tutorial) and "queue" (the expected wait in
-/// the queue, in seconds).
+/// the queue, in seconds). Its "scenes" entry is no arena: an object of level name to the version
+/// ("v") and loading type ("type", a GameHelper.SceneLoadingType) of the level's description.
 /// </summary>
 public static class ArenasInfo
 {
@@ -42,10 +43,18 @@ public static class ArenasInfo
 	/// </summary>
 	public static void PrepareArenas(JSONClass json)
 	{
-		m_AllArenas = json != null ? json : new JSONClass();
+		m_AllArenas = new JSONClass();
 		m_ArenaList = new List<ArenaInfo>();
-		foreach (KeyValuePair<string, JSONNode> arena in m_AllArenas)
+		foreach (KeyValuePair<string, JSONNode> arena in json != null ? json : new JSONClass())
+		{
+			if (arena.Key == "scenes")
+			{
+				UpdateScenes(arena.Value.AsObject);
+				continue;
+			}
+			m_AllArenas.Add(arena.Key, arena.Value);
 			m_ArenaList.Add(new ArenaInfo(arena.Key, arena.Value));
+		}
 
 		for (int i = 1; i < m_ArenaList.Count; i++)
 		{
@@ -57,6 +66,19 @@ public static class ArenasInfo
 				j--;
 			}
 			m_ArenaList[j + 1] = info;
+		}
+	}
+
+	/// <summary>
+	/// GameHelper downloads each level description whose version is not the one it stored last.
+	/// </summary>
+	static void UpdateScenes(JSONClass scenes)
+	{
+		foreach (KeyValuePair<string, JSONNode> scene in scenes)
+		{
+			int version = scene.Value["v"].AsInt;
+			if (UnityEngine.PlayerPrefs.GetInt("Scene_" + scene.Key) != version)
+				GameHelper.m_Instance.UpdateScene(scene.Key, version, EnumHelper.ParseEnum<GameHelper.SceneLoadingType>(scene.Value["type"]));
 		}
 	}
 

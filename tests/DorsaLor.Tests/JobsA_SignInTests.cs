@@ -125,6 +125,37 @@ public class JobsA_SignInTests
 	}
 
 	[Fact]
+	public void TheArenasListBringsTheHomePlanetsLevelWhoseDescriptionMakesItsGameManager()
+	{
+		using (CdnServer cdn = new CdnServer(ServerEnd.DataFile(".")))
+		{
+			if (GameHelper.m_Instance == null)
+				new GameObject("Network").AddComponent<GameHelper>().enabled = false;
+			// The lists as the CDN serves them: the admin list names the CDN as the asset host.
+			using System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+			Func<string, JSONClass> list = path => (JSONClass)JSONNode.Parse(http.GetStringAsync(cdn.AdminUrl + "dictionary/release/" + path).Result);
+			CommonParameters.PrepareParameters(list("adminparams/adminparams_v1.json"));
+			PlayerPrefs.DeleteKey("Scene_PlanetScene");
+			System.IO.File.Delete(PrefabManager.GetPathForFile("Scene_PlanetScene"));
+			ArenasInfo.PrepareArenas(list("arenas/arenas_v1.json"));
+			for (int i = 0; i < 300 && !System.IO.File.Exists(PrefabManager.GetPathForFile("Scene_PlanetScene")); i++)
+				EngineHost.RunFrame();
+			Assert.Equal(1, PlayerPrefs.GetInt("Scene_PlanetScene"));
+
+			// The level as BaseNetwork.ConnectToRoom loads it; the GameManager prefab is engine content.
+			PrefabManager.InitFirstPrefabs();
+			EngineHost.RegisterResource("PermanentPrefabs/GameManager", EngineHost.CreatePrefab("GameManager", typeof(GameManager), typeof(ArenaManager)));
+			bool loaded = false;
+			SceneLoader.m_LoadingLevelName = ApiServer.c_HomeLevel;
+			SceneLoader.m_SceneLoadedCallback = root => loaded = true;
+			SceneLoader loader = new GameObject("SceneLoader").AddComponent<SceneLoader>();
+			Assert.True(loaded);
+			Assert.Same(GameManager.GetGameManager(), loader.m_MyGameManager);
+			Assert.True(loader.m_MyGameManager.IsPlanetBuilding());
+		}
+	}
+
+	[Fact]
 	public void StoredLoginSignsInAndSignsTheCharacterListWithTheNewToken()
 	{
 		using (Hosts hosts = new Hosts())
