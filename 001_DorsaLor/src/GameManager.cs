@@ -1587,12 +1587,20 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     }
 
     /// <summary>
-    /// Unlocks a hero. The new character arrives in the CC push (OnCharCreated).
+    /// Unlocks a hero for its price (the instant price needs no hero building), taken before the
+    /// request. The new character arrives in the CC push (OnCharCreated).
     /// </summary>
     public InstanceErrors CreateCharacter(HeroType type, bool buyInstantly)
     {
         if (m_LandLord == null)
             return InstanceErrors.NoLandlord;
+        if (m_LandLord.HasCharacter(type))
+            return InstanceErrors.AlreadyHaveThisItem;
+        if (!buyInstantly && !m_BuildingManager.DoIHaveBuildingForHero(type))
+            return InstanceErrors.NoHeroAltar;
+        InstanceErrors error = m_LandLord.TryToTakeResources(buyInstantly ? CommonParameters.GetCharsInfo().GetInstantPrice(type) : CommonParameters.GetCharsInfo().GetPrice(type));
+        if (error != InstanceErrors.NoError)
+            return error;
         m_RequestManager.CreateCharacter(type, m_LandLord.CurChar, buyInstantly, GUIEventManager.OnCreateChar);
         return InstanceErrors.NoError;
     }

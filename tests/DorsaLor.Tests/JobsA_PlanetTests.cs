@@ -110,10 +110,14 @@ public class JobsA_PlanetTests
 	[Fact]
 	public void NewHeroIsAskedForWithTheCurrentCharacterAndJoinsThePlayerByPush()
 	{
-		using Planet planet = new Planet("[{\"id\":\"5_*_1\",\"public\":{\"herotype\":\"Destruction\",\"l\":4}}]");
+		using Planet planet = new Planet("[{\"id\":\"5_*_1\",\"public\":{\"herotype\":\"Destruction\",\"l\":4}}]", 500);
 		Assert.True(planet.m_Manager.m_LandLord.HasCharacter("5_*_1"));
 
+		// An owned hero is refused, so is one without its house unless bought instantly (300 crystals).
+		Assert.Equal(InstanceErrors.AlreadyHaveThisItem, planet.m_Manager.CreateCharacter(HeroType.Destruction, true));
+		Assert.Equal(InstanceErrors.NoHeroAltar, planet.m_Manager.CreateCharacter(HeroType.Druid, false));
 		Assert.Equal(InstanceErrors.NoError, planet.m_Manager.CreateCharacter(HeroType.Druid, true));
+		Assert.Equal(200, planet.m_Manager.m_LandLord.Crystals);
 		JSONClass sent = planet.Sent("Planet.CreateCharRequest");
 		Assert.Equal("Druid", (string)sent["t"]);
 		Assert.Equal("5_*_1", (string)sent["charId"]);
