@@ -1838,24 +1838,32 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     }
 
     /// <summary>
-    /// From building the planet to walking on it, with the explore window; instantly skips the
-    /// window animation.
+    /// From building the planet to walking on it, with the explore window: the building camera
+    /// lets go and the hero takes the input; instantly skips the camera and window animations.
     /// </summary>
     public void SwitchToWalkingMode(bool walking, bool instantly = false)
     {
-        SetGameType(walking ? GameType.PlanetWalking : GameType.Planet);
         if (!walking)
+        {
+            SwitchToBuildingPlanet();
             return;
+        }
+        SetGameType(GameType.PlanetWalking);
         m_BuildingManager.ModeWasChangedToWalking();
+        InputControllerBuildings.m_Instance.Deactivate();
+        m_MyPlayer.SetInputActive(true, !instantly);
         GUIManager.m_Instance.ChangeGUIToPlanetAttackWalkMode(!instantly);
     }
 
     /// <summary>
-    /// The GUI side is switched by GUIManager.SwitchToPlanetViewMode.
+    /// The hero lets go of the input and the building camera takes it back. The GUI side is
+    /// switched by GUIManager.SwitchToPlanetViewMode.
     /// </summary>
     public void SwitchToBuildingPlanet()
     {
         SetGameType(GameType.Planet);
+        m_MyPlayer.SetInputActive(false);
+        InputControllerBuildings.m_Instance.Activate(true);
     }
 
     public void SwitchToPlanetAttack()

@@ -68,6 +68,15 @@ public class JobsB_BattleTests
 	public void Job13_WalkingModeOpensTheExploreWindowAndBuildingModeEndsIt()
 	{
 		JobsB_Game game = new JobsB_Game();
+		// The planet's camera, driven by the building input; the hero's input is off until walking.
+		new GameObject("Camera").AddComponent<CameraTracker>();
+		InputControllerBuildings planetInput = new GameObject("PlanetInput").AddComponent<InputControllerBuildings>();
+		EngineHost.RunFrame();
+		GamePlayer me = new GameObject("Me").AddComponent<GamePlayer>();
+		me.m_MyGameManager = game.m_Manager;
+		me.m_InputController = me.gameObject.AddComponent<InputController>();
+		me.m_InputController.enabled = false;
+		game.m_Manager.m_MyPlayer = me;
 		FENNOVO.GUIManager gui = new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
 		try
 		{
@@ -78,8 +87,12 @@ public class JobsB_BattleTests
 			FENNOVO.GUIManager.m_Instance = null;
 		}
 		Assert.True(game.m_Manager.IsPlanetWalking());
+		Assert.True(me.CanControl());
+		Assert.False(planetInput.enabled);
 		game.m_Manager.SwitchToBuildingPlanet();
 		Assert.True(game.m_Manager.IsPlanetBuilding());
+		Assert.False(me.m_InputController.enabled);
+		Assert.True(planetInput.enabled);
 	}
 
 	[Fact]
