@@ -1718,8 +1718,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     }
 
     /// <summary>
-    /// The badge joins the player's badges once the server confirms the purchase; the badge
-    /// screen hears the answer either way.
+    /// The badge's crystals are taken before asking; the badge joins the player's badges once the
+    /// server confirms the purchase; the badge screen hears the answer either way.
     /// </summary>
     public InstanceErrors BuyBadge(int id)
     {
@@ -1727,6 +1727,9 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
             return InstanceErrors.NoLandlord;
         if (m_LandLord.GetBadgesInfo().HasBadge(id))
             return InstanceErrors.AlreadyHaveThisItem;
+        InstanceErrors error = m_LandLord.TryToTakeCrystals(ShopParameters.GetBadges().GetBadge(id).GetPrice());
+        if (error != InstanceErrors.NoError)
+            return error;
         m_RequestManager.BuyBadgeRequest(id, request =>
         {
             if (request.m_Status == RequestStatus.Success)
@@ -1746,11 +1749,26 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         m_RequestManager.SwitchBadgeRequest(packed, request => GUIEventManager.OnSwitchBadge(request.m_Status));
     }
 
+    /// <summary>
+    /// Only an owned skin that is not the current one is asked for. Once the server agrees it
+    /// becomes current and the planet room is joined again, as after buying a skin.
+    /// </summary>
     public InstanceErrors SwitchPlanetSkin(string skin)
     {
         if (m_LandLord == null)
             return InstanceErrors.NoLandlord;
-        m_RequestManager.SwitchPlanetSkinRequest(skin, null);
+        if (string.Equals(m_LandLord.PlanetInfo.CurrentSkin, skin))
+            return InstanceErrors.ThisSkinIsAlreadyActive;
+        if (!m_LandLord.PlanetInfo.HasSkin(skin))
+            return InstanceErrors.YouDontHaveThisSkin;
+        m_RequestManager.SwitchPlanetSkinRequest(skin, request =>
+        {
+            if (request.m_Status != RequestStatus.Success)
+                return;
+            m_LandLord.PlanetInfo.CurrentSkin = skin;
+            GUIManager.ShowLoader(PrefabUnsorted.LoaderSplash2, false);
+            BaseNetwork.m_Instance.ConnectToRoom("PlanetScene", m_MyCharacterId, true);
+        });
         return InstanceErrors.NoError;
     }
 

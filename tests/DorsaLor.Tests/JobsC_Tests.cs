@@ -34,6 +34,7 @@ public class JobsC_Game : System.IDisposable
 		// The shipped shop list with a badge colour table and one crystal pack added.
 		JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
 		shop["BadgeColors"] = JSONNode.Parse("{\"levels\": []}");
+		shop["Badges"] = JSONNode.Parse("{\"levels\": [{\"text\": \"base\", \"params\": {\"id\": 1, \"base\": 1}}, {\"text\": \"star\", \"params\": {\"id\": 5, \"price\": 50}}]}");
 		shop["PlanetSkins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"lava\", \"params\": {\"enable\": 1, \"camera\": \"516D32FF\", \"color\": \"12426AFF\", \"Crystals\": 200}}]}");
 		shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}]}");
 		ShopParameters.InitShop(shop);
@@ -91,7 +92,7 @@ public class JobsC_Game : System.IDisposable
 
 public class JobsC_Tests
 {
-	// Job 25: a hero skin is switched only to one the character owns and that is not active.
+	// Job 25: a hero skin, and a planet skin, is switched only to one that is owned and not active.
 	[Fact]
 	public void SkinChangeAsksTheServerOnlyForAnOwnedInactiveSkin()
 	{
@@ -103,6 +104,15 @@ public class JobsC_Tests
 		Assert.Equal("DorsaLor.Network.Request.Planet.ChangeSkinRequest", (string)sent["type"]);
 		Assert.Equal("red", (string)sent["skin"]);
 		Assert.Equal(JobsC_Game.c_Char, (string)sent["charId"]);
+
+		// The planet skin likewise (a second profile: the hero skin's request is still in flight).
+		using JobsC_Game planet = new JobsC_Game("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}, \"lava\": {}}, \"current\": \"ice\"}}}");
+		Assert.Equal(InstanceErrors.YouDontHaveThisSkin, planet.m_Manager.SwitchPlanetSkin("gold"));
+		Assert.Equal(InstanceErrors.ThisSkinIsAlreadyActive, planet.m_Manager.SwitchPlanetSkin("ice"));
+		Assert.Equal(InstanceErrors.NoError, planet.m_Manager.SwitchPlanetSkin("lava"));
+		sent = planet.Sent();
+		Assert.Equal("DorsaLor.Network.Request.Planet.SwitchPlanetSkinRequest", (string)sent["type"]);
+		Assert.Equal("lava", (string)sent["skin"]);
 	}
 
 	// Job 27: the code goes to the server; its push credits the player; a second try inside the
@@ -368,6 +378,7 @@ public class JobsC_Tests
 		{
 			Assert.Equal(InstanceErrors.AlreadyHaveThisItem, game.m_Manager.BuyBadge(3));
 			Assert.Equal(InstanceErrors.NoError, game.m_Manager.BuyBadge(5));
+			Assert.Equal(450, game.Info.Crystals);
 			JSONClass sent = game.Sent();
 			Assert.Equal("DorsaLor.Network.Request.Planet.BuyBadgeRequest", (string)sent["type"]);
 			Assert.Equal(5, sent["active"].AsInt);
