@@ -1587,12 +1587,20 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     }
 
     /// <summary>
-    /// Unlocks a hero. The new character arrives in the CC push (OnCharCreated).
+    /// Unlocks a hero for its price (the instant price needs no hero building), taken before the
+    /// request. The new character arrives in the CC push (OnCharCreated).
     /// </summary>
     public InstanceErrors CreateCharacter(HeroType type, bool buyInstantly)
     {
         if (m_LandLord == null)
             return InstanceErrors.NoLandlord;
+        if (m_LandLord.HasCharacter(type))
+            return InstanceErrors.AlreadyHaveThisItem;
+        if (!buyInstantly && !m_BuildingManager.DoIHaveBuildingForHero(type))
+            return InstanceErrors.NoHeroAltar;
+        InstanceErrors error = m_LandLord.TryToTakeResources(buyInstantly ? CommonParameters.GetCharsInfo().GetInstantPrice(type) : CommonParameters.GetCharsInfo().GetPrice(type));
+        if (error != InstanceErrors.NoError)
+            return error;
         m_RequestManager.CreateCharacter(type, m_LandLord.CurChar, buyInstantly, GUIEventManager.OnCreateChar);
         return InstanceErrors.NoError;
     }
@@ -1714,8 +1722,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     }
 
     /// <summary>
-    /// The badge joins the player's badges once the server confirms the purchase; the badge
-    /// screen hears the answer either way.
+    /// The badge's crystals are taken before asking; the badge joins the player's badges once the
+    /// server confirms the purchase; the badge screen hears the answer either way.
     /// </summary>
     public InstanceErrors BuyBadge(int id)
     {
@@ -1723,6 +1731,9 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
             return InstanceErrors.NoLandlord;
         if (m_LandLord.GetBadgesInfo().HasBadge(id))
             return InstanceErrors.AlreadyHaveThisItem;
+        InstanceErrors error = m_LandLord.TryToTakeCrystals(ShopParameters.GetBadges().GetBadge(id).GetPrice());
+        if (error != InstanceErrors.NoError)
+            return error;
         m_RequestManager.BuyBadgeRequest(id, request =>
         {
             if (request.m_Status == RequestStatus.Success)
@@ -1742,11 +1753,26 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         m_RequestManager.SwitchBadgeRequest(packed, request => GUIEventManager.OnSwitchBadge(request.m_Status));
     }
 
+    /// <summary>
+    /// Only an owned skin that is not the current one is asked for. Once the server agrees it
+    /// becomes current and the planet room is joined again, as after buying a skin.
+    /// </summary>
     public InstanceErrors SwitchPlanetSkin(string skin)
     {
         if (m_LandLord == null)
             return InstanceErrors.NoLandlord;
-        m_RequestManager.SwitchPlanetSkinRequest(skin, null);
+        if (string.Equals(m_LandLord.PlanetInfo.CurrentSkin, skin))
+            return InstanceErrors.ThisSkinIsAlreadyActive;
+        if (!m_LandLord.PlanetInfo.HasSkin(skin))
+            return InstanceErrors.YouDontHaveThisSkin;
+        m_RequestManager.SwitchPlanetSkinRequest(skin, request =>
+        {
+            if (request.m_Status != RequestStatus.Success)
+                return;
+            m_LandLord.PlanetInfo.CurrentSkin = skin;
+            GUIManager.ShowLoader(PrefabUnsorted.LoaderSplash2, false);
+            BaseNetwork.m_Instance.ConnectToRoom("PlanetScene", m_MyCharacterId, true);
+        });
         return InstanceErrors.NoError;
     }
 
@@ -1834,24 +1860,32 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     }
 
     /// <summary>
-    /// From building the planet to walking on it, with the explore window; instantly skips the
-    /// window animation.
+    /// From building the planet to walking on it, with the explore window: the building camera
+    /// lets go and the hero takes the input; instantly skips the camera and window animations.
     /// </summary>
     public void SwitchToWalkingMode(bool walking, bool instantly = false)
     {
-        SetGameType(walking ? GameType.PlanetWalking : GameType.Planet);
         if (!walking)
+        {
+            SwitchToBuildingPlanet();
             return;
+        }
+        SetGameType(GameType.PlanetWalking);
         m_BuildingManager.ModeWasChangedToWalking();
+        InputControllerBuildings.m_Instance.Deactivate();
+        m_MyPlayer.SetInputActive(true, !instantly);
         GUIManager.m_Instance.ChangeGUIToPlanetAttackWalkMode(!instantly);
     }
 
     /// <summary>
-    /// The GUI side is switched by GUIManager.SwitchToPlanetViewMode.
+    /// The hero lets go of the input and the building camera takes it back. The GUI side is
+    /// switched by GUIManager.SwitchToPlanetViewMode.
     /// </summary>
     public void SwitchToBuildingPlanet()
     {
         SetGameType(GameType.Planet);
+        m_MyPlayer.SetInputActive(false);
+        InputControllerBuildings.m_Instance.Activate(true);
     }
 
     public void SwitchToPlanetAttack()
