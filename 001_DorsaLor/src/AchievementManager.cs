@@ -155,7 +155,7 @@ public class AchievementManager
 
         foreach ( var item in achJson.GetDictionary() )
         {
-            // Entries without a params object are skipped.
+            // Entries whose params is not an object are skipped; missing params read as an empty object.
             JSONClass achParams = item.Value["params"].AsObject;
 
             if (achParams == null)

@@ -229,7 +229,6 @@ public class PlayerAchievements
 			int complete = 0;
 			int claimed = 0;
 			string sId = id.ToString();
-			m_GroupsProgress[sId] = new SimpleJSONExt.JSONClass();
 
 			CalculateAchProgress(group, ref total, ref complete, ref claimed, sId);
 

@@ -1,8 +1,8 @@
 // Stands in for a part of the SimpleJSONExt library: what a missing key or a position past the end
-// of an array reads as. It equals null, reads as 0 / "" / false / null object, chains further reads,
-// and on the first write puts the written node into its parent (so `json["k"].AsInt = 5` creates "k",
-// and `arr[arr.Count].AsInt = 5` appends; reading it AsArray puts an empty array there). Later writes and
-// reads go to the node it created.
+// of an array reads as. It equals null, reads as 0 / "" / false, chains further reads, and on the
+// first write puts the written node into its parent (so `json["k"].AsInt = 5` creates "k", and
+// `arr[arr.Count].AsInt = 5` appends; reading it AsObject or AsArray puts an empty object or array
+// there). Later writes and reads go to the node it created.
 using System.Text;
 
 namespace SimpleJSONExt
@@ -108,13 +108,13 @@ namespace SimpleJSONExt
             set { Target(() => JSONValue.FromBool(value)).AsBool = value; }
         }
 
+        // Reading a missing key as an object or an array puts an empty one there, which the caller
+        // fills (GetSceneInfoRequest: `var list = m_Request["characters"].AsArray; list.Add(...)`).
         public override JSONClass AsObject
         {
-            get { return (object)m_Created != null ? m_Created.AsObject : null; }
+            get { return (object)m_Created != null ? m_Created.AsObject : (JSONClass)Target(() => new JSONClass()); }
         }
 
-        // Reading a missing key as an array puts an empty array there, which the caller fills
-        // (GetSceneInfoRequest: `var list = m_Request["characters"].AsArray; list.Add(...)`).
         public override JSONArray AsArray
         {
             get { return (object)m_Created != null ? m_Created.AsArray : (JSONArray)Target(() => new JSONArray()); }

@@ -118,7 +118,7 @@ namespace SimpleJSONExt
         }
 
         /// <summary>
-        /// This node when it is an object, else null (also for a missing key).
+        /// This node when it is an object, else null (a missing key creates an empty object).
         /// </summary>
         public virtual JSONClass AsObject
         {

@@ -17,7 +17,7 @@ public class AchievementTests
 	{
 		AchievementManager.PrepareAchievements((JSONClass)JSONNode.Parse(c_Config));
 
-		Assert.Equal(new[] { 1, 4 }, AchievementManager.m_InitialAchievements);
+		Assert.Equal(new[] { 1, 4, 5 }, AchievementManager.m_InitialAchievements);
 		Assert.Equal(10, AchievementManager.GetAchScores(1));
 		Assert.Equal(7, AchievementManager.GetAchCrystals(4));
 		Assert.Null(AchievementManager.GetAchieveByID(3));
