@@ -1980,7 +1980,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void OnCodeRedeemed(JSONClass json)
     {
-        m_LandLord.OnPromocodeRedeemed(json);
+        if (string.Equals((string)json["status"], "ok"))
+            m_LandLord.OnPromocodeRedeemed(json["value"].AsObject);
         GUIEventManager.OnPromoCodeRedeem(json);
     }
 

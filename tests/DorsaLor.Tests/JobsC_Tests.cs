@@ -106,8 +106,8 @@ public class JobsC_Tests
 		Assert.Equal(JobsC_Game.c_Char, (string)sent["charId"]);
 	}
 
-	// Job 27: the code goes to the server; its push credits the player; a second try inside the
-	// cool-down is refused without a request.
+	// Job 27: the code goes to the server; its "ok" push credits the player from its value, any
+	// other push credits nothing; a second try inside the cool-down is refused without a request.
 	[Fact]
 	public void PromoCodeIsSentOnceAndItsPushCreditsThePlayer()
 	{
@@ -117,7 +117,8 @@ public class JobsC_Tests
 		Assert.Equal("GIFT", (string)sent["code"]);
 		game.Reply(sent);
 		Assert.Equal(InstanceErrors.CantRequestInfoVeryOften, game.m_Player.RedeemPromocode("GIFT2"));
-		game.Push("{\"type\": \"RCode\", \"Crystals\": 30}");
+		game.Push("{\"type\": \"RCode\", \"status\": \"error\", \"value\": {\"Crystals\": 30}}");
+		game.Push("{\"type\": \"RCode\", \"status\": \"ok\", \"value\": {\"Crystals\": 30}}");
 		Assert.Equal(530, game.Info.Crystals);
 	}
 
