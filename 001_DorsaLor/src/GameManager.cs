@@ -1997,18 +1997,45 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void OnBundleBought(string item, ShopParameters.ShopBundle bundle, JSONClass meta)
     {
-        ShopParameters.InAppPurchase purchase = ShopParameters.GetPurchase(item);
-        if (purchase != null)
-            GUIEventManager.OnCrystalsBought(purchase);
+        int crystals = 0;
+        List<HeroType> heroes = new List<HeroType>();
+        foreach (ShopParameters.ShopBundleItem bundleItem in bundle.GetItems())
+        {
+            if (bundleItem.GetItemType() == ShopParameters.ShopBundleItem.ShopBundleItemType.Crystals)
+                crystals += int.Parse(bundleItem.GetValue());
+            else if (bundleItem.GetItemType() == ShopParameters.ShopBundleItem.ShopBundleItemType.Hero)
+                heroes.Add(EnumHelper.ParseEnum<HeroType>(bundleItem.GetValue()));
+        }
+        GUIEventManager.OnPackBoughtClbck(bundle.GetName(), crystals, heroes, true);
     }
 
+    /// <summary>
+    /// The store purchases the server found (FULFILL or REVOKE) are shown; the purchase window asks
+    /// to fulfil them once the player has seen them.
+    /// </summary>
     public void OnInAppsChecked(JSONClass json)
     {
-        m_RequestManager.FulFillInApps();
+        GUIEventManager.OnInAppsBought(GetInApps(json));
     }
 
     public void OnFulFillInApps(JSONClass json)
     {
+        GUIEventManager.OnInAppsFulFilled(GetInApps(json));
+    }
+
+    /// <summary>
+    /// The push's in-apps by item id; an item the shop doesn't know is left out.
+    /// </summary>
+    private static Dictionary<ShopParameters.InAppPurchase, string> GetInApps(JSONClass json)
+    {
+        Dictionary<ShopParameters.InAppPurchase, string> items = new Dictionary<ShopParameters.InAppPurchase, string>();
+        foreach (KeyValuePair<string, JSONNode> pair in json[JSONConstants.InApps].AsObject)
+        {
+            ShopParameters.InAppPurchase purchase = ShopParameters.GetPurchase(pair.Key);
+            if (purchase != null)
+                items[purchase] = (string)pair.Value;
+        }
+        return items;
     }
 
     public void OnIncomeFriendRequest(JSONClass friend)

@@ -421,7 +421,8 @@ public class ServerMessagesManager
                 // Only the exact status "ok" counts as success. Any other value, or a missing one,
                 // is failure.
                 bool success = string.Equals(status, "ok");
-                if(success)
+                // A bundle (with "bname") is counted and shown by the bundle handling below.
+                if(success && !json.ContainsKey("bname"))
                 {
                     ShopParameters.InAppPurchase pur = ShopParameters.GetPurchase(item);
                     // Crystal statistics are recorded only for purchases known to ShopParameters.

@@ -31,12 +31,14 @@ public class JobsC_Game : System.IDisposable
 		if (GameHelper.m_Instance == null)
 			new GameObject("Network").AddComponent<GameHelper>().enabled = false;
 		CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
-		// The shipped shop list with a badge colour table, a hero skin and one crystal pack added.
+		// The shipped shop list with a badge colour table, a hero skin, one crystal pack and one
+		// bundle added.
 		JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
 		shop["BadgeColors"] = JSONNode.Parse("{\"levels\": []}");
 		shop["PlanetSkins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"lava\", \"params\": {\"enable\": 1, \"camera\": \"516D32FF\", \"color\": \"12426AFF\", \"Crystals\": 200}}]}");
 		shop["Skins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"red\", \"params\": {\"enable\": 1, \"herotype\": \"Destruction\"}}]}");
-		shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}]}");
+		shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}, {\"text\": \"starterpack\", \"params\": {\"id\": \"bundle1\", \"inapptype\": \"Bundle\"}}]}");
+		shop["Bundles"] = JSONNode.Parse("{\"levels\": [{\"text\": \"spring\", \"params\": {\"bundleType\": \"StarterPack\"}, \"levels\": [{\"text\": \"starter\", \"params\": {\"name\": \"starterpack\"}, \"levels\": [{\"params\": {\"bundleItemType\": \"Crystals\", \"count\": 50}}, {\"params\": {\"bundleItemType\": \"Hero\", \"heroclass\": \"Archer\"}}]}]}]}");
 		ShopParameters.InitShop(shop);
 		m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
 		m_Manager.m_UnnyNet = m_Server;
@@ -228,6 +230,18 @@ public class JobsC_Tests
 	public void InAppPurchaseReachesTheGameServerOnlyWhenTheStoreAnswersPaid()
 	{
 		using JobsC_Game game = new JobsC_Game();
+		string id = ShopParameters.GetInAppPurchase("crystals1").m_PurchaseId;
+		// The server's pushes: the store purchases it found reach the purchase window, which asks
+		// for their fulfilment itself (nothing is sent yet), the fulfilment reaches it again, and a
+		// bought bundle reaches the pack window with its crystals and heroes.
+		List<string> raised = new List<string>();
+		GUIEventManager.m_OnInAppsBoughtClbck += items => raised.Add(items[ShopParameters.GetPurchase(id)]);
+		GUIEventManager.m_OnInAppsFulFilledClbck += items => raised.Add("fulfilled " + items.Count);
+		GUIEventManager.m_OnPackBoughtClbck += (name, crystals, heroes, success) => raised.Add(name + " " + crystals + " " + string.Join(",", heroes));
+		game.Push("{\"type\": \"IAsC\", \"inapps\": {\"" + id + "\": \"FULFILL\"}}");
+		game.Push("{\"type\": \"IAsF\", \"inapps\": {\"" + id + "\": \"FULFILL\"}}");
+		game.Push("{\"type\": \"InAppR\", \"status\": \"ok\", \"item_id\": \"bundle1.android\", \"bname\": \"starter\"}");
+		Assert.Equal(new[] { "FULFILL", "fulfilled 1", "starter 50 Archer" }, raised);
 		// The GUI scene's wait overlay, which the purchase shows while the server validates.
 		FENNOVO.GUIManager gui = new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
 		gui.m_WinWait = new GameObject("WinWait").AddComponent<FENNOVO.GUICanvasWait>();
@@ -240,7 +254,6 @@ public class JobsC_Tests
 		int saved = PlayerPrefs.GetInt("all_inapps", 0);
 		PlayerPrefs.SetInt("all_inapps", 0);
 		ShopParameters.RefreshStoreProducts();
-		string id = ShopParameters.GetInAppPurchase("crystals1").m_PurchaseId;
 		ShopParameters.BuyItem(id);
 		game.m_Manager.m_RequestManager.UpdateRequests();
 		Assert.Empty(game.m_Server.m_Requests);
