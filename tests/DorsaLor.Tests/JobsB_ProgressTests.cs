@@ -68,6 +68,8 @@ public class JobsB_ProgressTests
 		int complete, total, claimed;
 		achievements.GetAchievementsForGroup(1, out complete, out total, out claimed);
 		Assert.Equal(new[] { 2, 2, 2 }, new[] { complete, total, claimed });
+		achievements.AskForAchievementComplete(1);
+		Assert.Equal("DorsaLor.Network.Request.Achievement.AchievementRequest", (string)game.Sent()["type"]);
 	}
 
 	[Fact]

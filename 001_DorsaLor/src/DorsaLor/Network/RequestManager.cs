@@ -7,6 +7,7 @@ using DorsaLor.League;
 using DorsaLor.Network.InApp;
 using DorsaLor.Network.Redis;
 using DorsaLor.Network.Request;
+using DorsaLor.Network.Request.Achievement;
 using DorsaLor.Network.Request.ArenaDungeon;
 using DorsaLor.Network.Request.Base;
 using DorsaLor.Network.Request.Chat;
