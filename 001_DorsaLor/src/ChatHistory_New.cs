@@ -46,7 +46,9 @@ public class ChatHistory_New
 
 	/// <summary>
 	/// A new player starts an empty history; the same player keeps theirs. Either way the chat
-	/// gets the history's subscribers.
+	/// gets the history's subscribers, and a chat that is not connected or connecting is
+	/// configured for the player (the game's password, the profile's private chat section) and
+	/// connected.
 	/// </summary>
 	public static void InitChatHistory(string playerId)
 	{
@@ -55,7 +57,11 @@ public class ChatHistory_New
 			m_Instance = new ChatHistory_New(playerId);
 			GUIEventManager.OnChatHistoryClearAfterPlayerChange(playerId);
 		}
-		Chat.GetInstance().AddSubscriber(m_Instance.CreateSubscribers());
+		IChat chat = Chat.GetInstance().AddSubscriber(m_Instance.CreateSubscribers());
+		if (chat.IsClosed() || chat.GetState() == ChatState.ForceClosed)
+		{
+			chat.Configure(playerId, PlayerPrefsHelper.GetPassword(), GameManager.GetGameManager().m_LandLord.GetPrivateInfo()[JSONConstants.Chat].AsObject).Connect();
+		}
 	}
 
 	private ChatEvents CreateSubscribers()

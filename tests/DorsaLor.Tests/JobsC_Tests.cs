@@ -203,21 +203,27 @@ public class JobsC_Tests
 		Assert.Equal("crypt", (string)sent["select"]);
 	}
 
-	// Job 29: the chat is configured, but the XMPP licence check refuses the placeholder key, so
-	// the chat closes without logging in.
+	// Job 29: the player's init configures the chat for the player and connects it; the XMPP
+	// licence check refuses the placeholder key, so the chat closes without logging in and the
+	// chat's next update tells the GUI it is disconnected.
 	[Fact]
 	public void ChatStopsAtTheXmppLicenceRefusal()
 	{
 		using JobsC_Game game = new JobsC_Game();
-		DorsaLor.Network.Chat.IChat chat = DorsaLor.Network.Chat.Chat.GetInstance();
-		chat.Configure("p1", "pas", new JSONClass());
-		Assert.True(chat.IsConfigured());
-		((DorsaLor.Network.Chat.Chat)chat).Connect();
+		new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
+		FENNOVO.GUIManager.m_MyGameManager = game.m_Manager;
+		bool disconnected = false;
+		GUIEventManager.m_OnChatDisconnectClbck += args => disconnected = true;
+		GUIEventManager.OnPlayerInit(game.m_Player);
+		FENNOVO.GUIManager.m_MyGameManager = null;
 		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-		while (!chat.IsClosed() && watch.ElapsedMilliseconds < 5000)
+		while (!disconnected && watch.ElapsedMilliseconds < 5000)
+		{
 			System.Threading.Thread.Sleep(10);
-		Assert.True(chat.IsClosed());
-		Assert.False(chat.IsLogin());
+			ChatHistory_New.GetInstance().UpdateObject(0.01f);
+		}
+		Assert.True(disconnected);
+		Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsLogin());
 	}
 
 	// Job 26: a crystal pack the store answers unpaid sends nothing; one the store answers paid
