@@ -70,7 +70,8 @@ public class ChatHistory_New
 			.Subscribe<OnLoginEventArgs>(EventType.OnLogin, GUIEventManager.OnChatLogin)
 			.Subscribe<OnDisconnectArgs>(EventType.OnDisconnect, GUIEventManager.OnChatDisconnect)
 			.Subscribe<OnJoinedRoomArgs>(EventType.OnJoinedRoom, OnRoomJoined)
-			.Subscribe<OnBannedEventArgs>(EventType.OnBanned, (sender, args) => GUIEventManager.OnBanned());
+			.Subscribe<OnBannedEventArgs>(EventType.OnBanned, (sender, args) => GUIEventManager.OnBanned())
+			.Subscribe<OnJoinedEventArgs>(EventType.OnJoinedGuild, GUIEventManager.OnGuildJoin);
 	}
 
 	/// <summary>
@@ -114,6 +115,31 @@ public class ChatHistory_New
 			}
 			m_Rooms[room.GetChatType()] = room;
 			GUIEventManager.OnChatHisNewMessages(room, messages, false);
+			foreach (ChatMessage message in messages)
+			{
+				HandOn(message as SystemChatMessage, history);
+			}
+		}
+	}
+
+	/// <summary>
+	/// A cancelled custom match takes its party's invites out of that history; a ban notice names
+	/// the banned player to the GUI.
+	/// </summary>
+	private void HandOn(SystemChatMessage message, List<ChatMessage> history)
+	{
+		if (message == null)
+		{
+			return;
+		}
+		if (message.SystemType == SystemChatMessage.SystemMessageType.CUSTOM_MATCH_CANCELED)
+		{
+			history.RemoveAll(invite => invite is CustomMatchChatMessage && string.Equals(((CustomMatchChatMessage)invite).PartyId, message.PartyId));
+			GUIEventManager.OnChatHistoryCstMtchMessRemoveClbck();
+		}
+		else if (message.SystemType == SystemChatMessage.SystemMessageType.PLAYER_BANNED)
+		{
+			GUIEventManager.OnPlayerWasBanned(message.PlayerId);
 		}
 	}
 
