@@ -1973,8 +1973,12 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         GUIEventManager.OnBanned();
     }
 
+    /// <summary>
+    /// A player's chat ban: the chat tells the global room of it.
+    /// </summary>
     public void OnBanned(JSONClass chat)
     {
+        DorsaLor.Network.Chat.Chat.GetInstance().SendChatBanMessage(chat["player_id"], chat["reason"], chat["duration"].AsInt, chat["name"]);
         GUIEventManager.OnBanned();
     }
 

@@ -23,5 +23,7 @@ public class EngineResetAttribute : BeforeAfterTestAttribute
 				field.SetValue(null, null);
 		}
 		FENNOVO.GUIManager.m_Instance = null;
+		// The game's singletons that listen on the hub from their creation are forgotten with it.
+		typeof(DorsaLor.Network.Chat.Chat).GetField("m_Self", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 }

@@ -341,7 +341,8 @@ public class JobsC_Tests
 	}
 
 	// Job 29: a report carries the reported player's messages; the server's ban push bans the
-	// player in the chat until the ban's end.
+	// player in the chat until the ban's end; the push of another player's ban reaches the chat's
+	// ban notice.
 	[Fact]
 	public void ReportCarriesTheMessagesAndTheBanPushBansThePlayerInTheChat()
 	{
@@ -358,6 +359,17 @@ public class JobsC_Tests
 		Assert.Equal("spam", DorsaLor.Network.Chat.Chat.GetInstance().GetBanInfo().Reason);
 		game.Push("{\"type\": \"UWB\", \"chat\": {\"reason\": \"spam\", \"duration\": 3600, \"date\": " + (now - 7200) + "}}");
 		Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsBaned());
+
+		// The ban push's notice goes to the chat, which (with its logs on) tells that it has no
+		// global room to send it to.
+		List<string> logged = new List<string>();
+		Application.LogCallback log = (text, trace, type) => logged.Add(text);
+		Application.logMessageReceived += log;
+		GUIEventManager.OnEnabledChatLogsClbck(true);
+		game.Push("{\"type\": \"BU\", \"chat\": {\"player_id\": \"p2\", \"reason\": \"spam\", \"duration\": 3600, \"name\": \"Cy\"}}");
+		GUIEventManager.OnEnabledChatLogsClbck(false);
+		Application.logMessageReceived -= log;
+		Assert.Contains(logged, text => text.StartsWith("SendChatBanMessage: room is null[True]"));
 	}
 
 	// Job 25: a badge not owned yet is bought on the server's word, and the badge screen hears
