@@ -71,7 +71,8 @@ public class ChatHistory_New
 			.Subscribe<OnDisconnectArgs>(EventType.OnDisconnect, GUIEventManager.OnChatDisconnect)
 			.Subscribe<OnJoinedRoomArgs>(EventType.OnJoinedRoom, OnRoomJoined)
 			.Subscribe<OnBannedEventArgs>(EventType.OnBanned, (sender, args) => GUIEventManager.OnBanned())
-			.Subscribe<OnJoinedEventArgs>(EventType.OnJoinedGuild, GUIEventManager.OnGuildJoin);
+			.Subscribe<OnJoinedEventArgs>(EventType.OnJoinedGuild, GUIEventManager.OnGuildJoin)
+			.Subscribe<OnRosterEndEventArgs>(EventType.OnRosterEnd, (sender, args) => Chat.GetInstance().SyncFriends(GameManager.GetGameManager().m_LandLord.GetFriendsInfo().GetFriends()));
 	}
 
 	/// <summary>

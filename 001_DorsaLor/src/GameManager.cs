@@ -1631,14 +1631,18 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
             return;
         m_LandLord.GetFriendsInfo().RemoveFriend(playerId);
         m_RequestManager.RemoveFriend(playerId, null);
+        DorsaLor.Network.Chat.Chat.GetInstance().RemoveFriend(playerId);
     }
 
     public void AcceptFriend(string playerId)
     {
         if (m_LandLord.GetFriendsInfo().CanAcceptFriendRequest(playerId) != InstanceErrors.NoError)
             return;
-        m_LandLord.GetFriendsInfo().AcceptFriendRequest(playerId);
+        FriendInfo friend = m_LandLord.GetFriendsInfo().AcceptFriendRequest(playerId);
         m_RequestManager.AcceptFriend(playerId, null);
+        DorsaLor.Network.Chat.Chat.GetInstance().AcceptFriendSubscribe(playerId);
+        if (friend != null)
+            GUIEventManager.OnFriendRequestAccepted(friend);
     }
 
     public void DeclineFriend(string playerId)
@@ -2014,14 +2018,23 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     {
     }
 
+    /// <summary>
+    /// A request already pending, or from a friend, changes nothing and is not shown again.
+    /// </summary>
     public void OnIncomeFriendRequest(JSONClass friend)
     {
-        GUIEventManager.OnIncomeFriendRequest(m_LandLord.GetFriendsInfo().AddIncomeFriendRequest(friend));
+        FriendInfo info = m_LandLord.GetFriendsInfo().AddIncomeFriendRequest(friend);
+        if (info != null)
+            GUIEventManager.OnIncomeFriendRequest(info);
     }
 
     public void OnAcceptedFriendRequest(JSONClass friend)
     {
-        m_LandLord.GetFriendsInfo().OnAcceptedFriend(friend);
+        FriendInfo info = m_LandLord.GetFriendsInfo().OnAcceptedFriend(friend);
+        if (info == null)
+            return;
+        DorsaLor.Network.Chat.Chat.GetInstance().AddFriend(info.GetId());
+        GUIEventManager.OnAcceptedFriendRequestCallBack(info);
     }
 
     public void OnFriendRemovedMeRequest(JSONClass friend)

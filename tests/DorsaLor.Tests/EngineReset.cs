@@ -25,5 +25,6 @@ public class EngineResetAttribute : BeforeAfterTestAttribute
 		FENNOVO.GUIManager.m_Instance = null;
 		// The game's singletons that listen on the hub from their creation are forgotten with it.
 		typeof(DorsaLor.Network.Chat.Chat).GetField("m_Self", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		typeof(DorsaLor.FriendService).GetField("m_Instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 	}
 }

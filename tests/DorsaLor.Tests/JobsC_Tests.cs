@@ -142,22 +142,49 @@ public class JobsC_Tests
 		Assert.Empty(mail.GetMails());
 	}
 
-	// Job 31: an incoming friend request (push) can be accepted; the request goes out and the
-	// player becomes a friend; a player who asked nothing can't be accepted.
+	// Job 31: an incoming friend request (push; the same push again changes nothing) shows first in
+	// the open friends list; accepting it from its row sends the acceptance and the list then shows
+	// the player as its first friend; a player who asked nothing can't be accepted.
 	[Fact]
 	public void IncomingFriendRequestIsAcceptedThroughTheFriendService()
 	{
 		using JobsC_Game game = new JobsC_Game();
-		game.Push("{\"type\": \"FIR\", \"friend\": {\"info\": {\"id\": \"p2\", \"public\": {\"name\": \"Cy\", \"badgesInfo\": {\"active\": 1}}}, \"bindings\": []}}");
+		// The GUI scene's friends page, opened, with the fields the scene gives it.
+		new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
+		GameObject page = new GameObject("Friends");
+		page.SetActive(false);
+		FENNOVO.GUICanvasFriends list = page.AddComponent<FENNOVO.GUICanvasFriends>();
+		list.m_FriendsScroll = page.AddComponent<FENNOVO.SmartScroll>();
+		list.m_Header = page.AddComponent<RectTransform>();
+		list.m_FriendListHeader = new GameObject("Header").AddComponent<UnityEngine.UI.Text>();
+		list.m_InviteDescription = new GameObject("Invite").AddComponent<UnityEngine.UI.Text>();
+		list.m_InviteButton = new GameObject("InviteButton").AddComponent<UnityEngine.UI.TextButton>();
+		page.SetActive(true);
+		string request = "{\"type\": \"FIR\", \"friend\": {\"info\": {\"id\": \"p2\", \"public\": {\"name\": \"Cy\", \"badgesInfo\": {\"active\": 1}}}, \"bindings\": []}}";
+		game.Push(request);
+		game.Push(request);
 		Assert.True(game.Info.GetFriendsInfo().IsInIncomeRequests("p2"));
 		game.m_Manager.AcceptFriend("p3");
 		game.m_Manager.m_RequestManager.UpdateRequests();
 		Assert.Empty(game.m_Server.m_Requests);
-		DorsaLor.FriendService.GetFriendService().AcceptFriend("p2");
+
+		// A row of the list's scroll, which shows the request first.
+		GameObject entry = new GameObject("Row");
+		entry.SetActive(false);
+		FENNOVO.FriendPlayerInfo row = entry.AddComponent<FENNOVO.FriendPlayerInfo>();
+		row.m_Number = new GameObject("Number").AddComponent<UnityEngine.UI.Text>();
+		row.m_BtnAccept = new GameObject("Accept").AddComponent<UnityEngine.UI.Button>();
+		entry.SetActive(true);
+		list.m_FriendsScroll.m_OnSetupSubscriptionClbck(entry);
+		list.m_FriendsScroll.m_OnElementChangeClbck(entry, 0);
+		Assert.Equal("p2", row.PlayerID);
+		row.m_BtnAccept.onClick.Invoke();
 		JSONClass sent = game.Sent();
 		Assert.Equal("DorsaLor.Network.Request.Planet.AcceptFriendRequest", (string)sent["type"]);
 		Assert.Equal("p2", (string)sent["player_id"]);
 		Assert.True(game.Info.GetFriendsInfo().IsFriend("p2"));
+		list.m_FriendsScroll.m_OnElementChangeClbck(entry, 0);
+		Assert.Equal("1", row.m_Number.text);
 	}
 
 	// Job 32: the new name goes to the server; a paid change's reply takes the crystals the server

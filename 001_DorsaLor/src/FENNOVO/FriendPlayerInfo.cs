@@ -8,7 +8,8 @@ namespace FENNOVO
 {
 	/// <summary>
 	/// Row of a friend or a friend request: number, name, guild and online mark. A click on the row
-	/// opens the member menu (m_OnMemClickClbck) and selects the player (OnSelect).
+	/// opens the member menu (m_OnMemClickClbck) and selects the player (OnSelect); a request's
+	/// accept and decline buttons tell m_OnAcceptClbck and m_OnDeclineClbck.
 	/// </summary>
 	public class FriendPlayerInfo : MonoBehaviour, IPlayerInfo
 	{
@@ -25,6 +26,8 @@ namespace FENNOVO
 		public GameObject m_Online;
 		public GameObject m_Request;
 		public Button m_BtnMember;
+		public Button m_BtnAccept;
+		public Button m_BtnDecline;
 
 		[System.NonSerialized]
 		public RectTransform m_RTransform;
@@ -34,6 +37,8 @@ namespace FENNOVO
 		public DorsaLor.Guild.GuildApi.GuildType m_GuildType;
 
 		public UnityAction<FriendPlayerInfo> m_OnMemClickClbck;
+		public UnityAction<FriendPlayerInfo> m_OnAcceptClbck;
+		public UnityAction<FriendPlayerInfo> m_OnDeclineClbck;
 
 		private string m_PlayerId;
 		private Type m_Type;
@@ -49,6 +54,8 @@ namespace FENNOVO
 		{
 			m_RTransform = transform as RectTransform;
 			if (m_BtnMember != null) m_BtnMember.onClick.AddListener(MemberClick);
+			if (m_BtnAccept != null) m_BtnAccept.onClick.AddListener(AcceptClick);
+			if (m_BtnDecline != null) m_BtnDecline.onClick.AddListener(DeclineClick);
 		}
 
 		/// <summary>
@@ -61,6 +68,8 @@ namespace FENNOVO
 
 			if (m_Number != null) m_Number.text = number > 0 ? number.ToString() : string.Empty;
 			if (m_Request != null) m_Request.SetActive(type == Type.Request);
+			if (m_BtnAccept != null) m_BtnAccept.gameObject.SetActive(type == Type.Request);
+			if (m_BtnDecline != null) m_BtnDecline.gameObject.SetActive(type == Type.Request);
 			if (m_Online != null) m_Online.SetActive(type == Type.Friend && FriendData.IsFriendOnline(data.m_Id));
 
 			FriendInfo.FullInfo full = (data.m_Info != null && data.m_Info.HasFullInfo()) ? data.m_Info.GetFullInfo() : null;
@@ -81,6 +90,16 @@ namespace FENNOVO
 		{
 			if (m_OnMemClickClbck != null) m_OnMemClickClbck(this);
 			if (OnSelect != null) OnSelect(m_PlayerId);
+		}
+
+		private void AcceptClick()
+		{
+			if (m_OnAcceptClbck != null) m_OnAcceptClbck(this);
+		}
+
+		private void DeclineClick()
+		{
+			if (m_OnDeclineClbck != null) m_OnDeclineClbck(this);
 		}
 	}
 }

@@ -144,6 +144,8 @@ namespace FENNOVO
 			if (comp == null)
 				return;
 			comp.m_OnMemClickClbck += OpenMemMenu;
+			comp.m_OnAcceptClbck += AcceptRequest;
+			comp.m_OnDeclineClbck += DeclineRequest;
 		}
 
 		void SetupScroll()
@@ -239,6 +241,16 @@ namespace FENNOVO
 		{
 			GUIManager.m_Instance.ActionPanel.ShowActions(_info.m_RTransform, PnlActions.BubbleType.Everywhere,
 														_info.PlayerID, _info.m_GuildId, _info.m_GuildType, _info.m_PlayerName.text, true, true);
+		}
+
+		void AcceptRequest(FriendPlayerInfo _info)
+		{
+			m_FriendService.AcceptFriend(_info.PlayerID);
+		}
+
+		void DeclineRequest(FriendPlayerInfo _info)
+		{
+			m_FriendService.DeclineFriend(_info.PlayerID);
 		}
 	}
 }
