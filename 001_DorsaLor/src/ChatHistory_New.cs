@@ -46,7 +46,9 @@ public class ChatHistory_New
 
 	/// <summary>
 	/// A new player starts an empty history; the same player keeps theirs. Either way the chat
-	/// gets the history's subscribers.
+	/// gets the history's subscribers, and a chat that is not connected or connecting is
+	/// configured for the player (the game's password, the profile's private chat section) and
+	/// connected.
 	/// </summary>
 	public static void InitChatHistory(string playerId)
 	{
@@ -55,7 +57,11 @@ public class ChatHistory_New
 			m_Instance = new ChatHistory_New(playerId);
 			GUIEventManager.OnChatHistoryClearAfterPlayerChange(playerId);
 		}
-		Chat.GetInstance().AddSubscriber(m_Instance.CreateSubscribers());
+		IChat chat = Chat.GetInstance().AddSubscriber(m_Instance.CreateSubscribers());
+		if (chat.IsClosed() || chat.GetState() == ChatState.ForceClosed)
+		{
+			chat.Configure(playerId, PlayerPrefsHelper.GetPassword(), GameManager.GetGameManager().m_LandLord.GetPrivateInfo()[JSONConstants.Chat].AsObject).Connect();
+		}
 	}
 
 	private ChatEvents CreateSubscribers()
@@ -64,7 +70,9 @@ public class ChatHistory_New
 			.Subscribe<OnLoginEventArgs>(EventType.OnLogin, GUIEventManager.OnChatLogin)
 			.Subscribe<OnDisconnectArgs>(EventType.OnDisconnect, GUIEventManager.OnChatDisconnect)
 			.Subscribe<OnJoinedRoomArgs>(EventType.OnJoinedRoom, OnRoomJoined)
-			.Subscribe<OnBannedEventArgs>(EventType.OnBanned, (sender, args) => GUIEventManager.OnBanned());
+			.Subscribe<OnBannedEventArgs>(EventType.OnBanned, (sender, args) => GUIEventManager.OnBanned())
+			.Subscribe<OnJoinedEventArgs>(EventType.OnJoinedGuild, GUIEventManager.OnGuildJoin)
+			.Subscribe<OnRosterEndEventArgs>(EventType.OnRosterEnd, (sender, args) => Chat.GetInstance().SyncFriends(GameManager.GetGameManager().m_LandLord.GetFriendsInfo().GetFriends()));
 	}
 
 	/// <summary>
@@ -108,6 +116,31 @@ public class ChatHistory_New
 			}
 			m_Rooms[room.GetChatType()] = room;
 			GUIEventManager.OnChatHisNewMessages(room, messages, false);
+			foreach (ChatMessage message in messages)
+			{
+				HandOn(message as SystemChatMessage, history);
+			}
+		}
+	}
+
+	/// <summary>
+	/// A cancelled custom match takes its party's invites out of that history; a ban notice names
+	/// the banned player to the GUI.
+	/// </summary>
+	private void HandOn(SystemChatMessage message, List<ChatMessage> history)
+	{
+		if (message == null)
+		{
+			return;
+		}
+		if (message.SystemType == SystemChatMessage.SystemMessageType.CUSTOM_MATCH_CANCELED)
+		{
+			history.RemoveAll(invite => invite is CustomMatchChatMessage && string.Equals(((CustomMatchChatMessage)invite).PartyId, message.PartyId));
+			GUIEventManager.OnChatHistoryCstMtchMessRemoveClbck();
+		}
+		else if (message.SystemType == SystemChatMessage.SystemMessageType.PLAYER_BANNED)
+		{
+			GUIEventManager.OnPlayerWasBanned(message.PlayerId);
 		}
 	}
 

@@ -156,22 +156,49 @@ public class JobsC_Tests
 		Assert.Empty(mail.GetMails());
 	}
 
-	// Job 31: an incoming friend request (push) can be accepted; the request goes out and the
-	// player becomes a friend; a player who asked nothing can't be accepted.
+	// Job 31: an incoming friend request (push; the same push again changes nothing) shows first in
+	// the open friends list; accepting it from its row sends the acceptance and the list then shows
+	// the player as its first friend; a player who asked nothing can't be accepted.
 	[Fact]
 	public void IncomingFriendRequestIsAcceptedThroughTheFriendService()
 	{
 		using JobsC_Game game = new JobsC_Game();
-		game.Push("{\"type\": \"FIR\", \"friend\": {\"info\": {\"id\": \"p2\", \"public\": {\"name\": \"Cy\", \"badgesInfo\": {\"active\": 1}}}, \"bindings\": []}}");
+		// The GUI scene's friends page, opened, with the fields the scene gives it.
+		new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
+		GameObject page = new GameObject("Friends");
+		page.SetActive(false);
+		FENNOVO.GUICanvasFriends list = page.AddComponent<FENNOVO.GUICanvasFriends>();
+		list.m_FriendsScroll = page.AddComponent<FENNOVO.SmartScroll>();
+		list.m_Header = page.AddComponent<RectTransform>();
+		list.m_FriendListHeader = new GameObject("Header").AddComponent<UnityEngine.UI.Text>();
+		list.m_InviteDescription = new GameObject("Invite").AddComponent<UnityEngine.UI.Text>();
+		list.m_InviteButton = new GameObject("InviteButton").AddComponent<UnityEngine.UI.TextButton>();
+		page.SetActive(true);
+		string request = "{\"type\": \"FIR\", \"friend\": {\"info\": {\"id\": \"p2\", \"public\": {\"name\": \"Cy\", \"badgesInfo\": {\"active\": 1}}}, \"bindings\": []}}";
+		game.Push(request);
+		game.Push(request);
 		Assert.True(game.Info.GetFriendsInfo().IsInIncomeRequests("p2"));
 		game.m_Manager.AcceptFriend("p3");
 		game.m_Manager.m_RequestManager.UpdateRequests();
 		Assert.Empty(game.m_Server.m_Requests);
-		DorsaLor.FriendService.GetFriendService().AcceptFriend("p2");
+
+		// A row of the list's scroll, which shows the request first.
+		GameObject entry = new GameObject("Row");
+		entry.SetActive(false);
+		FENNOVO.FriendPlayerInfo row = entry.AddComponent<FENNOVO.FriendPlayerInfo>();
+		row.m_Number = new GameObject("Number").AddComponent<UnityEngine.UI.Text>();
+		row.m_BtnAccept = new GameObject("Accept").AddComponent<UnityEngine.UI.Button>();
+		entry.SetActive(true);
+		list.m_FriendsScroll.m_OnSetupSubscriptionClbck(entry);
+		list.m_FriendsScroll.m_OnElementChangeClbck(entry, 0);
+		Assert.Equal("p2", row.PlayerID);
+		row.m_BtnAccept.onClick.Invoke();
 		JSONClass sent = game.Sent();
 		Assert.Equal("DorsaLor.Network.Request.Planet.AcceptFriendRequest", (string)sent["type"]);
 		Assert.Equal("p2", (string)sent["player_id"]);
 		Assert.True(game.Info.GetFriendsInfo().IsFriend("p2"));
+		list.m_FriendsScroll.m_OnElementChangeClbck(entry, 0);
+		Assert.Equal("1", row.m_Number.text);
 	}
 
 	// Job 32: the new name goes to the server; a paid change's reply takes the crystals the server
@@ -263,21 +290,27 @@ public class JobsC_Tests
 		Assert.Equal("crypt", (string)sent["select"]);
 	}
 
-	// Job 29: the chat is configured, but the XMPP licence check refuses the placeholder key, so
-	// the chat closes without logging in.
+	// Job 29: the player's init configures the chat for the player and connects it; the XMPP
+	// licence check refuses the placeholder key, so the chat closes without logging in and the
+	// chat's next update tells the GUI it is disconnected.
 	[Fact]
 	public void ChatStopsAtTheXmppLicenceRefusal()
 	{
 		using JobsC_Game game = new JobsC_Game();
-		DorsaLor.Network.Chat.IChat chat = DorsaLor.Network.Chat.Chat.GetInstance();
-		chat.Configure("p1", "pas", new JSONClass());
-		Assert.True(chat.IsConfigured());
-		((DorsaLor.Network.Chat.Chat)chat).Connect();
+		new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
+		FENNOVO.GUIManager.m_MyGameManager = game.m_Manager;
+		bool disconnected = false;
+		GUIEventManager.m_OnChatDisconnectClbck += args => disconnected = true;
+		GUIEventManager.OnPlayerInit(game.m_Player);
+		FENNOVO.GUIManager.m_MyGameManager = null;
 		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-		while (!chat.IsClosed() && watch.ElapsedMilliseconds < 5000)
+		while (!disconnected && watch.ElapsedMilliseconds < 5000)
+		{
 			System.Threading.Thread.Sleep(10);
-		Assert.True(chat.IsClosed());
-		Assert.False(chat.IsLogin());
+			ChatHistory_New.GetInstance().UpdateObject(0.01f);
+		}
+		Assert.True(disconnected);
+		Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsLogin());
 	}
 
 	// Job 26: a crystal pack the store answers unpaid sends nothing; one the store answers paid
@@ -406,7 +439,8 @@ public class JobsC_Tests
 	}
 
 	// Job 29: a report carries the reported player's messages; the server's ban push bans the
-	// player in the chat until the ban's end.
+	// player in the chat until the ban's end; the push of another player's ban reaches the chat's
+	// ban notice.
 	[Fact]
 	public void ReportCarriesTheMessagesAndTheBanPushBansThePlayerInTheChat()
 	{
@@ -423,6 +457,17 @@ public class JobsC_Tests
 		Assert.Equal("spam", DorsaLor.Network.Chat.Chat.GetInstance().GetBanInfo().Reason);
 		game.Push("{\"type\": \"UWB\", \"chat\": {\"reason\": \"spam\", \"duration\": 3600, \"date\": " + (now - 7200) + "}}");
 		Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsBaned());
+
+		// The ban push's notice goes to the chat, which (with its logs on) tells that it has no
+		// global room to send it to.
+		List<string> logged = new List<string>();
+		Application.LogCallback log = (text, trace, type) => logged.Add(text);
+		Application.logMessageReceived += log;
+		GUIEventManager.OnEnabledChatLogsClbck(true);
+		game.Push("{\"type\": \"BU\", \"chat\": {\"player_id\": \"p2\", \"reason\": \"spam\", \"duration\": 3600, \"name\": \"Cy\"}}");
+		GUIEventManager.OnEnabledChatLogsClbck(false);
+		Application.logMessageReceived -= log;
+		Assert.Contains(logged, text => text.StartsWith("SendChatBanMessage: room is null[True]"));
 	}
 
 	// Job 25: a badge not owned yet is bought on the server's word, and the badge screen hears
