@@ -1908,7 +1908,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     public void CreationFailed(string reason)
     {
         m_RequestManager.CreationFailed();
-        GUIManager.m_Instance.OpenCritical("win_error", reason, "win_ok", null, true);
+        GUIEventManager.OnArenaSceneCreateFail(reason);
     }
 
     public void PlayerWasExcluded()
@@ -1929,6 +1929,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     public void SceneIsReady(JSONClass json)
     {
         m_RequestManager.PlayerWentToScene();
+        GUIEventManager.OnArenaSceneIsReady(json);
         BaseNetwork.m_Instance.SetInstanceInfo(json["ip"], json["port"].AsInt, json["wport"].AsInt, json["pas"]);
         BaseNetwork.m_Instance.ConnectToRoom(json["name"], m_MyCharacterId);
     }

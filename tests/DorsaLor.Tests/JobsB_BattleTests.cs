@@ -62,6 +62,21 @@ public class JobsB_Game
 	}
 }
 
+/// <summary>A team screen that keeps what the team service tells it.</summary>
+public class JobsB_TeamScreen : FENNOVO.IAssembleTeamClient
+{
+	public List<string> m_Heard = new List<string>();
+	public void OnClearMemberSlot(FENNOVO.AssembleTeamSlot slot) { }
+	public void OnMemberWait(FENNOVO.AssembleTeamSlot slot, string playerId) { m_Heard.Add("wait " + playerId); }
+	public void OnMemberAccepted(FENNOVO.AssembleTeamSlot slot, string playerId, FENNOVO.TeamMemberData data) { m_Heard.Add("accepted " + playerId); }
+	public void OnPartyDisbanded() { }
+	public void OnPartyChangeSize(int count) { }
+	public void OnSpectratorCountChange(int count) { }
+	public void OnEnterQueue() { m_Heard.Add("queue"); }
+	public void OnPreareToForceQueue(bool value) { }
+	public void OnForceQueueCountdown(int seconds) { }
+}
+
 public class JobsB_BattleTests
 {
 	[Fact]
@@ -86,19 +101,33 @@ public class JobsB_BattleTests
 	public void Job14_ArenaQueueRequestThenCancelAndTheServerCancelPush()
 	{
 		JobsB_Game game = new JobsB_Game();
+		// The team service reaches the portal through the scene's GameManager.
+		game.m_Manager.gameObject.SetActive(true);
 		GamePlayer me = new GameObject("Me").AddComponent<GamePlayer>();
 		me.m_MyGameManager = game.m_Manager;
 		game.m_Manager.m_MyPlayer = me;
 		BuildingArenaPortal portal = new GameObject("Portal").AddComponent<BuildingArenaPortal>();
 		portal.m_MyGameManager = game.m_Manager;
+		game.m_Manager.m_BuildingManager.m_ArenaPortal = portal;
 		RequestManager requests = game.m_Manager.m_RequestManager;
-
-		portal.AskForArena("RandomArena");
-		JSONClass ask = game.Sent();
-		Assert.Equal("DorsaLor.Network.Request.ArenaDungeon.AskForArenaRequest", (string)ask["type"]);
-		Assert.Equal(JobsB_Game.c_Char, (string)ask["charId"]);
-		game.Reply(ask);
-		Assert.True(requests.IsInQueue());
+		JobsB_TeamScreen screen = new JobsB_TeamScreen();
+		FENNOVO.AssembleTeamService.Instance.Subscribe(screen);
+		try
+		{
+			FENNOVO.AssembleTeamService.Instance.JoinQueue("RandomArena");
+			JSONClass ask = game.Sent();
+			Assert.Equal("DorsaLor.Network.Request.ArenaDungeon.AskForArenaRequest", (string)ask["type"]);
+			Assert.Equal(JobsB_Game.c_Char, (string)ask["charId"]);
+			game.Reply(ask);
+			Assert.True(requests.IsInQueue());
+			// Already queued: nothing goes out, and the screens are not told of a queue.
+			FENNOVO.AssembleTeamService.Instance.JoinQueue("RandomArena");
+			Assert.Equal(new List<string> { "queue" }, screen.m_Heard);
+		}
+		finally
+		{
+			FENNOVO.AssembleTeamService.Instance.Unsubscribe(screen);
+		}
 
 		portal.CancelArena();
 		Assert.True(requests.CanAddToQueue());
@@ -108,6 +137,24 @@ public class JobsB_BattleTests
 		requests.PutInQueue(RequestManager.QueueType.Arena);
 		game.Push("{\"type\": \"ACnld\"}");
 		Assert.True(requests.CanAddToQueue());
+
+		// The matched arena failed to start, then one is ready: pre-arena hears both.
+		string failed = null;
+		JSONClass ready = null;
+		GUIEventManager.m_OnArenaSceneCreateFailClbck += reason => failed = reason;
+		GUIEventManager.m_OnArenaSceneIsReadyClbck += json => ready = json;
+		game.Push("{\"type\": \"CrnfFl\", \"data\": {\"reason\": \"no_room\"}}");
+		Assert.Equal("no_room", failed);
+		// The game's network takes the player there; left asleep, so it is no later test's net.
+		GameObject network = new GameObject("Network");
+		network.SetActive(false);
+		BaseNetwork.m_Instance = network.AddComponent<BaseNetwork>();
+		game.Push("{\"type\": \"ARdy\", \"name\": \"Arena_1\", \"ip\": \"127.0.0.1\", \"port\": 1, \"wport\": 2, \"pas\": \"x\", \"chars\": []}");
+		Assert.Equal("Arena_1", (string)ready["name"]);
+		Assert.True(requests.IsOnArena());
+		// The arena's level is not loaded here: the next level is the planet again.
+		SceneLoader.m_LoadingLevelName = SceneLoader.Planet_Scene;
+		PrefabsBuffer.NewMapWasLoaded();
 	}
 
 	[Fact]

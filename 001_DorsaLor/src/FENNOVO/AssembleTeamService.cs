@@ -215,7 +215,15 @@ namespace FENNOVO
             {
                 return;
             }
+            // The portal asks only while the queue is free, and for a party only once every member
+            // has sent its instance: the clients hear of a queue only when a request goes out.
+            bool asks = gm.m_RequestManager.CanAddToQueue()
+                && (!HasParty() || GetParty().GetMembers().TrueForAll(m => m.HasInstanceId()));
             gm.m_BuildingManager.m_ArenaPortal.AskForArena(arenaName);
+            if (!asks)
+            {
+                return;
+            }
             for (int i = 0; i < m_Clients.Count; i++)
             {
                 m_Clients[i].OnEnterQueue();
