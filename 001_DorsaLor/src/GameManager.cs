@@ -439,6 +439,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         DelayedInfoLoading loading = new DelayedInfoLoading();
         if (IsArenaOrDungeon())
         {
+            if (DelayedInfoLoading.IsSpectator(myInfo))
+                m_Spectator = new SpectatorUser();
             loading.LoadInfoForArena(this, myInfo, players, InformationWasLoaded);
         }
         else if (m_GameType == GameType.PlanetAttack)
@@ -1681,7 +1683,11 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void JoinCustomMatch(string partyId)
     {
-        m_RequestManager.JoinCustomMatchRequest(m_LandLord.CurChar, partyId, 0);
+        m_RequestManager.JoinCustomMatchRequest(m_LandLord.CurChar, partyId, 0, request =>
+        {
+            if (request.m_Status == RequestStatus.Failed)
+                m_LandLord.GetPartyInfo().OnFailedToJoinParty(request.m_Responce);
+        });
     }
 
     public InstanceErrors ChangeCustomMatchInfo(string arenaName)
@@ -2145,11 +2151,13 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     public void OnPlayerDeclinedInviteParty(JSONClass party)
     {
         m_LandLord.GetPartyInfo().OnPlayerDeclinedInvite(party);
+        GUIEventManager.OnPartyReject(new OnDeclineInviteArgs(party["id"], party["name"]));
     }
 
     public void OnCreateCustomMatch(JSONClass party)
     {
         m_LandLord.GetPartyInfo().OnCreateCustomMatch(party);
+        GUIEventManager.OnCustomMatchStarted();
     }
 
     public void OnSwitchPartyNumber(JSONClass party)
@@ -2175,6 +2183,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     public void OnChangeCustomMatchInfo(JSONClass party)
     {
         m_LandLord.GetPartyInfo().OnChangeCustomMatchInfo(party);
+        GUIEventManager.OnCustomMatchChangedInfo();
     }
 
     public void OnChangedCustomMatchInfo(JSONClass party)

@@ -182,6 +182,47 @@ public class JobsB_BattleTests
 		invited.Accept();
 		JSONClass accept = game.Sent();
 		Assert.EndsWith("AcceptPartyInviteRequest", (string)accept["type"]);
+		game.Reply(accept);
+
+		// A custom match of the player's own, with members (their badges from the shipped shop
+		// list): pre-arena hears it start, change and an invite refused; the team screens wait for
+		// an invitee until it accepts. The team service finds the party by the scene's GameManager.
+		ShopParameters.InitShop((JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(ServerEnd.DataFile("dictionary/release/shops/shops_v1.json"))));
+		game.m_Manager.gameObject.SetActive(true);
+		bool started = false, changed = false;
+		string refused = null;
+		GUIEventManager.m_OnCustomMatchStarted += () => started = true;
+		GUIEventManager.m_OnCustomMatchChangedInfo += () => changed = true;
+		GUIEventManager.AddPartyRejectListener(args => refused = args.PlayerId);
+		game.Push("{\"type\": \"CMC\", \"party\": {\"id\": \"cm1\", \"creator\": \"Test\", \"type\": \"CustomMatch\", \"scene\": \"Arena_1\", \"members\": [{\"id\": \"Test\", \"name\": \"me\", \"instanceid\": \"i1\"}]}}");
+		Assert.True(started && party.IsInCustomMatch());
+		FENNOVO.AssembleTeamService service = FENNOVO.AssembleTeamService.Instance;
+		JobsB_TeamScreen screen = new JobsB_TeamScreen();
+		service.Subscribe(screen);
+		try
+		{
+			service.InvitePlayer(new FENNOVO.AssembleTeamSlot(FENNOVO.AssemblingTeam.Player, 1), "p2");
+			game.Reply(game.Sent());
+			game.Push("{\"type\": \"PInv\", \"party\": {\"id\": \"p2\", \"name\": \"two\"}}");
+			service.Handle();
+			game.Push("{\"type\": \"PAcptd\", \"party\": {\"id\": \"p2\", \"name\": \"two\", \"instanceid\": \"i2\"}}");
+			service.Handle();
+			Assert.Equal(new List<string> { "wait p2", "accepted Test", "accepted p2" }, screen.m_Heard);
+		}
+		finally
+		{
+			service.Unsubscribe(screen);
+		}
+		game.Push("{\"type\": \"PDeclnd\", \"party\": {\"id\": \"p3\", \"partyId\": \"cm1\"}}");
+		Assert.Equal("p3", refused);
+		game.Push("{\"type\": \"CMCI\", \"party\": {\"info\": {\"scene\": \"Arena_2\"}}}");
+		Assert.True(changed);
+		Assert.Equal("Arena_2", party.GetArenaName());
+
+		// On the match's arena the player's information says it watches: it is a spectator there.
+		game.m_Manager.m_GameType = GameManager.GameType.ArenaInProgress;
+		ServerEnd.Receive(game.m_Manager, GameManager.UnnyMessages.ServerInformation, (JSONClass)JSONNode.Parse("{\"player\": {\"player_id\": \"Test\", \"spectator\": 1}, \"players\": []}"));
+		Assert.NotNull(game.m_Manager.m_Spectator);
 	}
 
 	[Fact]

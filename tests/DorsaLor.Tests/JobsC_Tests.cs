@@ -31,9 +31,8 @@ public class JobsC_Game : System.IDisposable
 		if (GameHelper.m_Instance == null)
 			new GameObject("Network").AddComponent<GameHelper>().enabled = false;
 		CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
-		// The shipped shop list with a badge colour table and one crystal pack added.
+		// The shipped shop list with a planet skin and one crystal pack added.
 		JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
-		shop["BadgeColors"] = JSONNode.Parse("{\"levels\": []}");
 		shop["PlanetSkins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"lava\", \"params\": {\"enable\": 1, \"camera\": \"516D32FF\", \"color\": \"12426AFF\", \"Crystals\": 200}}]}");
 		shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}]}");
 		ShopParameters.InitShop(shop);

@@ -34,7 +34,7 @@ public class ServerEnd : UnnyNet
 		Receive(manager, GameManager.UnnyMessages.ServerMessage, message);
 	}
 
-	private static void Receive(GameManager manager, GameManager.UnnyMessages command, JSONClass json)
+	public static void Receive(GameManager manager, GameManager.UnnyMessages command, JSONClass json)
 	{
 		UnnyNet.MessageInfo info = new UnnyNet.MessageInfo();
 		info.m_UnpackedData = new object[] { json };

@@ -330,6 +330,11 @@ namespace FENNOVO
                 {
                     continue;
                 }
+                // An invitee is waited for until it accepts, with the instance it plays from.
+                if (m_Waiting.ContainsKey(pair.Key) && !member.HasInstanceId())
+                {
+                    continue;
+                }
                 m_Waiting.Remove(pair.Key);
                 m_Shown[pair.Key] = member.GetPlayerId();
                 TeamMemberData data = new TeamMemberData(member.GetHeroType(), member.GetPlayerName(),
