@@ -424,7 +424,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     /// <summary>
     /// Server information: "charId" is the character this client plays, "player" the local
-    /// player's profile, "players" the others on an arena or the defender of an attacked planet.
+    /// player's profile (on an attacked planet with the target's name and rating), "players" the
+    /// others on an arena or the defender of an attacked planet.
     /// </summary>
     private void ServerInformationWasReceived(JSONClass json)
     {
@@ -445,6 +446,9 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         }
         else if (m_GameType == GameType.PlanetAttack)
         {
+            m_BuildingManager.m_AttackInfo = new PAttackInfo();
+            m_BuildingManager.m_AttackInfo.m_TargetDisplayableName = myInfo[JSONConstants.TargetName];
+            m_BuildingManager.m_AttackInfo.m_TargetRating = new Rating(myInfo[JSONConstants.Target_World_Rating]);
             loading.LoadInfoForPlanetAttack(this, myInfo, players, InformationWasLoaded);
         }
         else
@@ -455,10 +459,13 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     /// <summary>
     /// A planet (own, attacked or visited) is built once its bundles are loaded, as in replays;
-    /// then the server may start sending the scene.
+    /// then the server may start sending the scene. An attacked target is loaded by now, so the
+    /// player may land on it or cancel.
     /// </summary>
     private void InformationWasLoaded()
     {
+        if (IsPlanetAttack())
+            m_RequestManager.DecideIfYouWantToAttack();
         if (IsOnMyPlanet() || IsPlanetAttack())
         {
             PrefabManager.m_Instance.PreparePlanetAssets(this);

@@ -230,7 +230,8 @@ public class JobsB_BattleTests
 	{
 		long now = ServerTime.GetServerTime();
 		JobsB_Game game = new JobsB_Game("{\"World_Rating\": {\"shieldEnd\": " + (now + 3600) + "}}");
-		// Resource requests read the scene's GameManager.
+		// Resource requests read the scene's GameManager; the attack's timer is its arena manager's.
+		ArenaManager arena = game.m_Manager.gameObject.AddComponent<ArenaManager>();
 		game.m_Manager.gameObject.SetActive(true);
 		try
 		{
@@ -242,13 +243,34 @@ public class JobsB_BattleTests
 			game.Reply(ask);
 			Assert.True(game.m_Manager.m_LandLord.GetShieldEndTime() <= ServerTime.GetServerTime());
 
+			// At the target: its information names it and its rating; once its planet, the
+			// statistics and its defender are loaded, landing or cancelling is open.
+			if (GameHelper.m_Instance == null)
+				new GameObject("Network").AddComponent<GameHelper>().enabled = false;
+			CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(ServerEnd.DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
+			PrefabManager.InitFirstPrefabs();
+			game.m_Manager.m_BuildingManager.m_MyGameManager = game.m_Manager;
+			// Nothing in the game prepares the scene's arena manager yet (PrepareArena has no caller).
+			game.m_Manager.m_EventManager = new LocalEventManager();
+			arena.PrepareArena(game.m_Manager);
+			game.m_Manager.m_GameType = GameManager.GameType.PlanetAttack;
+			ServerEnd.Receive(game.m_Manager, GameManager.UnnyMessages.ServerInformation, (JSONClass)JSONNode.Parse("{\"player\": {\"player_id\": \"Test\", \"private\": {\"chat\": {}}, \"target_name\": \"Bob\", \"TWorld_Rating\": {\"R\": 1200}}, \"players\": [\"d_*_c1\"]}"));
+			game.Reply(game.Sent(), "{\"planet\": {\"PlanetSkins\": {\"current\": \"ice\"}}}");
+			game.Reply(game.Sent(), "{\"statistics\": {}}");
+			game.Reply(game.Sent(), "{\"character\": {\"player_id\": \"d\", \"private\": {\"chat\": {}}}}");
+			PAttackInfo target = game.m_Manager.m_BuildingManager.m_AttackInfo;
+			Assert.Equal("Bob", target.m_TargetDisplayableName);
+			Assert.Equal(1200, target.m_TargetRating.m_R);
+			Assert.True(requests.CanLandOrCancel());
+
 			requests.LandAtPosition(7, null);
 			requests.LandAtPosition(8, null);
 			JSONClass land = game.Sent();
 			Assert.Equal(7, land["key"].AsInt);
 			game.Reply(land);
 			requests.UpdateRequests();
-			Assert.Equal(2, game.m_Server.m_Requests.Count);
+			// The ask, the target's three loads and one landing.
+			Assert.Equal(5, game.m_Server.m_Requests.Count);
 
 			game.m_Manager.LeavePlanetRequest();
 			Assert.EndsWith("LeavePlanetAttackRequest", (string)game.Sent()["type"]);
