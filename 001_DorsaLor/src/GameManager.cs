@@ -1958,8 +1958,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
             return;
         }
         SetGameType(GameType.PlanetVisit);
-        GameObject visitGameObject = new GameObject("VisitManager");
-        visitGameObject.AddComponent<VisitManager>().Init(this, info);
+        m_BuildingManager.VisitPlanetFromJson(info);
     }
 
     public void OnCharCreated(JSONClass json)

@@ -21,6 +21,8 @@ public class PlanetEnvironment
     public PlanetEnvironment(BuildingManager manager, JSONClass json, Transform parent)
     {
         m_BuildingManager = manager;
+        m_Transform = new GameObject("Environment").transform;
+        m_Transform.SetParent(parent, false);
     }
 
     /// <summary>

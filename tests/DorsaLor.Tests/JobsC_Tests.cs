@@ -288,12 +288,16 @@ public class JobsC_Tests
 		planet.AddComponent<MeshFilter>();
 		planet.AddComponent<HexGridSphereWithSkirts>().m_Depth = 2;
 		EngineHost.RunFrame();
-		game.m_Manager.m_BuildingManager.Initialize(game.m_Manager);
+		BuildingManager buildings = game.m_Manager.m_BuildingManager;
+		buildings.Initialize(game.m_Manager);
+		// The own planet's surroundings, as shown on it.
+		buildings.m_PlanetEnvironment = new PlanetEnvironment(buildings, null, planet.transform);
 		game.Push("{\"type\": \"VPl\"}");
 		Assert.False(game.m_Manager.IsPlanetVisit());
 		game.Push("{\"type\": \"VPl\", \"info\": {\"buildings\": {}, \"obstacles\": {}}}");
 		Assert.True(game.m_Manager.IsPlanetVisit());
 		Assert.NotNull(VisitManager.m_Instance);
+		Assert.False(buildings.gameObject.activeSelf || buildings.m_PlanetEnvironment.m_Transform.gameObject.activeSelf);
 		VisitManager.m_Instance = null;
 	}
 
