@@ -235,6 +235,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         base.OnDestroy();
         if (m_Instance == this)
             m_Instance = null;
+        GUIEventManager.OnGameManagerDestroy();
     }
 
     public void SetGameType(GameType type)

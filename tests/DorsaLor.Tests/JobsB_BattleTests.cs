@@ -310,5 +310,13 @@ public class JobsB_BattleTests
 		Assert.Equal(12, pick["item"].AsInt);
 		game.Reply(pick, "{\"status\": \"error\"}");
 		Assert.Equal(RequestStatus.Failed, answered.m_Status);
+
+		// The battle's scene (its GameManager awake) goes: the emoji panels hear it, to reset their
+		// cooldowns.
+		bool gone = false;
+		GUIEventManager.AddGameManagerDestroyListener(() => gone = true);
+		game.m_Manager.gameObject.SetActive(true);
+		Object.DestroyImmediate(game.m_Manager.gameObject);
+		Assert.True(gone);
 	}
 }
