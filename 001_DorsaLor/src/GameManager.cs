@@ -235,6 +235,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         base.OnDestroy();
         if (m_Instance == this)
             m_Instance = null;
+        GUIEventManager.OnGameManagerDestroy();
     }
 
     public void SetGameType(GameType type)
@@ -424,7 +425,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     /// <summary>
     /// Server information: "charId" is the character this client plays, "player" the local
-    /// player's profile, "players" the others on an arena or the defender of an attacked planet.
+    /// player's profile (on an attacked planet with the target's name and rating), "players" the
+    /// others on an arena or the defender of an attacked planet.
     /// </summary>
     private void ServerInformationWasReceived(JSONClass json)
     {
@@ -439,10 +441,15 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         DelayedInfoLoading loading = new DelayedInfoLoading();
         if (IsArenaOrDungeon())
         {
+            if (DelayedInfoLoading.IsSpectator(myInfo))
+                m_Spectator = new SpectatorUser();
             loading.LoadInfoForArena(this, myInfo, players, InformationWasLoaded);
         }
         else if (m_GameType == GameType.PlanetAttack)
         {
+            m_BuildingManager.m_AttackInfo = new PAttackInfo();
+            m_BuildingManager.m_AttackInfo.m_TargetDisplayableName = myInfo[JSONConstants.TargetName];
+            m_BuildingManager.m_AttackInfo.m_TargetRating = new Rating(myInfo[JSONConstants.Target_World_Rating]);
             loading.LoadInfoForPlanetAttack(this, myInfo, players, InformationWasLoaded);
         }
         else
@@ -453,10 +460,13 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     /// <summary>
     /// A planet (own, attacked or visited) is built once its bundles are loaded, as in replays;
-    /// then the server may start sending the scene.
+    /// then the server may start sending the scene. An attacked target is loaded by now, so the
+    /// player may land on it or cancel.
     /// </summary>
     private void InformationWasLoaded()
     {
+        if (IsPlanetAttack())
+            m_RequestManager.DecideIfYouWantToAttack();
         if (IsOnMyPlanet() || IsPlanetAttack())
         {
             PrefabManager.m_Instance.PreparePlanetAssets(this);
@@ -1693,7 +1703,11 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void JoinCustomMatch(string partyId)
     {
-        m_RequestManager.JoinCustomMatchRequest(m_LandLord.CurChar, partyId, 0);
+        m_RequestManager.JoinCustomMatchRequest(m_LandLord.CurChar, partyId, 0, request =>
+        {
+            if (request.m_Status == RequestStatus.Failed)
+                m_LandLord.GetPartyInfo().OnFailedToJoinParty(request.m_Responce);
+        });
     }
 
     public InstanceErrors ChangeCustomMatchInfo(string arenaName)
@@ -1950,7 +1964,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     public void CreationFailed(string reason)
     {
         m_RequestManager.CreationFailed();
-        GUIManager.m_Instance.OpenCritical("win_error", reason, "win_ok", null, true);
+        GUIEventManager.OnArenaSceneCreateFail(reason);
     }
 
     public void PlayerWasExcluded()
@@ -1971,6 +1985,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     public void SceneIsReady(JSONClass json)
     {
         m_RequestManager.PlayerWentToScene();
+        GUIEventManager.OnArenaSceneIsReady(json);
         BaseNetwork.m_Instance.SetInstanceInfo(json["ip"], json["port"].AsInt, json["wport"].AsInt, json["pas"]);
         BaseNetwork.m_Instance.ConnectToRoom(json["name"], m_MyCharacterId);
     }
@@ -1986,8 +2001,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
             return;
         }
         SetGameType(GameType.PlanetVisit);
-        GameObject visitGameObject = new GameObject("VisitManager");
-        visitGameObject.AddComponent<VisitManager>().Init(this, info);
+        m_BuildingManager.VisitPlanetFromJson(info);
     }
 
     public void OnCharCreated(JSONClass json)
@@ -2227,11 +2241,13 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     public void OnPlayerDeclinedInviteParty(JSONClass party)
     {
         m_LandLord.GetPartyInfo().OnPlayerDeclinedInvite(party);
+        GUIEventManager.OnPartyReject(new OnDeclineInviteArgs(party["id"], party["name"]));
     }
 
     public void OnCreateCustomMatch(JSONClass party)
     {
         m_LandLord.GetPartyInfo().OnCreateCustomMatch(party);
+        GUIEventManager.OnCustomMatchStarted();
     }
 
     public void OnSwitchPartyNumber(JSONClass party)
@@ -2257,6 +2273,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     public void OnChangeCustomMatchInfo(JSONClass party)
     {
         m_LandLord.GetPartyInfo().OnChangeCustomMatchInfo(party);
+        GUIEventManager.OnCustomMatchChangedInfo();
     }
 
     public void OnChangedCustomMatchInfo(JSONClass party)

@@ -62,6 +62,21 @@ public class JobsB_Game
 	}
 }
 
+/// <summary>A team screen that keeps what the team service tells it.</summary>
+public class JobsB_TeamScreen : FENNOVO.IAssembleTeamClient
+{
+	public List<string> m_Heard = new List<string>();
+	public void OnClearMemberSlot(FENNOVO.AssembleTeamSlot slot) { }
+	public void OnMemberWait(FENNOVO.AssembleTeamSlot slot, string playerId) { m_Heard.Add("wait " + playerId); }
+	public void OnMemberAccepted(FENNOVO.AssembleTeamSlot slot, string playerId, FENNOVO.TeamMemberData data) { m_Heard.Add("accepted " + playerId); }
+	public void OnPartyDisbanded() { }
+	public void OnPartyChangeSize(int count) { }
+	public void OnSpectratorCountChange(int count) { }
+	public void OnEnterQueue() { m_Heard.Add("queue"); }
+	public void OnPreareToForceQueue(bool value) { }
+	public void OnForceQueueCountdown(int seconds) { }
+}
+
 public class JobsB_BattleTests
 {
 	[Fact]
@@ -99,19 +114,33 @@ public class JobsB_BattleTests
 	public void Job14_ArenaQueueRequestThenCancelAndTheServerCancelPush()
 	{
 		JobsB_Game game = new JobsB_Game();
+		// The team service reaches the portal through the scene's GameManager.
+		game.m_Manager.gameObject.SetActive(true);
 		GamePlayer me = new GameObject("Me").AddComponent<GamePlayer>();
 		me.m_MyGameManager = game.m_Manager;
 		game.m_Manager.m_MyPlayer = me;
 		BuildingArenaPortal portal = new GameObject("Portal").AddComponent<BuildingArenaPortal>();
 		portal.m_MyGameManager = game.m_Manager;
+		game.m_Manager.m_BuildingManager.m_ArenaPortal = portal;
 		RequestManager requests = game.m_Manager.m_RequestManager;
-
-		portal.AskForArena("RandomArena");
-		JSONClass ask = game.Sent();
-		Assert.Equal("DorsaLor.Network.Request.ArenaDungeon.AskForArenaRequest", (string)ask["type"]);
-		Assert.Equal(JobsB_Game.c_Char, (string)ask["charId"]);
-		game.Reply(ask);
-		Assert.True(requests.IsInQueue());
+		JobsB_TeamScreen screen = new JobsB_TeamScreen();
+		FENNOVO.AssembleTeamService.Instance.Subscribe(screen);
+		try
+		{
+			FENNOVO.AssembleTeamService.Instance.JoinQueue("RandomArena");
+			JSONClass ask = game.Sent();
+			Assert.Equal("DorsaLor.Network.Request.ArenaDungeon.AskForArenaRequest", (string)ask["type"]);
+			Assert.Equal(JobsB_Game.c_Char, (string)ask["charId"]);
+			game.Reply(ask);
+			Assert.True(requests.IsInQueue());
+			// Already queued: nothing goes out, and the screens are not told of a queue.
+			FENNOVO.AssembleTeamService.Instance.JoinQueue("RandomArena");
+			Assert.Equal(new List<string> { "queue" }, screen.m_Heard);
+		}
+		finally
+		{
+			FENNOVO.AssembleTeamService.Instance.Unsubscribe(screen);
+		}
 
 		portal.CancelArena();
 		Assert.True(requests.CanAddToQueue());
@@ -121,6 +150,24 @@ public class JobsB_BattleTests
 		requests.PutInQueue(RequestManager.QueueType.Arena);
 		game.Push("{\"type\": \"ACnld\"}");
 		Assert.True(requests.CanAddToQueue());
+
+		// The matched arena failed to start, then one is ready: pre-arena hears both.
+		string failed = null;
+		JSONClass ready = null;
+		GUIEventManager.m_OnArenaSceneCreateFailClbck += reason => failed = reason;
+		GUIEventManager.m_OnArenaSceneIsReadyClbck += json => ready = json;
+		game.Push("{\"type\": \"CrnfFl\", \"data\": {\"reason\": \"no_room\"}}");
+		Assert.Equal("no_room", failed);
+		// The game's network takes the player there; left asleep, so it is no later test's net.
+		GameObject network = new GameObject("Network");
+		network.SetActive(false);
+		BaseNetwork.m_Instance = network.AddComponent<BaseNetwork>();
+		game.Push("{\"type\": \"ARdy\", \"name\": \"Arena_1\", \"ip\": \"127.0.0.1\", \"port\": 1, \"wport\": 2, \"pas\": \"x\", \"chars\": []}");
+		Assert.Equal("Arena_1", (string)ready["name"]);
+		Assert.True(requests.IsOnArena());
+		// The arena's level is not loaded here: the next level is the planet again.
+		SceneLoader.m_LoadingLevelName = SceneLoader.Planet_Scene;
+		PrefabsBuffer.NewMapWasLoaded();
 	}
 
 	[Fact]
@@ -148,6 +195,47 @@ public class JobsB_BattleTests
 		invited.Accept();
 		JSONClass accept = game.Sent();
 		Assert.EndsWith("AcceptPartyInviteRequest", (string)accept["type"]);
+		game.Reply(accept);
+
+		// A custom match of the player's own, with members (their badges from the shipped shop
+		// list): pre-arena hears it start, change and an invite refused; the team screens wait for
+		// an invitee until it accepts. The team service finds the party by the scene's GameManager.
+		ShopParameters.InitShop((JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(ServerEnd.DataFile("dictionary/release/shops/shops_v1.json"))));
+		game.m_Manager.gameObject.SetActive(true);
+		bool started = false, changed = false;
+		string refused = null;
+		GUIEventManager.m_OnCustomMatchStarted += () => started = true;
+		GUIEventManager.m_OnCustomMatchChangedInfo += () => changed = true;
+		GUIEventManager.AddPartyRejectListener(args => refused = args.PlayerId);
+		game.Push("{\"type\": \"CMC\", \"party\": {\"id\": \"cm1\", \"creator\": \"Test\", \"type\": \"CustomMatch\", \"scene\": \"Arena_1\", \"members\": [{\"id\": \"Test\", \"name\": \"me\", \"instanceid\": \"i1\"}]}}");
+		Assert.True(started && party.IsInCustomMatch());
+		FENNOVO.AssembleTeamService service = FENNOVO.AssembleTeamService.Instance;
+		JobsB_TeamScreen screen = new JobsB_TeamScreen();
+		service.Subscribe(screen);
+		try
+		{
+			service.InvitePlayer(new FENNOVO.AssembleTeamSlot(FENNOVO.AssemblingTeam.Player, 1), "p2");
+			game.Reply(game.Sent());
+			game.Push("{\"type\": \"PInv\", \"party\": {\"id\": \"p2\", \"name\": \"two\"}}");
+			service.Handle();
+			game.Push("{\"type\": \"PAcptd\", \"party\": {\"id\": \"p2\", \"name\": \"two\", \"instanceid\": \"i2\"}}");
+			service.Handle();
+			Assert.Equal(new List<string> { "wait p2", "accepted Test", "accepted p2" }, screen.m_Heard);
+		}
+		finally
+		{
+			service.Unsubscribe(screen);
+		}
+		game.Push("{\"type\": \"PDeclnd\", \"party\": {\"id\": \"p3\", \"partyId\": \"cm1\"}}");
+		Assert.Equal("p3", refused);
+		game.Push("{\"type\": \"CMCI\", \"party\": {\"info\": {\"scene\": \"Arena_2\"}}}");
+		Assert.True(changed);
+		Assert.Equal("Arena_2", party.GetArenaName());
+
+		// On the match's arena the player's information says it watches: it is a spectator there.
+		game.m_Manager.m_GameType = GameManager.GameType.ArenaInProgress;
+		ServerEnd.Receive(game.m_Manager, GameManager.UnnyMessages.ServerInformation, (JSONClass)JSONNode.Parse("{\"player\": {\"player_id\": \"Test\", \"spectator\": 1}, \"players\": []}"));
+		Assert.NotNull(game.m_Manager.m_Spectator);
 	}
 
 	[Fact]
@@ -155,7 +243,8 @@ public class JobsB_BattleTests
 	{
 		long now = ServerTime.GetServerTime();
 		JobsB_Game game = new JobsB_Game("{\"World_Rating\": {\"shieldEnd\": " + (now + 3600) + "}}");
-		// Resource requests read the scene's GameManager.
+		// Resource requests read the scene's GameManager; the attack's timer is its arena manager's.
+		ArenaManager arena = game.m_Manager.gameObject.AddComponent<ArenaManager>();
 		game.m_Manager.gameObject.SetActive(true);
 		try
 		{
@@ -167,13 +256,34 @@ public class JobsB_BattleTests
 			game.Reply(ask);
 			Assert.True(game.m_Manager.m_LandLord.GetShieldEndTime() <= ServerTime.GetServerTime());
 
+			// At the target: its information names it and its rating; once its planet, the
+			// statistics and its defender are loaded, landing or cancelling is open.
+			if (GameHelper.m_Instance == null)
+				new GameObject("Network").AddComponent<GameHelper>().enabled = false;
+			CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(ServerEnd.DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
+			PrefabManager.InitFirstPrefabs();
+			game.m_Manager.m_BuildingManager.m_MyGameManager = game.m_Manager;
+			// Nothing in the game prepares the scene's arena manager yet (PrepareArena has no caller).
+			game.m_Manager.m_EventManager = new LocalEventManager();
+			arena.PrepareArena(game.m_Manager);
+			game.m_Manager.m_GameType = GameManager.GameType.PlanetAttack;
+			ServerEnd.Receive(game.m_Manager, GameManager.UnnyMessages.ServerInformation, (JSONClass)JSONNode.Parse("{\"player\": {\"player_id\": \"Test\", \"private\": {\"chat\": {}}, \"target_name\": \"Bob\", \"TWorld_Rating\": {\"R\": 1200}}, \"players\": [\"d_*_c1\"]}"));
+			game.Reply(game.Sent(), "{\"planet\": {\"PlanetSkins\": {\"current\": \"ice\"}}}");
+			game.Reply(game.Sent(), "{\"statistics\": {}}");
+			game.Reply(game.Sent(), "{\"character\": {\"player_id\": \"d\", \"private\": {\"chat\": {}}}}");
+			PAttackInfo target = game.m_Manager.m_BuildingManager.m_AttackInfo;
+			Assert.Equal("Bob", target.m_TargetDisplayableName);
+			Assert.Equal(1200, target.m_TargetRating.m_R);
+			Assert.True(requests.CanLandOrCancel());
+
 			requests.LandAtPosition(7, null);
 			requests.LandAtPosition(8, null);
 			JSONClass land = game.Sent();
 			Assert.Equal(7, land["key"].AsInt);
 			game.Reply(land);
 			requests.UpdateRequests();
-			Assert.Equal(2, game.m_Server.m_Requests.Count);
+			// The ask, the target's three loads and one landing.
+			Assert.Equal(5, game.m_Server.m_Requests.Count);
 
 			game.m_Manager.LeavePlanetRequest();
 			Assert.EndsWith("LeavePlanetAttackRequest", (string)game.Sent()["type"]);
@@ -213,5 +323,13 @@ public class JobsB_BattleTests
 		Assert.Equal(12, pick["item"].AsInt);
 		game.Reply(pick, "{\"status\": \"error\"}");
 		Assert.Equal(RequestStatus.Failed, answered.m_Status);
+
+		// The battle's scene (its GameManager awake) goes: the emoji panels hear it, to reset their
+		// cooldowns.
+		bool gone = false;
+		GUIEventManager.AddGameManagerDestroyListener(() => gone = true);
+		game.m_Manager.gameObject.SetActive(true);
+		Object.DestroyImmediate(game.m_Manager.gameObject);
+		Assert.True(gone);
 	}
 }

@@ -31,10 +31,8 @@ public class JobsC_Game : System.IDisposable
 		if (GameHelper.m_Instance == null)
 			new GameObject("Network").AddComponent<GameHelper>().enabled = false;
 		CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
-		// The shipped shop list with a badge colour table, a hero skin, one crystal pack and one
-		// bundle added.
+		// The shipped shop list with a badge, a hero skin, one crystal pack and one bundle added.
 		JSONClass shop = (JSONClass)JSONNode.Parse(File.ReadAllText(DataFile("dictionary/release/shops/shops_v1.json")));
-		shop["BadgeColors"] = JSONNode.Parse("{\"levels\": []}");
 		shop["Badges"] = JSONNode.Parse("{\"levels\": [{\"text\": \"base\", \"params\": {\"id\": 1, \"base\": 1}}, {\"text\": \"star\", \"params\": {\"id\": 5, \"price\": 50}}]}");
 		shop["PlanetSkins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"lava\", \"params\": {\"enable\": 1, \"camera\": \"516D32FF\", \"color\": \"12426AFF\", \"Crystals\": 200}}]}");
 		shop["Skins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"red\", \"params\": {\"enable\": 1, \"herotype\": \"Destruction\"}}]}");
@@ -393,12 +391,16 @@ public class JobsC_Tests
 		planet.AddComponent<MeshFilter>();
 		planet.AddComponent<HexGridSphereWithSkirts>().m_Depth = 2;
 		EngineHost.RunFrame();
-		game.m_Manager.m_BuildingManager.Initialize(game.m_Manager);
+		BuildingManager buildings = game.m_Manager.m_BuildingManager;
+		buildings.Initialize(game.m_Manager);
+		// The own planet's surroundings, as shown on it.
+		buildings.m_PlanetEnvironment = new PlanetEnvironment(buildings, null, planet.transform);
 		game.Push("{\"type\": \"VPl\"}");
 		Assert.False(game.m_Manager.IsPlanetVisit());
 		game.Push("{\"type\": \"VPl\", \"info\": {\"buildings\": {}, \"obstacles\": {}}}");
 		Assert.True(game.m_Manager.IsPlanetVisit());
 		Assert.NotNull(VisitManager.m_Instance);
+		Assert.False(buildings.gameObject.activeSelf || buildings.m_PlanetEnvironment.m_Transform.gameObject.activeSelf);
 		VisitManager.m_Instance = null;
 	}
 
