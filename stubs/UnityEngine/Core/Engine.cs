@@ -1332,10 +1332,11 @@ namespace UnityEngine
 			}
 		}
 
-		// On quit: OnApplicationQuit to every script, then every object is destroyed.
+		// On quit: OnApplicationQuit to every script, then every object is destroyed; a scene load still waiting is dropped.
 		internal static void Shutdown()
 		{
 			BroadcastToAll("OnApplicationQuit", null, false);
+			s_SceneLoads.Clear();
 			foreach (GameObject go in Snapshot(s_GameObjects))
 			{
 				if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
