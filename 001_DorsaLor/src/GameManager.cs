@@ -306,6 +306,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
         }
         m_NetworkInstantiate = new NetworkInstantiate(this);
         PrefabManager.InitAll(this);
+        if (m_ArenaManager != null)
+            m_ArenaManager.PrepareArena(this);
         if (GUIManager.m_Instance != null)
             GUIManager.m_Instance.Init(this);
     }
@@ -378,6 +380,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     {
         if (m_RequestManager != null)
             m_RequestManager.UpdateRequests();
+        if (m_ArenaManager != null)
+            m_ArenaManager.UpdateArena(deltaTime);
 
         UpdateAreaTriggers(deltaTime);
         RemoveBallsToBeRemoved();

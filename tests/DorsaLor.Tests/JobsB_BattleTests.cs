@@ -263,7 +263,7 @@ public class JobsB_BattleTests
 			CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(System.IO.File.ReadAllText(ServerEnd.DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
 			PrefabManager.InitFirstPrefabs();
 			game.m_Manager.m_BuildingManager.m_MyGameManager = game.m_Manager;
-			// Nothing in the game prepares the scene's arena manager yet (PrepareArena has no caller).
+			// The managers here are set by hand: the arena manager is prepared as InitManagers does.
 			game.m_Manager.m_EventManager = new LocalEventManager();
 			arena.PrepareArena(game.m_Manager);
 			game.m_Manager.m_GameType = GameManager.GameType.PlanetAttack;
