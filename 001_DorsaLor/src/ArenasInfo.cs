@@ -43,18 +43,12 @@ public static class ArenasInfo
 	/// </summary>
 	public static void PrepareArenas(JSONClass json)
 	{
-		m_AllArenas = new JSONClass();
+		m_AllArenas = json != null ? json : new JSONClass();
+		if (m_AllArenas.ContainsKey("scenes"))
+			UpdateScenes(m_AllArenas.Remove("scenes").AsObject);
 		m_ArenaList = new List<ArenaInfo>();
-		foreach (KeyValuePair<string, JSONNode> arena in json != null ? json : new JSONClass())
-		{
-			if (arena.Key == "scenes")
-			{
-				UpdateScenes(arena.Value.AsObject);
-				continue;
-			}
-			m_AllArenas.Add(arena.Key, arena.Value);
+		foreach (KeyValuePair<string, JSONNode> arena in m_AllArenas)
 			m_ArenaList.Add(new ArenaInfo(arena.Key, arena.Value));
-		}
 
 		for (int i = 1; i < m_ArenaList.Count; i++)
 		{
