@@ -1013,6 +1013,9 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
             if (m_RequestManager != null)
                 m_RequestManager.CheckForMyPlayer(player);
         }
+        BuildingBase building = obj as BuildingBase;
+        if (building != null && m_BuildingManager != null)
+            m_BuildingManager.AddConstructedBuilding(building);
     }
 
     public void RemoveObjectFromTracking(BaseObject obj)

@@ -126,6 +126,18 @@ public class JobsA_PlanetTests
 		// An owned hero is refused, so is one without its house unless bought instantly (300 crystals).
 		Assert.Equal(InstanceErrors.AlreadyHaveThisItem, planet.m_Manager.CreateCharacter(HeroType.Destruction, true));
 		Assert.Equal(InstanceErrors.NoHeroAltar, planet.m_Manager.CreateCharacter(HeroType.Druid, false));
+		// With its house on the planet (the Earth house at level 3), the hero is unlocked for magic.
+		JSONClass list = Planet.List("buildings/buildings_v1.json");
+		list["EarthHouse"] = JSONNode.Parse("{\"params\":{},\"levels\":[{\"params\":{}},{\"params\":{}},{\"params\":{}}]}");
+		BuildingsInfo.PrepareBuildings(list);
+		int cell = planet.m_Manager.GetComponentInChildren<HexGridSphereWithSkirts>().GetSortedKeys()[0];
+		planet.m_Manager.m_BuildingManager.ConstructBuildingFromJson(3, (JSONClass)JSONNode.Parse("{\"type\":\"EarthHouse\",\"l\":3,\"x\":" + cell + "}"));
+		planet.m_Manager.m_LandLord.Magic = 3000;
+		Assert.Equal(InstanceErrors.NoError, planet.m_Manager.CreateCharacter(HeroType.Druid, false));
+		Assert.Equal(0, planet.m_Manager.m_LandLord.Magic);
+		JSONClass forMagic = planet.Sent("Planet.CreateCharRequest");
+		Assert.False(forMagic["inst"].AsBool);
+		planet.Reply(forMagic);
 		Assert.Equal(InstanceErrors.NoError, planet.m_Manager.CreateCharacter(HeroType.Druid, true));
 		Assert.Equal(200, planet.m_Manager.m_LandLord.Crystals);
 		JSONClass sent = planet.Sent("Planet.CreateCharRequest");
