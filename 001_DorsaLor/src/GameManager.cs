@@ -2072,6 +2072,8 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
                 crystals += int.Parse(bundleItem.GetValue());
             else if (bundleItem.GetItemType() == ShopParameters.ShopBundleItem.ShopBundleItemType.Hero)
                 heroes.Add(EnumHelper.ParseEnum<HeroType>(bundleItem.GetValue()));
+            else if (bundleItem.GetItemType() == ShopParameters.ShopBundleItem.ShopBundleItemType.PlanetSkin)
+                m_LandLord.PlanetInfo.Skins[bundleItem.GetValue()] = new JSONClass();
         }
         GUIEventManager.OnPackBoughtClbck(bundle.GetName(), crystals, heroes, true);
     }

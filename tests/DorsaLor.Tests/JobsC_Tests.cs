@@ -37,7 +37,7 @@ public class JobsC_Game : System.IDisposable
 		shop["PlanetSkins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"lava\", \"params\": {\"enable\": 1, \"camera\": \"516D32FF\", \"color\": \"12426AFF\", \"Crystals\": 200}}]}");
 		shop["Skins"] = JSONNode.Parse("{\"levels\": [{\"text\": \"red\", \"params\": {\"enable\": 1, \"herotype\": \"Destruction\"}}]}");
 		shop["InApps"] = JSONNode.Parse("{\"levels\": [{\"text\": \"pack\", \"params\": {\"id\": \"crystals1\", \"inapptype\": \"Crystals\", \"Crystals\": 100}}, {\"text\": \"starterpack\", \"params\": {\"id\": \"bundle1\", \"inapptype\": \"Bundle\"}}]}");
-		shop["Bundles"] = JSONNode.Parse("{\"levels\": [{\"text\": \"spring\", \"params\": {\"bundleType\": \"StarterPack\"}, \"levels\": [{\"text\": \"starter\", \"params\": {\"name\": \"starterpack\"}, \"levels\": [{\"params\": {\"bundleItemType\": \"Crystals\", \"count\": 50}}, {\"params\": {\"bundleItemType\": \"Hero\", \"heroclass\": \"Archer\"}}]}]}]}");
+		shop["Bundles"] = JSONNode.Parse("{\"levels\": [{\"text\": \"spring\", \"params\": {\"bundleType\": \"StarterPack\"}, \"levels\": [{\"text\": \"starter\", \"params\": {\"name\": \"starterpack\"}, \"levels\": [{\"params\": {\"bundleItemType\": \"Crystals\", \"count\": 50}}, {\"params\": {\"bundleItemType\": \"Hero\", \"heroclass\": \"Archer\"}}, {\"params\": {\"bundleItemType\": \"PlanetSkin\", \"name\": \"lava\"}}]}]}]}");
 		ShopParameters.InitShop(shop);
 		m_Manager = new GameObject("GameManager").AddComponent<GameManager>();
 		m_Manager.m_UnnyNet = m_Server;
@@ -316,17 +316,18 @@ public class JobsC_Tests
 	[Fact]
 	public void InAppPurchaseReachesTheGameServerOnlyWhenTheStoreAnswersPaid()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using JobsC_Game game = new JobsC_Game("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}}, \"current\": \"ice\"}}}");
 		string id = ShopParameters.GetInAppPurchase("crystals1").m_PurchaseId;
 		// The server's pushes: the store purchases it found reach the purchase window, which asks
 		// for their fulfilment itself (nothing is sent yet), the fulfilment reaches it again, and a
-		// bought bundle reaches the pack window with its crystals and heroes.
+		// bought bundle reaches the pack window with its crystals and heroes, its planet skin owned.
 		List<string> raised = new List<string>();
 		GUIEventManager.m_OnInAppsBoughtClbck += items => raised.Add(items[ShopParameters.GetPurchase(id)]);
 		GUIEventManager.m_OnInAppsFulFilledClbck += items => raised.Add("fulfilled " + items.Count);
 		GUIEventManager.m_OnPackBoughtClbck += (name, crystals, heroes, success) => raised.Add(name + " " + crystals + " " + string.Join(",", heroes));
 		game.Push("{\"type\": \"IAsC\", \"inapps\": {\"" + id + "\": \"FULFILL\"}}");
 		game.Push("{\"type\": \"IAsF\", \"inapps\": {\"" + id + "\": \"FULFILL\"}}");
+		Assert.Equal(InstanceErrors.YouDontHaveThisSkin, game.m_Manager.SwitchPlanetSkin("lava"));
 		game.Push("{\"type\": \"InAppR\", \"status\": \"ok\", \"item_id\": \"bundle1.android\", \"bname\": \"starter\"}");
 		Assert.Equal(new[] { "FULFILL", "fulfilled 1", "starter 50 Archer" }, raised);
 		// The GUI scene's wait overlay, which the purchase shows while the server validates.
@@ -357,6 +358,8 @@ public class JobsC_Tests
 		PlayerPrefs.SetInt("all_inapps", saved);
 		Object.DestroyImmediate(gui.gameObject);
 		FENNOVO.GUIManager.m_Instance = null;
+		// The bundle's planet skin is owned since its push, so the pack window's exit can switch to it.
+		Assert.Equal(InstanceErrors.NoError, game.m_Manager.SwitchPlanetSkin("lava"));
 	}
 
 	// Job 28: a guild is asked for by name and type; the server's GNew push makes the player its
