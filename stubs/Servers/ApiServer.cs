@@ -5,10 +5,11 @@
 // AUTH checks id/pas and hands out a fresh token (the previous one stops working) with the binds;
 // commands sent with a login must carry X-Sign, the Base64 HMAC-SHA1 of the body's ASCII bytes keyed
 // with that login's token (Connection.cs), else "no_token"/"auth_error". CHARACTERS, CHAR,
-// CREATE_CHAR, DELETE_CHAR, GO_TO_PLANET, BIND, UNBIND, HAS_ACCOUNT work on those accounts (a BIND of
-// an id that another account holds answers already_bound with the bind and both accounts);
+// CREATE_CHAR, DELETE_CHAR, GO_TO_PLANET, BIND, UNBIND, RESOLVE, HAS_ACCOUNT work on those accounts
+// (a BIND of an id that another account holds answers already_bound with the bind and both accounts;
+// RESOLVE keeping the signed-in account moves the bind to it, taking the holder answers its id/pas);
 // GO_TO_PLANET hands out the game server's address with a one-time password that the game server
-// stand-in (GameServer) takes back through TakeTicket. TRANSFER, MIGRATION, RESOLVE and MERGE_CHARS
+// stand-in (GameServer) takes back through TakeTicket. TRANSFER, MIGRATION and MERGE_CHARS
 // (other regions, old accounts) have nothing to act on here and answer an error.
 using System;
 using System.Collections.Generic;
@@ -40,6 +41,7 @@ namespace Servers
 			public string m_Name;
 			public string m_Current;
 			public int m_NextChar = 1;
+			public int m_Crystals;
 			public readonly List<Character> m_Chars = new List<Character>();
 			public readonly Dictionary<string, string> m_Binds = new Dictionary<string, string>();
 		}
@@ -142,6 +144,7 @@ namespace Servers
 				case "GO_TO_PLANET": return GoToPlanet(account, (string)data["charId"]);
 				case "BIND": return Bind(account, (string)data["type"], (string)data["bindid"]);
 				case "UNBIND": return Unbind(account, (string)data["type"]);
+				case "RESOLVE": return Resolve(account, (string)data["type"], (string)data["bindid"], (string)data["playerToUse"]);
 				default: return Error("unknown_command");
 			}
 		}
@@ -337,17 +340,46 @@ namespace Servers
 			return Ok(reply);
 		}
 
-		// An account as the conflict window shows it: its id, name and characters.
+		// An account as the conflict window shows it: its id, name, crystals and characters.
 		private static JSONClass AccountJson(Account account)
 		{
 			JSONClass json = new JSONClass();
 			json["id"] = account.m_Id;
 			json["public"]["name"] = account.m_Name;
+			json["private"]["Crystals"].AsInt = account.m_Crystals;
 			JSONArray chars = new JSONArray();
 			foreach (Character character in account.m_Chars)
 				chars.Add(CharJson(account, character));
 			json["chars"] = chars;
 			return json;
+		}
+
+		// Settles a BIND conflict: keeping this account moves the bind to it; taking the account
+		// that holds the bind answers that account's id and pas.
+		private JSONClass Resolve(Account account, string type, string bindId, string playerToUse)
+		{
+			Account holder = null;
+			foreach (Account other in m_Accounts.Values)
+			{
+				string id;
+				if (other != account && type != null && other.m_Binds.TryGetValue(type, out id) && id == bindId)
+					holder = other;
+			}
+			if (holder == null)
+				return Error("no_such_record");
+			JSONClass reply = new JSONClass();
+			reply["type"] = type;
+			if (playerToUse == holder.m_Id)
+			{
+				reply["id"] = holder.m_Id;
+				reply["pas"] = holder.m_Pas;
+				return Ok(reply);
+			}
+			if (playerToUse != account.m_Id)
+				return Error("no_such_player");
+			holder.m_Binds.Remove(type);
+			account.m_Binds[type] = bindId;
+			return Ok(reply);
 		}
 
 		private JSONClass Unbind(Account account, string type)

@@ -228,15 +228,37 @@ public class JobsA_SignInTests
 			// Another account asks for the same address: the stand-in finds it on the first.
 			hosts.Register();
 			JSONClass current = null, connected = null, bind = null;
+			bool? resolved = null;
 			hosts.m_Ui.OnOpenConflict += (con, cur, b) => { connected = con; current = cur; bind = b; };
+			hosts.m_Ui.OnResolveSocConflict += ok => resolved = ok;
 			hosts.m_Client.Subscribe(hosts.m_Ui);
 			hosts.m_Client.MailBind("m@x.y", "mailpw");
 			hosts.RunUntil(() => bind != null);
 			Assert.Equal(first, (string)connected["id"]);
 			Assert.Equal(PlayerPrefsHelper.GetLogin(), (string)current["id"]);
 			Assert.Equal(1, connected["chars"].Count);
+			Assert.Equal("0", (string)connected["private"]["Crystals"]);
 			Assert.Equal("m@x.y", (string)bind["bindid"]);
 			Assert.Equal("mailpw", (string)bind["token"]);
+
+			// Keeping the current account moves the address to it: a third account's BIND finds it there.
+			string second = (string)current["id"];
+			hosts.m_Client.ResolveConflict(second, BindType.mail, bind["bindid"], bind["token"]);
+			hosts.RunUntil(() => resolved != null);
+			Assert.True(resolved);
+			hosts.Register();
+			bind = null;
+			resolved = null;
+			hosts.m_Client.MailBind("m@x.y", "mailpw");
+			hosts.RunUntil(() => bind != null);
+			Assert.Equal(second, (string)connected["id"]);
+
+			// Taking the other account signs in with its id and pas.
+			hosts.m_Client.ResolveConflict((string)connected["id"], BindType.mail, bind["bindid"], bind["token"]);
+			hosts.RunUntil(() => hosts.m_Client.GetPlayer().GetLogin() == second);
+			Assert.True(resolved);
+			Assert.Equal(second, PlayerPrefsHelper.GetLogin());
+			Assert.Equal(second, hosts.m_Client.GetPlayer().GetLogin());
 		}
 	}
 
