@@ -1723,7 +1723,11 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
             return InstanceErrors.NoLandlord;
         if (string.IsNullOrEmpty(arenaName))
             return InstanceErrors.WrongParameters;
-        m_RequestManager.ChangeCustomMatchInfoRequest(m_LandLord.CurChar, arenaName);
+        m_RequestManager.ChangeCustomMatchInfoRequest(m_LandLord.CurChar, arenaName, request =>
+        {
+            if (request.m_Status == RequestStatus.Failed)
+                GUIEventManager.OnCustomMatchChangedInfoFailed(request.m_Responce["reason"]);
+        });
         return InstanceErrors.NoError;
     }
 

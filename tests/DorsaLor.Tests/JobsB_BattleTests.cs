@@ -66,7 +66,7 @@ public class JobsB_Game
 public class JobsB_TeamScreen : FENNOVO.IAssembleTeamClient
 {
 	public List<string> m_Heard = new List<string>();
-	public void OnClearMemberSlot(FENNOVO.AssembleTeamSlot slot) { }
+	public void OnClearMemberSlot(FENNOVO.AssembleTeamSlot slot) { m_Heard.Add("clear " + slot.m_Slot); }
 	public void OnMemberWait(FENNOVO.AssembleTeamSlot slot, string playerId) { m_Heard.Add("wait " + playerId); }
 	public void OnMemberAccepted(FENNOVO.AssembleTeamSlot slot, string playerId, FENNOVO.TeamMemberData data) { m_Heard.Add("accepted " + playerId); }
 	public void OnPartyDisbanded() { }
@@ -214,13 +214,16 @@ public class JobsB_BattleTests
 		service.Subscribe(screen);
 		try
 		{
-			service.InvitePlayer(new FENNOVO.AssembleTeamSlot(FENNOVO.AssemblingTeam.Player, 1), "p2");
+			// Invited into the third place while the second is free: it waits there until it
+			// accepts, then takes its place in the party's order and the third is free again.
+			service.InvitePlayer(new FENNOVO.AssembleTeamSlot(FENNOVO.AssemblingTeam.Player, 2), "p2");
 			game.Reply(game.Sent());
 			game.Push("{\"type\": \"PInv\", \"party\": {\"id\": \"p2\", \"name\": \"two\"}}");
 			service.Handle();
+			Assert.Equal(new List<string> { "wait p2", "accepted Test" }, screen.m_Heard);
 			game.Push("{\"type\": \"PAcptd\", \"party\": {\"id\": \"p2\", \"name\": \"two\", \"instanceid\": \"i2\"}}");
 			service.Handle();
-			Assert.Equal(new List<string> { "wait p2", "accepted Test", "accepted p2" }, screen.m_Heard);
+			Assert.Equal(new List<string> { "wait p2", "accepted Test", "clear 2", "accepted p2" }, screen.m_Heard);
 		}
 		finally
 		{
@@ -231,6 +234,23 @@ public class JobsB_BattleTests
 		game.Push("{\"type\": \"CMCI\", \"party\": {\"info\": {\"scene\": \"Arena_2\"}}}");
 		Assert.True(changed);
 		Assert.Equal("Arena_2", party.GetArenaName());
+		// A change the server refuses: the arena screen hears its reason (a failed request reports
+		// the address of the game's net view).
+		string failed = null;
+		UnityEngine.Events.UnityAction<string> refusedChange = reason => failed = reason;
+		GUIEventManager.m_OnCustomMatchChangedInfoFailed += refusedChange;
+		UnnyNet.m_UnnyInstance = game.m_Server;
+		try
+		{
+			game.m_Manager.ChangeCustomMatchInfo("Arena_3");
+			game.Reply(game.Sent(), "{\"status\": \"error\", \"reason\": \"not_creator\"}");
+			Assert.Equal("not_creator", failed);
+		}
+		finally
+		{
+			GUIEventManager.m_OnCustomMatchChangedInfoFailed -= refusedChange;
+			UnnyNet.m_UnnyInstance = null;
+		}
 
 		// On the match's arena the player's information says it watches: it is a spectator there.
 		game.m_Manager.m_GameType = GameManager.GameType.ArenaInProgress;

@@ -330,10 +330,19 @@ namespace FENNOVO
                 {
                     continue;
                 }
-                // An invitee is waited for until it accepts, with the instance it plays from.
-                if (m_Waiting.ContainsKey(pair.Key) && !member.HasInstanceId())
+                // An invitee is waited for until it accepts, with the instance it plays from, under
+                // the slot it was invited into, which its place in the member order need not be.
+                if (m_Waiting.ContainsValue(member.GetPlayerId()) && !member.HasInstanceId())
                 {
                     continue;
+                }
+                foreach (KeyValuePair<AssembleTeamSlot, string> wait in new List<KeyValuePair<AssembleTeamSlot, string>>(m_Waiting))
+                {
+                    if (string.Equals(wait.Value, member.GetPlayerId()) && !wait.Key.Equals(pair.Key))
+                    {
+                        m_Waiting.Remove(wait.Key);
+                        ClearSlot(wait.Key);
+                    }
                 }
                 m_Waiting.Remove(pair.Key);
                 m_Shown[pair.Key] = member.GetPlayerId();

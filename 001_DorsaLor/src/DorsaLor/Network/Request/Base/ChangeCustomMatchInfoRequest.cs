@@ -8,5 +8,8 @@ namespace DorsaLor.Network.Request.Base
             m_Request["select"] = arenaName;
             m_Request["charId"] = charId;
         }
+
+        // A refused change is told by the arena screen (OnCustomMatchChangedInfoFailed), not the error dialog.
+        protected override bool IsErrorMessage() { return false; }
     }
 }
