@@ -45,22 +45,23 @@ public class ChatHistory_New
 	}
 
 	/// <summary>
-	/// A new player starts an empty history; the same player keeps theirs. Either way the chat
-	/// gets the history's subscribers, and a chat that is not connected or connecting is
-	/// configured for the player (the game's password, the profile's private chat section) and
-	/// connected.
+	/// A new player starts an empty history, whose subscribers replace the chat's; the same player
+	/// keeps theirs. A chat that is not connected or connecting gets the history's subscribers
+	/// anew (its Clear drops the old ones) and is configured for the player (the game's password,
+	/// the profile's private chat section) and connected.
 	/// </summary>
 	public static void InitChatHistory(string playerId)
 	{
+		IChat chat = Chat.GetInstance();
 		if (m_Instance == null || !string.Equals(m_Instance.m_PlayerId, playerId))
 		{
 			m_Instance = new ChatHistory_New(playerId);
 			GUIEventManager.OnChatHistoryClearAfterPlayerChange(playerId);
+			chat.Clear().AddSubscriber(m_Instance.CreateSubscribers());
 		}
-		IChat chat = Chat.GetInstance().AddSubscriber(m_Instance.CreateSubscribers());
 		if (chat.IsClosed() || chat.GetState() == ChatState.ForceClosed)
 		{
-			chat.Configure(playerId, PlayerPrefsHelper.GetPassword(), GameManager.GetGameManager().m_LandLord.GetPrivateInfo()[JSONConstants.Chat].AsObject).Connect();
+			chat.Clear().AddSubscriber(m_Instance.CreateSubscribers()).Configure(playerId, PlayerPrefsHelper.GetPassword(), GameManager.GetGameManager().m_LandLord.GetPrivateInfo()[JSONConstants.Chat].AsObject).Connect();
 		}
 	}
 

@@ -1654,9 +1654,10 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     {
         if (m_LandLord.GetFriendsInfo().CanRemoveFriend(playerId) != InstanceErrors.NoError)
             return;
-        m_LandLord.GetFriendsInfo().RemoveFriend(playerId);
+        FriendInfo friend = m_LandLord.GetFriendsInfo().RemoveFriend(playerId);
         m_RequestManager.RemoveFriend(playerId, null);
         DorsaLor.Network.Chat.Chat.GetInstance().RemoveFriend(playerId);
+        GUIEventManager.OnFriendRemovedMeRequest(friend);
     }
 
     public void AcceptFriend(string playerId)
@@ -2126,8 +2127,10 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     public void OnFriendRemovedMeRequest(JSONClass friend)
     {
-        if (m_LandLord.GetFriendsInfo().OnRemovedMeFromFriends(friend))
-            GUIEventManager.OnFriendRemovedMeRequest(new FriendInfo(friend));
+        if (!m_LandLord.GetFriendsInfo().OnRemovedMeFromFriends(friend))
+            return;
+        DorsaLor.Network.Chat.Chat.GetInstance().RemoveFriend((string)friend["id"]);
+        GUIEventManager.OnFriendRemovedMeRequest(new FriendInfo(friend));
     }
 
     public void OnFriendsInfo(JSONClass json)

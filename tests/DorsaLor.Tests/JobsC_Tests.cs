@@ -156,7 +156,8 @@ public class JobsC_Tests
 
 	// Job 31: an incoming friend request (push; the same push again changes nothing) shows first in
 	// the open friends list; accepting it from its row sends the acceptance and the list then shows
-	// the player as its first friend; a player who asked nothing can't be accepted.
+	// the player as its first friend; a player who asked nothing can't be accepted; removing the
+	// friend takes them out of the open list.
 	[Fact]
 	public void IncomingFriendRequestIsAcceptedThroughTheFriendService()
 	{
@@ -197,6 +198,10 @@ public class JobsC_Tests
 		Assert.True(game.Info.GetFriendsInfo().IsFriend("p2"));
 		list.m_FriendsScroll.m_OnElementChangeClbck(entry, 0);
 		Assert.Equal("1", row.m_Number.text);
+
+		game.m_Manager.RemoveFriend("p2");
+		Assert.Empty((System.Collections.IEnumerable)typeof(FENNOVO.GUICanvasFriends).GetField("m_Friends", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list));
+		Object.DestroyImmediate(page);
 	}
 
 	// Job 32: the new name goes to the server; a paid change's reply takes the crystals the server
@@ -290,25 +295,37 @@ public class JobsC_Tests
 
 	// Job 29: the player's init configures the chat for the player and connects it; the XMPP
 	// licence check refuses the placeholder key, so the chat closes without logging in and the
-	// chat's next update tells the GUI it is disconnected.
+	// chat's next update tells the GUI it is disconnected. A second init connects again, and its
+	// refusal is told once.
 	[Fact]
 	public void ChatStopsAtTheXmppLicenceRefusal()
 	{
 		using JobsC_Game game = new JobsC_Game();
 		new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
-		FENNOVO.GUIManager.m_MyGameManager = game.m_Manager;
-		bool disconnected = false;
-		GUIEventManager.m_OnChatDisconnectClbck += args => disconnected = true;
-		GUIEventManager.OnPlayerInit(game.m_Player);
-		FENNOVO.GUIManager.m_MyGameManager = null;
-		System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-		while (!disconnected && watch.ElapsedMilliseconds < 5000)
+		int disconnected = 0;
+		UnityEngine.Events.UnityAction<DorsaLor.Network.Chat.Events.OnDisconnectArgs> heard = args => disconnected++;
+		GUIEventManager.m_OnChatDisconnectClbck += heard;
+		try
 		{
-			System.Threading.Thread.Sleep(10);
-			ChatHistory_New.GetInstance().UpdateObject(0.01f);
+			for (int init = 1; init <= 2; init++)
+			{
+				FENNOVO.GUIManager.m_MyGameManager = game.m_Manager;
+				GUIEventManager.OnPlayerInit(game.m_Player);
+				FENNOVO.GUIManager.m_MyGameManager = null;
+				System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+				while (disconnected < init && watch.ElapsedMilliseconds < 5000)
+				{
+					System.Threading.Thread.Sleep(10);
+					ChatHistory_New.GetInstance().UpdateObject(0.01f);
+				}
+				Assert.Equal(init, disconnected);
+				Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsLogin());
+			}
 		}
-		Assert.True(disconnected);
-		Assert.False(DorsaLor.Network.Chat.Chat.GetInstance().IsLogin());
+		finally
+		{
+			GUIEventManager.m_OnChatDisconnectClbck -= heard;
+		}
 	}
 
 	// Job 26: a crystal pack the store answers unpaid sends nothing; one the store answers paid

@@ -191,10 +191,21 @@ namespace FENNOVO
             return landLord.IsResourcesEnoughWithError(forEnter);
         }
 
+        /// <summary>
+        /// The leader leaving a custom match cancels its invites in the rooms they went to.
+        /// </summary>
         public void Leave()
         {
             if (GetGameManager() != null && HasParty())
             {
+                PartyInfo party = GetParty();
+                if (party.IsInCustomMatch() && string.Equals(GetLandLord().PlayerId, party.GetCreator()))
+                {
+                    foreach (ChatRoom.ChatType channel in m_LastChatInvite.Keys)
+                    {
+                        Chat.GetInstance().SendCustomMatchCanceledMessage(party.GetPartyId(), channel);
+                    }
+                }
                 GetGameManager().m_RequestManager.LeaveParty();
             }
         }
