@@ -51,6 +51,7 @@ public static class Hosts
 			int count;
 			return UnnyNetPacker.UnpackObject(message, size, out count);
 		};
+		s_Game.CellKey = HexGridSphere.GetKeyForVector;
 		GameHelper.Domen = s_Cdn.AdminUrl;
 		DorsaLor.Network.API.APIClientSender.DEF_API = "127.0.0.1";
 		DorsaLor.Network.API.APIClientSender.DEF_AUTH = "127.0.0.1";

@@ -3,7 +3,8 @@
 // stand-in (stubs/UnityEngine/Networking: kind, receiver's and sender's connection ids, channel, then
 // the message), so the game's NetworkTransport.Connect reaches it. A message is the game's own: bytes
 // 0-1 the net view id, byte 2 the command, then the arguments packed by the game's packer, which the
-// start hands in (Pack, Unpack) so that both sides share one wire form. The socket is served on a
+// start hands in (Pack, Unpack) so that both sides share one wire form; so too the key of a planet's
+// cell (CellKey), so that both sides name the cells alike. The socket is served on a
 // thread of its own (connections, keep-alive); messages wait until Poll, which the start calls once a
 // frame on the game's thread, since the game's packer is not made for two threads. It answers:
 // * net view 0 (the network itself): Authorization(password, charId) with AuthorizationComplete(the
@@ -74,6 +75,8 @@ namespace Servers
 		// length), and a message back to its arguments.
 		public Func<object[], Tuple<byte[], int>> Pack;
 		public Func<byte[], int, object[]> Unpack;
+		// The game's key of a planet's cell by its centre on the unit sphere.
+		public Func<UnityEngine.Vector3, int> CellKey;
 
 		public GameServer(ApiServer api, int port = 0)
 		{
@@ -245,16 +248,21 @@ namespace Servers
 			return player;
 		}
 
-		// GetSceneInfoRequest ("r": GetSceneInfoRequest.RequestType): the home planet (no buildings, no skins), the statistics
-		// (empty) and the full records of the player's characters (the one this ticket plays: id, player_id,
-		// public {herotype, l}, private {}); other kinds get the bare "ok".
-		private static void SceneInfo(ApiServer.Ticket ticket, JSONClass request, JSONClass response)
+		// GetSceneInfoRequest ("r": GetSceneInfoRequest.RequestType): the home planet (a new character's: its main
+		// house and landing point at level 1, no skins), the statistics (empty) and the full records of the
+		// player's characters (the one this ticket plays: id, player_id, public {herotype, l}, private {}); other
+		// kinds get the bare "ok".
+		private void SceneInfo(ApiServer.Ticket ticket, JSONClass request, JSONClass response)
 		{
 			switch (request["r"].AsInt)
 			{
 				case c_MyPlanet:
+					// The grid's first two cells: neighbouring corners of the icosahedron that every grid size
+					// is split from.
+					float t = (1f + UnityEngine.Mathf.Sqrt(5f)) / 2f;
 					response["planet"] = new JSONClass();
-					response["planet"]["buildings"] = new JSONClass();
+					response["planet"]["buildings"]["1"] = Building("MainHouse", new UnityEngine.Vector3(-1, t, 0));
+					response["planet"]["buildings"]["2"] = Building("LandingPoint", new UnityEngine.Vector3(1, t, 0));
 					response["planet"]["PlanetSkins"]["skins"] = new JSONClass();
 					break;
 				case c_MyStatistics:
@@ -276,6 +284,15 @@ namespace Servers
 					}
 					break;
 			}
+		}
+
+		private JSONClass Building(string type, UnityEngine.Vector3 cell)
+		{
+			JSONClass building = new JSONClass();
+			building["type"] = type;
+			building["l"].AsInt = 1;
+			building["x"].AsInt = CellKey(cell.normalized);
+			return building;
 		}
 
 		private void Reply(Client client, int channel, ushort view, byte command, params object[] args)

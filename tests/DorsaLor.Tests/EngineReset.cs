@@ -9,18 +9,22 @@ using Xunit.Sdk;
 
 /// <summary>
 /// Every test starts from an empty world: after each test the engine stand-in destroys what the test
-/// made, and the GUI's event hub forgets its listeners (a GUIManager subscribes for the life of the
-/// game and never lets go, so one made by a test would answer the next test's events).
+/// made, and the GUI's and the network's event hubs forget their listeners (a GUIManager and the network
+/// subscribe for the life of the game and never let go, so one made by a test would answer the next
+/// test's events).
 /// </summary>
 public class EngineResetAttribute : BeforeAfterTestAttribute
 {
 	public override void After(MethodInfo methodUnderTest)
 	{
 		EngineHost.Shutdown();
-		foreach (FieldInfo field in typeof(GUIEventManager).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		foreach (Type hub in new[] { typeof(GUIEventManager), typeof(BaseNetwork), typeof(UnnyNet) })
 		{
-			if (typeof(Delegate).IsAssignableFrom(field.FieldType))
-				field.SetValue(null, null);
+			foreach (FieldInfo field in hub.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+					field.SetValue(null, null);
+			}
 		}
 		FENNOVO.GUIManager.m_Instance = null;
 		// The game's singletons that listen on the hub from their creation are forgotten with it.

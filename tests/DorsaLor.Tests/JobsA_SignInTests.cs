@@ -26,8 +26,8 @@ public class JobsA_SignInTests
 		public readonly Dictionary<string, string> m_FirstReplies = new Dictionary<string, string>();
 		public readonly APIClient m_Client;
 		public APIClient.ApiSubscriptions m_Ui;
+		public readonly ApiServer m_Api;
 		private readonly HttpHost m_Host;
-		private readonly ApiServer m_Api;
 
 		/// <param name="apiStandIn">the API and auth stand-in (its own accounts) answers instead of the table</param>
 		public Hosts(bool apiStandIn = false)
@@ -210,6 +210,68 @@ public class JobsA_SignInTests
 			Assert.False(hosts.m_Signs[1].EndsWith(":"), "CHARACTERS goes signed with the token AUTH gave");
 			Assert.Equal(2, hosts.m_Client.GetPlayer().GetCharacters().Count);
 			Assert.Equal("41_*_2", hosts.m_Client.GetUseLastPlayer());
+		}
+	}
+
+	// Job 3 to its end: the stored login enters the home planet through the game server, and the planet is
+	// built around the main house and the landing point the server has for a new character.
+	[Fact]
+	public void StoredLoginEntersTheHomePlanetBuiltAroundItsMainHouseAndLandingPoint()
+	{
+		string domen = GameHelper.Domen;
+		using (CdnServer cdn = new CdnServer(ServerEnd.DataFile(".")))
+		using (Hosts hosts = new Hosts(true))
+		using (GameServer server = new GameServer(hosts.m_Api))
+		try
+		{
+			// A stored login, whose first entry found no game server.
+			bool refused = false;
+			hosts.m_Ui.OnOkErrorMessage += (action, header, text, send) => refused = true;
+			hosts.m_Client.Subscribe(hosts.m_Ui);
+			hosts.Register();
+			hosts.RunUntil(() => refused);
+			// The hosts as the start wires them; the lists from this CDN, not those an earlier run kept.
+			server.Pack = args => { int size; byte[] message = UnnyNetPacker.PackObject(out size, args); return Tuple.Create(message, size); };
+			server.Unpack = (message, size) => { int count; return UnnyNetPacker.UnpackObject(message, size, out count); };
+			server.CellKey = HexGridSphere.GetKeyForVector;
+			hosts.m_Api.GameServerPort = server.Port;
+			GameHelper.Domen = cdn.AdminUrl;
+			System.IO.File.Delete(PrefabManager.GetPathForFile("VersionsList_release"));
+			// Engine content: the Network prefab, the shipped asset versions, the planet scene's SceneLoader and
+			// the GameManager prefab with its surface.
+			GameObject network = new GameObject("Network");
+			network.AddComponent<BaseNetwork>();
+			network.AddComponent<GameHelper>();
+			EngineHost.RegisterResource("Assets_Version_Standalone", new TextAsset(System.IO.File.ReadAllText(ServerEnd.DataFile("Resources/Assets_Version_Standalone.txt"))));
+			EngineHost.RegisterScene(ApiServer.c_HomeLevel, () => new GameObject("SceneLoader").AddComponent<SceneLoader>());
+			GameObject manager = EngineHost.CreatePrefab("GameManager", typeof(GameManager), typeof(ArenaManager), typeof(PhysicsManager));
+			GameObject surface = EngineHost.CreatePrefab("Planet", typeof(MeshFilter), typeof(HexGridEditable));
+			surface.GetComponent<HexGridEditable>().m_Depth = 2;
+			surface.transform.SetParent(manager.transform, false);
+			EngineHost.RegisterResource("PermanentPrefabs/GameManager", manager);
+
+			hosts.m_Client.InitAwake();
+			Func<BuildingManager> planet = () => GameManager.GetGameManager() == null ? null : GameManager.GetGameManager().m_BuildingManager;
+			for (int i = 0; i < 600 && (planet() == null || planet().m_MainHouse == null); i++)
+			{
+				EngineHost.RunFrame();
+				server.Poll();
+			}
+			List<BuildingType> types = new List<BuildingType>();
+			foreach (BuildingBase building in planet().GetAllBuildings().Values)
+			{
+				types.Add(building.m_BuildingType);
+				Assert.NotNull(planet().m_HexGrid.GetHexForKey(building.m_BuildPosition.m_Key));
+			}
+			Assert.Equal(new List<BuildingType> { BuildingType.MainHouse, BuildingType.LandingPoint }, types);
+		}
+		finally
+		{
+			GameHelper.Domen = domen;
+			EngineHost.RegisterResource("Assets_Version_Standalone", null);
+			EngineHost.RegisterResource("PermanentPrefabs/GameManager", null);
+			// The planet's profile kept its character as the current one.
+			PlayerPrefsHelper.ClearCurrentChar();
 		}
 	}
 
