@@ -53,15 +53,20 @@ public class ChatHistory_New
 	public static void InitChatHistory(string playerId)
 	{
 		IChat chat = Chat.GetInstance();
+		bool closed = chat.IsClosed() || chat.GetState() == ChatState.ForceClosed;
 		if (m_Instance == null || !string.Equals(m_Instance.m_PlayerId, playerId))
 		{
 			m_Instance = new ChatHistory_New(playerId);
 			GUIEventManager.OnChatHistoryClearAfterPlayerChange(playerId);
-			chat.Clear().AddSubscriber(m_Instance.CreateSubscribers());
 		}
-		if (chat.IsClosed() || chat.GetState() == ChatState.ForceClosed)
+		else if (!closed)
 		{
-			chat.Clear().AddSubscriber(m_Instance.CreateSubscribers()).Configure(playerId, PlayerPrefsHelper.GetPassword(), GameManager.GetGameManager().m_LandLord.GetPrivateInfo()[JSONConstants.Chat].AsObject).Connect();
+			return;
+		}
+		chat.Clear().AddSubscriber(m_Instance.CreateSubscribers());
+		if (closed)
+		{
+			chat.Configure(playerId, PlayerPrefsHelper.GetPassword(), GameManager.GetGameManager().m_LandLord.GetPrivateInfo()[JSONConstants.Chat].AsObject).Connect();
 		}
 	}
 
