@@ -201,7 +201,6 @@ public class JobsC_Tests
 
 		game.m_Manager.RemoveFriend("p2");
 		Assert.Empty((System.Collections.IEnumerable)typeof(FENNOVO.GUICanvasFriends).GetField("m_Friends", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list));
-		Object.DestroyImmediate(page);
 	}
 
 	// Job 32: the new name goes to the server; a paid change's reply takes the crystals the server
