@@ -94,7 +94,7 @@ public class ArenaFlag : ArenaObject, ILocalPosition
         if (m_FlagState == FlagState.Taken && m_Transform.parent != m_BaseObject)
         {
             GamePlayer player = m_FollowingPlayer;
-            objJSON["player_id"].AsInt = player.m_InstanceId;
+            objJSON["player_id"].AsInt = player != null ? player.m_InstanceId : 0;
         }
 
         return objJSON;
