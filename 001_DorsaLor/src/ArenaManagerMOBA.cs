@@ -280,8 +280,8 @@ public class ArenaManagerMOBA : ArenaManager
            (m_TeamRoads[0].m_LeftRoad[m_TeamRoads[0].m_LeftRoad.Length - 1] - firstBase).sqrMagnitude
            )
         {
-            m_TeamRoads[1].m_LeftRoad = m_TeamRoads[0].m_RightRoad;
-            m_TeamRoads[1].m_RightRoad = m_TeamRoads[0].m_LeftRoad;
+            m_TeamRoads[1].m_LeftRoad = m_TeamRoads[0].m_LeftRoad;
+            m_TeamRoads[1].m_RightRoad = m_TeamRoads[0].m_RightRoad;
 
             // New arrays are needed: team 1 now holds the old ones, and reversing in place would
             // reverse them as well.
