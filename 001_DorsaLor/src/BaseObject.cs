@@ -1409,6 +1409,12 @@ public class BaseObject : UnnyNetView, ILocalPosition
         base.OnDestroy();
         GUIEventManager.OnObjectDestroy(this);
 
+        if (m_WaitingForDelayedInit)
+        {
+            m_WaitingForDelayedInit = false;
+            GameHelper.m_Instance.RemoveCallbackWhenGameIsReady(DelayedInit);
+        }
+
         if (m_MyGameManager == null)
         {
             return;
@@ -1425,12 +1431,6 @@ public class BaseObject : UnnyNetView, ILocalPosition
         m_MyGameManager.RemoveObjectFromAllTargets(this);
 
         m_MyGameManager = null;
-
-        if (m_WaitingForDelayedInit)
-        {
-            m_WaitingForDelayedInit = false;
-            GameHelper.m_Instance.RemoveCallbackWhenGameIsReady(DelayedInit);
-        }
     }
 
     protected virtual void MobTagWasChanged()
@@ -2128,7 +2128,7 @@ public class BaseObject : UnnyNetView, ILocalPosition
     /// </summary>
     protected virtual void CreateLabel(ElementBase spell, float value, bool heal = false)
     {
-        if (this == m_MyGameManager.m_MyPlayer || spell.m_Parent.DoIShowDamageLabel())
+        if (this == m_MyGameManager.m_MyPlayer || (spell.m_Parent != null && spell.m_Parent.DoIShowDamageLabel()))
         {
             GUIEventManager.OnLabelCreate(this, value, heal);
         }

@@ -43,6 +43,21 @@ public class Rules_DamageTests
 	}
 
 	[Fact]
+	public void AHitWithNoCasterIsTakenInFull()
+	{
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		BaseObject target = Make("Target", manager);
+		BuffBase spell = new BuffBase();
+
+		byte flag = 0;
+		int damage = 50;
+		Assert.Equal(50, target.DamageMob(spell, ref flag, ref damage));
+		Assert.Equal(150, target.HitPoints);
+	}
+
+	[Fact]
 	public void ARepeatedBuffStacksUpToItsMaximumKeepingTheLongerDurationAndTheStrongerBase()
 	{
 		GameObject scene = new GameObject("GameManager");
