@@ -24,7 +24,7 @@ public class BuffBlockPhysic : BuffBase
 			if (damageDebuff == null)
 			{
 				float rand = UnityEngine.Random.Range(0f, 1f);
-				if (rand < m_BlockChance * 5)
+				if (rand < m_BlockChance)
 				{
 					damageValue = 0;
 					GameMobBase mob = m_Parent as GameMobBase;
