@@ -9,12 +9,12 @@ public class BuffDamage : BuffBase
 	}
 
 	/// <summary>
-	/// Adds m_Damage as a flat amount to every outgoing damage value.
+	/// Adds m_DamageIncrease as a flat amount to every outgoing damage value.
 	/// </summary>
 	public override byte ChangeOutgoingDamageValue(ElementBase spell, ref int damageValue)
 	{
 		byte flag = base.ChangeOutgoingDamageValue(spell, ref damageValue);
-		damageValue = damageValue + m_Damage;
+		damageValue = (int)(damageValue + m_DamageIncrease);
 		return flag;
 	}
 }
