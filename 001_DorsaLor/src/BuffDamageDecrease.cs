@@ -60,11 +60,11 @@ public class BuffDamageDecrease : BuffBase
 
 	public override byte ChangeDamageValue(ElementBase spell, ref int damageValue, byte flag)
 	{
-		if (m_ReflectValue > 0)
+		if (m_ReflectValue > 0 && !ElementBase.IsDamageReflected(flag))
 		{
 			// The reflected part is taken from the damage before the reduction below, truncated to
 			// ushort.
-			ApplyEffectOnTargetEnemy(spell.m_Parent, 0, (ushort)((float)damageValue * m_ReflectValue));
+			ApplyEffectOnTargetEnemy(spell.m_Parent, (byte)ElementBase.Flag.REFLECTED, (ushort)((float)damageValue * m_ReflectValue));
 		}
 		if (m_DamageDecrease > 0)
 		{

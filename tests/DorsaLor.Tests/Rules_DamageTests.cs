@@ -125,6 +125,32 @@ public class Rules_DamageTests
 	}
 
 	[Fact]
+	public void ReflectedDamageIsNotReflectedBack()
+	{
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		BaseObject attacker = Make("Attacker", manager);
+		BaseObject target = Make("Target", manager);
+		foreach (BaseObject holder in new[] { attacker, target })
+		{
+			BuffDamageDecrease mirror = new BuffDamageDecrease(10f, 0f);
+			mirror.SetReflectDamage(0.5f);
+			mirror.m_Parent = holder;
+			holder.AddBuff(mirror);
+		}
+		BuffBase spell = new BuffBase();
+		spell.m_Parent = attacker;
+
+		byte flag = 0;
+		int damage = 100;
+		Assert.Equal(100, target.DamageMob(spell, ref flag, ref damage));
+		// Half comes back to the attacker once, and goes no further.
+		Assert.Equal(150, attacker.HitPoints);
+		Assert.Equal(100, target.HitPoints);
+	}
+
+	[Fact]
 	public void EnemiesDispelBuffsFriendsDispelDebuffsAndPassiveOnesStay()
 	{
 		GameObject scene = new GameObject("GameManager");
