@@ -31,6 +31,6 @@ public class BuffMassAttack : BuffCastingStun
                 m_Parent.GetLocalPosition() + m_Parent.m_Transform.forward);
         }
 
-        m_Parent.m_Transform.Rotate(m_Parent.m_Transform.up, deltaTime * m_RotationSpeed);
+        m_Parent.m_Transform.Rotate(Vector3.up, deltaTime * m_RotationSpeed);
     }
 }
