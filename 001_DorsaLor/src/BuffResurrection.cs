@@ -107,9 +107,8 @@ public class BuffResurrection : BuffBase {
 			mob.m_MobAnimation.StopResurrectAnimation ();
 		}
 
-		// After a successful cast the casting time is MaxValue, so the animation is released here
-		// too.
-		if (m_CastingTime > 0.1f)
+		// The animation is released whether the cast completed here, elsewhere or was cancelled.
+		if (m_Animation != null)
 		{
 			PrefabsBuffer.LetPrefabGo(m_Animation);
 		}
