@@ -93,6 +93,8 @@ public class BuffStealth2 : BuffBase {
 	{
 		base.RemoveBuff(buffList);
 
+		SwitchStealth(false);
+
 		// Set only on the deciding instance, so it also marks that DealDamage was subscribed.
 		if (m_ColliderCheck != null)
 		{
