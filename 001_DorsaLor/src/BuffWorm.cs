@@ -198,7 +198,7 @@ public class BuffWorm : BuffIncSpeedWithImmune
 
 	void JumpIn()
 	{
-		m_State = State.Waiting;
+		m_State = State.UnderGround;
 		m_Time = 0.0f;
 		MakeEarthTrace(true);
 	}
