@@ -59,10 +59,10 @@ public class BuildersLogicAnimation : MonoBehaviour {
 				trm.parent = this.transform;
 			}
 		}else if( delta < 0 ) {
-			for(int i = m_Builders.Count - 1; i > m_Builders.Count - 1 + delta; i--) {
-				// Only builders without a target are removed, so busy ones can keep the list above
+			for(int i = m_Builders.Count - 1, end = i + delta; i > end; i--) {
+				// Only idle builders are removed, so busy ones can keep the list above
 				// the count.
-				if( m_Builders[i].m_Target == null ){
+				if( m_Builders[i].m_Target == null || IsNoTarget( m_Builders[i].m_Target ) ){
 					Destroy( m_Builders[i].gameObject );
 					m_Builders.RemoveAt(i);
 				}
