@@ -125,7 +125,9 @@ public class BuildingManagerDungeon : BuildingManagerScene
 		}
 		//spawner map
 
-		CreateCollidersForMountains(m_DataJson["landscape"].AsArray);
+		TextAsset landscapeTxt = Resources.Load<TextAsset>(m_LandscapeFile);
+		JSONClass landscapeJson = JSONNode.Parse(landscapeTxt.text) as JSONClass;
+		CreateCollidersForMountains(landscapeJson["Cells"].AsArray);
 	}
 
 	public void UpdateSpawner(Spawner sp, int index = -1)
