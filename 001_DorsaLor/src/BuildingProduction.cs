@@ -53,7 +53,7 @@ public class BuildingProduction : BuildingStorage
         }
         m_BoostEndTime = json["boost"].AsLong;
         base.LoadInfoFromServer(json);
-        if (m_MyGameManager.IsPlanetAttack() && !m_UnderConstruction)
+        if (m_MyGameManager.IsPlanetAttack() && !m_UnderConstruction && GetResourceType() == PriceType.Magic)
         {
             m_MyGameManager.m_BuildingManager.m_AttackInfo.AddResourceToStealFromMine(StorageType.Magic, GetCurrentResourcesForServer());
         }
