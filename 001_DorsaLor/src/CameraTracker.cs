@@ -225,7 +225,7 @@ public class CameraTracker : MonoBehaviour
         // kept, so small moves add up over frames.
         if (dist > 0.1f)
         {
-            float fDiffZoomSqr = Mathf.Abs(zoomDist - m_LastPosition.magnitude);
+            float fDiffZoomSqr = Mathf.Abs(m_Transform.position.magnitude - m_LastPosition.magnitude);
             if (fDiffZoomSqr >= 0.1f)
             {                                
                 UpdateZoomForObjects(zoomDist);
