@@ -514,7 +514,7 @@ public class CommonParameters
 		{
 			foreach (KeyValuePair<string, SimpleJSONExt.JSONNode> item in m_Instance.m_AssetsVersion.GetDictionary())
 			{
-				if (!json.ContainsKey(item.Key) || json[item.Key].AsInt != item.Value.AsInt)
+				if (!json.ContainsKey(item.Key) || json[item.Key][Version_string].AsInt != item.Value[Version_string].AsInt)
 				{
 					GameHelper.m_Instance.RemoveBundle(item.Key);
 				}
@@ -3451,7 +3451,7 @@ public class CommonParameters
 
 			public GuildLevelUpInfo GetLevelUpInfo(int level)
 			{
-				if (m_Info.Count < level - 1)
+				if (m_Info.Count < level)
 				{
 					return null;
 				}

@@ -397,6 +397,18 @@ public class JobsC_Tests
 		Assert.Equal("g7", game.Info.Guild.GetGuildId());
 	}
 
+	// Job 28, last level: a guild one level above the last configured level-up (the shipped list
+	// has levels 1 and 2) takes experience and stays at its level.
+	[Fact]
+	public void GuildAboveTheLastLevelUpTakesExperience()
+	{
+		using JobsC_Game game = new JobsC_Game();
+		Guild guild = new Guild();
+		guild.InitGuildInfo((JSONClass)JSONNode.Parse("{\"guildId\": \"g7\", \"guildName\": \"Wolves\", \"l\": 3, \"chars\": []}"), game.Info, true);
+		guild.BaseExpGained(500);
+		Assert.Equal(3, guild.GetLevel());
+	}
+
 	// Outside the table: the server's visit push shows another player's planet; one without the
 	// planet's information changes nothing.
 	[Fact]

@@ -89,7 +89,7 @@ namespace DorsaLor.Guild
         {
             int expirience = GetTotalExpirience();
             CommonParameters.GuildsInfo.GuildLevelUpsInfo.GuildLevelUpInfo levelInfo = CommonParameters.GetGuildsInfo().GetLevelUpsInfo().GetLevelUpInfo(GetLevel());
-            if (expirience >= levelInfo.GetExpNeededForNextLevel())
+            if (levelInfo != null && expirience >= levelInfo.GetExpNeededForNextLevel())
             {
                 LevelUp(levelInfo.GetExpNeededForNextLevel());
             }
