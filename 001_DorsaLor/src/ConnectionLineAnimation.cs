@@ -20,7 +20,7 @@ public class ConnectionLineAnimation : VisualAnimation
 
     void UpdatePosition()
     {
-        Vector3 pPos = m_ParentTrm.localPosition + m_ParentTrm.up * m_VerticalOffsetP;
+        Vector3 pPos = m_ParentTrm.position + m_ParentTrm.up * m_VerticalOffsetP;
         Vector3 tPos = m_TargetTrm.position;
         Vector3 result = tPos - pPos;
 
