@@ -51,6 +51,8 @@ public class DebuffStunWaterSphere : DebuffStun
 
     override protected void AttachAnimation()
 	{
+        base.AttachAnimation();
+
         m_Mob = m_Target as GameMobBase;
 
 		if (m_Mob != null)
