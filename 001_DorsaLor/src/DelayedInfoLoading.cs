@@ -87,6 +87,10 @@ public class DelayedInfoLoading {
             m_Manager.m_RequestManager.GetSceneInfo(GetSceneInfoRequest.RequestType.MyCharactersFullInfo,
                 CharactersForPlanetWereLoaded, allCharIds,fullCharsCount* MaxFullCharsPerRequest, remainedCharsCount);
         }
+        if (m_LoadingCharsCount == 0) {
+            m_AllJson["characters"] = new JSONArray();
+            ApplyPlanetInfo();
+        }
     }
 
     private void PlanetInfoWasLoaded(BaseRequest request) {
@@ -222,6 +226,9 @@ public class DelayedInfoLoading {
     private void LoadCharsInfoPlanetAttack() {
         m_PlayersJson = new JSONClass();
         m_LoadingCharsCount = m_PlayersArray.Count;
+        if (m_LoadingCharsCount == 0) {
+            ApplyPlanetAttackInfo();
+        }
         for (int i = 0; i < m_PlayersArray.Count; i++) {
             m_Manager.m_RequestManager.GetSceneInfo(GetSceneInfoRequest.RequestType.CharacterPublicInfoPlanetAttack, CharacterForPlanetAttackWereLoaded, (string)m_PlayersArray[i]);
         }
