@@ -188,8 +188,8 @@ namespace DorsaLor
             foreach(var keyValue in m_AvatarsInLoading)
             {
                 var request = keyValue.Value.request;
-                // On a network error every waiting callback receives null.
-                if (request.isNetworkError)
+                // On a network or HTTP error every waiting callback receives null.
+                if (request.isNetworkError || request.isHttpError)
                 {
                     Debug.LogWarningFormat("Failed to download avatar from {0}: {1}", keyValue.Key, request.error);
                     OnAvatarLoaded(keyValue.Value, null);
@@ -200,7 +200,11 @@ namespace DorsaLor
                     var textureDownloader = (DownloadHandlerTexture)request.downloadHandler;
                     var t1 = textureDownloader.texture;
                     var texture = new Texture2D(t1.width, t1.height);
-                    texture.LoadImage(textureDownloader.data);
+                    if (!texture.LoadImage(textureDownloader.data))
+                    {
+                        GameObject.Destroy(texture);
+                        texture = null;
+                    }
 
                     OnAvatarLoaded(keyValue.Value, texture);
                     request.Dispose();
@@ -296,6 +300,8 @@ namespace DorsaLor
                 m_AvatarsInLoading[url].callbacks.Add(callback);
                 return;
             }
+
+            m_LoadedAvatars.Remove(url);
 
             // true makes the downloaded texture non-readable.
             var www = UnityWebRequestTexture.GetTexture(url, true);
