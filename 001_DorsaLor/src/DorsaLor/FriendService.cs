@@ -68,7 +68,8 @@ namespace DorsaLor
                 {
                     m_Id = info.GetId(),
                     m_Info = info,
-                    m_Avatar = GetKnownAvatar(info)
+                    m_Avatar = GetKnownAvatar(info),
+                    m_FacebookID = GetFacebookId(info)
                 };
                 m_FriendList.Add(friendData);
                 NotifyFriendAdded(friendData);
@@ -130,7 +131,8 @@ namespace DorsaLor
                 {
                     m_Id = info.GetId(),
                     m_Avatar = GetKnownAvatar(info),
-                    m_Info = info
+                    m_Info = info,
+                    m_FacebookID = GetFacebookId(info)
                 };
                 m_Requests.Add(friendData);
                 NotifyFriendRequest(friendData);
