@@ -201,7 +201,7 @@ namespace DorsaLor.Guild
             m_Level++;
             int oldExp = m_Exp;
             m_Exp = Mathf.Max(0, m_Exp - needed);
-            m_BonusExp -= (needed - oldExp);
+            m_BonusExp -= Mathf.Max(0, needed - oldExp);
             // The GameManager is notified before the member's last-viewed level is stored.
             m_PlayerInfo.GameManager.OnGuildChanged(m_PlayerInfo);
             m_PlayerInfo.GameManager.OnUpdateLastViewedGuildLevel(m_Level);
@@ -583,7 +583,11 @@ namespace DorsaLor.Guild
         {
             if (json != null)
             {
+                bool hadGuild = m_PlayerInfo.Guild != null;
                 SetGuildInfo(json);
+                // The merge may already have dropped the guild.
+                if (hadGuild && m_PlayerInfo.Guild == null)
+                    return;
 
                 // If we on vertualy has kicked
                 bool isRemoved = true;
