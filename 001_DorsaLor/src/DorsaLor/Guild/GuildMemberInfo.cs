@@ -420,12 +420,13 @@ namespace DorsaLor.Guild
                 }
 
                 /// <summary>
-                /// The day stays 0 here.
+                /// The day is set to the current refresh day here.
                 /// </summary>
                 public DailyExpInfo()
                 {
                     m_Base = 0;
                     m_Bonus = 0;
+                    m_Day = ServerTime.GetCurrentUTCRefreshDay();
                 }
 
                 public int GetBonusExp()
