@@ -58,8 +58,11 @@ public class CharacterInfo
                 m_PrivateInfo = PrivateInfo.Parse(data["private"].AsObject);
             }
 
-            // The id is read from data on every call.
-            m_CharacterId = data["id"];
+            // The id is read from data whenever data contains it.
+            if (data.ContainsKey("id"))
+            {
+                m_CharacterId = data["id"];
+            }
         }
 
 
