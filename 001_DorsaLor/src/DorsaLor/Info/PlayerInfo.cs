@@ -728,7 +728,7 @@ namespace DorsaLor.Info
 
                 if(json["public"].AsObject.ContainsKey("guild"))
                 {
-                    publicInfoJson["guild"] = json["guild"];
+                    publicInfoJson["guild"] = json["public"]["guild"];
                 }
                 else if(publicInfoJson.ContainsKey("guild"))
                 {
@@ -963,7 +963,7 @@ namespace DorsaLor.Info
             int currnetMagic = CommonParameters.GetPriceToLookForApponent(MainHouseLevel);
             if(Magic < currnetMagic)
             {
-                return InstanceErrors.NotEnoughEnergy;
+                return InstanceErrors.NotEnoughMagic;
             }
             
             Magic -= currnetMagic;
@@ -1272,6 +1272,7 @@ namespace DorsaLor.Info
             if (data.ContainsKey("ltalents"))
             {
                 SimpleJSONExt.JSONArray lTalentsJsonArray = data["ltalents"].AsArray;
+                m_LearningTalents.Clear();
                 for (int i = 0, size = lTalentsJsonArray.Count; i < size; i++)
                 {
                     m_LearningTalents.Add(new LearningTalent(lTalentsJsonArray[i].AsObject));
