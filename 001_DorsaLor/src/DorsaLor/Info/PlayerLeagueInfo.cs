@@ -364,6 +364,8 @@ namespace DorsaLor.Info
 				league["name"] = mLeague.ToString();
 				league["groupid"] = mGroupId;
 				league["reward"] = mReward.Serialize();
+				league["maxCGLeague"] = mMaxChestGottenLeague.ToString();
+				league["maxCGLeagueD"].AsInt = mMaxChestGottenLeagueDivision;
 				if (m_Seasons != null)
 				{
 					var seasons = new JSONArray();
