@@ -43,7 +43,7 @@ namespace DorsaLor.Mobs.Welrora.Messages
 				
 				// Messages are in arrival order, so expired ones are dropped from the front. A
 				// message stamped at 100 is dropped once the time reaches 106, but kept at 105.
-				while (m_Messages.Count > 0 && m_Messages[0].GetTime() + EXPIRY_TIME < now)
+				while (m_Messages.Count > 0 && now - m_Messages[0].GetTime() > EXPIRY_TIME)
 				{
 					m_Messages.RemoveAt(0);
 				}
