@@ -505,7 +505,7 @@ namespace DorsaLor.Mobs.Welrora.Sensor.Move
 	    public bool MovementCompleted(bool full = false, float radius = COMPLETED_MOVEMENT_RADIUS)
 	    {
 	        Vector3 pos = m_Brain.GetBot().GetMyLocalPosition();
-	        bool flag = m_Target.MovementCompleted(pos, full, COMPLETED_MOVEMENT_RADIUS);
+	        bool flag = m_Target.MovementCompleted(pos, full, radius);
 
 	        if (!full || !flag)
 	            return flag;
