@@ -394,16 +394,15 @@ namespace DorsaLor.Mobs.Welrora.SpellLogic
         }
 
         /// <summary>
-        /// A target without a resurrection in progress is enough on its own and skips the state and
-        /// cooldown checks. Without a target, a cast needs no phase running, the global cooldown
-        /// reached, and no channeling.
+        /// A target with a resurrection in progress blocks the cast. Otherwise a cast needs no phase
+        /// running, the global cooldown reached, and no channeling.
         /// </summary>
         public bool CanCast()
         {
             BaseObject target = GetTarget() ?? GetVisionSensor().GetNearestEnemyPrioritizePlayers();
-            if (target != null && !UsingChannelingSpell(target))
+            if (target != null && UsingChannelingSpell(target))
             {
-                return true;
+                return false;
             }
             return State == CastState.None 
                    && GetBot().GetCurrentCooldown() >= GetBot().GetGlobalCooldown()
