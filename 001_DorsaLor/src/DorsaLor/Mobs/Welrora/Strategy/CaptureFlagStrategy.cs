@@ -33,7 +33,7 @@ namespace DorsaLor.Mobs.Welrora.Strategy
 
         public override bool FixedUpdate(float delta)
         {
-            m_FromLastCheck++;
+            m_FromLastCheck += delta;
             if (base.FixedUpdate(delta))
             {
                 return true;
