@@ -33,6 +33,20 @@ public class Rules_BotTests
 	}
 
 	[Fact]
+	public void BotPathsForDifferentPairsAreCachedApartOnALargeGraph()
+	{
+		// Start 2 to finish 0 and start 1 to finish 256 would share a key packed as start * 256 + finish.
+		Dictionary<int, HexGraphPoint> hexes = new Dictionary<int, HexGraphPoint>();
+		foreach (int key in new[] { 0, 1, 2, 256 })
+			hexes[key] = new HexGraphPoint(new OriginalHexGraphPoint(key, Vector3.zero, 1f, 1f, true, true));
+		hexes[2].ReInitRelations(new List<IGraphPoint> { hexes[0] });
+		hexes[1].ReInitRelations(new List<IGraphPoint> { hexes[256] });
+
+		Assert.Equal(new[] { 0 }, Dijkstras.FindPath("Rules_WideArena", hexes, 2, 0));
+		Assert.Equal(new[] { 256 }, Dijkstras.FindPath("Rules_WideArena", hexes, 1, 256));
+	}
+
+	[Fact]
 	public void ABotMessageReachesTheSendersTeammatesOnly()
 	{
 		BotMessageManager messages = new BotMessageManager();

@@ -10,7 +10,7 @@ namespace DorsaLor.Mobs.Welrora.Strategy
     {
         private class DijkstrasMeta
         {
-            public readonly Dictionary<int, List<int>> Paths;
+            public readonly Dictionary<long, List<int>> Paths;
             public readonly Dictionary<int, int> Previous;
             public readonly Dictionary<int, int> Distances;
             public readonly List<int> Nodes;
@@ -19,7 +19,7 @@ namespace DorsaLor.Mobs.Welrora.Strategy
             {
                 Previous = new Dictionary<int, int>(count);
                 Distances = new Dictionary<int, int>(count);
-                Paths = new Dictionary<int, List<int>>(DEF_CAPACITY);
+                Paths = new Dictionary<long, List<int>>(DEF_CAPACITY);
                 Nodes = new List<int>(count);
             }
 
@@ -41,9 +41,9 @@ namespace DorsaLor.Mobs.Welrora.Strategy
             int count = vertices.Count;
             if (!m_Meta.ContainsKey(name)) m_Meta.Add(name, new DijkstrasMeta(count));
             DijkstrasMeta meta = m_Meta[name];
-            // Packs start and finish into one cache key, which is unique only while finishKey is
-            // below 256. For example, start 3 and finish 10 give 3*256+10 = 778.
-            int key = startKey * 256 + finishKey;
+            // Packs start and finish into one cache key: start in the high 32 bits, finish in the
+            // low 32 bits, so every pair gets its own key.
+            long key = ((long)startKey << 32) | (uint)finishKey;
             // Paths for this graph are always recomputed and never stored. On other graphs a
             // cached path is returned even if walkability has changed since.
             if (!string.Equals(name, "Planet_BattleRoyale"))
