@@ -55,7 +55,7 @@ namespace DorsaLor.Mobs.Welrora.Strategy
                     // 4.
                     GetMoveSensor().SetPreMoveTarget(new MoveSensor.BagelTarget(target.GetCapturingPointCenter(), target.GetCapturingPointRadius() * 0.1f, target.GetCapturingPointRadius() * 0.5f)).FixedUpdateObject(0);
                 }
-                else
+                else if (!IsOvertime())
                 {
                     GetMoveSensor().FixedUpdateObject(delta);
                 }
