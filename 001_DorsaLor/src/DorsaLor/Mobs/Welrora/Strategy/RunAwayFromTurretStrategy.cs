@@ -98,9 +98,9 @@ namespace DorsaLor.Mobs.Welrora.Strategy
             for (int i = 0; i < size; i++)
             {
                 float dist = Vector3.Distance(pos, places[i].GetCapturingPointCenter());
-                // Picks the capture point whose centre is nearest the tower. The <= comparison
+                // Picks the capture point whose centre is farthest from the tower. The >= comparison
                 // makes ties go to the later entry.
-                if (target == null || dist <= currDist)
+                if (target == null || dist >= currDist)
                 {
                     target = places[i];
                     currDist = dist;
