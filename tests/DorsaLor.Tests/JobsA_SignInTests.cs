@@ -213,6 +213,22 @@ public class JobsA_SignInTests
 		}
 	}
 
+	[Fact]
+	public void AStoredLoginTheServerDoesNotKnowIsForgottenInsteadOfSignedInAgainAndAgain()
+	{
+		using (Hosts hosts = new Hosts())
+		{
+			hosts.SignIn("42", "pw42");
+			hosts.m_Replies["AUTH"] = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"no_such_player\"}}";
+
+			hosts.m_Client.SetUserState(UserState.Init);
+			hosts.RunUntil(() => hosts.Count("AUTH") > 1);
+
+			Assert.Equal(new[] { "AUTH" }, hosts.Commands());
+			Assert.Equal(string.Empty, PlayerPrefsHelper.GetLogin());
+		}
+	}
+
 	// Job 3 to its end: the stored login enters the home planet through the game server, and the planet is
 	// built around the main house and the landing point the server has for a new character.
 	[Fact]

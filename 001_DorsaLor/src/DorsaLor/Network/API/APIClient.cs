@@ -841,6 +841,7 @@ namespace DorsaLor.Network.API
 								Debug.LogErrorFormat("OnApiResponse: UNBIND => {0}", msg);
 								break;
 						}
+						UnbindingResult(BindType.none, false);
 					}
 					break;
 				case RequestType.RESOLVE:
@@ -1926,8 +1927,11 @@ namespace DorsaLor.Network.API
 				}
 				switch ((string)response.GetField("msg"))
 				{
+					// The stored login is unknown to the server, so it is cleared and Init takes
+					// the new-hero path.
 					case "no_such_player":
 
+						SetLogin(string.Empty);
 						SetUserState(UserState.NoSuchPlayer);
 
 						break;
