@@ -229,6 +229,30 @@ public class JobsA_SignInTests
 		}
 	}
 
+	[Fact]
+	public void ARequestRefusedAsTooOftenIsSentAgainItselfWhileANewerOneIsAnswered()
+	{
+		using (Hosts hosts = new Hosts())
+		{
+			APIClientSender sender = hosts.m_Client.GetComponent<APIClientSender>();
+			sender.Init("eu-west");
+			hosts.m_FirstReplies["CHARACTERS"] = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"req_too_often\"}}";
+			hosts.m_Replies["CHARACTERS"] = "{\"status\":\"OK\",\"data\":{\"characters\":[]}}";
+			hosts.m_Replies["CHAR"] = "{\"status\":\"OK\",\"data\":{}}";
+			ApiResponse characters = null;
+			sender.SendRequest(API.RequestType.CHARACTERS, new JSONClass(), null, new Request.ApiResponseCallBack(r => characters = r));
+			sender.SendRequest(API.RequestType.CHAR, new JSONClass(), null, new Request.ApiResponseCallBack(r => { }));
+
+			for (int i = 0; i < 3 && characters == null; i++)
+				hosts.RunUntil(() => characters != null);
+
+			Assert.Equal(2, hosts.Count("CHARACTERS"));
+			Assert.Equal(1, hosts.Count("CHAR"));
+			Assert.NotNull(characters);
+			Assert.True(characters.Ok);
+		}
+	}
+
 	// Job 3 to its end: the stored login enters the home planet through the game server, and the planet is
 	// built around the main house and the landing point the server has for a new character.
 	[Fact]

@@ -221,8 +221,8 @@ namespace DorsaLor.Network.API
 		}
 
 		/// <summary>
-		/// Every request is appended to m_Requests before sending; EvokeCallBack and ResendLast act
-		/// on the last entry.
+		/// Every request is appended to m_Requests before sending; ResendLast acts on the last
+		/// entry.
 		/// </summary>
 		public void SendRequest (API.RequestType command, JSONClass data, string login, Request.ApiResponseCallBack callBack = null)	
 		{
@@ -286,15 +286,8 @@ namespace DorsaLor.Network.API
 		/// Returns true when only one receiver got the response (subscribers when there is no
 		/// callback, or an Override callback), and false for Before and After, where both get it.
 		/// </summary>
-		private bool EvokeCallBack(ApiResponse response)
+		private bool EvokeCallBack(Request request, ApiResponse response)
 		{
-			if (m_Requests.Count == 0)
-			{
-				Debug.LogError("m_Requests.Count == 0");
-				return false;
-			}
-
-			var request = m_Requests[m_Requests.Count - 1];
 			if (request == null || request.CallBack == null) {
 				m_Subscriptions.FireEvent(Subscriptions.EventType.OnApiResponse, response);
 				return true;
@@ -358,7 +351,7 @@ namespace DorsaLor.Network.API
 			{
 				Debug.LogError("can't connect to api server");
 				yield return new WaitForSeconds(5.0f);
-				this.EvokeCallBack(new ApiResponse(request.Command.ToString()));
+				this.EvokeCallBack(request, new ApiResponse(request.Command.ToString()));
 			}
 			else 
 			{
@@ -370,14 +363,15 @@ namespace DorsaLor.Network.API
 						var message = req.GetError().Message;
 						switch (message)
 						{
-							// Transient errors wait 3 s and resend the newest request, which stays
+							// Transient errors wait 3 s and resend this request, which stays
 							// in m_Requests.
 							case "req_too_often":
 							case "server_not_ready":
 							case "db_error":
 								{
 									yield return new WaitForSeconds(3.0f);
-									this.ResendLast();
+									m_API.Close();
+									StartCoroutine(SendRequest(request));
 									break;
 								}
 							// Auth errors pass the failed response on and leave the request
@@ -385,12 +379,12 @@ namespace DorsaLor.Network.API
 							case "auth_error":
 							case "no_token":
 								{
-									this.EvokeCallBack(response);
+									this.EvokeCallBack(request, response);
 									yield break;
 								}
 							case "no_free_instance":
 								{
-									this.EvokeCallBack(response);
+									this.EvokeCallBack(request, response);
 									this.m_Requests.RemoveAt(0);
 									break;
 								}
@@ -401,21 +395,21 @@ namespace DorsaLor.Network.API
 							case "fb_token_error":
 							case "no_such_player":
 								{
-									this.EvokeCallBack(response);
+									this.EvokeCallBack(request, response);
 									this.m_Requests.RemoveAt(0);
 									break;
 								}
 							default:
 								{
-									this.EvokeCallBack(response);
+									this.EvokeCallBack(request, response);
 									break;
 								}
 						}
 					}
 				} else {
 					var response = new ApiResponse(request.Command.ToString(), (JSONClass)req.Result);
-					this.EvokeCallBack(response);
-					this.m_Requests.RemoveAt(0);
+					this.EvokeCallBack(request, response);
+					this.m_Requests.Remove(request);
 				}
 			}
 
