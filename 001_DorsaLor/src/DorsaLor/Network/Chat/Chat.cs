@@ -462,7 +462,8 @@ namespace DorsaLor.Network.Chat
         {
             string onMeJoinedGuildName = (string)ev.GetParam("r_name");
             AddError("onMeJoinedGuildName: " + onMeJoinedGuildName);
-            if (m_Chats.ContainsKey(onMeJoinedGuildName))
+            if (m_Chats.ContainsKey(onMeJoinedGuildName) &&
+                m_Chats[onMeJoinedGuildName].GetChatType() == ChatRoom.ChatType.Guild)
             {
                 SendGuildJoinMessage(m_Chats[onMeJoinedGuildName]);
             }
@@ -753,7 +754,7 @@ namespace DorsaLor.Network.Chat
 		
 			int eventsCount = 0;
 		    
-			if (ev != null)
+			while (ev != null)
 			{
 				AddDebug("ev: " + ev.Type);
 				switch(ev.Type)
@@ -828,6 +829,7 @@ namespace DorsaLor.Network.Chat
 				++eventsCount;
 				if(eventsCount >= EVENTS_PER_FRAME)
 					return;
+				ev = GetFirstEvent();
 			}
 		}
 
@@ -1696,8 +1698,9 @@ namespace DorsaLor.Network.Chat
 					    CreateRoom(chatName, ChatRoom.ChatType.Private, ChatRoom.ChatState.Joined);
 					}
 						
+					DateTime stamp = m.Delay == null ? DateTime.Now : m.Delay.Stamp;
 					ChatMessage message = ChatMessage.Parse((Jid) from, m.Body, 
-					                                        m.Delay == null ? DateTime.Now.Ticks : m.Delay.Stamp.Ticks );
+					                                        (long)(stamp.ToUniversalTime().Subtract(ServerTime.Jan1St1970)).TotalSeconds);
 					if (message != null) 
 					{
 						m_Events.Enqueue(new EventObj(null, EventType.OnMessagePrivateChat, null, 
