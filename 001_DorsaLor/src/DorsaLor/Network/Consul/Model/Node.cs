@@ -7,7 +7,7 @@ namespace DorsaLor.Network.Consul.Model {
 
 		public Node (JSONClass data) {
 			mNode = (string)data ["Node"];
-			mAddress = (string)data ["Adress"];
+			mAddress = (string)data ["Address"];
 		}
 
 		public string GetNode() {
