@@ -220,7 +220,14 @@ namespace DorsaLor.Network.HttpRequest
         IEnumerator WaitInitEnd()
         {
             m_Time = DateTime.Now.Ticks/10000;
-            yield return WaitWebRequest();
+            if (mConnection is UnityWebRequestConnection)
+            {
+                yield return WaitWebRequest();
+            }
+            else if (mConnection != null)
+            {
+                yield return WaitSocket();
+            }
         }
 
         /// <summary>
