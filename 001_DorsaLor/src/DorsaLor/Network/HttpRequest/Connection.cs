@@ -38,7 +38,7 @@ namespace DorsaLor.Network.HttpRequest
         private byte[] mRecieveBuffer = new byte[RECIEVE_BUFFER_SIZE];
 
         private readonly StringBuilder mDataRecieved = new StringBuilder();
-        private readonly Dictionary<string, string> mHeaders = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> mHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         private int mWaitingDataSize;
         private int mOffset;
@@ -169,15 +169,16 @@ namespace DorsaLor.Network.HttpRequest
                     sendBytes.Append("GET /").Append(req.Name);
 
                     sendBytes.Append("?");
-                    // Each key is written, followed by =value& only when the value is not null.
-                    // Keys and values are appended exactly as given.
+                    // Each key is written, followed by =value only when the value is not null,
+                    // and then by &. Keys and values are appended exactly as given.
                     getData.Select(kv => kv).ToList().ForEach(kv =>
                     {
                         getParams.Append(kv.Key);
                         if (kv.Value != null)
                         {
-                            getParams.Append("=").Append(kv.Value).Append("&");
+                            getParams.Append("=").Append(kv.Value);
                         }
+                        getParams.Append("&");
                     });
 
 
@@ -272,8 +273,9 @@ namespace DorsaLor.Network.HttpRequest
         }
 
         /// <summary>
-        /// Reply parser state machine, run for each received block. Bytes are decoded as ASCII. The
-        /// loop keeps stepping until a state needs more data.
+        /// Reply parser state machine, run for each received block. Each byte is kept as one char
+        /// and bodies are decoded as UTF-8 when parsed. The loop keeps stepping until a state needs
+        /// more data.
         /// </summary>
         private void ReceiveCallbackSafely(IAsyncResult AR)
         {
@@ -301,7 +303,10 @@ namespace DorsaLor.Network.HttpRequest
                 Buffer.BlockCopy(mRecieveBuffer, 0, subBuffer, 0, numReceived);
                 bool processLoop = true;
 
-                mDataRecieved.Append(Encoding.ASCII.GetString(subBuffer, 0, subBuffer.Length));
+                foreach (byte b in subBuffer)
+                {
+                    mDataRecieved.Append((char) b);
+                }
                 while (processLoop)
                 {
                     switch (mCurrentRecieverOperation)
@@ -333,7 +338,7 @@ namespace DorsaLor.Network.HttpRequest
                                     if (mWaitingDataSize == 0)
                                     {
                                         mWaitingDataSize = RECIEVE_READ_SIZE;
-                                        CompleteRequest(JSONNode.Parse(mDataRecieved.ToString()));
+                                        CompleteRequest(ParseBody(mDataRecieved.ToString()));
                                         processLoop = false;
                                         Clear(mDataRecieved.Length);
                                         Complete();
@@ -386,7 +391,7 @@ namespace DorsaLor.Network.HttpRequest
                                         mDataRecieved.Remove(mOffset, LINE_SEPARATOR_LENGTH);
                                     }
                                     mWaitingDataSize = RECIEVE_READ_SIZE;
-                                    CompleteRequest(JSONNode.Parse(mDataRecieved.ToString().Substring(0, mOffset)));
+                                    CompleteRequest(ParseBody(mDataRecieved.ToString().Substring(0, mOffset)));
                                     Clear(mOffset);
                                     mOffset = 0;
                                     Complete();
@@ -402,11 +407,10 @@ namespace DorsaLor.Network.HttpRequest
                             }
                             break;
                         case RecieverOperation.WAITING_CHUNK_DATA:
-                            // The first CRLF found is taken as the one that closes the chunk data.
-                            // It is removed, and mOffset moves past the chunk once enough bytes
-                            // are present.
-                            int chunkEndIndex = GetChunkSizeIndex();
-                            if (chunkEndIndex == -1)
+                            // The CRLF right after the chunk data closes it. Once it is present it
+                            // is removed, and mOffset moves past the chunk.
+                            int chunkEndIndex = mOffset + mWaitingDataSize;
+                            if (mDataRecieved.Length < chunkEndIndex + LINE_SEPARATOR_LENGTH)
                             {
                                 processLoop = false;
                             }
@@ -414,16 +418,8 @@ namespace DorsaLor.Network.HttpRequest
                             {
                                 int currentSize = mWaitingDataSize;
                                 mDataRecieved.Remove(chunkEndIndex, LINE_SEPARATOR_LENGTH);
-                                if (mDataRecieved.Length >= currentSize + LINE_SEPARATOR_LENGTH)
-                                {
-                                    mOffset += currentSize;
-                                    SetState(RecieverOperation.WAITING_CHUNK_SIZE);
-                                }
-                                else
-                                {
-                                    processLoop = false;
-                                    break;
-                                }
+                                mOffset += currentSize;
+                                SetState(RecieverOperation.WAITING_CHUNK_SIZE);
                             }
                             break;
                         case RecieverOperation.WAITING_DATA:
@@ -431,7 +427,7 @@ namespace DorsaLor.Network.HttpRequest
                             // missing. Otherwise the remainder is reduced and reading continues.
                             if (numReceived == mWaitingDataSize)
                             {
-                                CompleteRequest(JSONNode.Parse(mDataRecieved.ToString()));
+                                CompleteRequest(ParseBody(mDataRecieved.ToString()));
                                 mWaitingDataSize = RECIEVE_READ_SIZE;
                                 Clear(mDataRecieved.Length);
                                 Complete();
@@ -450,12 +446,21 @@ namespace DorsaLor.Network.HttpRequest
             catch (SocketException e)
             {
                 // A socket error resets the parser so the waiting request fails. Other exceptions
-                // are only logged, and no further read is started.
+                // are logged, the socket is closed and the parser is reset as well.
                 OnDisconnected();
                 SetState(RecieverOperation.RESET);
             } catch (Exception e) {
                 Debug.LogError("ReceiveCallbackSafely: " + e.StackTrace);
+                Clear(mDataRecieved.Length);
+                Close();
+                OnDisconnected();
+                SetState(RecieverOperation.RESET);
             }
+        }
+
+        private static JSONNode ParseBody(string body)
+        {
+            return JSONNode.Parse(Encoding.UTF8.GetString(body.Select(c => (byte) c).ToArray()));
         }
 
         /// <summary>
@@ -514,7 +519,7 @@ namespace DorsaLor.Network.HttpRequest
         }
 
         /// <summary>
-        /// Header names are matched case-sensitively, and the first occurrence wins. The status
+        /// Header names are matched case-insensitively, and the first occurrence wins. The status
         /// line has no colon, so it is skipped.
         /// </summary>
         private void GetHeaders(int index)
@@ -542,7 +547,7 @@ namespace DorsaLor.Network.HttpRequest
 
         private int GetChunkSizeIndex()
         {
-            return StringBuilderSearching.IndexOf(mDataRecieved, LINE_SEPARATOR);
+            return mDataRecieved.ToString().IndexOf(LINE_SEPARATOR, mOffset, StringComparison.Ordinal);
         }
 
         private int GetSeparatorIndex()

@@ -75,8 +75,9 @@ namespace DorsaLor.Network.HttpRequest
                         getParams.Append(kv.Key);
                         if (kv.Value != null)
                         {
-                            getParams.Append("=").Append(kv.Value).Append("&");
+                            getParams.Append("=").Append(kv.Value);
                         }
+                        getParams.Append("&");
                     }
                     www = new UnityWebRequest(GetUrl(req.Name) + "?" + getParams, UnityWebRequest.kHttpVerbGET, new DownloadHandlerBuffer(), null);
                     if (req.Hmac())
