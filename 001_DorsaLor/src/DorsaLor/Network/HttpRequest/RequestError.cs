@@ -45,7 +45,7 @@ namespace DorsaLor.Network.HttpRequest
 
         public override int GetHashCode()
         {
-            return m_Msg != null ? m_Msg.GetHashCode() : 0;
+            return 0;
         }
 
         public enum Type
@@ -73,12 +73,12 @@ namespace DorsaLor.Network.HttpRequest
 
         public static bool operator ==(RequestError x, Type y)
         {
-            return true;
+            return !ReferenceEquals(x, null) && x.GetErrorType() == y;
         }
 
         public static bool operator !=(RequestError x, Type y)
         {
-            return false;
+            return !(x == y);
         }
     }
 }
