@@ -40,7 +40,10 @@ namespace DorsaLor.Network.Request.Planet
                     m_Energy = buildingManager.m_Rocket.m_StorageResources;
                 }
                 
-                m_EditorEnergy = manager.m_LandLord.EditorEnergy;
+                if (manager.m_LandLord != null)
+                {
+                    m_EditorEnergy = manager.m_LandLord.EditorEnergy;
+                }
             }
         }
 
@@ -86,7 +89,10 @@ namespace DorsaLor.Network.Request.Planet
             if (m_Responce.ContainsKey("Unics"))
             {
                 deltaUnics = ((JSONNode)m_Responce["Unics"]).AsInt - m_Unics;
-                gameManager.m_LandLord.AddUnics(deltaUnics);
+                if (gameManager.m_LandLord != null)
+                {
+                    gameManager.m_LandLord.AddUnics(deltaUnics);
+                }
             }
 
             if (m_Responce.ContainsKey("Crystals"))
@@ -98,7 +104,10 @@ namespace DorsaLor.Network.Request.Planet
             if (m_Responce.ContainsKey("energy"))
             {
                 deltaEnergy = ((JSONNode)m_Responce["energy"]).AsFloat - m_Energy;
-                buildingManager.m_Rocket.m_StorageResources += deltaEnergy;
+                if (buildingManager.m_Rocket != null)
+                {
+                    buildingManager.m_Rocket.m_StorageResources += deltaEnergy;
+                }
             }
 
             if (m_Responce.ContainsKey("editor_energy"))
