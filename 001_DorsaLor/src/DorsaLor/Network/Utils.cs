@@ -224,9 +224,8 @@ namespace DorsaLor.Network
                 }
                 else
                 {
-                    // Keeps only the download handler, so Data then reads from it rather than from
-                    // the request.
-                    Ok(www.downloadHandler);
+                    // Keeps the request, so Data reads from it and can yield an asset bundle.
+                    Ok();
                 }
             }
 
@@ -266,7 +265,7 @@ namespace DorsaLor.Network
                     {
                         try
                         {
-                            if (www.isNetworkError)
+                            if (!www.isNetworkError)
                             {
                                 return www.responseCode;
                             }
