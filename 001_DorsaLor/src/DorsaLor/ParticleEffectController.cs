@@ -50,6 +50,7 @@ namespace DorsaLor
             // Systems that finished on their own do not release the object unless Stop was called.
             if (m_shouldStop && !isAlive)
             {
+                m_shouldStop = false;
                 PrefabsBuffer.LetPrefabGo(gameObject);
             }
         }
