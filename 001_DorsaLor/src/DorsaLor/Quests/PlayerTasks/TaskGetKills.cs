@@ -31,7 +31,7 @@ namespace DorsaLor.Quests.PlayerTasks
                    PlayerInfo.PlayerStatistics.GetTotalPVPKills(i.HeroType, i.EnemyHeroType) :
                    PlayerInfo.PlayerStatistics.GetTotalPVPKillsByHero(i.HeroType) :
                    i.WithSpecificEnemyHero ?
-                   PlayerInfo.PlayerStatistics.GetTotalPVPKills(i.HeroType) :
+                   PlayerInfo.PlayerStatistics.GetTotalPVPKills(i.EnemyHeroType) :
                    PlayerInfo.PlayerStatistics.GetTotalPVPKills();
         }
 
