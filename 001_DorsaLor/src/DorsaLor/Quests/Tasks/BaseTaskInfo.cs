@@ -90,7 +90,7 @@ namespace DorsaLor.Quests.Tasks
         /// <summary>
         /// Parents[0] is only read when Count is at most 1, and Init guarantees at least one entry.
         /// </summary>
-        public bool HasParent { get { return Parents.Count > 1 || Parents[0].Equals(Id); } }
+        public bool HasParent { get { return Parents.Count > 1 || !Parents[0].Equals(Id); } }
 
         /// <summary>
         /// Returns null for None, unknown types, and Get tasks with no recognized amount key.
