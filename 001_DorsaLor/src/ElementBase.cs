@@ -1182,7 +1182,10 @@ public class ElementBase
 	protected PrefabBufferAdvanced.PrefabInfoAreaSpell GetAndPreparePrefabInfoArea(PrefabSpellsCommon type)
 	{
 		PrefabBufferAdvanced.PrefabInfoAreaSpell info = GetPrefabInfoArea(type);
-		info.InitWithSpell(this);
+		if (info != null)
+		{
+			info.InitWithSpell(this);
+		}
 		return info;
 	}
 
