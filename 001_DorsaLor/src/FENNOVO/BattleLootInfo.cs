@@ -48,12 +48,12 @@ namespace FENNOVO
                 m_Chests[i].gameObject.SetActive(i < maxChests);
             }
 
-            // The first maxChests - chests icons are coloured and the rest gray. For example, max
-            // 5 with chests 2 leaves the last two gray.
+            // The first chests icons are coloured and the remaining maxChests - chests are gray. For
+            // example, max 5 with chests 2 leaves the last three gray.
             int chestsRest = maxChests - chests;
             for (int i = 0; i < maxChests; ++i)
             {
-                m_Chests[i].material = (i < chestsRest) ? null : PrefabManager.GetGrayscaleMat();
+                m_Chests[i].material = (i < maxChests - chestsRest) ? null : PrefabManager.GetGrayscaleMat();
             }
         }
 
