@@ -267,8 +267,8 @@ namespace FENNOVO
 			m_PlayerId = message.PlayerId;
 
 			SetMessageType(MessageType.CustomMatch);
-			SetUserName(message.PlayerName, message.HasGuild ? message.GuildName : null, chatType, message.GetPlayerStatus());
 			SetGuild(message.GuildName, message.GuildId, message.GuildType, chatType, message.GetPlayerStatus());
+			SetUserName(message.PlayerName, message.HasGuild ? message.GuildName : null, chatType, message.GetPlayerStatus());
 
 			m_ArenaImage.sprite = GetArenaImage(message.ArenaName);
 			// Shows the count against a fixed maximum of 6, for example 4 members gives "4/6".
@@ -386,8 +386,8 @@ namespace FENNOVO
 			// Must stay before SetUserName, which reads m_PlayerId.
 			m_PlayerId = message.PlayerId;
 
-			SetUserName(message.CharName, message.HasGuild() ? message.GuildName : null, chatType, message.GetPlayerStatus());
 			SetGuild(message.GuildName, message.Guild, message.GuildType, chatType, message.GetPlayerStatus());
+			SetUserName(message.CharName, message.HasGuild() ? message.GuildName : null, chatType, message.GetPlayerStatus());
 			SetMessage(message.Message, GUICanvasForum.ChatMessageType.Regular);
 		}
 
@@ -447,7 +447,7 @@ namespace FENNOVO
 			}
 			else if (GUIManager.m_MyGameManager.m_LandLord.Guild != null)
 			{
-				if (!string.IsNullOrEmpty(guildName) && string.Equals(GUIManager.m_MyGameManager.m_LandLord.Guild.GetGuildId(), guildName))
+				if (!string.IsNullOrEmpty(guildName) && string.Equals(GUIManager.m_MyGameManager.m_LandLord.Guild.GetGuildId(), m_GuildId))
 					m_UserName.color = chatMessageColors.m_MyCoGuildNameColor;
 				else
 					m_UserName.color = color.m_NameColor;
