@@ -20,7 +20,7 @@ public class CheckForNull : MonoBehaviour
 	{
 		//Find all children elements of root element
 		Transform rootTransform = transform;
-		List<Transform> rootChildren = FindAllChildren(rootTransform);
+		List<Transform> rootChildren = FindAllChildren(rootTransform, new List<Transform>());
 		for (int i = 0; i < rootChildren.Count; i++)
 		{
 			//Print all children elements which have missing references
@@ -32,7 +32,7 @@ public class CheckForNull : MonoBehaviour
 	{
 		//Find all canvases below root element
 		Transform rootTransform = transform;
-		List<Canvas> rootChildren = FindAllCanvases(rootTransform);
+		List<Canvas> rootChildren = FindAllCanvases(rootTransform, new List<Canvas>());
 		for (int i = 0; i < rootChildren.Count; i++)
 		{
 			Debug.LogError(">> " + rootChildren [i].gameObject.name
