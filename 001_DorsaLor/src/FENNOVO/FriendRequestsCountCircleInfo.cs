@@ -14,7 +14,13 @@ namespace FENNOVO
         {
             base.Awake();
             m_FriendService = DorsaLor.FriendService.GetFriendService();
+        }
+
+        protected void OnEnable()
+        {
             m_FriendService.Subscribe(this);
+            // This OnEnable hides the base class's, so its update is run here.
+            UpdateInfo();
         }
 
         protected override void UpdateInfo()
