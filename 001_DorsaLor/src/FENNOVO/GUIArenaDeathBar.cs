@@ -21,11 +21,6 @@ namespace FENNOVO
     {
       m_Players = new Dictionary<PlayersInfo, ScorePlayerInfo>();
 
-      GUIEventManager.m_OnPlayerKillPlayerClbck += PlayerKilledPlayer;
-      GUIEventManager.m_OnPlayersInfoAddClbck += AddTeamPlayer;
-      GUIEventManager.m_OnPlayersInfoAvatarAddClbck += AddAvatarToPlayer;
-      GUIEventManager.m_OnPlayerInitClbck += PlayerInit;
-
       m_You.text = LocalizationManager.GetLocalization("win_you");
 
       AddExistingPlayers();
@@ -156,6 +151,14 @@ namespace FENNOVO
     public void SetTime(int time)
     {
       m_Time.text = LocalizationManager.GetTimeLocalization(time);
+    }
+
+    void OnEnable()
+    {
+      GUIEventManager.m_OnPlayerKillPlayerClbck += PlayerKilledPlayer;
+      GUIEventManager.m_OnPlayersInfoAddClbck += AddTeamPlayer;
+      GUIEventManager.m_OnPlayersInfoAvatarAddClbck += AddAvatarToPlayer;
+      GUIEventManager.m_OnPlayerInitClbck += PlayerInit;
     }
 
     void OnDisable()
