@@ -97,10 +97,11 @@ public class GUIArrow : MonoBehaviour, IUpdateble, IBufferable
 
 	public virtual void UpdateObject(float time)
 	{
-		// Only a followed target is re-placed each update. The timed countdown also runs only
-		// while a target is being followed.
-		if (m_ObjToFollow != null && m_Animate) {
-			SetArrowAnimPosition (m_ObjToFollow);
+		// Only a followed target is re-placed each update. The timed countdown runs while the
+		// arrow is animating, whether or not a target is being followed.
+		if (m_Animate) {
+			if (m_ObjToFollow != null)
+				SetArrowAnimPosition (m_ObjToFollow);
 			if (m_TimedAnimation == true) {
 				m_TimeToStop -= time;
 				if (m_TimeToStop < 0)
