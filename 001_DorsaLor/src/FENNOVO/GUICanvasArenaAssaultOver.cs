@@ -619,8 +619,8 @@ namespace FENNOVO
 			m_isVictory = m_Results == ArenaResult.Won;
 			m_LblArenaName.text = LocalizationManager.GetArenaLocalization(name);
 			m_LblArenaDurationAmount.text = LocalizationManager.GetTimeLocalization(duration);
-			// Upper-cases whatever text the label already holds.
-			m_LblArenaResult.text = m_LblArenaResult.text.ToUpper();
+			// Shows the localized result in upper case.
+			m_LblArenaResult.text = LocalizationManager.GetArenaResultLocalization(m_Results).ToUpper();
 
 			switch (results)
 			{
