@@ -97,7 +97,7 @@ public class GUICanvasArmyView : GUICanvasPage
 	{
 		SwitchMobView(false);
 		SwitchCapitan(m_VType == ViewType.Attack);
-		SwitchMonolog(m_VType == ViewType.Defense);
+		SwitchMonolog(m_VType != ViewType.Defense);
 
 		m_CharDisplacement = 0f;
 
@@ -380,7 +380,7 @@ public class GUICanvasArmyView : GUICanvasPage
 	{
 		SwitchMobView(false);
 		SwitchCapitan(m_VType == ViewType.Attack);
-		SwitchMonolog(m_VType == ViewType.Defense);
+		SwitchMonolog(m_VType != ViewType.Defense);
 
 		// "Вернуть" фокус кнопку "куда можно поставить"
 		m_ArmyBookMan.EnableHack();
