@@ -212,6 +212,7 @@ namespace FENNOVO
 
             SetTaskInfo(info);
             SetButtonsInfo(info);
+            SetRewardInfo(info);
         }
 
         void SetButtonsInfo(ScrollQuestInfo info)
