@@ -137,7 +137,7 @@ namespace FENNOVO {
 		}
 
 		private void ActiveSpellAdd(string charId, ElementBase spell) {
-			if(!GUIManager.CanUpdateMyPlanetGUI()) {
+			if(!string.Equals(charId, GUIManager.m_MyGameManager.m_MyPlayer.m_CharacterId) || !GUIManager.CanUpdateMyPlanetGUI()) {
 				return;
 			}
 			AddSpell(spell, true);
