@@ -117,10 +117,10 @@ namespace FENNOVO {
             CurrentWindowStatus = WindowStatus.Main;
         }
         public override void Localize() {
-            m_MainNewDeviceText.text = LocalizationManager.GetLocalization("win_ld_cd_bn");
+            m_MainNewDeviceText.text = LocalizationManager.GetLocalization("win_ld_cd_nd");
             m_MainOldDeviceButton.text = LocalizationManager.GetLocalization("win_ld_cd_bo");
             m_MainTopText.text = LocalizationManager.GetLocalization("win_ld_cd_hd");
-            m_MainNewDeviceButton.text = LocalizationManager.GetLocalization("win_ld_cd_nd");
+            m_MainNewDeviceButton.text = LocalizationManager.GetLocalization("win_ld_cd_bn");
             m_MainOldDeviceText.text = LocalizationManager.GetLocalization("win_ld_cd_od");
 
             m_OldHeader.text = LocalizationManager.GetLocalization("win_ld_lod_ltd");
