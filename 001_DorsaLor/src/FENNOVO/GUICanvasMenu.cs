@@ -101,7 +101,8 @@ namespace FENNOVO
 
         protected override void OnDisable()
         {
-            m_Tutorial.m_TutUIBlocker.ReleaseAllElements(this);
+            if (m_Tutorial != null)
+                m_Tutorial.m_TutUIBlocker.ReleaseAllElements(this);
         }
     }
 }
