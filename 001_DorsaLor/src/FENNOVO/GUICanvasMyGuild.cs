@@ -105,6 +105,7 @@ namespace FENNOVO
             m_BtnExp.m_OnBtnClickClbck += SortExp;
             m_BtnPVP.m_OnBtnClickClbck += SortPVP;
             m_BtnPVE.m_OnBtnClickClbck += SortPVE;
+            m_BtnRank.m_OnBtnClickClbck += SortRank;
         }
 
         public override void Localize()
