@@ -128,7 +128,8 @@ namespace FENNOVO
             // The scene's prototype Text serves as the first row, and only the rest are cloned
             // into m_PerArenaWinsGroup. For example, 4 real arenas give the prototype plus 3
             // clones.
-            m_PerArenaWins[0] = m_PerArenaWinPrototype;
+            if (m_PerArenaWins.Length > 0)
+                m_PerArenaWins[0] = m_PerArenaWinPrototype;
             for (int i = 1; i < m_PerArenaWins.Length; i++)
             {
                 m_PerArenaWins[i] = Instantiate(m_PerArenaWinPrototype, m_PerArenaWinsGroup);
