@@ -436,7 +436,8 @@ namespace FENNOVO
         {
             GUIManager.m_Instance.ButtonClick((bool allow) =>
             {
-                CloseAndOpenPrev();
+                if (allow)
+                    CloseAndOpenPrev();
             }, true);
         }
 
