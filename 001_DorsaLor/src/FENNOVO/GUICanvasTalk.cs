@@ -135,13 +135,14 @@ public class GUICanvasTalk : MonoBehaviour
 			GUI3DWorld.RemoveObjectFromScreen (m_TalkingCharacter);
 			m_TalkingCharacter = null;
 		}
-		if (m_MoveNextClbck != null) {
-			m_MoveNextClbck ();
-		}
-		// Cleared after the call, so a second Hide doesn't run it again.
+		UnityEngine.Events.UnityAction clbck = m_MoveNextClbck;
+		// Cleared before the call, so a second Hide doesn't run it again.
 		m_MoveNextClbck = null;
 		m_Back.color = DEFAULT;
 		gameObject.SetActive (false);
+		if (clbck != null) {
+			clbck ();
+		}
 	}
 	#endregion
 }
