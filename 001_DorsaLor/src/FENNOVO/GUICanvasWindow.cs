@@ -598,8 +598,7 @@ namespace FENNOVO
                     }
                 }
                 m_GUIAnimation.Init(GUIAnimation.AnimationType.FakeHide);
-                m_GUIAnimation.m_OnCloseAnimationDoneClbck += callback;
-                if (callback != null) callback();
+                m_GUIAnimation.m_OnFakeHideAnimationDoneClbck += callback;
                 return;
             }
 
