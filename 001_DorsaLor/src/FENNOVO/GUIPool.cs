@@ -585,7 +585,7 @@ namespace FENNOVO
 				}
 				m_Sprites.Add(bundleName, newDic);
 			}
-			else if(!m_Sprites[bundleName].ContainsKey(spriteName))
+			if(!m_Sprites[bundleName].ContainsKey(spriteName))
 			{
 				return null;
 			}
