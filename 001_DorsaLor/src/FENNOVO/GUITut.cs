@@ -183,6 +183,7 @@ namespace FENNOVO
             Stop();
             TType = Tut.Building;
             m_BuildingType = btype;
+            m_Amount = amount;
         }
 
         public void SetJoystickTutorial()
