@@ -160,6 +160,7 @@ namespace FENNOVO
 				// Instant promotion row: it shows the marks needed in place of a rating, and the
 				// pooled badge goes back.
 				m_PlayerName.text = GUICanvasLeague.c_InstantPromotion;
+				m_PlayerName.gameObject.SetActive(true);
 				m_Back.color = GUIColors.GUILD_MSTR;
 				m_Rating.text = GUICanvasLeague.GetMarksForInstantUpdate().ToString();
 				ReleaseBadge();
