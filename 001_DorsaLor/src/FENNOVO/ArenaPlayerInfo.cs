@@ -126,7 +126,7 @@ namespace FENNOVO
         void SetBadge(int badge)
         {
             if (m_BadgeInfo == null) m_BadgeInfo = PlayerBadgeInfo.GetAndSetupPlayerBadgeInfo(m_BadgePlace, badge);
-            m_BadgeInfo.SetBadgeFromInt(badge);
+            if (m_BadgeInfo != null) m_BadgeInfo.SetBadgeFromInt(badge);
         }
         void DeleteBadge()
         {

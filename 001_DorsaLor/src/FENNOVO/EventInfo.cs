@@ -167,7 +167,8 @@ namespace FENNOVO
             {
                 m_BadgeInfoFirst = PlayerBadgeInfo.GetAndSetupPlayerBadgeInfo(m_BadgePlaceFirst, badgeIndex);
             }
-            m_BadgeInfoFirst.SetBadgeFromInt(badgeIndex);
+            if (m_BadgeInfoFirst != null)
+                m_BadgeInfoFirst.SetBadgeFromInt(badgeIndex);
 
             // Flag events pass one player, so the second badge is left untouched.
             if (playerSecond != null)
@@ -177,7 +178,8 @@ namespace FENNOVO
                 {
                     m_BadgeInfoSecond = PlayerBadgeInfo.GetAndSetupPlayerBadgeInfo(m_BadgePlaceSecond, badgeIndex);
                 }
-                m_BadgeInfoSecond.SetBadgeFromInt(badgeIndex);
+                if (m_BadgeInfoSecond != null)
+                    m_BadgeInfoSecond.SetBadgeFromInt(badgeIndex);
             }
         }
 

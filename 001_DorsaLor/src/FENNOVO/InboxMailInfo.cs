@@ -208,7 +208,8 @@ namespace FENNOVO {
 						//Substrate
 						panel.SetParent(m_RewardPanel, false);
 
-						m_Rewards.Add(pbi.RectTransform);
+						if (pbi != null)
+							m_Rewards.Add(pbi.RectTransform);
 						m_Substrates.Add(panel);
 
 						break;

@@ -183,7 +183,8 @@ namespace FENNOVO
 			{
 				m_BadgeInfo = PlayerBadgeInfo.GetAndSetupPlayerBadgeInfo(m_BadgePlace, m_Mem.GetBadgeInfo().ToInt());
 			}
-			m_BadgeInfo.BadgeData = m_Mem.GetBadgeInfo();
+			if (m_BadgeInfo != null)
+				m_BadgeInfo.BadgeData = m_Mem.GetBadgeInfo();
 		}
 
 		private void SetChest(string chestPurchName, bool standChest)

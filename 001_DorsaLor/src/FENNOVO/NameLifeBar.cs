@@ -58,7 +58,8 @@ namespace FENNOVO
             if (m_BadgeInfo == null || m_BadgePlace.childCount == 0)
                 m_BadgeInfo = PlayerBadgeInfo.GetAndSetupPlayerBadgeInfo(m_BadgePlace, badge);
 
-            m_BadgeInfo.SetBadgeFromInt(badge);
+            if (m_BadgeInfo != null)
+                m_BadgeInfo.SetBadgeFromInt(badge);
         }
 
         public void HideBadge()

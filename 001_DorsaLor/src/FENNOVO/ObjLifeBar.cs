@@ -320,7 +320,8 @@ namespace FENNOVO
             {
                 m_BadgeInfo = PlayerBadgeInfo.GetAndSetupPlayerBadgeInfo(m_BadgePlace, badges);
             }
-            m_BadgeInfo.SetBadgeFromInt(badges);
+            if (m_BadgeInfo != null)
+                m_BadgeInfo.SetBadgeFromInt(badges);
         }
 
         public void HideBadge()

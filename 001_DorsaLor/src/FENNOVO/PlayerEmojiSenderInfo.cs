@@ -91,7 +91,10 @@ namespace FENNOVO
             {
                 m_BadgeInfo = PlayerBadgeInfo.GetAndSetupPlayerBadgeInfo(m_BadgePlace, badgeType);
             }
-            m_BadgeInfo.SetBadgeFromInt(badgeType);
+            if(m_BadgeInfo != null)
+            {
+                m_BadgeInfo.SetBadgeFromInt(badgeType);
+            }
         }
 
         public void HideBadge()

@@ -215,7 +215,8 @@ namespace FENNOVO
                 m_BadgeInfo = PlayerBadgeInfo.GetAndSetupPlayerBadgeInfo(m_BadgePlace, badge);
             }
             
-            m_BadgeInfo.SetBadgeFromInt(badge);
+            if (m_BadgeInfo != null)
+                m_BadgeInfo.SetBadgeFromInt(badge);
         }
      
         public void SetHeroType(HeroType ht)

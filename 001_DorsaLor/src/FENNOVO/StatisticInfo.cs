@@ -206,7 +206,8 @@ namespace FENNOVO
             {
                 m_BadgeInfo = PlayerBadgeInfo.GetAndSetupPlayerBadgeInfo(m_BadgePlace, m_TopItem.GetPlyerMeta().GetBadge());
             }
-            m_BadgeInfo.SetBadgeFromInt(m_TopItem.GetPlyerMeta().GetBadge());
+            if (m_BadgeInfo != null)
+                m_BadgeInfo.SetBadgeFromInt(m_TopItem.GetPlyerMeta().GetBadge());
         }
 
         private void HidePlayerContent(bool hide)
