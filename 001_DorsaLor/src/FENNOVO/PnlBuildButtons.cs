@@ -114,7 +114,7 @@ namespace FENNOVO
 			// or moved, so the button keeps its last visibility and position.
 			if (!GUIManager.CanShowShields() || m_BlockedForTutorial) { return; }//for updation stop
 
-			if (m_MagicCore == null) { return; }
+			if (m_MagicCore == null) { m_BtnMagic.Hide(true); m_CheckShield = true; return; }
 
 			//CHECk SELF
 			if (m_CheckShield)
