@@ -189,6 +189,7 @@ namespace FENNOVO
 		void OnDestroy()
 		{
 			GUIEventManager.RemoveGameManagerDestroyListener(GameManagerDestroy);
+			GUIEventManager.m_OnPlayerSendEmojiClbck -= PlayerSentEmoji;
 		}
 	}
 }
