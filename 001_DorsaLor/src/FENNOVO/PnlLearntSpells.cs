@@ -308,5 +308,11 @@ namespace FENNOVO
         {
             m_Visible = false;
         }
+
+        private void OnDestroy()
+        {
+            GUIEventManager.m_OnSwitchCharacterClbck -= CharSwitch;
+            GUIEventManager.m_OnTalentActivateClbck -= TalentActivate;
+        }
     }
 }

@@ -375,5 +375,12 @@ namespace FENNOVO
       {
         m_Visible = false;
       }
+
+      void OnDestroy()
+      {
+        GUIEventManager.m_OnSwitchCharacterClbck -= CharSwitch;
+        GUIEventManager.m_OnSkinBuyClbck -= BuySkinResponse;
+        GUIEventManager.m_OnSkinChangeClbck -= ChangeSkinResponse;
+      }
     }
 }
