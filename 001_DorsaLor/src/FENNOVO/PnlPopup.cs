@@ -107,7 +107,17 @@ namespace FENNOVO
         
         void OnButtonPressed(ComplexButton arg0)
         {
-            int index = m_AllActions.IndexOf(arg0.gameObject);
+            int btnIndex = m_AllActions.IndexOf(arg0.gameObject);
+            // Pooled buttons are only assigned to visible actions, so map the button to the matching visible action.
+            int index = -1;
+            for (int i = 0; i < m_AllActionsData.Length; ++i)
+            {
+                if (m_AllActionsData[i].m_Visible && btnIndex-- == 0)
+                {
+                    index = i;
+                    break;
+                }
+            }
             if (m_AllActionsData[index].m_OnSelect != null)
             {
                 m_AllActionsData[index].m_OnSelect();
