@@ -158,7 +158,7 @@ namespace FENNOVO
         if (allSkins != null)
         {
           IEnumerator iterator = allSkins.GetEnumerator();
-            while (iterator.MoveNext())
+            while (buttonIndex < sbLenght && iterator.MoveNext())
             {
               key = ((KeyValuePair<string, JSONNode>)iterator.Current).Key;
 
@@ -177,10 +177,10 @@ namespace FENNOVO
                 discount = Mathf.Clamp(((KeyValuePair<string, JSONNode>)iterator.Current).Value["discount"].AsInt,0,100);
               }
 
-              // With a character of this hero type, ownership is read from the current character's
+              // With a character of this hero type, ownership is read from that character's
               // public info. Otherwise it is read from the land lord by hero type.
               if (haveInfo)
-                m_SkinButtons[buttonIndex].SetInfo(m_FakeHeroType, key, !activePublicInfo.DoIHaveSkin(key), currentSkin, selectedSkin, sale, discount);
+                m_SkinButtons[buttonIndex].SetInfo(m_FakeHeroType, key, !playerSkinsInfo.GetPublicInfo().DoIHaveSkin(key), currentSkin, selectedSkin, sale, discount);
               else
               {
                 bool locked = !GUIManager.m_MyGameManager.m_LandLord.DoIHaveSkin(m_FakeHeroType, key);
