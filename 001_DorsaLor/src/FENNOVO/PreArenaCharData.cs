@@ -911,6 +911,15 @@ namespace FENNOVO
             m_Visible = false;
         }
 
+        private void OnDestroy()
+        {
+            GUIEventManager.m_OnArenaRequestClbck           -= ArenaRequested;
+            GUIEventManager.m_OnArenaCancelClbck            -= ArenaCanceled;
+            GUIEventManager.m_OnArenaConfirmFailed          -= ArenaConfirmFail;
+            GUIEventManager.m_OnArenaSceneIsReadyClbck      -= ArenaIsReady;
+            GUIEventManager.m_OnArenaSceneCreateFailClbck   -= ArenaCreateFail;
+        }
+
         public void Hack_UpdateVisibilityForSpectrator(bool spectrator)
         {
             if (m_Model != null)
