@@ -290,7 +290,7 @@ namespace FENNOVO
 
         public void SetNewHeightByHero(float height)
         {
-            m_TempPosition.x = m_RTransform.anchoredPosition.x;
+            m_TempPosition.x = m_RTrsSpellGroup.anchoredPosition.x;
             // The spell group is placed one panel offset above the height given by the
             // coordinator.
             m_TempPosition.y = height + m_PanelHeight;
