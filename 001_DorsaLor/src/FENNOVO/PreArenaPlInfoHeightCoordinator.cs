@@ -30,6 +30,11 @@ namespace FENNOVO
             GUI3DWorld_New.m_AnimationDoneCallback += AnimationDoneCallback;
         }
 
+        private void OnDestroy()
+        {
+            GUI3DWorld_New.m_AnimationDoneCallback -= AnimationDoneCallback;
+        }
+
         private void AnimationDoneCallback()
         {
             // Runs only if a height update was requested while the animation was still playing.
