@@ -115,6 +115,10 @@ namespace FENNOVO
                 {
                     value = m_From;
                 }
+                if (value < m_Value)
+                {
+                    value = m_Value;
+                }
                 if (value != prev)
                 {
                     prev = value;
