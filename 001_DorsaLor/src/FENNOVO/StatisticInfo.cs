@@ -169,7 +169,8 @@ namespace FENNOVO
             {
                 case CommonParameters.StatisticsInfo.StatisticType.Arenas:
                 case CommonParameters.StatisticsInfo.StatisticType.Heroes:
-                    if (m_TopItem.GetMetaInfo() == null || !m_TopItem.GetMetaInfo().ContainsKey(c_Kills) || !m_TopItem.GetMetaInfo().ContainsKey(c_Sup) || !m_TopItem.GetMetaInfo().ContainsKey(c_Deaths))
+                    if (m_TopItem.GetMetaInfo() == null || !m_TopItem.GetMetaInfo().ContainsKey(c_Kills) || !m_TopItem.GetMetaInfo().ContainsKey(c_Sup) || !m_TopItem.GetMetaInfo().ContainsKey(c_Deaths)
+                        || (metaType != GUICanvasStatisticForAll.StatisticMetaType.KDA && (!m_TopItem.GetMetaInfo().ContainsKey(c_Wins) || !m_TopItem.GetMetaInfo().ContainsKey(c_Loses))))
                     {
                         m_StatPanel.ShowElement(false);
                     }
