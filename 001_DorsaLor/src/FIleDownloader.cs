@@ -58,6 +58,7 @@ public class  FIleDownloader :MonoBehaviour{
 		Debug.Log (resHeader);
 		Regex lenRe = new Regex (@"(?<=Content-Length:\s)\d+", RegexOptions.IgnoreCase);
 		contentLength = uint.Parse (lenRe.Match (resHeader).Value);
+		n = 0;
 		m_FileName = "download.mp4";
 		fileStream = new FileStream (Application.persistentDataPath + "/"+m_FileName, FileMode.Create);
 		enabled = true;
@@ -65,9 +66,17 @@ public class  FIleDownloader :MonoBehaviour{
 
 	void Update() {
 		if (n < contentLength) {
-			if (networkStream.DataAvailable) {
+			if (networkStream.DataAvailable || client.Poll (0, SelectMode.SelectRead)) {
 				byte[] buff = new byte[m_DownloadSpeed];
 				read = networkStream.Read (buff, 0, buff.Length);
+				if (read == 0) {
+					Debug.LogError ("Connection closed after " + n + " of " + contentLength + " bytes");
+					fileStream.Close ();
+					networkStream.Close ();
+					client.Close ();
+					enabled = false;
+					return;
+				}
 				n += read;
 				fileStream.Write (buff, 0, read);
 			}
