@@ -24,7 +24,6 @@ public class FireWallAppearanceAnimation : VisualAnimation
 
 	void ApplySize()
 	{
-		m_CurrentSize += Time.fixedDeltaTime * m_IncSizeSpeed;
 		// The offset shrinks from m_Size/2 to 0 as the wall grows; with m_Size 10 and a current
 		// size of 4 it is 3.
 		m_Transform.position = m_CenterPos + (m_Size - m_CurrentSize)/2 * m_Transform.forward;
