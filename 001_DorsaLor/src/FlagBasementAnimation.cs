@@ -35,7 +35,7 @@ public class FlagBasementAnimation : AdditionalVisualAnimation
 	private void UpdateFlagColor ()
 	{
 		GameManager gm = GameManager.GetGameManager ();
-		if(gm != null)
+		if(gm != null && m_Glow != null)
 		{
 			ArenaFlag f = gm.m_ArenaManager.GetArenaFlag (m_TeamTag);
 			if(f != null)
