@@ -216,8 +216,8 @@ using FENNOVO;
 				}
 				else
 				{
-					m_Helper.SetCamera(m_SceneLoader.m_CameraTransform);
 					TakeControlOfTheCamera();
+					m_Helper.SetCamera(m_SceneLoader.m_CameraTransform);
 
 					m_CurrentRootGameObject.transform.localPosition = Vector3.up * 100f;
 					m_PlatformsForMobs = m_CurrentRootGameObject.transform.Find("PlatformsForMobs");
@@ -287,11 +287,12 @@ using FENNOVO;
 				GUI3DWorld_New.m_Instance.CloseScene();
 				return;
 			}
-			// A pending load is only flagged off; SceneWasLoaded then discards the scene when it
-			// arrives.
+			// A pending load is flagged off and queued requests are dropped; SceneWasLoaded then
+			// discards the scene when it arrives.
 			if(m_Loading)
 			{
 				m_Loading = false;
+				m_QueueOfScenes.Clear();
 				return;
 			}
 			RemoveCurrentSceneObjects();
