@@ -573,9 +573,9 @@ public class GameAIBase : GameMobBase, IBot
 
         // Hearing and sight share the same range for these mobs.
         c_VisualRadius = c_HearRadius = commonMobInfo.m_VisualRange;
-        // x holds the comfortable distance, y the minimum and z the maximum;
+        // x holds the minimum distance, y the comfortable and z the maximum;
         // GetComfortableDistanceFromTarget returns y.
-        c_ComfortableDistanceFromTarget = new Vector3(commonMobInfo.m_ComfortableDistance, commonMobInfo.m_MinDistance,
+        c_ComfortableDistanceFromTarget = new Vector3(commonMobInfo.m_MinDistance, commonMobInfo.m_ComfortableDistance,
             commonMobInfo.m_MaxDistance);
         m_Aim = commonMobInfo.m_Aim;
         m_FavoriteAim = commonMobInfo.m_Favorite;
@@ -866,6 +866,13 @@ public class GameAIBase : GameMobBase, IBot
         }
         else
         {
+            EnemyAggro known = m_AllYourEnemies.Find(e => e.Enemy == mob);
+            if (known != null)
+            {
+                known.m_AggroValue = aggroVal;
+                aggro = known;
+            }
+
             // Only the first favourite may preempt a non-favourite target; once m_IsFavorite is
             // set, later favourites are merely remembered.
             if (!m_IsFavorite && IsFavoriteAim(mob))
