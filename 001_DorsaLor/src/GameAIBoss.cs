@@ -460,6 +460,8 @@ public class GameAIBoss : GameAIBase
     public void SwitchToBoss()
     {
         m_UpdateSwitcher = true;
+        if (m_AttackBehavior == null && m_MyGameManager.IsResponsibleForDecisions())
+            m_AttackBehavior = new AIBossAttack(this);
         ChangeBehaviour(false);
     }
 }
