@@ -147,9 +147,11 @@ public class GameAIBossBugai : GameAIBoss
 
                 case BugaiState.WalkingToHeal:
 
-                    // Arrival means under 1 unit, squared distance < 1. The vertical offset counts
-                    // too, because m_HealingPoint.y is 0.
-                    if ((m_HealingPoint - m_Transform.position).sqrMagnitude < 1)
+                    // Arrival means under 1 unit on the ground plane, squared distance < 1. The
+                    // vertical offset is ignored, because m_HealingPoint.y is 0.
+                    var offset = m_HealingPoint - m_Transform.position;
+                    offset.y = 0;
+                    if (offset.sqrMagnitude < 1)
                         ChangeState(BugaiState.Healing);
                     break;
 
