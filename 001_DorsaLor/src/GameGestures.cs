@@ -435,7 +435,7 @@ public class GameGestures
                                 m_GestureTouch[i].m_CastPoint = m_GestureTouch[i].m_Recognizer.CalculateCastPoint();
                                 break;
                             case GestureRecognizer.GestureType.TickRight:
-                                m_GestureTouch[i].type = GestureType.TapTwoFingers;
+                                m_GestureTouch[i].type = GestureType.TickRight;
                                 m_GestureTouch[i].m_CastPoint = m_GestureTouch[i].m_Recognizer.CalculateCastPoint();
                                 break;
                             case GestureRecognizer.GestureType.TickLeft:
