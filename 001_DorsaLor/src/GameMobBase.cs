@@ -1183,7 +1183,7 @@ public class GameMobBase : ObjectWithDrop
             // mob in from old states.
             ResetBufferState();
 		} else {
-			m_LastVisiblePosition = GetLocalPosition();
+			m_LastVisiblePosition = base.GetLocalPosition();
 		}
 		GUIEventManager.OnObjTagVsbChange(this);
 		CheckVisibility();
