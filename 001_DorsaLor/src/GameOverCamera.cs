@@ -49,6 +49,7 @@ public class GameOverCamera : MonoBehaviour
 			if (m_Chars[i] != null)
 			{
 				PrefabsBuffer.LetPrefabGo(m_Chars[i].gameObject);
+				m_Chars[i] = null;
 			}
 		}
 	}
