@@ -50,6 +50,17 @@ public class GamePlayer : GameMobBase
 
     int m_LastCrystalsForSpeedUp = 0;
 
+    Coroutine m_UpgradeScrollCoroutine = null;
+
+    private void StartUpgradeScrollCoroutine(string charId, TalentBase talent, float time)
+    {
+        if (m_UpgradeScrollCoroutine != null)
+        {
+            StopCoroutine(m_UpgradeScrollCoroutine);
+        }
+        m_UpgradeScrollCoroutine = StartCoroutine(UpgradeScroll(charId, talent, time));
+    }
+
     
 
     /// <summary>
@@ -605,7 +616,7 @@ public class GamePlayer : GameMobBase
 				if (pubInfo == null)
 					return;
 				TalentBase talent = TalentsManager.GetTalentByShortId(pubInfo.HeroType, actReq.GetTalentId());
-				StartCoroutine(UpgradeScroll(actReq.CharId, talent, (float)request.m_Responce["time"].AsInt));
+				StartUpgradeScrollCoroutine(actReq.CharId, talent, (float)request.m_Responce["time"].AsInt);
 			}
         }
     }
@@ -808,7 +819,7 @@ public class GamePlayer : GameMobBase
         // restarts it there after a reload.
         if (m_MyGameManager.IsOnMyPlanet())
         {
-            StartCoroutine(UpgradeScroll(charId, talent, (float)upgradeInfo.GetTime()));
+            StartUpgradeScrollCoroutine(charId, talent, (float)upgradeInfo.GetTime());
         }
     }
 
@@ -1527,7 +1538,7 @@ public class GamePlayer : GameMobBase
 						TalentBase talent = TalentsManager.GetTalentByShortId(m_HeroType, learningTalents[i].GetTalentId());
 						if (talent != null)
 						{
-							StartCoroutine(UpgradeScroll(charId, talent, (float)(learningTalents[i].GetFinishTime() - ServerTime.GetServerTime())));
+							StartUpgradeScrollCoroutine(charId, talent, (float)(learningTalents[i].GetFinishTime() - ServerTime.GetServerTime()));
 						}
 					}
 				}

@@ -246,6 +246,43 @@ public class JobsA_PlanetTests
 	}
 
 	[Fact]
+	public void ScrollListRebuiltDuringAResearchAsksTheServerToFinishItOnlyOnce()
+	{
+		long now = ServerTime.GetServerTime();
+		// Hero 5_*_1 has scroll 101 active; its research has just ended.
+		using Planet planet = new Planet("[{\"id\":\"5_*_1\",\"public\":{\"herotype\":\"Destruction\",\"l\":4," +
+			"\"scrolls\":{\"scrolls\":{\"101\":{\"count\":3}},\"active\":[\"101\"]}}}]", ltalents:
+			"[{\"state\":\"Learning\",\"time\":" + (now - 5) + ",\"talent\":101,\"charId\":\"5_*_1\"}]");
+		TalentsManager.PrepareTalents((JSONClass)JSONNode.Parse("{\"1\":{\"params\":{\"herotype\":\"Destruction\"},\"childs\":" +
+			"{\"101\":{\"params\":{\"talenttype\":\"PassiveBuff\",\"rarity\":\"common\",\"slot\":1}}}}," +
+			"\"73493\":{\"params\":{},\"childs\":{}}}"));
+		GamePlayer hero = new GameObject("Hero").AddComponent<GamePlayer>();
+		hero.m_MyGameManager = planet.m_Manager;
+		hero.m_HeroType = HeroType.Destruction;
+		typeof(GamePlayer).GetField("m_PlayerId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(hero, "5");
+
+		// Two scroll changes while the research runs (OnScrollsChanged rebuilds the list each time).
+		hero.CreateScrollsList("5_*_1");
+		hero.CreateScrollsList("5_*_1");
+		EngineHost.RunFrame();
+		EngineHost.RunFrame();
+		JSONClass finish = planet.Sent("Planet.UpgradeScrollFinishRequest");
+		UnityEngine.Events.UnityAction<string, TalentBase> gui = GUIEventManager.m_OnTalentResearchEndClbck;
+		GUIEventManager.m_OnTalentResearchEndClbck = null;
+		try
+		{
+			planet.Reply(finish);
+		}
+		finally
+		{
+			GUIEventManager.m_OnTalentResearchEndClbck = gui;
+		}
+		planet.m_Manager.m_RequestManager.UpdateRequests();
+
+		Assert.Single(planet.m_Server.m_Requests, r => (string)r["type"] == "DorsaLor.Network.Request.Planet.UpgradeScrollFinishRequest");
+	}
+
+	[Fact]
 	public void BuildingFromThePlanetListIsPlacedAndItsUpgradeIsRefusedWithoutTheMagicItCosts()
 	{
 		using Planet planet = new Planet();
