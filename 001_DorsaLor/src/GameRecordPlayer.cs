@@ -60,8 +60,9 @@ public class GameRecordPlayer {
         foreach (var item in m_InstantiatedMobs) {
             m_MobsInfo.Remove(item.m_InstanceId);
             manager.RemoveObjectFromTracking(item);
-            Object.Destroy(item);
+            Object.Destroy(item.gameObject);
         }
+        m_InstantiatedMobs.Clear();
 
         foreach (var item in manager.m_AllObjects) {
             var obj = item.Value;
@@ -107,6 +108,11 @@ public class GameRecordPlayer {
         m_CurrentTime = m_StartTime;
 
         ResetPlayer(GameManager.GetGameManager());
+
+        m_FrameNum = 0;
+        foreach (var info in m_MobsInfo.Values) {
+            info.m_LastSavedFrame = 0;
+        }
     }
 
     public float GetProgress() {
@@ -130,6 +136,7 @@ public class GameRecordPlayer {
             int framesToApply = newTime - m_CurrentTime;
             for (int i = 0; i < framesToApply; ++i) {
                 GameManager.GetGameManager().RemoveAllTriggers();
+                m_FrameNum = 0;
                 m_CurrentTime++;
 
                 ApplyFrame();
