@@ -388,6 +388,8 @@ public class GestureRecognizer : MonoBehaviour
 		{
 		case GestureType.TickUp:
 		case GestureType.TickDown:
+		case GestureType.TickRight:
+		case GestureType.TickLeft:
 			Vector3 location = Get3DFrom2D (CalculateCastPoint());
 			StartGestureAnimation (m_Points3D, location);
 			return location;
