@@ -456,6 +456,9 @@ public class HexGridFlat : HexGridSphereWithSkirts {
         }
 
 
+        for (int i = 0; i < vertIndex; i++)
+            normals[i] = Vector3.up;
+
         // MeshFilter.mesh gives this object its own mesh instance. Vertices are set before
         // triangles because Unity rejects indices beyond the current vertex count.
         MeshFilter filter = GetComponent<MeshFilter>();
