@@ -269,17 +269,20 @@ public class HexGridFlatModel : HexGridFlat {
         }
 
 
-        // Special points are read here without the format check used in CreateMeshes.
-        count = br.ReadInt32();
-        for (int i = 0; i < count; i++)
+        // Special points exist only from format 4 on, as in CreateMeshes.
+        if (version >= 4)
         {
-            int key = br.ReadInt32();
-            int level = br.ReadInt32();
-            string type = br.ReadString();
-            HouseType info = new HouseType();
-            info.m_Level = level;
-            info.m_Type = EnumHelper.ParseEnum<SpecialPointType>(type);
-            m_AllPoints.Add(key, info);
+            count = br.ReadInt32();
+            for (int i = 0; i < count; i++)
+            {
+                int key = br.ReadInt32();
+                int level = br.ReadInt32();
+                string type = br.ReadString();
+                HouseType info = new HouseType();
+                info.m_Level = level;
+                info.m_Type = EnumHelper.ParseEnum<SpecialPointType>(type);
+                m_AllPoints.Add(key, info);
+            }
         }
 
         CloseFile();
