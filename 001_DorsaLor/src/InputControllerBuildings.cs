@@ -1089,7 +1089,7 @@ public class InputControllerBuildings : MonoBehaviour
 					if (m_TouchStarted)
 					{
 						m_TouchStarted = false;
-						if (m_CameraDestination == CameraDestination.BuildPlanet || m_CameraDestination == CameraDestination.SelectLandingPlace)
+						if (m_CameraDestination == CameraDestination.BuildPlanet)
 						{
 							if (!m_Dragged)
 							{
