@@ -219,6 +219,13 @@ public class UnnyNet : UnnyNetView
 
 				return;
 			}
+
+			int udpHostId = m_HostId;
+			if (NetworkTransport.AddWebsocketHost(topology, webPort) < 0)
+			{
+				TryToStartRestartWebServer(topology);
+			}
+			m_HostId = udpHostId;
 		}
 
 		
@@ -275,6 +282,7 @@ public class UnnyNet : UnnyNetView
 	private void CleanUpClientStuff(NetworkError error)
 	{
 		Debug.Log("CleanUpClientStuff " + error);
+		bool wasConnected = m_ServerPlayer != null;
 		m_ServerPlayer = null;
 		m_NetworkType = NetworkType.None;
 
@@ -290,7 +298,12 @@ public class UnnyNet : UnnyNetView
 
 			// During a pause disconnect the event is held back and raised by OnApplicationPause on
 			// resume. With no listeners the flag is cleared, so nothing fires on resume.
-			if (m_OnDisconnectedFromServer != null)
+			if (!wasConnected)
+			{
+				if (m_OnFailedToConnect != null)
+					m_OnFailedToConnect(error);
+			}
+			else if (m_OnDisconnectedFromServer != null)
 			{
 				if (!m_CallDisconnectEventLater)
 				{
