@@ -415,6 +415,11 @@ internal static class JumpPoints
         }
 
 
+        if (aimesh.m_MyGameManager.m_PhysicsManager.m_PhysicsType == PhysicsManager.PhysicsType.Sphere)
+        {
+            pos.x = (short)(pos.x + AIMesh.c_flatSizeX * (byte)pos.orient);
+        }
+
         return aimesh.m_deck[pos.y, pos.x];
     }
 
