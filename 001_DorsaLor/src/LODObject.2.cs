@@ -45,11 +45,11 @@ public class LODObject : MonoBehaviour
     {
         foreach (GameObject o in m_LOD_High)
         {
-            o.SetActive(false);
+            o.SetActive(show);
         }
         foreach (GameObject o in m_LOD_Low)
         {
-            o.SetActive(false);
+            o.SetActive(show);
         }
     }
 
