@@ -184,6 +184,10 @@ public class LandingManager
             if (m_AllShips == null)
             {
                 m_AllShips = new LandingShip[obj["c"].AsInt];
+                for (int j = 0; j < m_AllShips.Length; j++)
+                {
+                    m_AllShips[j].m_TimeScale = 1;
+                }
             }
             for (int i = 0; i < m_AllShips.Length; i++)
             {
@@ -337,7 +341,7 @@ public class LandingManager
     {
         for (int i = 0; i < m_AllShips.Length; i++)
         {
-            if (!m_AllShips[i].m_Landed)
+            if (!m_AllShips[i].m_Landed && m_AllShips[i].m_Parent == null)
             {
                 // An empty parent sits on the surface at the landing point. The rocket is its
                 // child, lifted along the normal by ApplyPositionForShip.
@@ -356,7 +360,7 @@ public class LandingManager
 
         int temp = (int)m_Manager.m_MyPlayer.mobTag - 1;
 
-        if (!m_AllShips[temp].m_Landed)
+        if (!m_AllShips[temp].m_Landed && m_LandingArrow == null)
         {
             m_MyShip = m_AllShips[temp].m_Ship;
             // Only the local rocket stays at unit scale. The others are rescaled each frame.
