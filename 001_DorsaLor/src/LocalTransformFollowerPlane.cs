@@ -12,11 +12,16 @@ public class LocalTransformFollowerPlane : LocalTransformFollower
 	}
 
 	/// <summary>
-	/// Keeps the parent's x and z with y fixed at m_OffsetY (0 by default). There is no null check,
-	/// so SetParent must run before the first LateUpdate.
+	/// Keeps the parent's x and z with y fixed at m_OffsetY (0 by default). Without a parent,
+	/// the base class handling is used instead.
 	/// </summary>
 	protected override void LateUpdate ()
 	{
+		if (m_ParentTransform == null)
+		{
+			base.LateUpdate ();
+			return;
+		}
 		Vector3 localPos = m_ParentTransform.localPosition;
 		localPos.y = m_OffsetY;
 		m_Transform.localPosition = localPos;
