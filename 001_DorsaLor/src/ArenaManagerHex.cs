@@ -522,9 +522,9 @@ public class ArenaManagerHex : ArenaManager
 						var spl = points[j].Split('?');
 						// A part that fails to parse becomes 0.
 						int.TryParse(spl[0], out h);
-						float.TryParse(spl[1], out diff.x);
-						float.TryParse(spl[2], out diff.y);
-						float.TryParse(spl[3], out diff.z);
+						float.TryParse(spl[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out diff.x);
+						float.TryParse(spl[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out diff.y);
+						float.TryParse(spl[3], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out diff.z);
 					}
 					else
 					{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 
 /// <summary>
@@ -25,12 +26,12 @@ public class MOBA_Monster: MOBA_WalkingMob
 	{
 		// Expects at least six comma-separated fields: damage, damage growth, HP growth, cooldown,
 		// start HP, respawn seconds. A field that fails to parse becomes 0, and float parsing
-		// follows the current culture.
+		// uses the invariant culture.
 		string[] data = json.Split(',');
 		int.TryParse(data[0], out m_BaseDamage);
-		float.TryParse(data[1], out m_RebordDamageIncrease);
-		float.TryParse(data[2], out m_RebordHPIncrease);
-		float.TryParse(data[3], out m_AttackCooldown);
+		float.TryParse(data[1], NumberStyles.Float, CultureInfo.InvariantCulture, out m_RebordDamageIncrease);
+		float.TryParse(data[2], NumberStyles.Float, CultureInfo.InvariantCulture, out m_RebordHPIncrease);
+		float.TryParse(data[3], NumberStyles.Float, CultureInfo.InvariantCulture, out m_AttackCooldown);
 		int.TryParse(data[4], out m_StartHitpoint);
 		int.TryParse(data[5], out m_RessurectionTime);
 	}

@@ -85,7 +85,7 @@ public class MOBA_Tower : MOBA_Building
 		int.TryParse (parameters [0], out m_BaseDamage);
 		int.TryParse (parameters [1], out m_DamageIncreasePerTick);
 		int.TryParse (parameters [2], out m_AttackRadius);
-		float.TryParse (parameters [3], out m_AttackPeriod);
+		float.TryParse (parameters [3], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out m_AttackPeriod);
 		int.TryParse (parameters [4], out m_MaximumDamage);
 
 		// Hit points change only when level info exists for this type and level; otherwise the
