@@ -74,6 +74,7 @@ public class MOBA_Tutorial : MonoBehaviour
 
 	private GameObject			m_ClientWallBeforeTower;
 	private GameObject			m_BigWall;
+	private readonly List<GameObject>	m_BigWalls = new List<GameObject> ();
 	private bool				m_SignedForDestruction;
 
 	/// <summary>
@@ -439,6 +440,7 @@ public class MOBA_Tutorial : MonoBehaviour
 			tr.localScale = ffScale;
 
 			m_BigWall = pref;
+			m_BigWalls.Add (pref);
 		}
 
 		{
@@ -496,7 +498,9 @@ public class MOBA_Tutorial : MonoBehaviour
 		m_TutorialPhase = TutorialPhase.EnemySnow;
 		if (m_BigWall != null)
 		{
-			PrefabsBuffer.LetPrefabGo (m_BigWall);
+			for (int i = 0; i < m_BigWalls.Count; ++i)
+				PrefabsBuffer.LetPrefabGo (m_BigWalls [i]);
+			m_BigWalls.Clear ();
 			m_BigWall = null;
 		}
 	}
