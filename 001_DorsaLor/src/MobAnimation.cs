@@ -482,14 +482,18 @@ public class MobAnimation : VisualAnimation
 
     IEnumerator WaitTillTransactionToDestroy()
     {
-        if (m_LastCreatedObject != null)
+        GameObject obj = m_LastCreatedObject;
+        if (obj != null)
         {
             // Polls layer 0 once per fixed update until a transition begins.
             while (!m_Animator.IsInTransition(0))
                 yield return PrefabManager.Coroutine_WaitForFixedUpdate;
 
-            PrefabsBuffer.LetPrefabGo(m_LastCreatedObject, null, false);
-            m_LastCreatedObject = null;
+            if (m_LastCreatedObject == obj)
+            {
+                PrefabsBuffer.LetPrefabGo(obj, null, false);
+                m_LastCreatedObject = null;
+            }
         }
     }
 
