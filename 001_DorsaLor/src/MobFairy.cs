@@ -335,7 +335,7 @@ public class MobFairy : BaseObject
 
     public ElementBase GiveFairySpell(SpellType type)
     {
-        ElementBase spell = SpellManager.GetSpell(SpellType.MagicBall, 1);
+        ElementBase spell = SpellManager.GetSpell(type, 1);
         m_AvailableSpells.Add(spell);
         spell.m_Parent = this;
         return spell;
