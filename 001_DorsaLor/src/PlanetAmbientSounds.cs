@@ -483,7 +483,7 @@ public class PlanetAmbientSounds : MonoBehaviour
 
     /// <summary>
     /// Fades the new source up to LoopedVolume over 6 frames, one step per frame. Step 1 gives new
-    /// 0.5/6 ≈ 0.083 and current ≈ 0.917; step 6 gives new 0.5 and current 0.5. The old source is
+    /// 0.5/6 ≈ 0.083 and current ≈ 0.417; step 6 gives new 0.5 and current 0. The old source is
     /// then silenced and stopped.
     /// </summary>
     IEnumerator CrossFade(AudioSource currentS, AudioSource newS)
@@ -496,7 +496,7 @@ public class PlanetAmbientSounds : MonoBehaviour
         for (int i = 0; i < stepCount; ++i)
         {
             newS.volume = LoopedVolume * (float)(i + 1) / (float)stepCount;
-            currentS.volume = 1.0f - newS.volume;
+            currentS.volume = LoopedVolume - newS.volume;
 
             yield return new WaitForEndOfFrame();
         }
@@ -532,6 +532,7 @@ public class PlanetAmbientSounds : MonoBehaviour
                 m_Instance.m_LoopedSource2.clip = clip;
                 // The index is flipped right after starting the fade, so a new call during the
                 // fade targets the source that is fading in.
+                m_Instance.StopAllCoroutines();
                 m_Instance.StartCoroutine(m_Instance.CrossFade(m_Instance.m_LoopedSource, m_Instance.m_LoopedSource2));
                 m_Instance.m_CurrentLoopedSource = 2;
             }
@@ -547,6 +548,7 @@ public class PlanetAmbientSounds : MonoBehaviour
             else if (m_Instance.m_LoopedSource2.clip != clip)
             {
                 m_Instance.m_LoopedSource.clip = clip;
+                m_Instance.StopAllCoroutines();
                 m_Instance.StartCoroutine(m_Instance.CrossFade(m_Instance.m_LoopedSource2, m_Instance.m_LoopedSource));
                 m_Instance.m_CurrentLoopedSource = 1;
             }
@@ -610,6 +612,7 @@ public class PlanetAmbientSounds : MonoBehaviour
                     m_MyGameManager = manager;
                     PrefabManager.GetLocalizedStuff(LocalizedStuff.Announcer);
                 }
+                m_MyGameManager = manager;
             }
 
             // Tutorial defence gets no music. Attack and test attack use the PA music prefab, your
