@@ -744,6 +744,7 @@ public class PlanetDefendLogic : QuestLogicBase
         {
             BuildingGate bgt = (BuildingGate)bGates[i];
             bgt.m_CanBeDamaged = true;
+            bgt.m_WeaponsEnabled = true;
         }
         PrefabsBuffer.LetPrefabGo(m_EvilRing);
         FENNOVO.GUIManager.m_Instance.StopTutorial();
