@@ -857,6 +857,7 @@ public class PlanetDefendLogic2 : QuestLogicBase
 		m_GameManager.ResetPlanet (true);
 		for (int i = 0; i < bGates.Length; i++) {
 			((BuildingGate)bGates [i]).m_CanBeDamaged = true;
+			((BuildingGate)bGates [i]).m_WeaponsEnabled = true;
 		}
 		FENNOVO.GUIManager.m_Instance.StopTutorial ();
 		CompleteTutorial ();
@@ -933,6 +934,8 @@ public class PlanetDefendLogic2 : QuestLogicBase
 		AnalyticsEvents.SendCustomEvent ("Skip_Tutorial");
 		// Coroutines stop first so no tutorial step runs on what is cleaned up below.
 		StopAllCoroutines ();
+		m_ResetHP = false;
+		m_GameManager.m_PausedMobs = false;
 		if (m_Player != null) {
 			m_Player.EnableControl ();
 		}
@@ -950,6 +953,12 @@ public class PlanetDefendLogic2 : QuestLogicBase
 			}
 			m_CurrentWave.Clear ();
 			m_CurrentWave = null;
+		}
+		m_GameManager.ResetPlanet (true);
+		BuildingBase[] bGates = m_BuildingManager.GetBuildings (BuildingType.Gates);
+		for (int i = 0; i < bGates.Length; i++) {
+			((BuildingGate)bGates [i]).m_CanBeDamaged = true;
+			((BuildingGate)bGates [i]).m_WeaponsEnabled = true;
 		}
 		FENNOVO.GUIManager.m_Instance.StopTutorial ();
 		CompleteTutorial ();
