@@ -27,8 +27,10 @@ public class PlayerAchievements
 		Dictionary<string, SimpleJSONExt.JSONNode>.KeyCollection ids = m_MyAchievements.GetDictionary().Keys;
 		foreach (string sId in ids)
 		{
-			// Every key must parse as an int; otherwise int.Parse throws FormatException.
-			int id = int.Parse(sId);
+			// Keys that are not ints, such as "scores", are not achievement ids and are skipped.
+			int id;
+			if (!int.TryParse(sId, out id))
+				continue;
 			if (AchievementManager.IsSteamAchievement(id) && IsAchievementComplete(id) && !IsSyncWithSteam(sId))
 			{
 				return true;
