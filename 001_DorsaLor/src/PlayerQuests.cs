@@ -67,8 +67,8 @@ public class PlayerQuests
                 {
                     if (quest == null) continue;
                     var status = (QuestStatus)quest["qs"].AsInt;
-                    // Quests at Complete status or any later status are not loaded.
-                    if (status >= QuestStatus.Complete)
+                    // Quests at any status later than Complete are not loaded.
+                    if (status > QuestStatus.Complete)
                         continue;
 
                     var id = quest["id"].AsInt;

@@ -32,6 +32,17 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
+	public void Job19_AQuestTheServerListsAsCompleteButUnclaimedIsLoadedAndCanBeClaimed()
+	{
+		QuestsManager.PrepareQuests((JSONClass)JSONNode.Parse("{\"NewQuests\": {\"501\": {\"params\": {\"questtype\": \"Regular\"}}}, \"ScrollTaskGroups\": {}, \"ScrollTasks\": {}}"));
+		JobsB_Game game = new JobsB_Game("{\"quests\": {\"active\": [{\"id\": 501, \"qs\": 1}], \"completed\": []}}");
+		PlayerInfo me = game.m_Manager.m_LandLord;
+		Assert.True(me.LoadQuests());
+		Assert.Equal(InstanceErrors.NoError, me.PlayerQuests.ClaimReward(501));
+		Assert.EndsWith("QuestRewardRequest", (string)game.Sent()["type"]);
+	}
+
+	[Fact]
 	public void Job20_DailyTasksAreRefreshedByTheServerAndAMissingTaskCantBeReset()
 	{
 		JobsB_Game game = new JobsB_Game("{\"quests\": {}}");
