@@ -732,6 +732,11 @@ public class PlayerStatistics
             killName = "pvp_kills_" + enemyTypeStr;
         }
 
+        if (heroType == HeroType.Count)
+        {
+            return GetIntByPath("arena", arenaName, killName);
+        }
+
         return GetIntByPath("arena", arenaName, "heroclass", heroTypeStr, killName);
     }
 
@@ -1185,7 +1190,7 @@ public class PlayerStatistics
 
     public int GetDestroyedBuildings(BuildingType type)
     {
-        return m_Statistics["destruction"][type.ToString()].AsInt;
+        return m_Statistics["global"]["destruction"][type.ToString()].AsInt;
     }
 
     /// <summary>

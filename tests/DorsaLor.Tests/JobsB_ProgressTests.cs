@@ -84,6 +84,19 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
+	public void Job21_DestroyedTowersCountForTheBuildingAchievements()
+	{
+		PlayerStatistics statistics = new JobsB_Game("{\"statistics\": {}}").m_Manager.m_LandLord.PlayerStatistics;
+		GameObject tower = new GameObject("Tower");
+		tower.SetActive(false);
+		BuildingBase building = tower.AddComponent<BuildingBase>();
+		building.m_BuildingType = BuildingType.Tower;
+		statistics.AddBuildingDestruction(building);
+		Assert.Equal(1, statistics.GetDestroyedBuildings(BuildingType.Tower));
+		Assert.Equal(1, statistics.GetDestroyedDefenceBuildings());
+	}
+
+	[Fact]
 	public void Job22_NoSeasonRewardIsNotClaimedAndLeagueMembersArriveByPush()
 	{
 		JobsB_Game game = new JobsB_Game();
