@@ -48,6 +48,6 @@ public sealed class QuestCompleteAchievement: AchievementBase
 		if (q != null && q.IsComplete())
 			return true;
 
-		return true;
+		return false;
 	}
 }
