@@ -145,7 +145,7 @@ public class PlanetDefendLogic : QuestLogicBase
 
     IEnumerator AutoWalk(HexGridSphereWithSkirts.PointInfoSkirt target)
     {
-        Vector3 toPoint = target.m_CenterPoint * m_BuildingManager.m_HexGrid.m_PlanetRadius;
+        Vector3 toPoint = target.m_RealCenterPoint * m_BuildingManager.m_HexGrid.m_PlanetRadius;
         while (true)
         {
             Vector3 dir = toPoint - m_Player.GetLocalPosition();

@@ -102,7 +102,7 @@ public class QuestWelcomeLogic : QuestLogicBase
     /// </summary>
     private IEnumerator AutoWalk(HexGridSphereWithSkirts.PointInfoSkirt target)
     {
-        Vector3 toPoint = target.m_CenterPoint * m_BuildingManager.m_HexGrid.m_PlanetRadius;
+        Vector3 toPoint = target.m_RealCenterPoint * m_BuildingManager.m_HexGrid.m_PlanetRadius;
         while (true)
         {
             Vector3 dir = toPoint - m_Player.GetLocalPosition();
