@@ -54,7 +54,7 @@ public class ReplayFollower : MonoBehaviour
 
     void ApplyCameraPosition()
     {
-        Vector3 position = m_Player.GetCameraPosition();
+        Vector3 position = GetCameraPosition();
 
         // With 30 back and 40 up the angle is about 36.9°, so the up vector is 0.8 of forward plus
         // 0.6 of the player's up.
