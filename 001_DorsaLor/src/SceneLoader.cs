@@ -309,12 +309,13 @@ public class SceneLoader : MonoBehaviour
 			JSONArray array = allObject.m_Node["t_anim"].AsArray;
 			if (array != null)
 			{
+				ObjectsAnimationBase existing = allObject.m_GameObject.GetComponent<ObjectsAnimationBase>();
 				for (int i = 0; i < array.Count; i++)
 				{
 					System.Type zType = System.Type.GetType(array[i]["class"]);
 					// When the object already has an ObjectsAnimationBase, every entry loads into
 					// that one component and no more are added.
-					ObjectsAnimationBase script = allObject.m_GameObject.GetComponent<ObjectsAnimationBase>();
+					ObjectsAnimationBase script = existing;
 					if (script == null)
 					{
 						script = (ObjectsAnimationBase)allObject.m_GameObject.AddComponent(zType);
@@ -356,7 +357,7 @@ public class SceneLoader : MonoBehaviour
 	/// </summary>
 	private void ApplyParametersForObject2(AllObjects allObject)
 	{
-		if (allObject.m_Node.ContainsKey("l_obj"))
+		if (allObject.m_GameObject != null && allObject.m_Node.ContainsKey("l_obj"))
 		{
 			JSONClass node = allObject.m_Node["l_obj"].AsObject;
 			LoaderObject lScript = allObject.m_GameObject.GetComponent<LoaderObject>();
@@ -411,7 +412,7 @@ public class SceneLoader : MonoBehaviour
 			string name = obj.m_Node["name"];
 			if (obj.m_Node.ContainsKey("folder"))
 			{
-				string bundleName = obj.m_Node["folder"];
+				string bundleName = obj.m_Node.ContainsKey("skin") ? obj.m_Node["skin"] : obj.m_Node["folder"];
 				LoadedBundle bundle = null;
 				if (m_AllBundles.ContainsKey(bundleName))
 					bundle = m_AllBundles[bundleName];
@@ -467,7 +468,7 @@ public class SceneLoader : MonoBehaviour
 				// world coordinates survive.
 				ApplyPositionForObject(obj.m_GameObject, obj.m_Node);
 
-				if (obj.m_Dynamic)
+				if (obj.m_Dynamic && obj.m_Node.ContainsKey("base_obj"))
 				{
 					System.Type zType = System.Type.GetType(obj.m_Node["base_obj"]["class"]);
 					BaseObject script = (BaseObject)obj.m_GameObject.AddComponent(zType);
