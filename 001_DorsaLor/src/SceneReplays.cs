@@ -161,6 +161,7 @@ public class SceneReplays : MonoBehaviour
 
     void OnGameLevelWasLoaded(Scene scene, LoadSceneMode mode)
     {
+        SceneManager.sceneLoaded -= OnGameLevelWasLoaded;
         m_GameManager = GameManager.GetGameManager();
         m_GameManager.m_GameType = GameManager.GameType.Replay;
         PrepareAssets();
