@@ -89,6 +89,10 @@ public class SelectedBuildingBlinking : MonoBehaviour
             if(m_Renderers[i] != null)
             {
                 m_Renderers[i].sharedMaterial = m_Materials[i];
+                if (m_Materials[i].HasProperty("_Color"))
+                {
+                    m_Materials[i].color = m_RenderersColor[i];
+                }
             }
 		}
 	}
