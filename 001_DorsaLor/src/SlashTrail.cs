@@ -119,5 +119,6 @@ public class SlashTrail : MonoBehaviour {
 		}
 		
 		m_Mesh.vertices = m_Vertices;
+		m_Mesh.RecalculateBounds();
 	}
 }
