@@ -24,7 +24,7 @@ public class SmokeGrenadeScreen : MonoBehaviour
     {
         if(m_SmokeTrs == null)
             return;
-        tmpPos = CameraTracker.m_Camera.WorldToScreenPoint(m_SmokeTrs.localPosition);
+        tmpPos = CameraTracker.m_Camera.WorldToScreenPoint(m_SmokeTrs.position);
 
         // Packs the smoke's screen position as 0..1 fractions of the screen, plus its on-screen
         // radius, for the _LightSpot shader value.
