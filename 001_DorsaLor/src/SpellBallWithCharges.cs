@@ -252,14 +252,14 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 			{
 				if (m_AllStones[i].m_PrefabInfo != null)
 				{
-					PrefabsBuffer.LetPrefabGo(m_AllStones[i].m_PrefabInfo.m_GameObject, null, makeItInactiveFirst: false);
-					m_AllStones[i].m_PrefabInfo = null;
+					LetStoneGo(m_AllStones[i]);
 				}
 			}
 		}
 		// Zero the shown count first so the setter finds both counts equal and releases nothing
 		// more.
 		m_AllStonesCount = 0;
+		m_BigStonesCount = 0;
 		m_CurrentStonesCount = 0;
 	}
 
