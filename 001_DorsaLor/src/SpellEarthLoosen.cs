@@ -193,6 +193,7 @@ public class SpellEarthLoosen : SpellBallBaseFocus, ILastWord, ILavaSpells
                         }
                         for (int k = 0; k < toDestroy.Count; ++k)
                         {
+                            PrefabsBuffer.LetPrefabGo(m_StoneGroups[i].m_Stones[toDestroy[k]].m_Stone);
                             m_StoneGroups[i].m_Stones.Remove(toDestroy[k]);
                         }
                     }
@@ -202,6 +203,7 @@ public class SpellEarthLoosen : SpellBallBaseFocus, ILastWord, ILavaSpells
                 }
             if (!hasGroup)
             {
+                m_AllStonesCount += m_StoneGroups[i].m_Stones.Count;
                 DestroyGroup(m_StoneGroups[i]);
             }
         }
@@ -245,6 +247,7 @@ public class SpellEarthLoosen : SpellBallBaseFocus, ILastWord, ILavaSpells
                     _stoneTr.parent = _gm.m_Spells;
                     _stoneTr.localPosition = st.m_Position;
                     _stoneTr.up = normal;
+                    st.m_Stone.SetActive(true);
                 }
                 m_AllStonesCount += stonesObj.Count;
             }
