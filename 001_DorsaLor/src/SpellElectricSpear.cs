@@ -104,6 +104,7 @@ public class SpellElectricSpear : SpellArea {
   }
 
   private void StopCharges() {
+    m_MobsWithSpear.Clear();
     if (m_Animation != null) {
       m_Animation.LetAllPrefabsGo();
     }
