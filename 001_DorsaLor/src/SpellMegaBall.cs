@@ -23,6 +23,10 @@ public class SpellMegaBall : SpellBallBase
 		case GameGestures.GestureType.SwipeFromPerson:
 			// The first swipe launches the ball; later swipes send the additional request until
 			// the ball is cleared.
+			if (m_LaunchedBall != null && (m_LaunchedBall.m_GameObject == null || !m_LaunchedBall.m_GameObject.activeSelf))
+			{
+				m_LaunchedBall = null;
+			}
 			if (m_LaunchedBall == null)
 			{
 				CreateSpell(gesture, true);
@@ -61,7 +65,7 @@ public class SpellMegaBall : SpellBallBase
 		{
 			return false;
 		}
-		if (m_LaunchedBall != null)
+		if (m_LaunchedBall != null && m_LaunchedBall.m_GameObject != null && m_LaunchedBall.m_GameObject.activeSelf)
 		{
 			// The caster is moved to the ball's current world position first, then the ball is
 			// removed and forgotten.
