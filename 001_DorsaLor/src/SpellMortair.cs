@@ -94,9 +94,9 @@ public class SpellMortair : SpellArea
         if (manager != null)
         {
             Vector3 position = mover.GetCastPoint();
-            // The damage area uses a radius of 2 here, while m_Radius sizes the warning ring.
+            // The damage area uses m_Radius, the same radius that sizes the warning ring.
             if (manager.IsResponsibleForDecisions())
-                CastSpellAreaAtPoint(this, position, 2);
+                CastSpellAreaAtPoint(this, position, m_Radius);
 
             // Explosion and trace effects are made only near visible points, and are skipped if
             // the prefab is unavailable.
