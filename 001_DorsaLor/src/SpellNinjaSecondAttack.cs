@@ -37,7 +37,9 @@ public class SpellNinjaSecondAttack : SpellBallBase
 
     private void BallWasReturned(GameObject obj)
     {
-        GameObject returnSoundPrefab = PrefabManager.GetInstantiatedPrefab(PrefabSpellsCommon.SAReturnSound, m_Parent.m_Transform, m_Parent.GetSkinForSpells());
+        GameObject returnSoundPrefab = null;
+        if (m_Parent != null && m_Parent.m_Transform != null)
+            returnSoundPrefab = PrefabManager.GetInstantiatedPrefab(PrefabSpellsCommon.SAReturnSound, m_Parent.m_Transform, m_Parent.GetSkinForSpells());
         this.GetGameManager().DestroyBallTrigger(obj, SpellTriggerBall.DestroyType.Normal);
     }
 
