@@ -197,6 +197,7 @@ public class SpellResurrection : SpellTiming, IGeneralSpell
 		float d = float.MaxValue;
 		for (int i = 0; i < m_TeamMates.Count; ++i)
 		{
+			if (m_TeamMates[i] == null) continue;
 			float dd = (m_TeamMates[i].GetLocalPosition() - FirstPoint).sqrMagnitude;
 			if (dd < d)
 			{
