@@ -161,7 +161,6 @@ public class SpellShadowAttack : ActiveSpell
                 {
                     int dice = UnityEngine.Random.Range(0, m_Used.Count);
                     m_Enemy = m_Used[dice];
-                    dice = m_Used.Count - 1;
                     m_UsedCount[dice]++;
                     // Repeat damage falls by the factor per repeat, down to the floor. With damage
                     // 100, factor 0.7 and floor 0.4 this gives 70, 49, then 40.
