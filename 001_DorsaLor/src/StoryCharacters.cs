@@ -31,9 +31,9 @@ public class StoryCharacters
 
     void TryToSetChar(PrefabPlanetCharacters chr, Vector3 pos, Quaternion rot)
     {
-        // Characters that were never created stay null and are skipped.
+        // Characters that were never created stay null and are skipped, as is every character while there is no main house.
         GameObject chrObj = GetCharacter(chr);
-        if (chrObj != null)
+        if (chrObj != null && m_BuildingManager.m_MainHouse != null)
         {
             Transform t = chrObj.transform;
             // The positions and rotations passed in are relative to the main house.
