@@ -350,7 +350,7 @@ public class SunnyFunctions
                     }
                     else
                     {
-                        str = StringBuffer.GetConcatString(valueToInfo.ToString(), ".", (valueToInfoAdditional / 10).ToString());
+                        str = StringBuffer.GetConcatString(valueToInfo == 0 ? "-0" : valueToInfo.ToString(), ".", (valueToInfoAdditional / 10).ToString());
                     }
 
                     return str;
@@ -359,11 +359,11 @@ public class SunnyFunctions
 
             if (value > 0)
             {
-                str = StringBuffer.GetConcatString("+", valueToInfo.ToString(), ".", valueToInfoAdditional.ToString());
+                str = StringBuffer.GetConcatString("+", valueToInfo.ToString(), ".", valueToInfoAdditional.ToString().PadLeft(ElementBase.Precision.ToString().Length - 1, '0'));
             }
             else
             {
-                str = StringBuffer.GetConcatString(valueToInfo.ToString(), ".", valueToInfoAdditional.ToString());
+                str = StringBuffer.GetConcatString(valueToInfo == 0 ? "-0" : valueToInfo.ToString(), ".", valueToInfoAdditional.ToString().PadLeft(ElementBase.Precision.ToString().Length - 1, '0'));
             }
 
             return str;
