@@ -47,9 +47,10 @@ public class SwitchAnimation : SoundPlayingAnimation {
 	{
 		base.StateWasChanged();
 		
-		// Both timers restart on every state change, so the return delay counts from the latest
-		// change.
-		m_Time = 0;
+		// The return delay restarts on every state change, so it counts from the latest
+		// change; the animation timer restarts only when the switch becomes active.
+		if (m_State == ObjectState.Active)
+			m_Time = 0;
         m_AllTime = 0;
 	}
 		
