@@ -51,7 +51,7 @@ public class SynchObject : ArenaObject
             }
             else
             {
-                for (int i = 1; i < m_BufferedState.Length; i++)
+                for (int i = m_BufferedState.Length - 1; i > 0; i--)
                 {
                     m_BufferedState[i] = m_BufferedState[i - 1];
                 }
