@@ -325,6 +325,7 @@ public class TerritoryFlag : ArenaObject
 			{
 				// Dead players are excluded; the list index is the player's team value.
 				m_PlayersByTeams[(int)player.mobTag].Add(player);
+				m_ProgressPerTick[(int)player.mobTag] += 1f;
 			}
 		}
 	}
