@@ -76,6 +76,10 @@ public class Train_StationStart : StationCenterLogic
 			}
 			if (allTrainsArrived)
 			{
+				for (int i = 0; i < m_Carts.Count; i++)
+				{
+					m_RocketLaunchParams[i] = m_Carts[i].m_CurrentTeam != BaseObject.MobTag.None ? (byte)m_Carts[i].m_CurrentTeam : (byte)0;
+				}
 				LaunchRockets();
 			}
 		}
