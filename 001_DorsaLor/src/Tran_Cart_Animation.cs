@@ -18,7 +18,8 @@ public class Tran_Cart_Animation : NewTerritoryPointAnimation {
             yield return PrefabManager.Coroutine_WaitForEndOfFrame;
         }
         GamePlayer player = GameManager.GetGameManager().m_MyPlayer;
-        m_Circle = PrefabManager.GetClientOnlyPrefab(PrefabPlayerClient.CartProgress);
+        if (m_Circle == null)
+            m_Circle = PrefabManager.GetClientOnlyPrefab(PrefabPlayerClient.CartProgress);
         TransformFollower fol = m_Circle.GetComponent<TransformFollower>();
         fol.transform.localPosition = m_Transform.localPosition;
         fol.SetParent(m_Transform, false);
@@ -56,6 +57,7 @@ public class Tran_Cart_Animation : NewTerritoryPointAnimation {
             m_CartProgress.ChangeProgress(0f, 0);
 			//Also need to change the color !
 			m_CartProgress.ChangeColorForTeam(FENNOVO.GUIColors.NEUTRAL,FENNOVO.GUIColors.NEUTRAL);
+			m_Circle.SetActive(false);
 		}
     }
 
