@@ -62,6 +62,13 @@ public class TriggerConditionPos : TriggerConditionBase
         }
     }
 
+    void OnTriggerExit(Collider collision)
+    {
+        GameMobBase mob = CollidersLayerHelper.GetBaseObject(collision) as GamePlayer;
+        if (mob != null)
+            m_MobsInArea.RemoveAll(x => x.obj == mob);
+    }
+
     public override JSONClass SaveForSceneLoader()
     {
         var ret = base.SaveForSceneLoader();
