@@ -64,6 +64,24 @@ public class JobsA_PlanetTests
 			ServerEnd.Reply(m_Manager, request, (JSONClass)JSONNode.Parse("{\"status\":\"ok\"" + fields + "}"));
 		}
 
+		/// <summary>
+		/// Replies with the research-end listeners set aside: there is no GUI scene here, and a
+		/// GUIManager of another test may have left its listener behind.
+		/// </summary>
+		public void ReplyWithNoResearchListener(JSONClass request)
+		{
+			UnityEngine.Events.UnityAction<string, TalentBase> gui = GUIEventManager.m_OnTalentResearchEndClbck;
+			GUIEventManager.m_OnTalentResearchEndClbck = null;
+			try
+			{
+				Reply(request);
+			}
+			finally
+			{
+				GUIEventManager.m_OnTalentResearchEndClbck = gui;
+			}
+		}
+
 		public void Push(string type, string fields)
 		{
 			ServerEnd.Push(m_Manager, (JSONClass)JSONNode.Parse("{\"type\":\"" + type + "\"" + fields + "}"));
@@ -226,17 +244,7 @@ public class JobsA_PlanetTests
 		Assert.Equal(101, finish["talent"].AsInt);
 		Assert.Equal(1, scrolls.GetScroll("101").GetLevel());
 
-		// No GUI scene here: listeners that a GUIManager of another test left behind are set aside.
-		UnityEngine.Events.UnityAction<string, TalentBase> gui = GUIEventManager.m_OnTalentResearchEndClbck;
-		GUIEventManager.m_OnTalentResearchEndClbck = null;
-		try
-		{
-			planet.Reply(finish);
-		}
-		finally
-		{
-			GUIEventManager.m_OnTalentResearchEndClbck = gui;
-		}
+		planet.ReplyWithNoResearchListener(finish);
 		Assert.Equal(2, scrolls.GetScroll("101").GetLevel());
 		Assert.Equal(InstanceErrors.TalentIsAlreadyLearnt, hero.TryUpgradeScrollFinish("5_*_1", ready, ref time));
 		// A passive talent is switched on as soon as it is learnt.
@@ -267,16 +275,7 @@ public class JobsA_PlanetTests
 		EngineHost.RunFrame();
 		EngineHost.RunFrame();
 		JSONClass finish = planet.Sent("Planet.UpgradeScrollFinishRequest");
-		UnityEngine.Events.UnityAction<string, TalentBase> gui = GUIEventManager.m_OnTalentResearchEndClbck;
-		GUIEventManager.m_OnTalentResearchEndClbck = null;
-		try
-		{
-			planet.Reply(finish);
-		}
-		finally
-		{
-			GUIEventManager.m_OnTalentResearchEndClbck = gui;
-		}
+		planet.ReplyWithNoResearchListener(finish);
 		planet.m_Manager.m_RequestManager.UpdateRequests();
 
 		Assert.Single(planet.m_Server.m_Requests, r => (string)r["type"] == "DorsaLor.Network.Request.Planet.UpgradeScrollFinishRequest");
