@@ -45,10 +45,7 @@ public class JobsB_Game
 	/// <summary>Pumps the request queue once and gives the request that went to the server.</summary>
 	public JSONClass Sent()
 	{
-		int count = m_Server.m_Requests.Count;
-		m_Manager.m_RequestManager.UpdateRequests();
-		Assert.Equal(count + 1, m_Server.m_Requests.Count);
-		return m_Server.m_Requests[count];
+		return m_Server.Sent(m_Manager);
 	}
 
 	public void Reply(JSONClass sent, string fields = "{}")

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using SimpleJSONExt;
+using Xunit;
 
 /// <summary>
 /// The game server's end of GameManager's net view in the tests: keeps every JSON request the
@@ -16,6 +17,15 @@ public class ServerEnd : UnnyNet
 		if (cmdId == (byte)GameManager.UnnyMessages.ClientRequest)
 			m_Requests.Add((JSONClass)arg[0]);
 		return true;
+	}
+
+	/// <summary>Pumps the manager's request queue once and gives the one request that it sent.</summary>
+	public JSONClass Sent(GameManager manager)
+	{
+		int count = m_Requests.Count;
+		manager.m_RequestManager.UpdateRequests();
+		Assert.Equal(count + 1, m_Requests.Count);
+		return m_Requests[count];
 	}
 
 	/// <summary>The server answers the request in flight; the queue handles the answer.</summary>
