@@ -6,12 +6,13 @@ using System.Text;
 public static class StringBuilderSearching
 {
     /// <summary>
-    /// Index of the first occurrence of value, or -1. An empty value is found at 0.
+    /// Index of the first occurrence of value at or after startIndex, or -1. An empty value is
+    /// found at startIndex.
     /// </summary>
-    public static int IndexOf(StringBuilder builder, string value)
+    public static int IndexOf(StringBuilder builder, string value, int startIndex = 0)
     {
         int last = builder.Length - value.Length;
-        for (int i = 0; i <= last; ++i)
+        for (int i = startIndex; i <= last; ++i)
         {
             int j = 0;
             while (j < value.Length && builder[i + j] == value[j])

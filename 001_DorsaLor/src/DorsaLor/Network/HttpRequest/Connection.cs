@@ -547,7 +547,7 @@ namespace DorsaLor.Network.HttpRequest
 
         private int GetChunkSizeIndex()
         {
-            return mDataRecieved.ToString().IndexOf(LINE_SEPARATOR, mOffset, StringComparison.Ordinal);
+            return StringBuilderSearching.IndexOf(mDataRecieved, LINE_SEPARATOR, mOffset);
         }
 
         private int GetSeparatorIndex()
