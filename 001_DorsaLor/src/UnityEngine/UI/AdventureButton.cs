@@ -24,7 +24,8 @@ namespace UnityEngine.UI
 			if (!base.SwitchButton(locked, true)) return;
 
 			m_Lock.SetActive(locked);
-			m_LockReason.gameObject.SetActive(locked);
+			if(m_LockReason != null)
+				m_LockReason.gameObject.SetActive(locked);
 			if(m_AddIcon != null)
 				m_AddIcon.SetActive(!locked);
 		}
