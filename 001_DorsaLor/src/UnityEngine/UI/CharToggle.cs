@@ -122,8 +122,8 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// Works out the slot state, and reapplies lock and timer visibility only when that state
-        /// differs from the last one.
+        /// Works out the slot state, and reapplies lock and timer visibility only when that state,
+        /// or the finish time being counted down to, differs from the last one.
         /// </summary>
         void PutTimer()
         {
@@ -180,7 +180,7 @@ namespace UnityEngine.UI
                     }
                 }
             }
-            if(m_CState != newState)
+            if(m_CState != newState || (newState == CharState.Learnign && m_ResearchDone != learnTal.GetFinishTime()))
             {
                 m_CState = newState;
                 switch(m_CState)
