@@ -14,8 +14,8 @@ namespace UnityEngine.UI
         {
             if(!base.SwitchHighlight(on)) return false;
             m_Back.color = (on)?(FENNOVO.GUIColors.HALF_DEFAULT*m_BackColor):(FENNOVO.GUIColors.DEFAULT * m_BackColor);
-            if(m_GIcon != null) m_GIcon.color = (on)?(FENNOVO.GUIColors.HALF_DEFAULT*m_IconColor):(FENNOVO.GUIColors.DEFAULT * m_IconColor);
-            if(m_GHeader != null) m_GHeader.color = (on)?(FENNOVO.GUIColors.HALF_DEFAULT*m_HeaderColor):(FENNOVO.GUIColors.DEFAULT * m_HeaderColor);
+            if(m_GIcon != null) m_GIcon.color = (on)?(FENNOVO.GUIColors.HALF_DEFAULT*m_IconColor):((isOn)?(FENNOVO.GUIColors.DEFAULT * m_IconColor):(FENNOVO.GUIColors.HALF_DEFAULT * m_IconColor));
+            if(m_GHeader != null) m_GHeader.color = (on)?(FENNOVO.GUIColors.HALF_DEFAULT*m_HeaderColor):((isOn)?(FENNOVO.GUIColors.DEFAULT * m_HeaderColor):(FENNOVO.GUIColors.HALF_DEFAULT * m_HeaderColor));
             return true;
         }
         /// <summary>
