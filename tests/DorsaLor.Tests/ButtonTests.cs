@@ -30,4 +30,20 @@ public class ButtonTests
 		button.OnPointerClick(click);
 		Assert.Equal(2, clicks);
 	}
+
+	[Fact]
+	public void ASwitchedOffToggleSwitchedOnAgainStaysShutWhileTheTutorialBlocksIt()
+	{
+		ComplexToggle toggle = new GameObject("Tgl").AddComponent<ComplexToggle>();
+		toggle.m_Old = false;
+		toggle.GiveData();
+		toggle.SwitchElement(true, false);
+		toggle.BlockForTutorial(true);
+		toggle.SwitchElement(false, false);
+		toggle.SwitchElement(true, false);
+		toggle.SwitchElement(false, false);
+
+		toggle.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
+		Assert.False(toggle.isOn);
+	}
 }

@@ -90,8 +90,8 @@ namespace UnityEngine.UI
                         case ToggleState.SwitchedAndBlocked:
                             if(value == ToggleState.Normal)
                             {
-                                if(m_Locked) _state = ToggleState.BlockedForTutorial;
-                                if(m_BlockForTutorial) _state = ToggleState.SwitchedOff;
+                                if(m_Locked) _state = ToggleState.SwitchedOff;
+                                if(m_BlockForTutorial) _state = ToggleState.BlockedForTutorial;
                             }
                             else
                             {
