@@ -21,7 +21,7 @@ namespace UnityEngine.UI
         /// </summary>
         public void ForceClick( bool on = true )
         {
-            isOn = true;
+            isOn = on;
         }
 
         /// <summary>
