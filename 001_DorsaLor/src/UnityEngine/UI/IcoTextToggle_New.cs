@@ -134,6 +134,7 @@ namespace UnityEngine.UI
                 Destroy(m_AnimObject);
                 m_AnimObject = null;
                 m_Animate = false;
+                if(m_Ico != null) m_Ico.gameObject.SetActive(true);
             }
         }
 
