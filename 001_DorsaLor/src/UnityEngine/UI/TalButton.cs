@@ -39,8 +39,7 @@ namespace UnityEngine.UI
         {
             m_Learnt = learnt;
             m_Blocked = blocked;
-            // The duration is reset on every update, and CalcTimer divides by it.
-            m_ResearchDuration = 0;
+            // The duration is kept while research runs, and CalcTimer divides by it.
             m_ResearchDone = researchDone;
             m_ImgIcon.color = learnt && m_ResearchDone <= ServerTime.GetServerTime() ? GUIColors.DEFAULT : GUIColors.NON_INTER;//если за талант уплочено, но ещё не пройдено ожидание - светим портрет серым цветом
             m_Up.SetActive(!blocked && !learnt);//не можем попасть, но и не прокачен - кружок для апа
@@ -48,6 +47,8 @@ namespace UnityEngine.UI
             if (learnt && m_ResearchDone > ServerTime.GetServerTime())//если ещё не дождались зачисления навыка
             {
                 m_Time.gameObject.SetActive(true);
+                if (m_ResearchDuration < GetTimeLeft())
+                    m_ResearchDuration = GetTimeLeft();
                 CalcTimer();
             }
             else
@@ -55,6 +56,7 @@ namespace UnityEngine.UI
                 m_Time.text = string.Empty;
                 m_Time.gameObject.SetActive(false);
                 m_Timer.fillAmount = 0;
+                m_ResearchDuration = 0;
             }
         }
 
