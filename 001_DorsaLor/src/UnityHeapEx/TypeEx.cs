@@ -17,7 +17,7 @@ namespace UnityHeapEx {
                 foreach ( var field in baseType.EnumerateAllFields() )
                     yield return field;
             }
-            foreach ( var field in type.GetFields( BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance ) )
+            foreach ( var field in type.GetFields( BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly ) )
                 yield return field;
         }
 
