@@ -254,14 +254,18 @@ public class UnnyNetPlayer
                         unnyNet.ApplyMessageFromPlayer(info);
                         Debug.Log(">Unblock All Messages! ");
                         m_BlockInfo = null;
-                        m_ReceivedMessages.RemoveAt(i);
+                        ClearMessageInfoAtIndex(i);
                         break;
                     }
                     else
                     {
                         if (info.m_NetId == unnyNet.m_NetId)
                         {
-                            unnyNet.ApplyMessageFromPlayer(info);
+                            if (unnyNet.ApplyMessageFromPlayer(info))
+                            {
+                                ClearMessageInfoAtIndex(i);
+                                i--;
+                            }
                         }
                     }
                 }
