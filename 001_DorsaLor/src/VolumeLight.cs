@@ -180,7 +180,8 @@ public class VolumeLight : VisualAnimation {
 		renderer = m_FakeCircle.AddComponent<MeshRenderer>();
 		renderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 		renderer.receiveShadows = false;
-		// This uses this object's own material, whose colour ApplyToTheWhite sets below.
+		// This uses this object's own material, whose colour ApplyToTheWhite sets first.
+		ApplyToTheWhite(forced);
 		renderer.sharedMaterial = GetComponent<Renderer>().sharedMaterial;
 		
 		Transform circleTrm = m_FakeCircle.transform;
@@ -188,8 +189,6 @@ public class VolumeLight : VisualAnimation {
 		circleTrm.parent = rocketTrm;
 		circleTrm.localPosition = Vector3.zero;
 		circleTrm.localScale *= m_CircleScale;
-		
-		ApplyToTheWhite(forced);
 	}
 	
 	/// <summary>
