@@ -5,13 +5,13 @@ using UnityEngine;
 using Xunit;
 using ScrollTaskGroup = DorsaLor.Quests.Info.ScrollTask.ScrollTaskGroup;
 
-public class JobsB_ProgressTests
+public class ProgressTests
 {
 	[Fact]
-	public void Job19_QuestCompletedByTheServerCanThenBeClaimed()
+	public void QuestCompletedByTheServerCanThenBeClaimed()
 	{
 		QuestsManager.PrepareQuests((JSONClass)JSONNode.Parse("{\"NewQuests\": {\"501\": {\"params\": {\"questtype\": \"Regular\"}}}, \"ScrollTaskGroups\": {}, \"ScrollTasks\": {}}"));
-		JobsB_Game game = new JobsB_Game("{\"quests\": {\"active\": [{\"id\": 501, \"qs\": 0}], \"completed\": []}}");
+		ProfileGame game = new ProfileGame("{\"quests\": {\"active\": [{\"id\": 501, \"qs\": 0}], \"completed\": []}}");
 		PlayerInfo me = game.m_Manager.m_LandLord;
 		Assert.True(me.LoadQuests());
 		Assert.Equal(InstanceErrors.QuestIsntComplete, me.PlayerQuests.ClaimReward(501));
@@ -32,10 +32,10 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
-	public void Job19_AQuestTheServerListsAsCompleteButUnclaimedIsLoadedAndCanBeClaimed()
+	public void AQuestTheServerListsAsCompleteButUnclaimedIsLoadedAndCanBeClaimed()
 	{
 		QuestsManager.PrepareQuests((JSONClass)JSONNode.Parse("{\"NewQuests\": {\"501\": {\"params\": {\"questtype\": \"Regular\"}}}, \"ScrollTaskGroups\": {}, \"ScrollTasks\": {}}"));
-		JobsB_Game game = new JobsB_Game("{\"quests\": {\"active\": [{\"id\": 501, \"qs\": 1}], \"completed\": []}}");
+		ProfileGame game = new ProfileGame("{\"quests\": {\"active\": [{\"id\": 501, \"qs\": 1}], \"completed\": []}}");
 		PlayerInfo me = game.m_Manager.m_LandLord;
 		Assert.True(me.LoadQuests());
 		Assert.Equal(InstanceErrors.NoError, me.PlayerQuests.ClaimReward(501));
@@ -43,9 +43,9 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
-	public void Job20_DailyTasksAreRefreshedByTheServerAndAMissingTaskCantBeReset()
+	public void DailyTasksAreRefreshedByTheServerAndAMissingTaskCantBeReset()
 	{
-		JobsB_Game game = new JobsB_Game("{\"quests\": {}}");
+		ProfileGame game = new ProfileGame("{\"quests\": {}}");
 		PlayerInfo me = game.m_Manager.m_LandLord;
 		me.LoadQuests();
 		Assert.Equal(InstanceErrors.NoSuchTaskGroup, me.PlayerQuests.ResetTask(ScrollTaskGroup.Small));
@@ -53,7 +53,7 @@ public class JobsB_ProgressTests
 		game.m_Manager.m_RequestManager.UpdateScrollTasks(me.CurChar);
 		JSONClass update = game.Sent();
 		Assert.EndsWith("UpdateScrollTasksRequest", (string)update["type"]);
-		Assert.Equal(JobsB_Game.c_Char, (string)update["charId"]);
+		Assert.Equal(ProfileGame.c_Char, (string)update["charId"]);
 
 		bool refreshed = false;
 		GUIEventManager.m_OnScrollTasksRefreshedClbck += () => refreshed = true;
@@ -62,10 +62,10 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
-	public void Job21_OnlyACompletedUnclaimedAchievementIsClaimedAndTheRewardCountsInItsGroup()
+	public void OnlyACompletedUnclaimedAchievementIsClaimedAndTheRewardCountsInItsGroup()
 	{
 		AchievementManager.PrepareAchievements((JSONClass)JSONNode.Parse("{\"1\": {\"params\": {\"atype\": \"CollectGold\", \"childs\": [7, 8]}}, \"7\": {\"params\": {\"atype\": \"KillMobs\", \"s\": 5}}, \"8\": {\"params\": {\"atype\": \"KillMobs\", \"s\": 5}}}"));
-		JobsB_Game game = new JobsB_Game("{\"achievements\": {\"7\": {\"t\": 1}, \"8\": {\"t\": 1, \"s\": 1}}}");
+		ProfileGame game = new ProfileGame("{\"achievements\": {\"7\": {\"t\": 1}, \"8\": {\"t\": 1, \"s\": 1}}}");
 		PlayerAchievements achievements = game.m_Manager.m_LandLord.PlayerAchievements;
 		Assert.False(achievements.ClaimReward(9));
 		Assert.False(achievements.ClaimReward(8));
@@ -84,9 +84,9 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
-	public void Job21_DestroyedTowersCountForTheBuildingAchievements()
+	public void DestroyedTowersCountForTheBuildingAchievements()
 	{
-		PlayerStatistics statistics = new JobsB_Game("{\"statistics\": {}}").m_Manager.m_LandLord.PlayerStatistics;
+		PlayerStatistics statistics = new ProfileGame("{\"statistics\": {}}").m_Manager.m_LandLord.PlayerStatistics;
 		GameObject tower = new GameObject("Tower");
 		tower.SetActive(false);
 		BuildingBase building = tower.AddComponent<BuildingBase>();
@@ -97,9 +97,9 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
-	public void Job22_NoSeasonRewardIsNotClaimedAndLeagueMembersArriveByPush()
+	public void NoSeasonRewardIsNotClaimedAndLeagueMembersArriveByPush()
 	{
-		JobsB_Game game = new JobsB_Game();
+		ProfileGame game = new ProfileGame();
 		PlayerLeagueInfo league = game.m_Manager.m_LandLord.GetLeagueInfo();
 		Assert.Equal(InstanceErrors.NoReward, league.ClaimReward());
 		game.m_Manager.m_RequestManager.UpdateRequests();
@@ -113,9 +113,9 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
-	public void Job23_PlayerRatingsAreAskedAtMostOnceInTheThrottleAndTheTopListIsKept()
+	public void PlayerRatingsAreAskedAtMostOnceInTheThrottleAndTheTopListIsKept()
 	{
-		JobsB_Game game = new JobsB_Game();
+		ProfileGame game = new ProfileGame();
 		FENNOVO.GUIManager.m_MyGameManager = game.m_Manager;
 		try
 		{
@@ -142,10 +142,10 @@ public class JobsB_ProgressTests
 	}
 
 	[Fact]
-	public void Job24_AChestIsBoughtOnlyWithEnoughCrystalsWhichAreTakenBeforeTheServerAnswers()
+	public void AChestIsBoughtOnlyWithEnoughCrystalsWhichAreTakenBeforeTheServerAnswers()
 	{
 		DropChests.Initialize((JSONClass)JSONNode.Parse("{\"levels\": [{\"text\": \"Chest_2\", \"params\": {\"price\": {\"Crystals\": 100}}}]}"));
-		JobsB_Game game = new JobsB_Game("{\"private\": {\"Crystals\": 50}}");
+		ProfileGame game = new ProfileGame("{\"private\": {\"Crystals\": 50}}");
 		GamePlayer me = new GameObject("Me").AddComponent<GamePlayer>();
 		me.m_MyGameManager = game.m_Manager;
 		PlayerInfo info = game.m_Manager.m_LandLord;
@@ -158,7 +158,7 @@ public class JobsB_ProgressTests
 		Assert.Equal(50, info.Crystals);
 		JSONClass buy = game.Sent();
 		Assert.EndsWith("BuyChestRequest", (string)buy["type"]);
-		Assert.Equal(JobsB_Game.c_Char, (string)buy["charId"]);
+		Assert.Equal(ProfileGame.c_Char, (string)buy["charId"]);
 		Assert.Equal(2, buy["number"].AsInt);
 		DropChests.Initialize(null);
 	}

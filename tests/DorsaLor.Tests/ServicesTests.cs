@@ -12,7 +12,7 @@ using Xunit;
 /// A game manager with the local player's profile, joined to a game server end that keeps what
 /// the client sends; the admin parameters come from the data lists the repository ships.
 /// </summary>
-public class JobsC_Game : System.IDisposable
+public class HeroGame : System.IDisposable
 {
 	public const string c_Char = "p1_*_c1";
 	public GameManager m_Manager;
@@ -24,7 +24,7 @@ public class JobsC_Game : System.IDisposable
 		return ServerEnd.DataFile(path);
 	}
 
-	public JobsC_Game(string profile = "{}")
+	public HeroGame(string profile = "{}")
 	{
 		// The lists' holder, which the parameters need; disabled, so that no frame starts its
 		// download of the lists from the admin host named in the code.
@@ -88,23 +88,23 @@ public class JobsC_Game : System.IDisposable
 	}
 }
 
-public class JobsC_Tests
+public class ServicesTests
 {
-	// Job 25: a hero skin, and a planet skin, is switched only to one that is owned and not active.
+	// A hero skin, and a planet skin, is switched only to one that is owned and not active.
 	[Fact]
 	public void SkinChangeAsksTheServerOnlyForAnOwnedInactiveSkin()
 	{
-		using JobsC_Game game = new JobsC_Game("{\"characters\": [{\"public\": {\"herotype\": \"Destruction\", \"skins\": {\"skins\": {\"red\": {}}, \"a_skin\": \"blue\"}}}]}");
-		Assert.Equal(InstanceErrors.YouDontHaveThisSkin, game.m_Player.ChangeSkin(JobsC_Game.c_Char, "gold"));
-		Assert.Equal(InstanceErrors.ThisSkinIsAlreadyActive, game.m_Player.ChangeSkin(JobsC_Game.c_Char, "blue"));
-		Assert.Equal(InstanceErrors.NoError, game.m_Player.ChangeSkin(JobsC_Game.c_Char, "red"));
+		using HeroGame game = new HeroGame("{\"characters\": [{\"public\": {\"herotype\": \"Destruction\", \"skins\": {\"skins\": {\"red\": {}}, \"a_skin\": \"blue\"}}}]}");
+		Assert.Equal(InstanceErrors.YouDontHaveThisSkin, game.m_Player.ChangeSkin(HeroGame.c_Char, "gold"));
+		Assert.Equal(InstanceErrors.ThisSkinIsAlreadyActive, game.m_Player.ChangeSkin(HeroGame.c_Char, "blue"));
+		Assert.Equal(InstanceErrors.NoError, game.m_Player.ChangeSkin(HeroGame.c_Char, "red"));
 		JSONClass sent = game.Sent();
 		Assert.Equal("DorsaLor.Network.Request.Planet.ChangeSkinRequest", (string)sent["type"]);
 		Assert.Equal("red", (string)sent["skin"]);
-		Assert.Equal(JobsC_Game.c_Char, (string)sent["charId"]);
+		Assert.Equal(HeroGame.c_Char, (string)sent["charId"]);
 
 		// The planet skin likewise (a second profile: the hero skin's request is still in flight).
-		using JobsC_Game planet = new JobsC_Game("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}, \"lava\": {}}, \"current\": \"ice\"}}}");
+		using HeroGame planet = new HeroGame("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}, \"lava\": {}}, \"current\": \"ice\"}}}");
 		Assert.Equal(InstanceErrors.YouDontHaveThisSkin, planet.m_Manager.SwitchPlanetSkin("gold"));
 		Assert.Equal(InstanceErrors.ThisSkinIsAlreadyActive, planet.m_Manager.SwitchPlanetSkin("ice"));
 		Assert.Equal(InstanceErrors.NoError, planet.m_Manager.SwitchPlanetSkin("lava"));
@@ -113,12 +113,12 @@ public class JobsC_Tests
 		Assert.Equal("lava", (string)sent["skin"]);
 	}
 
-	// Job 27: the code goes to the server; its "ok" push credits the player from its value, any
+	// The code goes to the server; its "ok" push credits the player from its value, any
 	// other push credits nothing; a second try inside the cool-down is refused without a request.
 	[Fact]
 	public void PromoCodeIsSentOnceAndItsPushCreditsThePlayer()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		Assert.Equal(InstanceErrors.NoError, game.m_Player.RedeemPromocode("GIFT"));
 		JSONClass sent = game.Sent();
 		Assert.Equal("GIFT", (string)sent["code"]);
@@ -129,12 +129,12 @@ public class JobsC_Tests
 		Assert.Equal(530, game.Info.Crystals);
 	}
 
-	// Job 30: the mail list arrives by push; claiming sends the mail's id and the reply applies the
+	// The mail list arrives by push; claiming sends the mail's id and the reply applies the
 	// attachments and drops the mail; an unknown mail is refused.
 	[Fact]
 	public void MailIsListedByPushAndAClaimedRewardIsCreditedAndTheMailRemoved()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		DorsaLor.Mail.IMail mail = game.Info.GetMyMail();
 		mail.UpdateInformation();
 		JSONClass asked = game.Sent();
@@ -151,14 +151,14 @@ public class JobsC_Tests
 		Assert.Empty(mail.GetMails());
 	}
 
-	// Job 31: an incoming friend request (push; the same push again changes nothing) shows first in
+	// An incoming friend request (push; the same push again changes nothing) shows first in
 	// the open friends list; accepting it from its row sends the acceptance and the list then shows
 	// the player as its first friend; a player who asked nothing can't be accepted; removing the
 	// friend takes them out of the open list.
 	[Fact]
 	public void IncomingFriendRequestIsAcceptedThroughTheFriendService()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		// The GUI scene's friends page, opened, with the fields the scene gives it.
 		new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
 		GameObject page = new GameObject("Friends");
@@ -200,14 +200,14 @@ public class JobsC_Tests
 		Assert.Empty((System.Collections.IEnumerable)typeof(FENNOVO.GUICanvasFriends).GetField("m_Friends", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list));
 	}
 
-	// Job 32: the new name goes to the server; a paid change's reply takes the crystals the server
+	// The new name goes to the server; a paid change's reply takes the crystals the server
 	// reports; only free changes count towards the two free ones.
 	[Fact]
 	public void NameChangeIsSentAndAPaidChangeTakesTheCrystalsTheServerReports()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		DorsaLor.Network.Request.Planet.ChangeNameRequest answered = null;
-		game.m_Manager.m_RequestManager.AskToChangeName(JobsC_Game.c_Char, "Bob", request => answered = (DorsaLor.Network.Request.Planet.ChangeNameRequest)request);
+		game.m_Manager.m_RequestManager.AskToChangeName(HeroGame.c_Char, "Bob", request => answered = (DorsaLor.Network.Request.Planet.ChangeNameRequest)request);
 		JSONClass sent = game.Sent();
 		Assert.Equal("Bob", (string)sent["name"]);
 		game.Reply(sent, "{\"paid_name_change\": true, \"Crystals\": 400}");
@@ -221,23 +221,23 @@ public class JobsC_Tests
 		Assert.False(game.Info.CanChangeNameForFree());
 	}
 
-	// Job 34: the rate window's "five stars" tells the server the rating was given.
+	// The rate window's "five stars" tells the server the rating was given.
 	[Fact]
 	public void RateStatusGoesToTheServerUnderGlobal()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		game.m_Manager.m_RequestManager.RequestWinRateStatus(-1, null);
 		JSONClass sent = game.Sent();
 		Assert.Equal("DorsaLor.Network.Request.Planet.WinRateStatusRequest", (string)sent["type"]);
 		Assert.Equal(-1, sent["global"]["w_rate_status"].AsInt);
 	}
 
-	// Job 34: the tournament sign-up goes to the tournament site (its stand-in here) with the
+	// The tournament sign-up goes to the tournament site (its stand-in here) with the
 	// player's region, mail and id, and the site's answer shows the "registered" panel.
 	[Fact]
 	public void TournamentSignUpRegistersThePlayerOnTheSite()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		using Servers.TournamentServer site = new Servers.TournamentServer();
 		FENNOVO.GUITournamentRegistration.URL = site.RegistrationUrl;
 		FENNOVO.GUIManager gui = new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
@@ -282,21 +282,21 @@ public class JobsC_Tests
 	[Fact]
 	public void DungeonRequestNamesTheDungeon()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		game.m_Manager.m_RequestManager.AskForDungeon("crypt", null);
 		JSONClass sent = game.Sent();
 		Assert.Equal("DorsaLor.Network.Request.ArenaDungeon.AskForDungeonRequest", (string)sent["type"]);
 		Assert.Equal("crypt", (string)sent["select"]);
 	}
 
-	// Job 29: the player's init configures the chat for the player and connects it; the XMPP
+	// The player's init configures the chat for the player and connects it; the XMPP
 	// licence check refuses the placeholder key, so the chat closes without logging in and the
 	// chat's next update tells the GUI it is disconnected. A second init connects again, and its
 	// refusal is told once.
 	[Fact]
 	public void ChatStopsAtTheXmppLicenceRefusal()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
 		int disconnected = 0;
 		UnityEngine.Events.UnityAction<DorsaLor.Network.Chat.Events.OnDisconnectArgs> heard = args => disconnected++;
@@ -324,12 +324,12 @@ public class JobsC_Tests
 		}
 	}
 
-	// Job 26: a crystal pack the store answers unpaid sends nothing; one the store answers paid
+	// A crystal pack the store answers unpaid sends nothing; one the store answers paid
 	// (only by the test's own call) sends the receipt to the game server, whose answer credits it.
 	[Fact]
 	public void InAppPurchaseReachesTheGameServerOnlyWhenTheStoreAnswersPaid()
 	{
-		using JobsC_Game game = new JobsC_Game("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}}, \"current\": \"ice\"}}}");
+		using HeroGame game = new HeroGame("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}}, \"current\": \"ice\"}}}");
 		string id = ShopParameters.GetInAppPurchase("crystals1").m_PurchaseId;
 		// The server's pushes: the store purchases it found reach the purchase window, which asks
 		// for their fulfilment itself (nothing is sent yet), the fulfilment reaches it again, and a
@@ -364,7 +364,7 @@ public class JobsC_Tests
 		JSONClass sent = game.Sent();
 		Assert.Equal("receipt-2", (string)sent["receipt"]);
 		Assert.Equal(id, (string)sent["item_id"]);
-		Assert.Equal(JobsC_Game.c_Char, (string)sent["charId"]);
+		Assert.Equal(HeroGame.c_Char, (string)sent["charId"]);
 		game.Reply(sent);
 		Assert.Equal(600, game.Info.Crystals);
 		Assert.Equal(0, PlayerPrefs.GetInt("all_inapps", 0));
@@ -375,16 +375,16 @@ public class JobsC_Tests
 		Assert.Equal(InstanceErrors.NoError, game.m_Manager.SwitchPlanetSkin("lava"));
 	}
 
-	// Job 28: a guild is asked for by name and type; the server's GNew push makes the player its
+	// A guild is asked for by name and type; the server's GNew push makes the player its
 	// member.
 	[Fact]
 	public void GuildCreatedOnTheServerBecomesThePlayersGuild()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		GameObject house = new GameObject("MainHouse");
 		house.transform.SetParent(game.m_Manager.m_BuildingManager.transform, false);
 		game.m_Manager.m_BuildingManager.m_MainHouse = house.AddComponent<BuildingMainHouse>();
-		game.m_Manager.m_RequestManager.CreateGuild(JobsC_Game.c_Char, "Wolves", GuildApi.GuildType.PUBLIC, "", new GuildApi.GuildRequirements(DorsaLor.League.League.Bronze, 1), null);
+		game.m_Manager.m_RequestManager.CreateGuild(HeroGame.c_Char, "Wolves", GuildApi.GuildType.PUBLIC, "", new GuildApi.GuildRequirements(DorsaLor.League.League.Bronze, 1), null);
 		JSONClass sent = game.Sent();
 		Assert.Equal("Wolves", (string)sent["guildName"]);
 		Assert.Equal((int)GuildApi.GuildType.PUBLIC, sent["guildType"].AsInt);
@@ -394,12 +394,12 @@ public class JobsC_Tests
 		Assert.Equal("g7", game.Info.Guild.GetGuildId());
 	}
 
-	// Job 28, last level: a guild one level above the last configured level-up (the shipped list
+	// At the last level: a guild one level above the last configured level-up (the shipped list
 	// has levels 1 and 2) takes experience and stays at its level.
 	[Fact]
 	public void GuildAboveTheLastLevelUpTakesExperience()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		Guild guild = new Guild();
 		guild.InitGuildInfo((JSONClass)JSONNode.Parse("{\"guildId\": \"g7\", \"guildName\": \"Wolves\", \"l\": 3, \"chars\": []}"), game.Info, true);
 		guild.BaseExpGained(500);
@@ -411,7 +411,7 @@ public class JobsC_Tests
 	[Fact]
 	public void VisitPushShowsTheOtherPlanet()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		// The planet scene's physics with its hex grid, which the buildings stand on.
 		game.m_Manager.m_PhysicsManager = game.m_Manager.gameObject.AddComponent<PhysicsManager>();
 		GameObject planet = new GameObject("Planet");
@@ -432,12 +432,12 @@ public class JobsC_Tests
 		VisitManager.m_Instance = null;
 	}
 
-	// Job 33: a language picked in the settings is saved, and the game's language update puts that
+	// A language picked in the settings is saved, and the game's language update puts that
 	// language's list (here the one cached on the device) into the localisation at once.
 	[Fact]
 	public void LanguageChoiceTakesTheListOfThatLanguage()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		// A GameHelper of its own, not one that another test left in the middle of an update check
 		// (during one, a language list waits for the check to end).
 		GameHelper previous = GameHelper.m_Instance;
@@ -445,7 +445,7 @@ public class JobsC_Tests
 		GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
 		helper.enabled = false;
 		SystemLanguage before = PlayerPrefsHelper.GetLanguage();
-		string english = File.ReadAllText(JobsC_Game.DataFile("locals/release/Localization_EN_v1.json"));
+		string english = File.ReadAllText(HeroGame.DataFile("locals/release/Localization_EN_v1.json"));
 		JSONClass russian = (JSONClass)JSONNode.Parse(english);
 		russian["win_ok"] = "Da";
 		string cache = PrefabManager.GetPathForFile("Localization__releaseRU");
@@ -468,13 +468,13 @@ public class JobsC_Tests
 		}
 	}
 
-	// Job 29: a report carries the reported player's messages; the server's ban push bans the
+	// A report carries the reported player's messages; the server's ban push bans the
 	// player in the chat until the ban's end; the push of another player's ban reaches the chat's
 	// ban notice.
 	[Fact]
 	public void ReportCarriesTheMessagesAndTheBanPushBansThePlayerInTheChat()
 	{
-		using JobsC_Game game = new JobsC_Game();
+		using HeroGame game = new HeroGame();
 		List<JSONClass> messages = new List<JSONClass> { (JSONClass)JSONNode.Parse("{\"m\": \"spam\"}"), (JSONClass)JSONNode.Parse("{\"m\": \"more\"}") };
 		game.m_Manager.m_RequestManager.ReportUser("p2", messages);
 		JSONClass sent = game.Sent();
@@ -500,12 +500,12 @@ public class JobsC_Tests
 		Assert.Contains(logged, text => text.StartsWith("SendChatBanMessage: room is null[True]"));
 	}
 
-	// Job 25: a badge not owned yet is bought on the server's word, and the badge screen hears
+	// A badge not owned yet is bought on the server's word, and the badge screen hears
 	// the answer; an owned one is refused; switching sends the packed badge.
 	[Fact]
 	public void BadgeIsBoughtOnTheServersWordAndTheBadgeScreenHearsIt()
 	{
-		using JobsC_Game game = new JobsC_Game("{\"public\": {\"name\": \"Ann\", \"badgesInfo\": {\"active\": 0, \"badges\": [3]}}}");
+		using HeroGame game = new HeroGame("{\"public\": {\"name\": \"Ann\", \"badgesInfo\": {\"active\": 0, \"badges\": [3]}}}");
 		List<RequestStatus> heard = new List<RequestStatus>();
 		UnityEngine.Events.UnityAction<RequestStatus> listener = heard.Add;
 		GUIEventManager.m_OnBuyBadgeClbck += listener;
@@ -535,11 +535,11 @@ public class JobsC_Tests
 		}
 	}
 
-	// Job 25: a planet skin is bought for its shop price, taken at once; an owned one is refused.
+	// A planet skin is bought for its shop price, taken at once; an owned one is refused.
 	[Fact]
 	public void PlanetSkinIsBoughtForItsShopPrice()
 	{
-		using JobsC_Game game = new JobsC_Game("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}}}}}");
+		using HeroGame game = new HeroGame("{\"planet\": {\"PlanetSkins\": {\"skins\": {\"ice\": {}}}}}");
 		BuildingManager buildings = game.m_Manager.m_BuildingManager;
 		buildings.m_MyGameManager = game.m_Manager;
 		Assert.Equal(InstanceErrors.YouAlreadyHaveThisSkin, buildings.BuyPlanetSkin("ice"));

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class Rules_PathTests
+public class PathTests
 {
 	[Fact]
 	public void FlatAiMeshFindsAPathAroundAWallAndNoneIntoIt()

@@ -3,7 +3,7 @@ using SimpleJSONExt;
 using UnityEngine;
 using Xunit;
 
-public class Rules_CrystalPriceTests
+public class CrystalPriceTests
 {
 	[Fact]
 	public void SpeedUpAndResourcePricesRunAlongTheirBandsFromTheAdminParameters()
@@ -11,11 +11,11 @@ public class Rules_CrystalPriceTests
 		GameHelper helper = new GameObject("Network").AddComponent<GameHelper>();
 		helper.enabled = false;
 		helper.m_CheckingUpdates = true;
-		CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(File.ReadAllText(JobsC_Game.DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
+		CommonParameters.PrepareParameters((JSONClass)JSONNode.Parse(File.ReadAllText(HeroGame.DataFile("dictionary/release/adminparams/adminparams_v1.json"))));
 
 		// Speed-ups: 1 a minute, 20 an hour, 260 a day, 1000 a week, straight lines between;
 		// up to ten minutes they are free in the tutorial.
-		DorsaLor.Info.PlayerInfo player = new JobsB_Game("{\"statistics\": {}}").m_Manager.m_LandLord;
+		DorsaLor.Info.PlayerInfo player = new ProfileGame("{\"statistics\": {}}").m_Manager.m_LandLord;
 		Assert.Equal(0, CommonParameters.GetPriceForTime(30, player));
 		player.PlayerStatistics.TutorialComplete();
 		Assert.Equal(0, CommonParameters.GetPriceForTime(0, player));

@@ -9,7 +9,7 @@ using SimpleJSONExt;
 using UnityEngine;
 using Xunit;
 
-public class JobsA_SignInTests
+public class SignInTests
 {
 	/// <summary>
 	/// The API and auth hosts on one loopback port: keeps each command with its data and answers
@@ -253,7 +253,7 @@ public class JobsA_SignInTests
 		}
 	}
 
-	// Job 3 to its end: the stored login enters the home planet through the game server, and the planet is
+	// The stored login enters the home planet through the game server, and the planet is
 	// built around the main house and the landing point the server has for a new character.
 	[Fact]
 	public void StoredLoginEntersTheHomePlanetBuiltAroundItsMainHouseAndLandingPoint()

@@ -3,7 +3,7 @@ using DorsaLor.Quests.Scripted;
 using SimpleJSONExt;
 using Xunit;
 
-public class Rules_QuestTests
+public class QuestTests
 {
 	[Fact]
 	public void QuestsAreBuiltByTheirClassNameAndLinkedToParentsOnlyWhenAllParentsAreListed()

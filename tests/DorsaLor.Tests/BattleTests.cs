@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>
 /// A game manager joined to a stand-in game server end that keeps every message the client sends.
 /// </summary>
-public class JobsB_Game
+public class ProfileGame
 {
 	public GameManager m_Manager;
 	public ServerEnd m_Server = new ServerEnd();
@@ -17,7 +17,7 @@ public class JobsB_Game
 	public const string c_Char = "Test_*_c1";
 
 	/// <summary>Builds the local player's profile from the given profile JSON.</summary>
-	public JobsB_Game(string playerJson = "{}")
+	public ProfileGame(string playerJson = "{}")
 	{
 		// Kept inactive, so it doesn't become the scene's GameManager that other tests see.
 		GameObject scene = new GameObject("GameManager");
@@ -60,7 +60,7 @@ public class JobsB_Game
 }
 
 /// <summary>A team screen that keeps what the team service tells it.</summary>
-public class JobsB_TeamScreen : FENNOVO.IAssembleTeamClient
+public class TeamScreen : FENNOVO.IAssembleTeamClient
 {
 	public List<string> m_Heard = new List<string>();
 	public void OnClearMemberSlot(FENNOVO.AssembleTeamSlot slot) { m_Heard.Add("clear " + slot.m_Slot); }
@@ -74,12 +74,12 @@ public class JobsB_TeamScreen : FENNOVO.IAssembleTeamClient
 	public void OnForceQueueCountdown(int seconds) { }
 }
 
-public class JobsB_BattleTests
+public class BattleTests
 {
 	[Fact]
-	public void Job13_WalkingModeOpensTheExploreWindowAndBuildingModeEndsIt()
+	public void WalkingModeOpensTheExploreWindowAndBuildingModeEndsIt()
 	{
-		JobsB_Game game = new JobsB_Game();
+		ProfileGame game = new ProfileGame();
 		// The planet's camera, driven by the building input; the hero's input is off until walking.
 		new GameObject("Camera").AddComponent<CameraTracker>();
 		InputControllerBuildings planetInput = new GameObject("PlanetInput").AddComponent<InputControllerBuildings>();
@@ -108,9 +108,9 @@ public class JobsB_BattleTests
 	}
 
 	[Fact]
-	public void Job14_ArenaQueueRequestThenCancelAndTheServerCancelPush()
+	public void ArenaQueueRequestThenCancelAndTheServerCancelPush()
 	{
-		JobsB_Game game = new JobsB_Game();
+		ProfileGame game = new ProfileGame();
 		// The team service reaches the portal through the scene's GameManager.
 		game.m_Manager.gameObject.SetActive(true);
 		GamePlayer me = new GameObject("Me").AddComponent<GamePlayer>();
@@ -120,14 +120,14 @@ public class JobsB_BattleTests
 		portal.m_MyGameManager = game.m_Manager;
 		game.m_Manager.m_BuildingManager.m_ArenaPortal = portal;
 		RequestManager requests = game.m_Manager.m_RequestManager;
-		JobsB_TeamScreen screen = new JobsB_TeamScreen();
+		TeamScreen screen = new TeamScreen();
 		FENNOVO.AssembleTeamService.Instance.Subscribe(screen);
 		try
 		{
 			FENNOVO.AssembleTeamService.Instance.JoinQueue("RandomArena");
 			JSONClass ask = game.Sent();
 			Assert.Equal("DorsaLor.Network.Request.ArenaDungeon.AskForArenaRequest", (string)ask["type"]);
-			Assert.Equal(JobsB_Game.c_Char, (string)ask["charId"]);
+			Assert.Equal(ProfileGame.c_Char, (string)ask["charId"]);
 			game.Reply(ask);
 			Assert.True(requests.IsInQueue());
 			// Already queued: nothing goes out, and the screens are not told of a queue.
@@ -168,16 +168,16 @@ public class JobsB_BattleTests
 	}
 
 	[Fact]
-	public void Job15_PartyInviteGoesOutAndThePartyPushesBuildAndEndThePartyOnTheClient()
+	public void PartyInviteGoesOutAndThePartyPushesBuildAndEndThePartyOnTheClient()
 	{
-		JobsB_Game game = new JobsB_Game();
+		ProfileGame game = new ProfileGame();
 		PartyInfo party = game.m_Manager.m_LandLord.GetPartyInfo();
 
 		game.m_Manager.InviteToParty("p2");
 		JSONClass invite = game.Sent();
 		Assert.EndsWith("InviteToPartyRequest", (string)invite["type"]);
 		Assert.Equal("p2", (string)invite["player_id"]);
-		Assert.Equal(JobsB_Game.c_Char, (string)invite["charId"]);
+		Assert.Equal(ProfileGame.c_Char, (string)invite["charId"]);
 		game.Reply(invite);
 
 		game.Push("{\"type\": \"PInv\", \"party\": {\"created\": true, \"id\": \"p2\", \"name\": \"two\", \"party\": {\"id\": \"party1\", \"creator\": \"Test\", \"members\": []}}}");
@@ -207,7 +207,7 @@ public class JobsB_BattleTests
 		game.Push("{\"type\": \"CMC\", \"party\": {\"id\": \"cm1\", \"creator\": \"Test\", \"type\": \"CustomMatch\", \"scene\": \"Arena_1\", \"members\": [{\"id\": \"Test\", \"name\": \"me\", \"instanceid\": \"i1\"}]}}");
 		Assert.True(started && party.IsInCustomMatch());
 		FENNOVO.AssembleTeamService service = FENNOVO.AssembleTeamService.Instance;
-		JobsB_TeamScreen screen = new JobsB_TeamScreen();
+		TeamScreen screen = new TeamScreen();
 		service.Subscribe(screen);
 		try
 		{
@@ -256,17 +256,17 @@ public class JobsB_BattleTests
 	}
 
 	[Fact]
-	public void Job16_PlanetAttackCutsTheOwnShieldAndLandsOnlyOncePerTarget()
+	public void PlanetAttackCutsTheOwnShieldAndLandsOnlyOncePerTarget()
 	{
 		long now = ServerTime.GetServerTime();
-		JobsB_Game game = new JobsB_Game("{\"World_Rating\": {\"shieldEnd\": " + (now + 3600) + "}}");
+		ProfileGame game = new ProfileGame("{\"World_Rating\": {\"shieldEnd\": " + (now + 3600) + "}}");
 		// Resource requests read the scene's GameManager; the attack's timer is its arena manager's.
 		ArenaManager arena = game.m_Manager.gameObject.AddComponent<ArenaManager>();
 		game.m_Manager.gameObject.SetActive(true);
 		try
 		{
 			RequestManager requests = game.m_Manager.m_RequestManager;
-			requests.AskForPlanetToAttack(JobsB_Game.c_Char);
+			requests.AskForPlanetToAttack(ProfileGame.c_Char);
 			JSONClass ask = game.Sent();
 			Assert.EndsWith("AskForPlanetAttackRequest", (string)ask["type"]);
 			Assert.True(game.m_Manager.m_LandLord.GetShieldEndTime() > now);
@@ -312,14 +312,14 @@ public class JobsB_BattleTests
 	}
 
 	[Fact]
-	public void Job17_RevengeNeedsEnergyAndGoesOutWithTheHistoryOfTheAttack()
+	public void RevengeNeedsEnergyAndGoesOutWithTheHistoryOfTheAttack()
 	{
-		JobsB_Game game = new JobsB_Game("{\"private\": {\"energy\": {\"value\": 0}}}");
-		Assert.Equal(InstanceErrors.NotEnoughEnergy, game.m_Manager.AskForRevenge(JobsB_Game.c_Char, "p2", "h1", null));
+		ProfileGame game = new ProfileGame("{\"private\": {\"energy\": {\"value\": 0}}}");
+		Assert.Equal(InstanceErrors.NotEnoughEnergy, game.m_Manager.AskForRevenge(ProfileGame.c_Char, "p2", "h1", null));
 		game.m_Manager.m_RequestManager.UpdateRequests();
 		Assert.Empty(game.m_Server.m_Requests);
 
-		game.m_Manager.m_RequestManager.AskForRevenge(JobsB_Game.c_Char, "p2", "h1");
+		game.m_Manager.m_RequestManager.AskForRevenge(ProfileGame.c_Char, "p2", "h1");
 		JSONClass revenge = game.Sent();
 		Assert.Equal("p2", (string)revenge["target"]);
 		Assert.Equal("h1", (string)revenge["historyId"]);
@@ -331,9 +331,9 @@ public class JobsB_BattleTests
 	}
 
 	[Fact]
-	public void Job18_PickingUpAnItemAsksTheServerForIt()
+	public void PickingUpAnItemAsksTheServerForIt()
 	{
-		JobsB_Game game = new JobsB_Game();
+		ProfileGame game = new ProfileGame();
 		BaseRequest answered = null;
 		game.m_Manager.m_RequestManager.PickUpItemRequest(12, request => answered = request);
 		JSONClass pick = game.Sent();

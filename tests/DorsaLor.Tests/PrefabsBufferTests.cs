@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class Rules_PrefabsBufferTests
+public class PrefabsBufferTests
 {
 	private static PrefabsBuffer.PrefabInfo MakeRow(PrefabsBuffer.ListOfGameObjects list, object parent, GameObject obj)
 	{

@@ -1,7 +1,7 @@
 using SimpleJSONExt;
 using Xunit;
 
-public class Rules_ScrollTests
+public class ScrollTests
 {
 	[Fact]
 	public void TalentLevelCapFollowsTheBuildingLevelWithMissingLevelsTakingTheOneBelow()

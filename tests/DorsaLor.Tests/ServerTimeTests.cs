@@ -4,7 +4,7 @@ using SimpleJSONExt;
 using DorsaLor.Scripts;
 using Xunit;
 
-public class Rules_ServerTimeTests
+public class ServerTimeTests
 {
 	[Fact]
 	public void RefreshDayTurnsAtTheRegionsHourFromTheAdminParametersOrAtFifteen()
@@ -12,7 +12,7 @@ public class Rules_ServerTimeTests
 		GameHelper helper = new UnityEngine.GameObject("Network").AddComponent<GameHelper>();
 		helper.enabled = false;
 		helper.m_CheckingUpdates = true;
-		JSONClass json = (JSONClass)JSONNode.Parse(File.ReadAllText(JobsC_Game.DataFile("dictionary/release/adminparams/adminparams_v1.json")));
+		JSONClass json = (JSONClass)JSONNode.Parse(File.ReadAllText(HeroGame.DataFile("dictionary/release/adminparams/adminparams_v1.json")));
 		CommonParameters.PrepareParameters(json);
 		// The shipped list names no default region: another region falls back to 15.
 		Assert.Equal(15, CommonParameters.GetTimingsInfo().GetRefreshHour("asia"));

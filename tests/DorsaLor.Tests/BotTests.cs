@@ -6,7 +6,7 @@ using DorsaLor.Mobs.Welrora.Strategy;
 using UnityEngine;
 using Xunit;
 
-public class Rules_BotTests
+public class BotTests
 {
 	[Fact]
 	public void BotPathPrefersFullyWalkableHexesSkipsUnwalkableOnesAndIsRecomputedOnlyInBattleRoyale()
@@ -21,14 +21,14 @@ public class Rules_BotTests
 		hexes[6].ReInitRelations(new List<IGraphPoint> { hexes[1], hexes[7] });
 
 		// The path runs finish first and leaves out the start.
-		Assert.Equal(new[] { 3, 2 }, Dijkstras.FindPath("Rules_Arena", hexes, 1, 3));
-		Assert.Null(Dijkstras.FindPath("Rules_Arena", hexes, 1, 7));
-		Assert.Empty(Dijkstras.FindPath("Rules_Arena", hexes, 1, 1));
+		Assert.Equal(new[] { 3, 2 }, Dijkstras.FindPath("Arena", hexes, 1, 3));
+		Assert.Null(Dijkstras.FindPath("Arena", hexes, 1, 7));
+		Assert.Empty(Dijkstras.FindPath("Arena", hexes, 1, 1));
 
 		// With the open way gone, an arena keeps the path it found; the battle royale looks again.
 		Assert.Equal(new[] { 3, 2 }, Dijkstras.FindPath("Planet_BattleRoyale", hexes, 1, 3));
 		hexes[1].RemoveReleation(2);
-		Assert.Equal(new[] { 3, 2 }, Dijkstras.FindPath("Rules_Arena", hexes, 1, 3));
+		Assert.Equal(new[] { 3, 2 }, Dijkstras.FindPath("Arena", hexes, 1, 3));
 		Assert.Equal(new[] { 3, 4 }, Dijkstras.FindPath("Planet_BattleRoyale", hexes, 1, 3));
 	}
 
@@ -42,8 +42,8 @@ public class Rules_BotTests
 		hexes[2].ReInitRelations(new List<IGraphPoint> { hexes[0] });
 		hexes[1].ReInitRelations(new List<IGraphPoint> { hexes[256] });
 
-		Assert.Equal(new[] { 0 }, Dijkstras.FindPath("Rules_WideArena", hexes, 2, 0));
-		Assert.Equal(new[] { 256 }, Dijkstras.FindPath("Rules_WideArena", hexes, 1, 256));
+		Assert.Equal(new[] { 0 }, Dijkstras.FindPath("WideArena", hexes, 2, 0));
+		Assert.Equal(new[] { 256 }, Dijkstras.FindPath("WideArena", hexes, 1, 256));
 	}
 
 	[Fact]

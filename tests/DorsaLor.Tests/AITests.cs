@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using DorsaLor.AI;
 using Xunit;
 
-public class Rules_AITests
+public class AITests
 {
 	private class Actor : IActor, IContext
 	{

@@ -2,7 +2,7 @@ using DorsaLor.League;
 using SimpleJSONExt;
 using Xunit;
 
-public class Rules_LeagueTests
+public class LeagueTests
 {
 	[Fact]
 	public void InstantPromotionNeedsTheNextDivisionsMarksAndIsClosedAtZeroAndAtTheTop()

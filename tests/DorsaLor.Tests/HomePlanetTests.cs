@@ -5,7 +5,7 @@ using SimpleJSONExt;
 using UnityEngine;
 using Xunit;
 
-public class JobsA_PlanetTests
+public class HomePlanetTests
 {
 	/// <summary>
 	/// A home-planet GameManager signed in as player "5" with the given profile, its requests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class Rules_DamageTests
+public class DamageTests
 {
 	private static BaseObject Make(string name, GameManager manager)
 	{

@@ -1,7 +1,7 @@
 using DorsaLor.Scripts;
 using Xunit;
 
-public class Rules_PrefsTests
+public class PrefsTests
 {
 	[Fact]
 	public void AccountsAreStoredPerRegionAndANewOneKeepsThePreviousAsTheOldLogin()
