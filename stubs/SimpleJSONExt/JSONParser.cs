@@ -22,14 +22,14 @@ namespace SimpleJSONExt
         {
             if (text == null)
                 return null;
-            JSONParser p = new JSONParser(text);
-            p.SkipSpace();
-            if (p.m_Pos >= text.Length)
+            JSONParser parser = new JSONParser(text);
+            parser.SkipSpace();
+            if (parser.m_Pos >= text.Length)
                 return null;
-            JSONNode node = p.ReadValue();
-            p.SkipSpace();
-            if (p.m_Pos < text.Length)
-                throw p.Fault("text after the end of the JSON value");
+            JSONNode node = parser.ReadValue();
+            parser.SkipSpace();
+            if (parser.m_Pos < text.Length)
+                throw parser.Fault("text after the end of the JSON value");
             return node;
         }
 
