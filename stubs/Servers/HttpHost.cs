@@ -60,8 +60,7 @@ namespace Servers
 			m_Listener = new TcpListener(IPAddress.Loopback, port);
 			m_Listener.Start();
 			Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
-			Thread thread = new Thread(AcceptLoop) { IsBackground = true, Name = name };
-			thread.Start();
+			new Thread(AcceptLoop) { IsBackground = true, Name = name }.Start();
 		}
 
 		public int Port { get; private set; }
@@ -87,8 +86,7 @@ namespace Servers
 				{
 					return;
 				}
-				Thread thread = new Thread(() => Serve(client)) { IsBackground = true, Name = m_Name + " client" };
-				thread.Start();
+				new Thread(() => Serve(client)) { IsBackground = true, Name = m_Name + " client" }.Start();
 			}
 		}
 
