@@ -41,7 +41,7 @@ namespace DorsaLor.Mobs.Welrora.Strategy
 
             // The mob is cached until it dies or leaves the tower's attack radius. The first match in the bot's mob list is taken.
             if (m_Goblin != null && (m_Goblin.IsDead() ||
-                Vector3.Distance(tower.GetLocalPosition(), ((MOBA_WalkingMob)m_Goblin).GetLocalPosition()) > tower.GetAttackRadius()))
+                Vector3.Distance(tower.GetLocalPosition(), m_Goblin.GetLocalPosition()) > tower.GetAttackRadius()))
             {
                 m_Goblin = null;
             }
