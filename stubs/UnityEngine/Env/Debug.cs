@@ -135,7 +135,7 @@ namespace UnityEngine
 
 		public void Log(LogType logType, string tag, object message)
 		{
-			Log(logType, (object)Tagged(tag, message));
+			Log(logType, Tagged(tag, message));
 		}
 
 		public void Log(LogType logType, string tag, object message, Object context)
@@ -150,7 +150,7 @@ namespace UnityEngine
 
 		public void Log(string tag, object message)
 		{
-			Log(LogType.Log, (object)Tagged(tag, message));
+			Log(LogType.Log, Tagged(tag, message));
 		}
 
 		public void Log(string tag, object message, Object context)
@@ -160,7 +160,7 @@ namespace UnityEngine
 
 		public void LogWarning(string tag, object message)
 		{
-			Log(LogType.Warning, (object)Tagged(tag, message));
+			Log(LogType.Warning, Tagged(tag, message));
 		}
 
 		public void LogWarning(string tag, object message, Object context)
@@ -170,7 +170,7 @@ namespace UnityEngine
 
 		public void LogError(string tag, object message)
 		{
-			Log(LogType.Error, (object)Tagged(tag, message));
+			Log(LogType.Error, Tagged(tag, message));
 		}
 
 		public void LogError(string tag, object message, Object context)
