@@ -528,8 +528,7 @@ namespace UnityEngine
 				return;
 			if (s_Trace && (name == "Awake" || name == "Start" || name == "OnDestroy"))
 				Trace(name + " " + mb.GetType().FullName + " on '" + mb.m_GameObject.name + "'");
-			object result = Invoke(m, mb, null);
-			IEnumerator routine = result as IEnumerator;
+			IEnumerator routine = Invoke(m, mb, null) as IEnumerator;
 			if (routine != null && !mb.m_Destroyed)
 				StartCoroutine(mb, routine, name);
 		}

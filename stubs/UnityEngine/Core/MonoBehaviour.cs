@@ -33,8 +33,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			object result = Engine.CallByName(this, methodName, value, value != null, true);
-			IEnumerator routine = result as IEnumerator;
+			IEnumerator routine = Engine.CallByName(this, methodName, value, value != null, true) as IEnumerator;
 			if (routine == null)
 				return null;
 			return Engine.StartCoroutine(this, routine, methodName);
