@@ -786,11 +786,11 @@ namespace UnityEngine
 
 		static Transform CopyTree(Transform src, Transform parent, Dictionary<object, object> map)
 		{
-			GameObject s = src.m_GameObject;
-			GameObject go = new GameObject(s.name, src.GetType());
-			go.m_ActiveSelf = s.m_ActiveSelf;
-			go.layer = s.layer;
-			go.tag = s.tag;
+			GameObject srcGo = src.m_GameObject;
+			GameObject go = new GameObject(srcGo.name, src.GetType());
+			go.m_ActiveSelf = srcGo.m_ActiveSelf;
+			go.layer = srcGo.layer;
+			go.tag = srcGo.tag;
 			Transform t = go.m_Transform;
 			t.m_LocalPosition = src.m_LocalPosition;
 			t.m_LocalRotation = src.m_LocalRotation;
@@ -802,11 +802,11 @@ namespace UnityEngine
 				parent.m_Children.Add(t);
 				Add(s_GameObjects, go);
 			}
-			map[s] = go;
+			map[srcGo] = go;
 			map[src] = t;
 			// the components first (made, not yet woken), then the children
 			List<KeyValuePair<Component, Component>> made = new List<KeyValuePair<Component, Component>>();
-			foreach (Component c in s.m_Components)
+			foreach (Component c in srcGo.m_Components)
 			{
 				if (c == src || c.m_Destroyed)
 					continue;
@@ -871,13 +871,13 @@ namespace UnityEngine
 				return s_Skip;
 			if (type.IsArray)
 			{
-				Array a = (Array)value;
-				if (a.Rank != 1)
-					return a.Clone();
-				Array copy = Array.CreateInstance(type.GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++)
+				Array array = (Array)value;
+				if (array.Rank != 1)
+					return array.Clone();
+				Array copy = Array.CreateInstance(type.GetElementType(), array.Length);
+				for (int i = 0; i < array.Length; i++)
 				{
-					object v = CopyValue(a.GetValue(i), map, all, depth + 1);
+					object v = CopyValue(array.GetValue(i), map, all, depth + 1);
 					copy.SetValue(v == s_Skip ? null : v, i);
 				}
 				return copy;

@@ -8,9 +8,9 @@ namespace UnityEngine
 	{
 		public static ScriptableObject CreateInstance(string className)
 		{
-			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				Type t = a.GetType(className);
+				Type t = assembly.GetType(className);
 				if (t != null)
 					return CreateInstance(t);
 			}

@@ -112,9 +112,9 @@ namespace UnityEngine
 
 		internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
 		{
-			LogCallback main = logMessageReceived;
-			if (main != null && Engine.IsMainThread)
-				main(condition, stackTrace, type);
+			LogCallback callback = logMessageReceived;
+			if (callback != null && Engine.IsMainThread)
+				callback(condition, stackTrace, type);
 		}
 
 		public static string persistentDataPath

@@ -62,12 +62,12 @@ namespace UnityEngine
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			foreach (string line in stackTrace.Split('\n'))
 			{
-				string l = line.TrimEnd('\r');
-				if (l.TrimStart().StartsWith("at System.Reflection.") || l.TrimStart().StartsWith("at System.RuntimeMethodHandle."))
+				string frame = line.TrimEnd('\r');
+				if (frame.TrimStart().StartsWith("at System.Reflection.") || frame.TrimStart().StartsWith("at System.RuntimeMethodHandle."))
 					continue;
 				if (sb.Length > 0)
 					sb.Append('\n');
-				sb.Append(l);
+				sb.Append(frame);
 			}
 			return sb.ToString();
 		}
