@@ -62,12 +62,12 @@ namespace UnityEngine
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			foreach (string line in stackTrace.Split('\n'))
 			{
-				string l = line.TrimEnd('\r');
-				if (l.TrimStart().StartsWith("at System.Reflection.") || l.TrimStart().StartsWith("at System.RuntimeMethodHandle."))
+				string frame = line.TrimEnd('\r');
+				if (frame.TrimStart().StartsWith("at System.Reflection.") || frame.TrimStart().StartsWith("at System.RuntimeMethodHandle."))
 					continue;
 				if (sb.Length > 0)
 					sb.Append('\n');
-				sb.Append(l);
+				sb.Append(frame);
 			}
 			return sb.ToString();
 		}
@@ -135,7 +135,7 @@ namespace UnityEngine
 
 		public void Log(LogType logType, string tag, object message)
 		{
-			Log(logType, (object)Tagged(tag, message));
+			Log(logType, Tagged(tag, message));
 		}
 
 		public void Log(LogType logType, string tag, object message, Object context)
@@ -150,7 +150,7 @@ namespace UnityEngine
 
 		public void Log(string tag, object message)
 		{
-			Log(LogType.Log, (object)Tagged(tag, message));
+			Log(LogType.Log, Tagged(tag, message));
 		}
 
 		public void Log(string tag, object message, Object context)
@@ -160,7 +160,7 @@ namespace UnityEngine
 
 		public void LogWarning(string tag, object message)
 		{
-			Log(LogType.Warning, (object)Tagged(tag, message));
+			Log(LogType.Warning, Tagged(tag, message));
 		}
 
 		public void LogWarning(string tag, object message, Object context)
@@ -170,7 +170,7 @@ namespace UnityEngine
 
 		public void LogError(string tag, object message)
 		{
-			Log(LogType.Error, (object)Tagged(tag, message));
+			Log(LogType.Error, Tagged(tag, message));
 		}
 
 		public void LogError(string tag, object message, Object context)
