@@ -236,7 +236,7 @@ public class ActiveSpell : ElementBase
 	/// </summary>
 	public static Vector3 GetVectorFromId(ushort id)
 	{
-		return new Vector3((float)(id >> 8), (float)(id & 0xFF), 0f);
+		return new Vector3(id >> 8, id & 0xFF, 0f);
 	}
 
 	public static ushort GetIdFromVector(Vector3 vector)

@@ -2135,7 +2135,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
     {
         if (!m_LandLord.GetFriendsInfo().OnRemovedMeFromFriends(friend))
             return;
-        DorsaLor.Network.Chat.Chat.GetInstance().RemoveFriend((string)friend["id"]);
+        DorsaLor.Network.Chat.Chat.GetInstance().RemoveFriend(friend["id"]);
         GUIEventManager.OnFriendRemovedMeRequest(new FriendInfo(friend));
     }
 
