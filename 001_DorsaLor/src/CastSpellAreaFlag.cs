@@ -6,6 +6,6 @@ using System;
 [Flags]
 public enum CastSpellAreaFlag
 {
-	Buff = 1,
-	Damage = 2,
+	Buff = SpellCastArea.FriendFlag,
+	Damage = SpellCastArea.EnemyFlag,
 }

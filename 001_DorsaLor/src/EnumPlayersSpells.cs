@@ -4,7 +4,7 @@
 /// </summary>
 public static class EnumPlayersSpells
 {
-	public const int ALLY = 1;
+	public const int ALLY = SpellCastArea.FriendFlag;
 
-	public const int ENEMY = 2;
+	public const int ENEMY = SpellCastArea.EnemyFlag;
 }

@@ -7,6 +7,6 @@ using System;
 [Flags]
 public enum HitType : byte
 {
-	Attack = 2,
-	Block = 8,
+	Attack = ElementBase.DamageFlagEnemy,
+	Block = ElementBase.DamageFlagBlock,
 }

@@ -30,7 +30,7 @@ namespace DorsaLor.Network.Chat
             Banned
         }
 
-        public const int c_MaxMessages = 20;
+        public const int c_MaxMessages = Chat.MAX_CHAT_MESSAGES;
 
         private readonly string m_Name;
         private readonly ChatType m_Type;
