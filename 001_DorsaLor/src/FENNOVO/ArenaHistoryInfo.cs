@@ -36,8 +36,8 @@ namespace FENNOVO
 
             if (m_Story.m_Scores.Length > 1)
             {
-                int my = m_Story.m_MyTeamNum < m_Story.m_Scores.Length ? m_Story.m_MyTeamNum : 0;
-                m_Score.text = m_Story.m_Scores[my] + " : " + m_Story.m_Scores[1 - my];
+                int myTeam = m_Story.m_MyTeamNum < m_Story.m_Scores.Length ? m_Story.m_MyTeamNum : 0;
+                m_Score.text = m_Story.m_Scores[myTeam] + " : " + m_Story.m_Scores[1 - myTeam];
             }
             m_Duration.text = GUICanvasBattleHistory.c_Duration + ": " + LocalizationManager.GetTimeLocalization(m_Story.m_Duration);
 

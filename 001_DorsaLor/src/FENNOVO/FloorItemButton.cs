@@ -23,8 +23,8 @@ namespace FENNOVO
 			if (obj == null || obj.Length == 0) return;
 
 			m_FloorItem = obj[0] as ItemOnTheFloor;
-			ItemNew it = (m_FloorItem != null && m_FloorItem.m_Item != null) ? m_FloorItem.m_Item.m_Item : null;
-			Sprite sprite = it != null ? it.GetItemImage() : null;
+			ItemNew item = (m_FloorItem != null && m_FloorItem.m_Item != null) ? m_FloorItem.m_Item.m_Item : null;
+			Sprite sprite = item != null ? item.GetItemImage() : null;
 			if (m_Ico != null)
 			{
 				m_Ico.enabled = sprite != null;
