@@ -7,7 +7,7 @@ using DorsaLor.League;
 using DorsaLor.Quests.Info;
 
 /// <summary>
-/// The game's analytics events: each job reports what happened with a name and a few parameters.
+/// The game's analytics events: each part of the game reports what happened with a name and a few parameters.
 /// No analytics service is set up here, so every event goes to the log.
 /// </summary>
 public static class AnalyticsEvents

@@ -537,7 +537,7 @@ public static class GUIEventManager
     /// <summary>
     /// Add scores from a player
     /// </summary>
-    /// <param name="value">Scores</param>
+    /// <param name="scr">Scores</param>
     public static void OnArenaScoresAdd(int colorNum, ushort scr) { if (m_OnArenaScoresAddClbck != null) { m_OnArenaScoresAddClbck(colorNum, scr); } }
     #endregion
 

@@ -9,7 +9,7 @@ using DorsaLor.Network.InApp;
 using FENNOVO;
 
 /// <summary>
-/// Root of a game scene and hub of its jobs. It holds the scene's managers, keeps every networked
+/// Root of a game scene and hub of the player's actions. It holds the scene's managers, keeps every networked
 /// object by instance id, carries RequestManager's JSON requests to the game server over its own
 /// net view and hands the server's replies and pushed messages back. SceneLoader creates it from the
 /// GameManager prefab; GameManagerHex, GameManagerDungeon and GameManagerBattleRoyale change the
@@ -1596,7 +1596,7 @@ public class GameManager : UnnyNetView, FriendsInfo.IFriendsListener
 
     #endregion
 
-    #region Jobs
+    #region Player actions
 
     public InstanceErrors TryToTakeCrystals(int price)
     {

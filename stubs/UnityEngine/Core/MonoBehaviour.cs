@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal bool m_Awoken;
 		internal bool m_Started;
-		internal bool m_StartQueued;
 		internal bool m_Live;
 
 		public static void print(object message)

@@ -9,7 +9,7 @@ namespace UnityEngine
 
 	public static class Cursor
 	{
-		// Kept only; there is no cursor to draw.
+		// Does nothing; there is no cursor to draw.
 		public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
 		{
 		}
