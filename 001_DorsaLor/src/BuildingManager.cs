@@ -626,8 +626,8 @@ public class BuildingManager : MonoBehaviour
             {
                 WallInfo toInfo = this.m_WallsToPoint[info.m_FromKey];
                 WallInfo fromInfo = this.m_WallsFromPoint[info.m_ToKey];
-                Vector3 vector3 = ((toInfo.m_FromPoint + fromInfo.m_ToPoint) / 2f) * this.m_Physics.m_PlanetRadius;
-                return new BuildingPosition(vector3, Quaternion.LookRotation(fromInfo.m_ToPoint - toInfo.m_FromPoint, vector3), info.m_CellKey);
+                Vector3 gatePosition = ((toInfo.m_FromPoint + fromInfo.m_ToPoint) / 2f) * this.m_Physics.m_PlanetRadius;
+                return new BuildingPosition(gatePosition, Quaternion.LookRotation(fromInfo.m_ToPoint - toInfo.m_FromPoint, gatePosition), info.m_CellKey);
             }
         }
         info = null;
