@@ -46,21 +46,21 @@ public class BuildingManagerArena : BuildingManagerScene
 			Fabric.Crashlytics.Crashlytics.RecordCustomException("ApplyInitialCamera", "Scene: " + m_MyGameManager.GetLevelName() + ";" + m_MyGameManager.m_ArenaManager.enabled, Environment.StackTrace);
 			return;
 		}
-		Vector3 vector;
+		Vector3 toEnemy;
 		// Direction from this team's spawn toward the enemy's. Team1 goes from point 0 to point 1;
 		// any other tag uses the reverse.
 		if (player.mobTag == BaseObject.MobTag.Team1)
 		{
-			vector = m_MyGameManager.m_ArenaManager.m_RespawnPoints[1][0] - m_MyGameManager.m_ArenaManager.m_RespawnPoints[0][0];
+			toEnemy = m_MyGameManager.m_ArenaManager.m_RespawnPoints[1][0] - m_MyGameManager.m_ArenaManager.m_RespawnPoints[0][0];
 		}
 		else
 		{
-			vector = -(m_MyGameManager.m_ArenaManager.m_RespawnPoints[1][0] - m_MyGameManager.m_ArenaManager.m_RespawnPoints[0][0]);
+			toEnemy = -(m_MyGameManager.m_ArenaManager.m_RespawnPoints[1][0] - m_MyGameManager.m_ArenaManager.m_RespawnPoints[0][0]);
 		}
 		// A negative dot means the camera's right vector points away from that direction, e.g.
-		// vector (10,0,0) against right (-1,0,0) gives -10, so the camera turns half around.
-		float num = Vector3.Dot(vector, player.m_VectorRight);
-		if (num < 0f)
+		// toEnemy (10,0,0) against right (-1,0,0) gives -10, so the camera turns half around.
+		float rightDot = Vector3.Dot(toEnemy, player.m_VectorRight);
+		if (rightDot < 0f)
 		{
 			player.RotateCameraHalfTurn(180f);
 		}
@@ -476,32 +476,32 @@ public class BuildingManagerArena : BuildingManagerScene
 		{
 			return;
 		}
-		Vector3 vector = new Vector3(0f, 0.05f, 0f);
-		string text = (string)asObject["zones"];
-		string[] array = text.Split(';');
-		for (int i = 0; i < array.Length; i++)
+		Vector3 zoneOffset = new Vector3(0f, 0.05f, 0f);
+		string zones = (string)asObject["zones"];
+		string[] zoneEntries = zones.Split(';');
+		for (int i = 0; i < zoneEntries.Length; i++)
 		{
-			string[] array2 = array[i].Split(':');
-			int result;
-			if (!int.TryParse(array2[0], out result))
+			string[] keyAndAngles = zoneEntries[i].Split(':');
+			int buildingKey;
+			if (!int.TryParse(keyAndAngles[0], out buildingKey))
 			{
-				Debug.LogError("couldn't parse key to int " + array2[0]);
+				Debug.LogError("couldn't parse key to int " + keyAndAngles[0]);
 				continue;
 			}
 			TowerZone towerZone = new TowerZone();
-			m_AllAreaZones.Add(result, towerZone);
-			string[] array3 = array2[1].Split(',');
-			for (int j = 0; j < array3.Length; j++)
+			m_AllAreaZones.Add(buildingKey, towerZone);
+			string[] angles = keyAndAngles[1].Split(',');
+			for (int j = 0; j < angles.Length; j++)
 			{
-				if (!int.TryParse(array3[j], out int result2))
+				if (!int.TryParse(angles[j], out int angle))
 				{
-					Debug.LogError("couldn't parse angle to int " + array3[j]);
+					Debug.LogError("couldn't parse angle to int " + angles[j]);
 					continue;
 				}
-				BaseObject buildingAtPosition = GetBuildingAtPosition(result);
+				BaseObject buildingAtPosition = GetBuildingAtPosition(buildingKey);
 				if (buildingAtPosition == null)
 				{
-					Debug.LogError("No building at key " + result);
+					Debug.LogError("No building at key " + buildingKey);
 					continue;
 				}
 				GameObject clientOnlyPrefab;
@@ -518,8 +518,8 @@ public class BuildingManagerArena : BuildingManagerScene
 					clientOnlyPrefab = PrefabManager.GetClientOnlyPrefab(PrefabPlayerClient.ZoneEnemy);
 					transform = clientOnlyPrefab.transform;
 					transform.parent = buildingAtPosition.m_Transform;
-					transform.localEulerAngles = new Vector3(0f, result2, 0f);
-					transform.localPosition = vector;
+					transform.localEulerAngles = new Vector3(0f, angle, 0f);
+					transform.localPosition = zoneOffset;
 					transform.localScale = Vector3.one;
 					towerZone.m_SecondState.Add(clientOnlyPrefab);
 					clientOnlyPrefab.SetActive(value: false);
@@ -527,8 +527,8 @@ public class BuildingManagerArena : BuildingManagerScene
 				}
 				transform = clientOnlyPrefab.transform;
 				transform.parent = buildingAtPosition.m_Transform;
-				transform.localEulerAngles = new Vector3(0f, result2, 0f);
-				transform.localPosition = vector;
+				transform.localEulerAngles = new Vector3(0f, angle, 0f);
+				transform.localPosition = zoneOffset;
 				transform.localScale = Vector3.one;
 				towerZone.m_NormalState.Add(clientOnlyPrefab);
 			}
