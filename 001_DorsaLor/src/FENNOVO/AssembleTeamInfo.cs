@@ -64,15 +64,15 @@ namespace FENNOVO
 			}
 			// "Become spectator" is offered only when not already one, and "leave" only when
 			// already one.
-			bool flag = AssembleTeamService.Instance.IsPlayerSpectrator();
+			bool isSpectator = AssembleTeamService.Instance.IsPlayerSpectrator();
 			GUIManager.m_Instance.PopupPanel.Show(this.m_Parent, parent, new PnlPopup.ActionData[]
 			{
-				new PnlPopup.ActionData(LocalizationManager.GetLocalization("win_at_bs"), new UnityAction(this.OnBecomeSpectrator), !flag, true),
+				new PnlPopup.ActionData(LocalizationManager.GetLocalization("win_at_bs"), new UnityAction(this.OnBecomeSpectrator), !isSpectator, true),
 				new PnlPopup.ActionData(LocalizationManager.GetLocalization("win_at_is"), delegate()
 				{
 					this.DoShowInvitePanel(slot, new UnityAction<IPreArenaCharacterSlot, string>(this.OnInviteSpectrator));
 				}, true, true),
-				new PnlPopup.ActionData(LocalizationManager.GetLocalization("win_pa_l"), new UnityAction(this.OnLeave), flag, true)
+				new PnlPopup.ActionData(LocalizationManager.GetLocalization("win_pa_l"), new UnityAction(this.OnLeave), isSpectator, true)
 			});
 		}
 
@@ -160,26 +160,26 @@ namespace FENNOVO
 				ChatRoom room = Chat.GetInstance().GetRoom(ChatRoom.ChatType.Guild);
 				if (room != null)
 				{
-					List<GuildMemberInfo> members = GUIManager.m_MyGameManager.m_LandLord.Guild.GetMembers();
-					List<ChatMember> members2 = room.GetMembers();
+					List<GuildMemberInfo> guildMembers = GUIManager.m_MyGameManager.m_LandLord.Guild.GetMembers();
+					List<ChatMember> chatMembers = room.GetMembers();
 					partyRoomInfo = GUIManager.m_MyGameManager.m_LandLord.GetPartyInfo();
 					list = new List<Mate>();
 					// With only one guild member the list stays empty and no filtering runs.
-					if (members.Count > 1)
+					if (guildMembers.Count > 1)
 					{
-						for (int i = 0; i < members.Count; i++)
+						for (int i = 0; i < guildMembers.Count; i++)
 						{
 							// Offers guild members, except the player, who are also present in
 							// guild chat, at most once each.
-							if (!string.Equals(members[i].GetId(), GUIManager.m_MyGameManager.m_LandLord.PlayerId))
+							if (!string.Equals(guildMembers[i].GetId(), GUIManager.m_MyGameManager.m_LandLord.PlayerId))
 							{
-								for (int j = 0; j < members2.Count; j++)
+								for (int j = 0; j < chatMembers.Count; j++)
 								{
-									if (string.Equals(members2[j].GetPlayerId(), members[i].GetId()))
+									if (string.Equals(chatMembers[j].GetPlayerId(), guildMembers[i].GetId()))
 									{
 										string guildId = GUIManager.m_MyGameManager.m_LandLord.Guild.GetGuildId();
 										GuildApi.GuildType guildType = GUIManager.m_MyGameManager.m_LandLord.Guild.GetGuildType();
-										list.Add(new Mate(members2[j].GetPlayerId(), members[i].GetName(), guildId, guildType));
+										list.Add(new Mate(chatMembers[j].GetPlayerId(), guildMembers[i].GetName(), guildId, guildType));
 										break;
 									}
 								}
@@ -187,25 +187,25 @@ namespace FENNOVO
 						}
 						if (partyRoomInfo != null)
 						{
-							List<PartyMember> members3 = partyRoomInfo.GetMembers();
-							for (int k = 0; k < members3.Count; k++)
+							List<PartyMember> partyMembers = partyRoomInfo.GetMembers();
+							for (int k = 0; k < partyMembers.Count; k++)
 							{
 								// FindIndex runs the lambda right away, so capturing the loop
 								// counter is fine here.
-								int num = list.FindIndex((Mate x) => string.Equals(x.m_Id, members3[k].GetPlayerId()));
-								if (num >= 0)
+								int mateIndex = list.FindIndex((Mate x) => string.Equals(x.m_Id, partyMembers[k].GetPlayerId()));
+								if (mateIndex >= 0)
 								{
-									list.RemoveAt(num);
+									list.RemoveAt(mateIndex);
 								}
 							}
 						}
 						// Drops players already placed in friend slots. Slot 0 is not checked.
 						for (int l = 1; l < this.m_FriendInviteSlots.Count; l++)
 						{
-							int num2 = list.FindIndex((Mate x) => string.Equals(x.m_Id, this.m_FriendInviteSlots[l].GetPlayerId()));
-							if (num2 >= 0)
+							int mateIndex = list.FindIndex((Mate x) => string.Equals(x.m_Id, this.m_FriendInviteSlots[l].GetPlayerId()));
+							if (mateIndex >= 0)
 							{
-								list.RemoveAt(num2);
+								list.RemoveAt(mateIndex);
 							}
 						}
 					}
@@ -228,31 +228,31 @@ namespace FENNOVO
 		{
 			// The index counts within its own team's list, so friend and enemy slots can share a
 			// number. A slot that is not a TeamInviteSlotBase makes the cast throw.
-			int num = this.m_FriendInviteSlots.IndexOf((TeamInviteSlotBase)original);
-			if (num >= 0)
+			int slotIndex = this.m_FriendInviteSlots.IndexOf((TeamInviteSlotBase)original);
+			if (slotIndex >= 0)
 			{
-				return new AssembleTeamSlot(AssemblingTeam.Player, num);
+				return new AssembleTeamSlot(AssemblingTeam.Player, slotIndex);
 			}
-			num = this.m_EnemyInviteSlots.IndexOf((TeamInviteSlotBase)original);
-			if (num >= 0)
+			slotIndex = this.m_EnemyInviteSlots.IndexOf((TeamInviteSlotBase)original);
+			if (slotIndex >= 0)
 			{
-				return new AssembleTeamSlot(AssemblingTeam.Enemy, num);
+				return new AssembleTeamSlot(AssemblingTeam.Enemy, slotIndex);
 			}
 			throw new InvalidOperationException("Can't find slot index. Bullshit that shouldn't happen ever");
 		}
 
 		public int GetAcceptedPartyMembersCount()
 		{
-			int num = 0;
+			int acceptedCount = 0;
 			// Covers both teams.
 			foreach (IPreArenaCharacterSlot preArenaCharacterSlot in this.m_AllSots)
 			{
 				if (preArenaCharacterSlot.IsAccepted())
 				{
-					num++;
+					acceptedCount++;
 				}
 			}
-			return num;
+			return acceptedCount;
 		}
 
 		private void SetIntractable(bool value)
