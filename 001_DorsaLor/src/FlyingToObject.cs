@@ -17,13 +17,13 @@ public class FlyingToObject : VisualAnimation
 	{
 		if (!(m_Target == null))
 		{
-			Vector3 vector = m_Target.m_Transform.position - m_Transform.position;
-			float magnitude = vector.magnitude;
-			float num = Time.deltaTime * m_Velocity;
-			Vector3 vector2 = vector.normalized * num;
+			Vector3 toTarget = m_Target.m_Transform.position - m_Transform.position;
+			float magnitude = toTarget.magnitude;
+			float stepLength = Time.deltaTime * m_Velocity;
+			Vector3 step = toTarget.normalized * stepLength;
 			// Snap onto the target when this frame's step would reach or pass it, so the
 			// projectile never overshoots.
-			if (magnitude <= num)
+			if (magnitude <= stepLength)
 			{
 				m_Transform.position = m_Target.m_Transform.position;
 				TargetWasReached();
@@ -34,11 +34,11 @@ public class FlyingToObject : VisualAnimation
 			if (m_Physics.IsSpherePhysics() && magnitude > 5f)
 			{
 				Vector3 gravityForPosition = m_Physics.GetGravityForPosition(m_Transform.localPosition);
-				Vector3 vector3 = Vector3.Cross(vector2, gravityForPosition);
-				vector3.Normalize();
-				vector2 = Vector3.Cross(gravityForPosition, vector3) * vector2.magnitude;
+				Vector3 sideAxis = Vector3.Cross(step, gravityForPosition);
+				sideAxis.Normalize();
+				step = Vector3.Cross(gravityForPosition, sideAxis) * step.magnitude;
 			}
-			m_Transform.position += vector2;
+			m_Transform.position += step;
 		}
 	}
 }
