@@ -97,10 +97,10 @@ public class FrostHailParts : MonoBehaviour
 			};
 			item.m_Object.transform.parent = m_Transform;
 			item.m_Object.transform.localRotation = Quaternion.identity;
-			float num = Random.value * Mathf.PI * 2f;
+			float angle = Random.value * Mathf.PI * 2f;
 			// Distance is 10% to 100% of the radius, e.g. 0.6 to 6 at the default.
-			float num2 = (0.1f + 0.9f * Random.value) * m_Radius;
-			item.m_Object.transform.position = m_Transform.position + m_Transform.up * 10f + (m_Transform.right * Mathf.Sin(num) + m_Transform.forward * Mathf.Cos(num)) * num2;
+			float distance = (0.1f + 0.9f * Random.value) * m_Radius;
+			item.m_Object.transform.position = m_Transform.position + m_Transform.up * 10f + (m_Transform.right * Mathf.Sin(angle) + m_Transform.forward * Mathf.Cos(angle)) * distance;
 			m_ActiveParts.Add(item);
 		}
 	}
