@@ -80,8 +80,8 @@ public class GameOverCamera : MonoBehaviour
 	private void InstantiateCharacters(ArenaResult arenaResult)
 	{
 		List<PlayersInfo> connectedPlayers = GUIManager.m_MyGameManager.m_ArenaManager.m_ConnectedPlayers;
-		int num = 0;
-		int num2 = 0;
+		int ownCount = 0;
+		int enemyCount = 0;
 		GamePlayer myPlayer = GUIManager.m_MyGameManager.m_MyPlayer;
 		if (myPlayer == null)
 		{
@@ -91,29 +91,29 @@ public class GameOverCamera : MonoBehaviour
 		BaseObject.MobTag mobTag = myPlayer.mobTag;
 		for (int i = 0; i < connectedPlayers.Count; i++)
 		{
-			int num3;
+			int slot;
 			if (connectedPlayers[i].avatar.mobTag == mobTag)
 			{
-				num3 = num++;
+				slot = ownCount++;
 			}
 			else
 			{
-				int num4 = 3;
-				int num5 = num2;
-				num2 = num5 + 1;
-				num3 = num4 + num5;
+				int firstEnemySlot = 3;
+				int enemyIndex = enemyCount;
+				enemyCount = enemyIndex + 1;
+				slot = firstEnemySlot + enemyIndex;
 			}
-			int index = num3;
+			int index = slot;
 			GamePlayer avatar = connectedPlayers[i].avatar;
 			m_Chars[index] = PrefabManager.GetInstantiatedCharacter(avatar.m_HeroType, avatar.GetPlayerInfo().GetCurrentCharacter().GetPublicInfo().ActiveSkin).transform;
 		}
 		GameObject original = null;
-		BaseObject.MobTag mobTag2 = myPlayer.mobTag;
+		BaseObject.MobTag victoryTag = myPlayer.mobTag;
 		switch (arenaResult)
 		{
 		case ArenaResult.Lost:
 			// On a loss the scene is set at the enemy team's victory transform.
-			mobTag2 = ArenaManager.GetEnemyTag(myPlayer.mobTag);
+			victoryTag = ArenaManager.GetEnemyTag(myPlayer.mobTag);
 			ApplyLeftTeamAnimations(win: false);
 			ApplyRightTeamAnimations(win: true);
 			original = PrefabManager.GetClientOnlyPrefab(PrefabPlayerClient.DefeatCamAnim);
@@ -130,7 +130,7 @@ public class GameOverCamera : MonoBehaviour
 			original = PrefabManager.GetClientOnlyPrefab(PrefabPlayerClient.WinCamAnim);
 			break;
 		}
-		m_Parent = (GameManager.GetGameManager().m_BuildingManager as BuildingManagerArena).GetVictoryTransform(mobTag2);
+		m_Parent = (GameManager.GetGameManager().m_BuildingManager as BuildingManagerArena).GetVictoryTransform(victoryTag);
 		// original stays null unless arenaResult is Lost, Won, FlawlessVictory or Draw.
 		LinkToChild component = original.GetComponent<LinkToChild>();
 		Transform transform = original.transform;
@@ -204,12 +204,12 @@ public class GameOverCamera : MonoBehaviour
 		}
 	}
 
-	private void LookAtEachOther(int num1, int num2)
+	private void LookAtEachOther(int ownSlot, int enemySlot)
 	{
-		if (m_Chars[num1] != null && m_Chars[num2] != null)
+		if (m_Chars[ownSlot] != null && m_Chars[enemySlot] != null)
 		{
-			m_Chars[num1].LookAt(m_Chars[num2]);
-			m_Chars[num2].LookAt(m_Chars[num1]);
+			m_Chars[ownSlot].LookAt(m_Chars[enemySlot]);
+			m_Chars[enemySlot].LookAt(m_Chars[ownSlot]);
 		}
 	}
 
