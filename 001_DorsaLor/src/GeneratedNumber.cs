@@ -92,14 +92,14 @@ public class GeneratedNumber : VisualAnimation
 			m_Indices = new int[30];
 			for (int i = 0; i < 5; i++)
 			{
-				int num = i * 4;
-				int num2 = i * 6;
-				m_Indices[num2] = num;
-				m_Indices[num2 + 1] = num + 1;
-				m_Indices[num2 + 2] = num + 2;
-				m_Indices[num2 + 3] = num + 2;
-				m_Indices[num2 + 4] = num + 1;
-				m_Indices[num2 + 5] = num + 3;
+				int firstVertex = i * 4;
+				int firstIndex = i * 6;
+				m_Indices[firstIndex] = firstVertex;
+				m_Indices[firstIndex + 1] = firstVertex + 1;
+				m_Indices[firstIndex + 2] = firstVertex + 2;
+				m_Indices[firstIndex + 3] = firstVertex + 2;
+				m_Indices[firstIndex + 4] = firstVertex + 1;
+				m_Indices[firstIndex + 5] = firstVertex + 3;
 			}
 			for (int j = 0; j < 20; j++)
 			{
@@ -165,9 +165,9 @@ public class GeneratedNumber : VisualAnimation
 		m_Time = 0f;
 		m_Transform.parent = CameraTracker.m_CameraTrm;
 		// Maps screenPos in 0..1 to camera space at depth 25 with a half-height of 4. At 1920×1080
-		// num is about 7.11, so x=1 gives 7.11 and y=1 gives 4.
-		float num = (float)Screen.width * 4f / (float)Screen.height;
-		m_Transform.localPosition = (m_InitPoint = new Vector3((screenPos.x - 0.5f) * num * 2f, (screenPos.y - 0.5f) * 4f * 2f, 25f));
+		// halfWidth is about 7.11, so x=1 gives 7.11 and y=1 gives 4.
+		float halfWidth = (float)Screen.width * 4f / (float)Screen.height;
+		m_Transform.localPosition = (m_InitPoint = new Vector3((screenPos.x - 0.5f) * halfWidth * 2f, (screenPos.y - 0.5f) * 4f * 2f, 25f));
 		m_Transform.localRotation = Quaternion.identity;
 		m_Transform.localScale = Vector3.one;
 		m_Color = (heal ? GreenColor : RedColor);
@@ -176,48 +176,48 @@ public class GeneratedNumber : VisualAnimation
 
 	public void SetNumber(int number, bool positive)
 	{
-		int num = 0;
+		int symbolCount = 0;
 		// Digits are stored least significant first, and only the lowest five are kept: 123456
 		// shows 23456. Zero or negative input yields no digits.
-		while (number > 0 && num < 5)
+		while (number > 0 && symbolCount < 5)
 		{
-			int num2 = number % 10;
-			m_Indexes[num++] = num2 + 1;
+			int digit = number % 10;
+			m_Indexes[symbolCount++] = digit + 1;
 			number /= 10;
 		}
-		if (positive && num < 5)
+		if (positive && symbolCount < 5)
 		{
 			// The symbol takes the highest slot, so it is drawn leftmost. For 42 the slots are
 			// [3,5,0], read as symbol, 4, 2.
-			m_Indexes[num++] = 0;
+			m_Indexes[symbolCount++] = 0;
 		}
-		float num3 = 0f;
-		for (int num4 = num - 1; num4 >= 0; num4--)
+		float penX = 0f;
+		for (int slot = symbolCount - 1; slot >= 0; slot--)
 		{
-			int num5 = num4 * 4;
-			Vector4 vector = DigitsUVs[m_Indexes[num4]];
-			m_UVs[num5] = new Vector2(vector.x, 1f - vector.y);
-			m_UVs[num5 + 1] = new Vector2(vector.x, 1f - vector.w);
-			m_UVs[num5 + 2] = new Vector2(vector.z, 1f - vector.y);
-			m_UVs[num5 + 3] = new Vector2(vector.z, 1f - vector.w);
+			int vertex = slot * 4;
+			Vector4 uvRect = DigitsUVs[m_Indexes[slot]];
+			m_UVs[vertex] = new Vector2(uvRect.x, 1f - uvRect.y);
+			m_UVs[vertex + 1] = new Vector2(uvRect.x, 1f - uvRect.w);
+			m_UVs[vertex + 2] = new Vector2(uvRect.z, 1f - uvRect.y);
+			m_UVs[vertex + 3] = new Vector2(uvRect.z, 1f - uvRect.w);
 			for (int i = 0; i < 4; i++)
 			{
 				// The quad spans x from the pen position to pen plus glyph width, and y from
 				// −81/246 to 0.
-				m_Vertices[num5].x = m_UVs[num5].x + num3 - vector.x;
-				m_Vertices[num5].y = m_UVs[num5].y + vector.y - 1f;
-				num5++;
+				m_Vertices[vertex].x = m_UVs[vertex].x + penX - uvRect.x;
+				m_Vertices[vertex].y = m_UVs[vertex].y + uvRect.y - 1f;
+				vertex++;
 			}
-			num3 += vector.z - vector.x;
+			penX += uvRect.z - uvRect.x;
 		}
 		// Unused quads collapse to zero width and draw nothing.
-		for (int j = num; j < 5; j++)
+		for (int j = symbolCount; j < 5; j++)
 		{
-			int num6 = j * 4;
-			m_Vertices[num6++].x = 0f;
-			m_Vertices[num6++].x = 0f;
-			m_Vertices[num6++].x = 0f;
-			m_Vertices[num6++].x = 0f;
+			int vertex = j * 4;
+			m_Vertices[vertex++].x = 0f;
+			m_Vertices[vertex++].x = 0f;
+			m_Vertices[vertex++].x = 0f;
+			m_Vertices[vertex++].x = 0f;
 		}
 		m_Mesh.vertices = m_Vertices;
 		m_Mesh.uv = m_UVs;
