@@ -50,17 +50,17 @@ public class GeneratedNumber : VisualAnimation
 	/// </summary>
 	private static Vector4[] DigitsUVs = new Vector4[11]
 	{
-		new Vector4(0f, 0f, 50f, 81f) / 246,
-		new Vector4(50f, 0f, 105f, 81f) / 246,
-		new Vector4(105f, 0f, 145f, 81f) / 246,
-		new Vector4(145f, 0f, 200f, 81f) / 246,
-		new Vector4(0f, 81f, 50f, 162f) / 246,
-		new Vector4(50f, 81f, 105f, 162f) / 246,
-		new Vector4(105f, 81f, 160f, 162f) / 246,
-		new Vector4(50f, 81f, 105f, 162f) / 246,
-		new Vector4(0f, 162f, 50f, 243f) / 246,
-		new Vector4(50f, 162f, 105f, 243f) / 246,
-		new Vector4(105f, 162f, 160f, 243f) / 246
+		new Vector4(0f, 0f, 50f, 81f) / ImageSize,
+		new Vector4(50f, 0f, 105f, 81f) / ImageSize,
+		new Vector4(105f, 0f, 145f, 81f) / ImageSize,
+		new Vector4(145f, 0f, 200f, 81f) / ImageSize,
+		new Vector4(0f, 81f, 50f, 162f) / ImageSize,
+		new Vector4(50f, 81f, 105f, 162f) / ImageSize,
+		new Vector4(105f, 81f, 160f, 162f) / ImageSize,
+		new Vector4(50f, 81f, 105f, 162f) / ImageSize,
+		new Vector4(0f, 162f, 50f, 243f) / ImageSize,
+		new Vector4(50f, 162f, 105f, 243f) / ImageSize,
+		new Vector4(105f, 162f, 160f, 243f) / ImageSize
 	};
 
 	private float m_Time;
@@ -74,7 +74,7 @@ public class GeneratedNumber : VisualAnimation
 	/// <summary>
 	/// Static scratch shared by all instances, used only inside SetNumber.
 	/// </summary>
-	private static int[] m_Indexes = new int[5];
+	private static int[] m_Indexes = new int[MaxSymbols];
 
 	protected override void Awake()
 	{
@@ -90,7 +90,7 @@ public class GeneratedNumber : VisualAnimation
 		if (m_Indices == null)
 		{
 			m_Indices = new int[30];
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < MaxSymbols; i++)
 			{
 				int firstVertex = i * 4;
 				int firstIndex = i * 6;
@@ -121,15 +121,15 @@ public class GeneratedNumber : VisualAnimation
 			PrefabsBuffer.LetPrefabGo(base.gameObject);
 			return;
 		}
-		if (m_Time > 0.6f)
+		if (m_Time > AlphaChangeTime)
 		{
 			// Alpha is capped at 0.5. The fade-in reaches 0.5 at t=0.2. The fade-out only drops
 			// below the cap after t=0.8: t=0.9 gives 0.25.
 			m_Color.a = Mathf.Clamp((1f - m_Time) / 0.39999998f, 0f, 0.5f);
 		}
-		else if (m_Time < 0.4f)
+		else if (m_Time < AlphaIncTime)
 		{
-			m_Color.a = Mathf.Clamp(m_Time / 0.4f, 0f, 0.5f);
+			m_Color.a = Mathf.Clamp(m_Time / AlphaIncTime, 0f, 0.5f);
 		}
 		else
 		{
@@ -166,8 +166,8 @@ public class GeneratedNumber : VisualAnimation
 		m_Transform.parent = CameraTracker.m_CameraTrm;
 		// Maps screenPos in 0..1 to camera space at depth 25 with a half-height of 4. At 1920×1080
 		// halfWidth is about 7.11, so x=1 gives 7.11 and y=1 gives 4.
-		float halfWidth = (float)Screen.width * 4f / (float)Screen.height;
-		m_Transform.localPosition = (m_InitPoint = new Vector3((screenPos.x - 0.5f) * halfWidth * 2f, (screenPos.y - 0.5f) * 4f * 2f, 25f));
+		float halfWidth = (float)Screen.width * MaxY / (float)Screen.height;
+		m_Transform.localPosition = (m_InitPoint = new Vector3((screenPos.x - 0.5f) * halfWidth * 2f, (screenPos.y - 0.5f) * MaxY * 2f, DefaultZ));
 		m_Transform.localRotation = Quaternion.identity;
 		m_Transform.localScale = Vector3.one;
 		m_Color = (heal ? GreenColor : RedColor);
@@ -179,13 +179,13 @@ public class GeneratedNumber : VisualAnimation
 		int symbolCount = 0;
 		// Digits are stored least significant first, and only the lowest five are kept: 123456
 		// shows 23456. Zero or negative input yields no digits.
-		while (number > 0 && symbolCount < 5)
+		while (number > 0 && symbolCount < MaxSymbols)
 		{
 			int digit = number % 10;
 			m_Indexes[symbolCount++] = digit + 1;
 			number /= 10;
 		}
-		if (positive && symbolCount < 5)
+		if (positive && symbolCount < MaxSymbols)
 		{
 			// The symbol takes the highest slot, so it is drawn leftmost. For 42 the slots are
 			// [3,5,0], read as symbol, 4, 2.
@@ -211,7 +211,7 @@ public class GeneratedNumber : VisualAnimation
 			penX += uvRect.z - uvRect.x;
 		}
 		// Unused quads collapse to zero width and draw nothing.
-		for (int j = symbolCount; j < 5; j++)
+		for (int j = symbolCount; j < MaxSymbols; j++)
 		{
 			int vertex = j * 4;
 			m_Vertices[vertex++].x = 0f;
