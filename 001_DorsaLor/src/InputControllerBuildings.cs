@@ -361,13 +361,13 @@ public class InputControllerBuildings : MonoBehaviour
 				lookVectorProjection = to * Vector3.up;
 			}
 			Vector3 right = to * Vector3.right;
-			Vector3 vector;
-			Quaternion quaternion;
-			CalculatePotentialCameraTransform(a, to, normalized, lookVectorProjection, right, out vector, out quaternion);
-			quaternion = Quaternion.LerpUnclamped(to, quaternion, -0.5f);
-			vector = -m_CameraDistance * (quaternion * Vector3.forward).normalized;
-			m_CameraTransform.localPosition = vector;
-			m_CameraTransform.localRotation = quaternion;
+			Vector3 cameraPosition;
+			Quaternion cameraRotation;
+			CalculatePotentialCameraTransform(a, to, normalized, lookVectorProjection, right, out cameraPosition, out cameraRotation);
+			cameraRotation = Quaternion.LerpUnclamped(to, cameraRotation, -0.5f);
+			cameraPosition = -m_CameraDistance * (cameraRotation * Vector3.forward).normalized;
+			m_CameraTransform.localPosition = cameraPosition;
+			m_CameraTransform.localRotation = cameraRotation;
 			if (animated)
 			{
 				m_SmoothCamera = 0f;
@@ -572,35 +572,35 @@ public class InputControllerBuildings : MonoBehaviour
 		}
 		else
 		{
-			Vector2 vector = deltaPosition;
-			Vector2 vector2 = deltaPosition2;
+			Vector2 firstDirection = deltaPosition;
+			Vector2 secondDirection = deltaPosition2;
 			float magnitude = deltaPosition.magnitude;
 			float magnitude2 = deltaPosition2.magnitude;
 			if (magnitude > 1f)
 			{
-				vector /= magnitude;
+				firstDirection /= magnitude;
 			}
 			if (magnitude2 > 1f)
 			{
-				vector2 /= magnitude2;
+				secondDirection /= magnitude2;
 			}
-			Vector3 vector3 = Input.GetTouch(0).position - Input.GetTouch(1).position;
-			if (Mathf.Abs(Vector2.Dot(vector, vector2)) >= 0.5 && Mathf.Abs(Vector2.Dot(vector3.normalized, vector)) >= 0.85)
+			Vector3 touchAxis = Input.GetTouch(0).position - Input.GetTouch(1).position;
+			if (Mathf.Abs(Vector2.Dot(firstDirection, secondDirection)) >= 0.5 && Mathf.Abs(Vector2.Dot(touchAxis.normalized, firstDirection)) >= 0.85)
 			{
-				vector3.Normalize();
-				float num = Vector2.Dot(vector3, deltaPosition);
-				float num2 = Vector2.Dot(-vector3, deltaPosition2);
-				if (num * num2 > 0f)
+				touchAxis.Normalize();
+				float firstSpread = Vector2.Dot(touchAxis, deltaPosition);
+				float secondSpread = Vector2.Dot(-touchAxis, deltaPosition2);
+				if (firstSpread * secondSpread > 0f)
 				{
-					MoveDistance(-1000f * (num + num2) / (float)Screen.width);
+					MoveDistance(-1000f * (firstSpread + secondSpread) / (float)Screen.width);
 				}
 			}
 			else
 			{
-				Vector3 rhs = new Vector3(vector3.x, vector3.y, 0f);
-				Vector3 vector4 = Vector3.Cross(deltaPosition, rhs) - Vector3.Cross(deltaPosition2, rhs);
-				vector4.z *= 3f;
-				RotateCamera(0f, 0f, vector4.z / 1000f);
+				Vector3 rhs = new Vector3(touchAxis.x, touchAxis.y, 0f);
+				Vector3 twist = Vector3.Cross(deltaPosition, rhs) - Vector3.Cross(deltaPosition2, rhs);
+				twist.z *= 3f;
+				RotateCamera(0f, 0f, twist.z / 1000f);
 			}
 		}
 	}
@@ -706,8 +706,8 @@ public class InputControllerBuildings : MonoBehaviour
 		{
 		case PACameraState.Leaving:
 		{
-			float num = Mathf.Sin(m_PATimer / 1f * 3.14159274f / 2f);
-			m_CameraTransform.Translate(new Vector3(0f, 0f, -20000f * deltaTime * num), m_CameraTransform);
+			float ease = Mathf.Sin(m_PATimer / 1f * 3.14159274f / 2f);
+			m_CameraTransform.Translate(new Vector3(0f, 0f, -20000f * deltaTime * ease), m_CameraTransform);
 			UpdateRealCamera();
 			if (m_PATimer >= 1f)
 			{
@@ -748,18 +748,18 @@ public class InputControllerBuildings : MonoBehaviour
 		{
 			Vector3 normalized = (m_ZoomToTransform.localPosition - m_RealCameraTransform.localPosition).normalized;
 			float f = Vector3.Dot(-normalized, m_ZoomToTransform.up.normalized);
-			Vector3 vector;
+			Vector3 rightAxis;
 			if (f > 0.9f)
 			{
-				vector = m_RealCameraTransform.right;
+				rightAxis = m_RealCameraTransform.right;
 			}
 			else
 			{
-				vector = Vector3.Cross(m_ZoomToTransform.up, normalized).normalized;
+				rightAxis = Vector3.Cross(m_ZoomToTransform.up, normalized).normalized;
 			}
-			Vector3 vector2 = -Vector3.Cross(m_ZoomToTransform.up, vector);
-			m_MovingToRight = (vector + vector2).normalized;
-			m_MovingToForward = (vector2 - vector).normalized;
+			Vector3 forwardAxis = -Vector3.Cross(m_ZoomToTransform.up, rightAxis);
+			m_MovingToRight = (rightAxis + forwardAxis).normalized;
+			m_MovingToForward = (forwardAxis - rightAxis).normalized;
 		}
 		m_CameraPosBeforeZooming = m_RealCameraTransform.localPosition;
 		m_CameraRotBeforeZooming = m_RealCameraTransform.localRotation;
@@ -798,8 +798,8 @@ public class InputControllerBuildings : MonoBehaviour
 		{
 			Vector3 lhs = m_MovingToTransform.localPosition - m_CameraTransform.localPosition;
 			float magnitude = lhs.magnitude;
-			float num = Vector3.Dot(-lhs, m_MovingToTransform.up) / magnitude;
-			if (num >= 0.3f)
+			float facing = Vector3.Dot(-lhs, m_MovingToTransform.up) / magnitude;
+			if (facing >= 0.3f)
 			{
 				m_SmoothMovingToPlayer = false;
 				m_SmoothRotateToPlayer(m_TutorialMove);
@@ -807,14 +807,14 @@ public class InputControllerBuildings : MonoBehaviour
 			}
 			else
 			{
-				float num2 = -Vector3.Dot(lhs, m_CameraTransform.right);
-				float num3 = -Vector3.Dot(lhs, m_CameraTransform.up);
-				if (Mathf.Abs(num2) < 0.001f && Mathf.Abs(num3) < 0.001f)
+				float dx = -Vector3.Dot(lhs, m_CameraTransform.right);
+				float dy = -Vector3.Dot(lhs, m_CameraTransform.up);
+				if (Mathf.Abs(dx) < 0.001f && Mathf.Abs(dy) < 0.001f)
 				{
-					num2 = 100f;
+					dx = 100f;
 				}
-				float num4 = m_TutorialMove ? 0.5f : 2f;
-				RotateCamera(num2 * num4, num3 * num4, 0f);
+				float speed = m_TutorialMove ? 0.5f : 2f;
+				RotateCamera(dx * speed, dy * speed, 0f);
 				UpdateRealCamera();
 			}
 			return true;
@@ -855,14 +855,14 @@ public class InputControllerBuildings : MonoBehaviour
 			m_SmoothMovementToBuilding = Mathf.SmoothDamp(m_SmoothMovementToBuilding, 1f, ref m_CurrZoomVelocity, m_SmoothTime, m_MaxZoomSpeed, Time.deltaTime);
 			m_RealCameraTransform.localPosition = Vector3.Slerp(m_ZoomPosition, m_CameraPosBeforeZooming, m_SmoothMovementToBuilding);
 			m_RealCameraTransform.localRotation = Quaternion.Lerp(m_RealCameraTransform.rotation, m_CameraRotBeforeZooming, Time.deltaTime * 7f);
-			float num5 = Quaternion.Angle(m_RealCameraTransform.rotation, m_CameraRotBeforeZooming);
-			if (num5 < 1f)
+			float angleToStart = Quaternion.Angle(m_RealCameraTransform.rotation, m_CameraRotBeforeZooming);
+			if (angleToStart < 1f)
 			{
 				step++;
 			}
 			if (m_SmoothMovementToBuilding > 0.9999f)
 			{
-				if (num5 < 1E-05f || step > 10)
+				if (angleToStart < 1E-05f || step > 10)
 				{
 					m_RealCameraTransform.localPosition = m_CameraPosBeforeZooming;
 					m_RealCameraTransform.localRotation = m_CameraRotBeforeZooming;
@@ -1000,8 +1000,8 @@ public class InputControllerBuildings : MonoBehaviour
 			}
 			if (GUIManager.m_Instance == null || !GUIManager.m_Instance.isGUIPressed())
 			{
-				bool flag = Input.touchCount >= 2;
-				if (flag)
+				bool multiTouch = Input.touchCount >= 2;
+				if (multiTouch)
 				{
 					m_CameraInertia = Vector3.zero;
 					m_TouchStarted = false;
@@ -1051,20 +1051,20 @@ public class InputControllerBuildings : MonoBehaviour
 					}
 					else
 					{
-						Vector3 vector = Input.mousePosition;
-						Vector3 vector2 = (vector - m_LastTouchPosition);
-						m_GlobalDeltaMove = m_GlobalDeltaMove + (Mathf.Abs(vector2.x) + Mathf.Abs(vector2.y)) / (float)Screen.width * 100f;
+						Vector3 touchPosition = Input.mousePosition;
+						Vector3 touchDelta = (touchPosition - m_LastTouchPosition);
+						m_GlobalDeltaMove = m_GlobalDeltaMove + (Mathf.Abs(touchDelta.x) + Mathf.Abs(touchDelta.y)) / (float)Screen.width * 100f;
 						if (m_CameraDestination == CameraDestination.BuildPlanet && m_DragObject && m_BuildingManager.m_SelectedBuilding != null)
 						{
 							Vector3 localPosition = default(Vector3);
-							if (m_BuildingManager.m_Physics.IsProjectionOfThePointOnSphere(new Vector2(vector.x, vector.y), ref localPosition) && m_GlobalDeltaMove > 0.3f)
+							if (m_BuildingManager.m_Physics.IsProjectionOfThePointOnSphere(new Vector2(touchPosition.x, touchPosition.y), ref localPosition) && m_GlobalDeltaMove > 0.3f)
 							{
 								localPosition += m_DeltaVectorCenterAndTake;
 								m_Dragged = true;
 								HexHelperMain.m_Instance.gameObject.SetActive(true);
 								if (m_BuildingManager.m_SelectedBuilding.MoveToPosition(localPosition, false))
 								{
-									m_LastTouchPosition = vector;
+									m_LastTouchPosition = touchPosition;
 								}
 							}
 						}
@@ -1074,13 +1074,13 @@ public class InputControllerBuildings : MonoBehaviour
 							{
 								m_Dragged = true;
 							}
-							RotateCamera(vector2.x, vector2.y, 0f);
+							RotateCamera(touchDelta.x, touchDelta.y, 0f);
 							if (Time.realtimeSinceStartup - m_StartTouchTime >= 1f && !m_Dragged)
 							{
 								SelectObjectAtPosition(Input.mousePosition);
 							}
 							DeselectFarBuilding();
-							m_LastTouchPosition = vector;
+							m_LastTouchPosition = touchPosition;
 						}
 					}
 				}
