@@ -54,11 +54,11 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 			{
 				// Growing fills empty slots from index 0 up with small stones. It stops early if
 				// the buffer returns no object.
-				int num = _CurrentStonesCount - m_AllStonesCount;
+				int stonesToAdd = _CurrentStonesCount - m_AllStonesCount;
 				OrientationHelper.CalculateOrientation(m_Parent.m_Transform.up, out var left, out var up);
 				Vector3 b = m_Parent.GetLocalPosition() + m_Parent.m_Transform.up * 1.5f;
-				float num2 = -UnnyNet.GetFrameNumber() * RotationSpeed;
-				for (int i = 0; i < m_MaxStonesCount && num > 0; i++)
+				float ringAngle = -UnnyNet.GetFrameNumber() * RotationSpeed;
+				for (int i = 0; i < m_MaxStonesCount && stonesToAdd > 0; i++)
 				{
 					if (m_AllStones[i].m_PrefabInfo == null)
 					{
@@ -75,12 +75,12 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 						{
 							m_AllStones[i].m_PrefabInfo.m_GameObject.SetActive(false);
 						}
-						num--;
+						stonesToAdd--;
 						// Slot i sits at 2π·i/max plus the shared frame angle. With 4 slots, slot
 						// 1 is a quarter turn ahead of slot 0.
-						float a = 2f * (float)Math.PI * (float)i / (float)m_MaxStonesCount + num2;
-						float num3 = (!m_AllStones[i].m_IsBig) ? 1f : m_StonesRadius;
-						Vector3 side = left * (num3 * Mathf.Sin(a)) + up * (num3 * Mathf.Cos(a));
+						float a = 2f * (float)Math.PI * (float)i / (float)m_MaxStonesCount + ringAngle;
+						float radius = (!m_AllStones[i].m_IsBig) ? 1f : m_StonesRadius;
+						Vector3 side = left * (radius * Mathf.Sin(a)) + up * (radius * Mathf.Cos(a));
 						ApplyStonePosition(m_AllStones[i].m_PrefabInfo.m_Transform, b, side);
 					}
 				}
@@ -88,13 +88,13 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 			else
 			{
 				// Shrinking releases stones from the highest slot down.
-				int num4 = m_AllStonesCount - _CurrentStonesCount;
-				for (int num5 = m_MaxStonesCount - 1; num5 >= 0 && num4 > 0; num5--)
+				int stonesToRemove = m_AllStonesCount - _CurrentStonesCount;
+				for (int slot = m_MaxStonesCount - 1; slot >= 0 && stonesToRemove > 0; slot--)
 				{
-					if (m_AllStones[num5].m_PrefabInfo != null)
+					if (m_AllStones[slot].m_PrefabInfo != null)
 					{
-						LetStoneGo(m_AllStones[num5]);
-						num4--;
+						LetStoneGo(m_AllStones[slot]);
+						stonesToRemove--;
 					}
 				}
 			}
@@ -290,14 +290,14 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 		OrientationHelper.CalculateOrientation(m_Parent.m_Transform.up, out var left, out var up);
 		// Ring centre is 1.5 units above the caster along its up axis.
 		Vector3 b = m_Parent.GetLocalPosition() + m_Parent.m_Transform.up * 1.5f;
-		float num = -UnnyNet.GetFrameNumber() * RotationSpeed;
+		float ringAngle = -UnnyNet.GetFrameNumber() * RotationSpeed;
 		for (int i = 0; i < m_MaxStonesCount; i++)
 		{
 			if (m_AllStones[i].m_PrefabInfo != null)
 			{
-				float a = 2f * (float)Math.PI * (float)i / (float)m_MaxStonesCount + num;
-				float num2 = (!m_AllStones[i].m_IsBig) ? 1f : m_StonesRadius;
-				Vector3 side = left * (num2 * Mathf.Sin(a)) + up * (num2 * Mathf.Cos(a));
+				float a = 2f * (float)Math.PI * (float)i / (float)m_MaxStonesCount + ringAngle;
+				float radius = (!m_AllStones[i].m_IsBig) ? 1f : m_StonesRadius;
+				Vector3 side = left * (radius * Mathf.Sin(a)) + up * (radius * Mathf.Cos(a));
 				ApplyStonePosition(m_AllStones[i].m_PrefabInfo.m_Transform, b, side);
 			}
 		}
@@ -440,15 +440,15 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 		{
 			Vector3 upDirection = -GetPhysicsManager().GetGravityForPosition(playerPosition);
 			Vector3 position = playerPosition;
-			Vector3 vector = touchPoint - playerPosition;
-			vector.Normalize();
+			Vector3 direction = touchPoint - playerPosition;
+			direction.Normalize();
 			StoneType firstBigStone = GetFirstBigStone();
 			if (firstBigStone != null)
 			{
 				// The stone itself is thrown. Its disable handler goes first so the launch doesn't
 				// count it as destroyed.
 				RemoveDisableCallback(firstBigStone);
-				result = LaunchSpellBall(creationTime, position, vector, upDirection, firstBigStone.m_PrefabInfo as PrefabBufferAdvanced.PrefabInfoBallObject);
+				result = LaunchSpellBall(creationTime, position, direction, upDirection, firstBigStone.m_PrefabInfo as PrefabBufferAdvanced.PrefabInfoBallObject);
 				m_BigStonesCount--;
 				firstBigStone.m_PrefabInfo = null;
 				// Decremented before m_CurrentStonesCount below, so the setter drops no extra
