@@ -79,7 +79,7 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 						// Slot i sits at 2π·i/max plus the shared frame angle. With 4 slots, slot
 						// 1 is a quarter turn ahead of slot 0.
 						float a = 2f * (float)Math.PI * (float)i / (float)m_MaxStonesCount + ringAngle;
-						float radius = (!m_AllStones[i].m_IsBig) ? 1f : m_StonesRadius;
+						float radius = (!m_AllStones[i].m_IsBig) ? SmallBallsRadius : m_StonesRadius;
 						Vector3 side = left * (radius * Mathf.Sin(a)) + up * (radius * Mathf.Cos(a));
 						ApplyStonePosition(m_AllStones[i].m_PrefabInfo.m_Transform, b, side);
 					}
@@ -285,7 +285,7 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 		{
 			// Big stones spread out at 5 units per second from radius 1. With a target radius of 4
 			// that takes 0.6 s.
-			m_StonesRadius = Mathf.Min(m_BigStoneRadius, m_StonesRadius + deltaTime * 5f);
+			m_StonesRadius = Mathf.Min(m_BigStoneRadius, m_StonesRadius + deltaTime * RadiusIncSpeed);
 		}
 		OrientationHelper.CalculateOrientation(m_Parent.m_Transform.up, out var left, out var up);
 		// Ring centre is 1.5 units above the caster along its up axis.
@@ -296,7 +296,7 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 			if (m_AllStones[i].m_PrefabInfo != null)
 			{
 				float a = 2f * (float)Math.PI * (float)i / (float)m_MaxStonesCount + ringAngle;
-				float radius = (!m_AllStones[i].m_IsBig) ? 1f : m_StonesRadius;
+				float radius = (!m_AllStones[i].m_IsBig) ? SmallBallsRadius : m_StonesRadius;
 				Vector3 side = left * (radius * Mathf.Sin(a)) + up * (radius * Mathf.Cos(a));
 				ApplyStonePosition(m_AllStones[i].m_PrefabInfo.m_Transform, b, side);
 			}
@@ -554,7 +554,7 @@ public class SpellBallWithCharges : SpellBallBaseFocus, IHideEffects
 		}
 		m_BigStoneRadius = radius;
 		// Big stones start on the small ring and grow outward in UpdateSpell.
-		m_StonesRadius = 1f;
+		m_StonesRadius = SmallBallsRadius;
 		m_BigStonesCount = (m_CurrentStonesCount = m_MaxStonesCount);
 	}
 
