@@ -19,12 +19,12 @@ public class SpellDeathBite : SpellArea
 		// sent by the server (damageFromServer) go through.
 		if (!gameManager.IsResponsibleForDecisions() || (!target.IsDead() && gameManager.IsMyEnemy(m_Parent, target)))
 		{
-			int num = base.ApplyEffectOnTargetEnemy(target, flag, damageFromServer);
+			int damage = base.ApplyEffectOnTargetEnemy(target, flag, damageFromServer);
 			// Heal is the dealt damage times m_StealValue, truncated. For example, 37 damage at
 			// 0.25 heals 9.
-			int num2 = (int)((float)num * m_StealValue);
-			m_Parent.AddHitPoints(this, ref flag, ref num2);
-			return num;
+			int heal = (int)((float)damage * m_StealValue);
+			m_Parent.AddHitPoints(this, ref flag, ref heal);
+			return damage;
 		}
 		return 0;
 	}
