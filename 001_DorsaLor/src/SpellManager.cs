@@ -26,22 +26,22 @@ public class SpellManager
 		// replace the JSON. Building them again would throw on duplicate gesture keys.
 		if (m_SpellsTypes == null)
 		{
-			int num = Enum.GetValues(typeof(SpellType)).Length;
-			m_SpellsTypes = new Type[num];
-			m_SpellsVoices = new string[num];
-			int num2 = 0;
-			int num3 = Enum.GetValues(typeof(SpellType)).Length;
+			int tableSize = Enum.GetValues(typeof(SpellType)).Length;
+			m_SpellsTypes = new Type[tableSize];
+			m_SpellsVoices = new string[tableSize];
+			int spellIndex = 0;
+			int spellCount = Enum.GetValues(typeof(SpellType)).Length;
 			// Indexing by position assumes SpellType values run from 0 to n-1 with no gaps.
-			while (num2 < num3)
+			while (spellIndex < spellCount)
 			{
 				// A bare type name resolves only in the calling assembly or mscorlib. A spell with
 				// no matching class leaves null here.
-				m_SpellsTypes[num2] = Type.GetType("Spell" + StringBuffer.GetStringFromEnum((SpellType)num2));
-				m_SpellsVoices[num2] = "Voice_" + StringBuffer.GetStringFromEnum((SpellType)num2);
-				num2++;
+				m_SpellsTypes[spellIndex] = Type.GetType("Spell" + StringBuffer.GetStringFromEnum((SpellType)spellIndex));
+				m_SpellsVoices[spellIndex] = "Voice_" + StringBuffer.GetStringFromEnum((SpellType)spellIndex);
+				spellIndex++;
 			}
-			int num4 = Enum.GetValues(typeof(GameGestures.GestureType)).Length;
-			for (int i = 0; i < num4; i++)
+			int gestureCount = Enum.GetValues(typeof(GameGestures.GestureType)).Length;
+			for (int i = 0; i < gestureCount; i++)
 			{
 				// Gesture keys are the enum names, with the same 0 to n-1 assumption.
 				m_SpellsGesture.Add(((GameGestures.GestureType)i).ToString(), (GameGestures.GestureType)i);
