@@ -49,38 +49,38 @@ public class SpellShuriken : SpellBallBase
 
 	public override void CastSpell(BaseObject target, Intellect intellect)
 	{
-		int num = 0;
+		int aimChoice = 0;
 		Vector3 predictedPosition = GetPredictedPosition(target);
-		Vector3 localPosition = target.GetLocalPosition();
-		Vector3 localPosition2 = m_Parent.GetLocalPosition();
+		Vector3 targetPosition = target.GetLocalPosition();
+		Vector3 casterPosition = m_Parent.GetLocalPosition();
 		switch (intellect)
 		{
 		case Intellect.Imbecile:
 		case Intellect.Lardhead:
-			num = Random.Range(0, 2);
+			aimChoice = Random.Range(0, 2);
 			break;
 		case Intellect.Stupid:
 		case Intellect.Smart:
 		case Intellect.Genius:
-			num = Random.Range(0, 3);
+			aimChoice = Random.Range(0, 3);
 			break;
 		}
-		Vector3 vector = Vector3.zero;
-		switch (num)
+		Vector3 aim = Vector3.zero;
+		switch (aimChoice)
 		{
 		case 0:
-			vector = GetRandomShootPoint(predictedPosition, target) - localPosition2;
+			aim = GetRandomShootPoint(predictedPosition, target) - casterPosition;
 			break;
 		case 1:
-			vector = localPosition - localPosition2;
+			aim = targetPosition - casterPosition;
 			break;
 		case 2:
-			vector = predictedPosition - localPosition2;
+			aim = predictedPosition - casterPosition;
 			break;
 		}
 		// The two edge directions are the chosen aim vector turned -30 and +30 degrees about the
 		// vertical axis, so the bot's volley spans 60 degrees.
-		m_Parent.SendSpellRequest(this, m_Parent.GetLocalPosition(), localPosition2 + Quaternion.Euler(0f, -30f, 0f) * vector, localPosition2 + Quaternion.Euler(0f, 30f, 0f) * vector);
+		m_Parent.SendSpellRequest(this, m_Parent.GetLocalPosition(), casterPosition + Quaternion.Euler(0f, -30f, 0f) * aim, casterPosition + Quaternion.Euler(0f, 30f, 0f) * aim);
 	}
 
 	protected override float GetVelocity()
@@ -94,19 +94,19 @@ public class SpellShuriken : SpellBallBase
 		Vector3 projectionOfThePoint2 = GetPhysicsManager().GetProjectionOfThePoint(gesture.GetLastPoint());
 		if (gesture.type == GestureType.Swipe)
 		{
-			Vector3 vector = projectionOfThePoint - m_Parent.m_Transform.position;
-			Vector3 vector2 = projectionOfThePoint2 - m_Parent.m_Transform.position;
+			Vector3 toFirst = projectionOfThePoint - m_Parent.m_Transform.position;
+			Vector3 toLast = projectionOfThePoint2 - m_Parent.m_Transform.position;
 			// The magnitude of this cross product is the perpendicular distance from the caster to
 			// the swipe line. Swipes passing closer than m_MinDist are rejected.
-			Vector3 v = Vector3.Cross(vector, (vector2 - vector).normalized);
+			Vector3 v = Vector3.Cross(toFirst, (toLast - toFirst).normalized);
 			float magnitude = v.magnitude;
 			if (magnitude < m_MinDist)
 			{
 				return false;
 			}
 			// The swipe must also turn more than 5 degrees as seen from the caster.
-			float num = Vector3.Angle(vector, vector2);
-			if (num > 5f)
+			float swipeAngle = Vector3.Angle(toFirst, toLast);
+			if (swipeAngle > 5f)
 			{
 				return true;
 			}
@@ -187,65 +187,65 @@ public class SpellShuriken : SpellBallBase
 		GameManager gameManager = GetGameManager();
 		// Up is the opposite of gravity at the player. Both directions are flattened onto the
 		// plane perpendicular to it before the angle is measured.
-		Vector3 normalized = -gameManager.m_PhysicsManager.GetGravityForPosition(playerPos);
-		Vector3 normalized2 = PhysicsManager.GetLookVectorProjection(firstPoint - playerPos, normalized).normalized;
-		Vector3 normalized3 = PhysicsManager.GetLookVectorProjection(secondPoint - playerPos, normalized).normalized;
-		playerPos += normalized * 1.5f;
-		float num = Vector3.Angle(normalized2, normalized3);
-		// Spreads under 5 degrees create no shurikens. This also keeps num well away from zero in
+		Vector3 upDirection = -gameManager.m_PhysicsManager.GetGravityForPosition(playerPos);
+		Vector3 firstDirection = PhysicsManager.GetLookVectorProjection(firstPoint - playerPos, upDirection).normalized;
+		Vector3 secondDirection = PhysicsManager.GetLookVectorProjection(secondPoint - playerPos, upDirection).normalized;
+		playerPos += upDirection * 1.5f;
+		float spread = Vector3.Angle(firstDirection, secondDirection);
+		// Spreads under 5 degrees create no shurikens. This also keeps spread well away from zero in
 		// the widening step below.
-		if (num < 5f)
+		if (spread < 5f)
 		{
 			return;
 		}
 		PrefabBufferAdvanced.PrefabInfoBallObject prefab;
 		GameObject gameObject = null;
 		Quaternion rotation;
-		Vector3 vector = Vector3.zero;
-		float num2 = 0f;
-		float num3 = 0f;
-		float num4 = 0f;
-		float num5 = 0f;
-		// Spreads wider than m_MaxAngle keep only the middle part. For example, with num 90 and
-		// m_MaxAngle 60: num5 is 1/3, the start is 1/6 and the step is 1/3, so the lerp parameters
+		Vector3 direction = Vector3.zero;
+		float step = 0f;
+		float lerpParam = 0f;
+		float excessAngle = 0f;
+		float cutFraction = 0f;
+		// Spreads wider than m_MaxAngle keep only the middle part. For example, with spread 90 and
+		// m_MaxAngle 60: cutFraction is 1/3, the start is 1/6 and the step is 1/3, so the lerp parameters
 		// are 1/6, 1/2 and 5/6.
-		if (num > m_MaxAngle)
+		if (spread > m_MaxAngle)
 		{
-			num4 = num - m_MaxAngle;
-			num5 = num4 / num;
-			num3 = num5 / 2f;
-			num2 = (1f - num5) / (float)(int)(m_shurikenNum - 1);
+			excessAngle = spread - m_MaxAngle;
+			cutFraction = excessAngle / spread;
+			lerpParam = cutFraction / 2f;
+			step = (1f - cutFraction) / (float)(int)(m_shurikenNum - 1);
 		}
 		else
 		{
-			if (num < m_MinAngle)
+			if (spread < m_MinAngle)
 			{
-				// The chord between the two directions is scaled by m_MinAngle/num. For example,
-				// with m_MinAngle 30 and num 10, num6 is 1 and the chord triples, which gives
+				// The chord between the two directions is scaled by m_MinAngle/spread. For example,
+				// with m_MinAngle 30 and spread 10, widening is 1 and the chord triples, which gives
 				// about 30 degrees after normalising.
-				Vector3 vector2 = normalized2 - normalized3;
-				float num6 = (m_MinAngle / num - 1f) / 2f;
-				normalized2 += vector2 * num6;
-				normalized3 -= vector2 * num6;
+				Vector3 chord = firstDirection - secondDirection;
+				float widening = (m_MinAngle / spread - 1f) / 2f;
+				firstDirection += chord * widening;
+				secondDirection -= chord * widening;
 			}
-			num3 = 0f;
+			lerpParam = 0f;
 			// The volley spans the full range. With 3 shurikens the step is 0.5, so the parameters
 			// are 0, 0.5 and 1.
-			num2 = 1f / (float)(int)(m_shurikenNum - 1);
+			step = 1f / (float)(int)(m_shurikenNum - 1);
 		}
 		for (int i = 0; i < m_shurikenNum; i++)
 		{
-			vector = Vector3.Lerp(normalized2, normalized3, num3).normalized;
-			rotation = Quaternion.LookRotation(vector, normalized);
+			direction = Vector3.Lerp(firstDirection, secondDirection, lerpParam).normalized;
+			rotation = Quaternion.LookRotation(direction, upDirection);
 			prefab = GetPrefab();
 			Transform transform = prefab.m_Transform;
 			transform.SetParent(gameManager.m_Spells);
 			transform.rotation = rotation;
 			transform.localPosition = playerPos;
-			num3 += num2;
+			lerpParam += step;
 			gameObject = prefab.m_GameObject;
 			BallMovement ballMovement = prefab.m_BallMovement;
-			ballMovement.InitBall(GetPhysicsManager(), vector * m_Velocity);
+			ballMovement.InitBall(GetPhysicsManager(), direction * m_Velocity);
 			SpellTriggerBall triggerBall = prefab.m_TriggerBall;
 			// Only the side responsible for decisions applies effects through the triggers.
 			// Elsewhere they are deactivated.
@@ -324,11 +324,11 @@ public class SpellShuriken : SpellBallBase
 		base.UpdateSpell(deltaTime);
 		// The loop runs backwards so that RemoveAt does not skip entries. Marks whose buff is null
 		// or inactive are dropped.
-		for (int num = m_ActiveTargets.Count - 1; num >= 0; num--)
+		for (int i = m_ActiveTargets.Count - 1; i >= 0; i--)
 		{
-			if (m_ActiveTargets[num] == null || !m_ActiveTargets[num].isActive())
+			if (m_ActiveTargets[i] == null || !m_ActiveTargets[i].isActive())
 			{
-				m_ActiveTargets.RemoveAt(num);
+				m_ActiveTargets.RemoveAt(i);
 			}
 		}
 	}
