@@ -97,13 +97,13 @@ public class TrapBehaviour : UnityEngine.MonoBehaviour
 					break;
 				}
 				GameManager gameManager = m_Spell.GetGameManager();
-				float num = 0f;
+				float angle = 0f;
 				// Six traps spaced π/3 (60°) apart, starting straight ahead, each m_Distance from
 				// the landing point.
-				float num2 = (float)System.Math.PI / 3f;
+				float angleStep = (float)System.Math.PI / 3f;
 				for (int i = 1; i <= 6; i++)
 				{
-					UnityEngine.Vector3 vector = m_Transform.right * UnityEngine.Mathf.Sin(num) + m_Transform.forward * UnityEngine.Mathf.Cos(num);
+					UnityEngine.Vector3 vector = m_Transform.right * UnityEngine.Mathf.Sin(angle) + m_Transform.forward * UnityEngine.Mathf.Cos(angle);
 					UnityEngine.GameObject prefab = m_Spell.GetPrefab();
 					UnityEngine.Transform transform = prefab.transform;
 					transform.parent = gameManager.m_Spells;
@@ -113,28 +113,28 @@ public class TrapBehaviour : UnityEngine.MonoBehaviour
 					// Creation times are offset 1..6 from the parent, so each child differs from
 					// the parent and from the others.
 					ushort creationTime = (ushort)(m_CreationTime + i);
-					TrapBehaviour component = prefab.GetComponent<TrapBehaviour>();
+					TrapBehaviour childTrap = prefab.GetComponent<TrapBehaviour>();
 					// Children fly for the parent's activation time and have no activation delay
 					// of their own.
-					component.InitTrap(vector, m_ActivateTime, 0f, creationTime, m_Spell, false);
-					AreaSpellBaseTrap component2 = prefab.GetComponent<AreaSpellBaseTrap>();
-					component2.m_Spell = m_Spell;
+					childTrap.InitTrap(vector, m_ActivateTime, 0f, creationTime, m_Spell, false);
+					AreaSpellBaseTrap childArea = prefab.GetComponent<AreaSpellBaseTrap>();
+					childArea.m_Spell = m_Spell;
 					// An enemy's traps are hidden on this client.
 					if (gameManager.IsMyEnemy(m_Parent))
 					{
-						component2.MakeInvisible();
+						childArea.MakeInvisible();
 					}
-					component.m_Parent = m_Parent;
+					childTrap.m_Parent = m_Parent;
 					m_Spell.PrefabWasInstantiatedForSpell(prefab);
 					gameManager.AddAreaTrigger(prefab, creationTime, m_Spell, m_Spell.m_Duration);
-					num += num2;
+					angle += angleStep;
 				}
 				break;
 			}
-			float num3 = m_Time / m_FlyingTime;
-			UnityEngine.Vector3 vector2 = m_StartPoint * (1f - num3) + m_DestinationPoint * num3;
-			vector2 += m_Time * (m_ChargeYSpeed - 15f * m_Time) * m_Transform.up;
-			m_Transform.localPosition = vector2;
+			float progress = m_Time / m_FlyingTime;
+			UnityEngine.Vector3 position = m_StartPoint * (1f - progress) + m_DestinationPoint * progress;
+			position += m_Time * (m_ChargeYSpeed - 15f * m_Time) * m_Transform.up;
+			m_Transform.localPosition = position;
 			break;
 		}
 		case State.Activating:
