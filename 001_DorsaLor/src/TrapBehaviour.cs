@@ -55,7 +55,7 @@ public class TrapBehaviour : UnityEngine.MonoBehaviour
 		m_StartPoint = m_Transform.localPosition;
 		// Launch speed g*T/2 with g=30 makes height t*(v - 15t) return to 0 at t=T. For T=1: v=15,
 		// with a peak of 3.75 at t=0.5.
-		m_ChargeYSpeed = 30f * m_FlyingTime / 2f;
+		m_ChargeYSpeed = c_g * m_FlyingTime / 2f;
 		m_Time = 0f;
 		m_MainTrap = mainTrap;
 	}
@@ -101,7 +101,7 @@ public class TrapBehaviour : UnityEngine.MonoBehaviour
 				// Six traps spaced π/3 (60°) apart, starting straight ahead, each m_Distance from
 				// the landing point.
 				float angleStep = (float)System.Math.PI / 3f;
-				for (int i = 1; i <= 6; i++)
+				for (int i = 1; i <= NewShellsCount; i++)
 				{
 					UnityEngine.Vector3 vector = m_Transform.right * UnityEngine.Mathf.Sin(angle) + m_Transform.forward * UnityEngine.Mathf.Cos(angle);
 					UnityEngine.GameObject prefab = m_Spell.GetPrefab();
