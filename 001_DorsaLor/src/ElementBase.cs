@@ -45,7 +45,7 @@ public class ElementBase
 	/// <summary>
 	/// Far in the past, so a new spell starts ready.
 	/// </summary>
-	public double m_LastUsedTime = -1000.0;
+	public double m_LastUsedTime = InitialUsedTime;
 
 	public GameGestures.GestureType m_GestureType = GameGestures.GestureType.Locked;
 
@@ -465,7 +465,7 @@ public class ElementBase
 	public virtual void ResetSpell()
 	{
 		ClearSpellVisualInfo();
-		m_LastUsedTime = -1000.0;
+		m_LastUsedTime = InitialUsedTime;
 	}
 
 	public virtual void DeserializeSpell(JSONClass node)
@@ -494,7 +494,7 @@ public class ElementBase
 		}
 		else
 		{
-			m_LastUsedTime = -1000.0;
+			m_LastUsedTime = InitialUsedTime;
 		}
 	}
 
@@ -779,7 +779,7 @@ public class ElementBase
 		{
 			float currTime = UnityEngine.Time.realtimeSinceStartup;
 			// Additional requests are throttled to one per 0.1 s.
-			if (currTime - m_LastAdditionalTime > 0.1f)
+			if (currTime - m_LastAdditionalTime > AdditionalPeriod)
 			{
 				m_LastAdditionalTime = currTime;
 				Vector2 centerScreenPoint = gesture.GetCastPoint();
