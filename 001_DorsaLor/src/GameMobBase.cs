@@ -860,7 +860,7 @@ public class GameMobBase : ObjectWithDrop
 
     private const short c_StatesCount = 20;
 
-    private State[] m_BufferedState = new State[20];
+    private State[] m_BufferedState = new State[c_StatesCount];
 
     protected void S(sbyte forwardX, sbyte forwardY, sbyte forwardZ, ushort timeStamp, Vector3Short pos)
     {
