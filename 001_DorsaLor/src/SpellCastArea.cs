@@ -30,7 +30,7 @@ public class SpellCastArea
 	/// <summary>
 	/// A static buffer shared by every query. Results are valid only until the next overlap call.
 	/// </summary>
-	private static Collider[] m_CollidersBuffer = new Collider[30];
+	private static Collider[] m_CollidersBuffer = new Collider[CollidersBufferSize];
 
 	/// <summary>
 	/// Deduplicates targets that own several colliders, so each gets the effect once per call. It
@@ -44,7 +44,7 @@ public class SpellCastArea
 		// With all targets, or when teams sit on separate layers, the layer mask already picks the
 		// side. Here only enemies that cannot be damaged are skipped, and friends pass even when
 		// CanBeDamaged is false.
-		if (targetFlag == 3 || !oneLayerMode)
+		if (targetFlag == AllFlag || !oneLayerMode)
 		{
 			for (int i = 0; i < collidersCount; i++)
 			{
@@ -62,7 +62,7 @@ public class SpellCastArea
 				m_MultiCollisionTest.Add(baseObject, baseObject);
 			}
 		}
-		else if (targetFlag == 2)
+		else if (targetFlag == EnemyFlag)
 		{
 			for (int j = 0; j < collidersCount; j++)
 			{
@@ -100,7 +100,7 @@ public class SpellCastArea
 	private static int ApplySpell_SpecialEffect(ElementBase spell, int collidersCount, int targetFlag, bool oneLayerMode)
 	{
 		int num = 0;
-		if (targetFlag == 3 || !oneLayerMode)
+		if (targetFlag == AllFlag || !oneLayerMode)
 		{
 			for (int i = 0; i < collidersCount; i++)
 			{
@@ -118,7 +118,7 @@ public class SpellCastArea
 				m_MultiCollisionTest.Add(baseObject, baseObject);
 			}
 		}
-		else if (targetFlag == 2)
+		else if (targetFlag == EnemyFlag)
 		{
 			for (int j = 0; j < collidersCount; j++)
 			{
@@ -247,13 +247,13 @@ public class SpellCastArea
 	/// </summary>
 	private static BaseObject GetClosest(BaseObject parent, int flag, Vector3 point, int collidersCount)
 	{
-		if (flag == 3)
+		if (flag == AllFlag)
 		{
 			return GetClosest(point, collidersCount);
 		}
 		float num = float.MaxValue;
 		BaseObject result = null;
-		if (flag == 2)
+		if (flag == EnemyFlag)
 		{
 			for (int i = 0; i < collidersCount; i++)
 			{
@@ -370,11 +370,11 @@ public class SpellCastArea
 		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(targetFlag, spell.m_Parent.mobTag, gameManager.IsOneTeamLayerMode());
 		int collidersCount = Physics.OverlapSphereNonAlloc(gameManager.m_Transform.localPosition + point, radius, m_CollidersBuffer, mobsLayerMask);
 		// Returns a new list each call. It is empty when nothing qualifies.
-		if (targetFlag == 3 || !gameManager.IsOneTeamLayerMode())
+		if (targetFlag == AllFlag || !gameManager.IsOneTeamLayerMode())
 		{
 			return GetAllObjects(collidersCount);
 		}
-		if (targetFlag == 2)
+		if (targetFlag == EnemyFlag)
 		{
 			return GetAllObjectsEnemies(collidersCount, spell.m_Parent.mobTag);
 		}
@@ -384,10 +384,10 @@ public class SpellCastArea
 	public static BuildingBase GetClosestBuildingEnemyInRadius(BaseObject sender, Vector3 point, float radius)
 	{
 		GameManager myGameManager = sender.m_MyGameManager;
-		int buildingLayerMask = CollidersLayerHelper.GetBuildingLayerMask(2, sender.mobTag, myGameManager.IsOneTeamLayerMode());
+		int buildingLayerMask = CollidersLayerHelper.GetBuildingLayerMask(EnemyFlag, sender.mobTag, myGameManager.IsOneTeamLayerMode());
 		int collidersCount = Physics.OverlapSphereNonAlloc(myGameManager.m_Transform.localPosition + point, radius, m_CollidersBuffer, buildingLayerMask);
 		// Null when nothing qualifies or the closest object is not a BuildingBase.
-		return GetClosest(sender, 2, point, collidersCount) as BuildingBase;
+		return GetClosest(sender, EnemyFlag, point, collidersCount) as BuildingBase;
 	}
 
 	/// <summary>
@@ -396,7 +396,7 @@ public class SpellCastArea
 	public static GameMobBase GetClosestMobInRadius(BaseObject sender, Vector3 point, float radius, BaseObject.MobTag tag = BaseObject.MobTag.None)
 	{
 		GameManager myGameManager = sender.m_MyGameManager;
-		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(3, sender.mobTag, myGameManager.IsOneTeamLayerMode());
+		int mobsLayerMask = CollidersLayerHelper.GetMobsLayerMask(AllFlag, sender.mobTag, myGameManager.IsOneTeamLayerMode());
 		int collidersCount = Physics.OverlapSphereNonAlloc(myGameManager.m_Transform.localPosition + point, radius, m_CollidersBuffer, mobsLayerMask);
 		return GetClosest(point, collidersCount) as GameMobBase;
 	}
@@ -418,9 +418,9 @@ public class SpellCastArea
 	public static BaseObject GetClosestEnemyInRadius(BaseObject sender, Vector3 point, float radius)
 	{
 		GameManager myGameManager = sender.m_MyGameManager;
-		int layerMask = CollidersLayerHelper.GetLayerMask(2, sender.mobTag, myGameManager.IsOneTeamLayerMode());
+		int layerMask = CollidersLayerHelper.GetLayerMask(EnemyFlag, sender.mobTag, myGameManager.IsOneTeamLayerMode());
 		int collidersCount = Physics.OverlapSphereNonAlloc(myGameManager.m_Transform.localPosition + point, radius, m_CollidersBuffer, layerMask);
-		return GetClosest(sender, 2, point, collidersCount);
+		return GetClosest(sender, EnemyFlag, point, collidersCount);
 	}
 
 	public static BaseObject GetClosestObjectInRadius(BaseObject sender, Vector3 point, float radius, int flag)
@@ -461,19 +461,19 @@ public class SpellCastArea
 			{
 				switch (targetFlag)
 				{
-				case 3:
+				case AllFlag:
 					if (gameManager.IsMyEnemy(spell.m_Parent, gamePlayer) && !gamePlayer.CanBeDamaged())
 					{
 						continue;
 					}
 					break;
-				case 2:
+				case EnemyFlag:
 					if (!gameManager.IsMyEnemy(spell.m_Parent, gamePlayer) || !gamePlayer.CanBeDamaged())
 					{
 						continue;
 					}
 					break;
-				case 1:
+				case FriendFlag:
 					if (!gameManager.IsMyFriend(spell.m_Parent, gamePlayer))
 					{
 						continue;
