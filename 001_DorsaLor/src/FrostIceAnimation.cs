@@ -53,7 +53,7 @@ public class FrostIceAnimation : VisualAnimation
 		{
 			m_Time += Time.deltaTime;
 			float value;
-			if (m_Time >= 0.4f)
+			if (m_Time >= AppearTime)
 			{
 				value = 0f;
 				m_AnimType = AnimType.Waiting;
@@ -63,7 +63,7 @@ public class FrostIceAnimation : VisualAnimation
 			{
 				// The sine falls from 1 at t=0 to 0 at t=0.4, so _Appearance goes 1→0; t=0.2 gives
 				// about 0.71.
-				value = Mathf.Sin(Mathf.PI / 2f * (1f + m_Time / 0.4f)) * m_DefaultAlpha;
+				value = Mathf.Sin(Mathf.PI / 2f * (1f + m_Time / AppearTime)) * m_DefaultAlpha;
 			}
 			m_SharedMaterial.SetFloat("_Appearance", value);
 		}
