@@ -1127,7 +1127,7 @@ namespace DorsaLor.Network.Chat
 
 		private IEnumerator JoinGlobalRoomCoroutine(string name)
 		{
-			yield return new WaitForSeconds(3.0f);
+			yield return new WaitForSeconds(RECONNECT_GLOBAL_ROOM_DELAY);
 			JoinGlobalRoom(name);
 		}
 		
