@@ -141,7 +141,7 @@ public class InputController : MonoBehaviour
         // The loop bound below must stay equal to c_MaxGameTouches, otherwise some slots stay null
         // and TouchBegan throws.
         m_GameTouches = new GameTouch[c_MaxGameTouches];
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < c_MaxGameTouches; i++)
         {
             m_GameTouches[i] = new GameTouch();
         }
