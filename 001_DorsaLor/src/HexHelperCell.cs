@@ -40,7 +40,7 @@ public class HexHelperCell : MonoBehaviour
         // The material is shared, so SetColor recolours every renderer that uses it.
         m_Material = GetComponent<MeshRenderer>().sharedMaterial;
 
-        float angle = (float)(2 * Math.PI / (float)(6));
+        float angle = (float)(2 * Math.PI / (float)(VertsCount));
         float startAng = -angle / 2;
         Vector2[] uvs = new Vector2[VertsCount];
         int[] indices = new int[VertsCount * 2];

@@ -37,7 +37,7 @@ public class HexHelperMain : MonoBehaviour
 
         // Unit hexagon in the XZ plane with corners from -30° in 60° steps. UV x is scaled by 0.45
         // and y by 0.5.
-        float angle = (float)(2 * Math.PI / (float)(6));
+        float angle = (float)(2 * Math.PI / (float)(VertsCount));
         float startAng = -angle / 2;
         Vector2[] uvs = new Vector2[VertsCount];
         int[] indices = new int[VertsCount * 2];

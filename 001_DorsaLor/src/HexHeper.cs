@@ -28,7 +28,7 @@ public class HexHeper : MonoBehaviour
         var mf = GetComponent<MeshFilter>();
         m_Mesh = mf.sharedMesh;
 
-        float angle = (float)(2 * Math.PI / (float)(6));
+        float angle = (float)(2 * Math.PI / (float)(VertsCount));
         float startAng = -angle / 2;
         Vector2[] uvs = new Vector2[VertsCount];
         int[] indices = new int[VertsCount * 2];
