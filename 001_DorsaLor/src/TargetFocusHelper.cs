@@ -161,9 +161,8 @@ public class TargetFocusHelper
 	public void SetFocusWithGesture(GameGestures.GestureTouch gesture)
 	{
 		UnityEngine.Vector3 projectionOfThePoint = m_Parent.m_MyGameManager.m_PhysicsManager.GetProjectionOfThePoint(gesture.GetCastPoint());
-		// Picks the nearest valid object within 3 units of the projected tap point; this repeats
-		// FocusRadius as a literal.
-		BaseObject closestObjectInRadius = SpellCastArea.GetClosestObjectInRadius(m_Parent, projectionOfThePoint, 3f, m_Spell.GetTargetFlag());
+		// Picks the nearest valid object within FocusRadius (3 units) of the projected tap point.
+		BaseObject closestObjectInRadius = SpellCastArea.GetClosestObjectInRadius(m_Parent, projectionOfThePoint, FocusRadius, m_Spell.GetTargetFlag());
 		// Tapping yourself never focuses you, and tapping the current focus sends nothing.
 		if (m_Focus != closestObjectInRadius && closestObjectInRadius != m_Spell.m_Parent)
 		{
