@@ -27,8 +27,8 @@ public class SlashTrail : MonoBehaviour {
 		// (22 - 2) * 3 = 60 indices, which is two triangles for each of the 10 slices.
 		int[] triangles = new int[(2 + SlicesCount * 2 - 2) * 3];
 		
-		// u runs 0..1 across the 11 vertices of a row only while SlicesCount is 10.
-		float uvXstep = 1.0f / 10.0f;
+		// u runs 0..1 across the SlicesCount + 1 vertices of a row.
+		float uvXstep = 1.0f / SlicesCount;
 		
 		Vector3 start = m_ParentTransform.position;
 		int triangleIndex = 0;
