@@ -40,12 +40,12 @@ public class BuffIncMaxHP : BuffBase
 		while (q)
 		{
 			timeleft += UnnyNet.m_LastDeltaTime;
-			if (timeleft >= 0.5f)
+			if (timeleft >= TimeToIncreaseSize)
 			{
-				timeleft = 0.5f;
+				timeleft = TimeToIncreaseSize;
 				q = false;
 			}
-			trm.localScale = UnityEngine.Vector3.one * (1f + timeleft / 0.5f * 0.2f);
+			trm.localScale = UnityEngine.Vector3.one * (1f + timeleft / TimeToIncreaseSize * SizeIncrease);
 			yield return PrefabManager.Coroutine_WaitForEndOfFrame;
 		}
 	}
@@ -65,7 +65,7 @@ public class BuffIncMaxHP : BuffBase
 				timeleft = 0f;
 				q = false;
 			}
-			trm.localScale = UnityEngine.Vector3.one * (1f + timeleft / 0.5f * 0.2f);
+			trm.localScale = UnityEngine.Vector3.one * (1f + timeleft / 0.5f * SizeIncrease);
 			yield return PrefabManager.Coroutine_WaitForEndOfFrame;
 		}
 	}
