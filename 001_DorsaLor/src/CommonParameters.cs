@@ -2813,9 +2813,9 @@ public class CommonParameters
 
 		private const int DEF_MAX_FRIEND_REQUESTS = 20;
 
-		private readonly int m_MaxFriends = 100;
+		private readonly int m_MaxFriends = DEF_MAX_FRIENDS;
 
-		private readonly int m_MaxFriendRequests = 20;
+		private readonly int m_MaxFriendRequests = DEF_MAX_FRIEND_REQUESTS;
 	}
 
 	public class BonusesInfo
