@@ -69,7 +69,7 @@ public class FrostHailParts : MonoBehaviour
 				// part is always released.
 				if (GameManager.GetGameManager().IsPointVisible(m_Transform.localPosition))
 				{
-					m_ActiveParts[i].m_Object.transform.position = m_ActiveParts[i].m_Object.transform.position - m_Transform.up * m_ActiveParts[i].m_TimeLeft * 10f / 0.5f;
+					m_ActiveParts[i].m_Object.transform.position = m_ActiveParts[i].m_Object.transform.position - m_Transform.up * m_ActiveParts[i].m_TimeLeft * FallingHeight / FallingTime;
 					GameObject instantiatedPrefab = PrefabManager.GetInstantiatedPrefab(PrefabSpellsCommon.FrostHailPartExpl, m_ActiveParts[i].m_Object.transform, m_SkinNumber);
 					instantiatedPrefab.transform.parent = m_Transform;
 				}
@@ -82,7 +82,7 @@ public class FrostHailParts : MonoBehaviour
 			{
 				// 10 units over 0.5 s, so parts fall at 20 units per second and cover the spawn
 				// height in their lifetime.
-				m_ActiveParts[i].m_Object.transform.position = m_ActiveParts[i].m_Object.transform.position - m_Transform.up * Time.deltaTime * 10f / 0.5f;
+				m_ActiveParts[i].m_Object.transform.position = m_ActiveParts[i].m_Object.transform.position - m_Transform.up * Time.deltaTime * FallingHeight / FallingTime;
 			}
 		}
 		// At most one part per frame: the timer is reset to m_Period, not added to, so a period
@@ -92,7 +92,7 @@ public class FrostHailParts : MonoBehaviour
 			m_TimeLeft = m_Period;
 			Part item = new Part
 			{
-				m_TimeLeft = 0.5f,
+				m_TimeLeft = FallingTime,
 				m_Object = m_Prefab
 			};
 			item.m_Object.transform.parent = m_Transform;
@@ -100,7 +100,7 @@ public class FrostHailParts : MonoBehaviour
 			float angle = Random.value * Mathf.PI * 2f;
 			// Distance is 10% to 100% of the radius, e.g. 0.6 to 6 at the default.
 			float distance = (0.1f + 0.9f * Random.value) * m_Radius;
-			item.m_Object.transform.position = m_Transform.position + m_Transform.up * 10f + (m_Transform.right * Mathf.Sin(angle) + m_Transform.forward * Mathf.Cos(angle)) * distance;
+			item.m_Object.transform.position = m_Transform.position + m_Transform.up * FallingHeight + (m_Transform.right * Mathf.Sin(angle) + m_Transform.forward * Mathf.Cos(angle)) * distance;
 			m_ActiveParts.Add(item);
 		}
 	}
