@@ -56,7 +56,7 @@ public class InputControllerBuildings : MonoBehaviour
 	/// <summary>
 	/// The m_ camera distance.
 	/// </summary>
-	public float m_CameraDistance = 250f;
+	public float m_CameraDistance = DefaultDistance;
 	/// <summary>
 	/// The m_ camera forward distance.
 	/// </summary>
