@@ -215,9 +215,9 @@ public class BuildingManagerArena : BuildingManagerScene
 	/// </summary>
 	protected override BaseObject.MobTag GetTagByPosition(Vector3 pos)
 	{
-		float sqrMagnitude = (m_MyGameManager.m_ArenaManager.m_RespawnPoints[0][0] - pos).sqrMagnitude;
-		float sqrMagnitude2 = (m_MyGameManager.m_ArenaManager.m_RespawnPoints[1][0] - pos).sqrMagnitude;
-		return (sqrMagnitude < sqrMagnitude2) ? BaseObject.MobTag.Team1 : BaseObject.MobTag.Team2;
+		float firstSpawnSqrDistance = (m_MyGameManager.m_ArenaManager.m_RespawnPoints[0][0] - pos).sqrMagnitude;
+		float secondSpawnSqrDistance = (m_MyGameManager.m_ArenaManager.m_RespawnPoints[1][0] - pos).sqrMagnitude;
+		return (firstSpawnSqrDistance < secondSpawnSqrDistance) ? BaseObject.MobTag.Team1 : BaseObject.MobTag.Team2;
 	}
 
 	protected override void ApplyAnythingToGates(BuildingGate gate)
@@ -287,63 +287,63 @@ public class BuildingManagerArena : BuildingManagerScene
 			{
 				case HexGridFlatModel.SpecialPointType.Goblin_Base:
 					{
-						GameObject buildingPrefab3 = PrefabManager.GetBuildingPrefab(StringBuffer.GetStringFromEnum(allPoint.Value.m_Type));
-						BuildingPosition bPosition4 = new BuildingPosition(allPoint.Key, GetPosition, GetRotation, allPoint.Value.m_Level - 1);
-						Transform transform2 = buildingPrefab3.transform;
-						transform2.parent = m_Transform;
-						transform2.localPosition = bPosition4.m_Position;
-						transform2.localRotation = bPosition4.m_LocalRotation;
-						transform2.Rotate(0f, -30f, 0f);
+						GameObject goblinBase = PrefabManager.GetBuildingPrefab(StringBuffer.GetStringFromEnum(allPoint.Value.m_Type));
+						BuildingPosition goblinBasePosition = new BuildingPosition(allPoint.Key, GetPosition, GetRotation, allPoint.Value.m_Level - 1);
+						Transform goblinBaseTransform = goblinBase.transform;
+						goblinBaseTransform.parent = m_Transform;
+						goblinBaseTransform.localPosition = goblinBasePosition.m_Position;
+						goblinBaseTransform.localRotation = goblinBasePosition.m_LocalRotation;
+						goblinBaseTransform.Rotate(0f, -30f, 0f);
 						AddFlagToCells(allPoint.Key, 4);
-						ArenaObject component2 = buildingPrefab3.GetComponent<ArenaObject>();
-						if (component2 != null)
+						ArenaObject arenaObject = goblinBase.GetComponent<ArenaObject>();
+						if (arenaObject != null)
 						{
-							m_MyGameManager.m_ArenaManager.AddArenaObject(component2, allPoint.Key);
+							m_MyGameManager.m_ArenaManager.AddArenaObject(arenaObject, allPoint.Key);
 						}
 						else
 						{
-							Debug.LogWarning("No Arena Object for " + buildingPrefab3);
+							Debug.LogWarning("No Arena Object for " + goblinBase);
 						}
 						break;
 					}
 				case HexGridFlatModel.SpecialPointType.Station_Start:
 					{
-						GameObject buildingPrefab4 = PrefabManager.GetBuildingPrefab(StringBuffer.GetStringFromEnum(allPoint.Value.m_Type));
-						train_StationStart = buildingPrefab4.GetComponent<Train_StationStart>();
+						GameObject startStation = PrefabManager.GetBuildingPrefab(StringBuffer.GetStringFromEnum(allPoint.Value.m_Type));
+						train_StationStart = startStation.GetComponent<Train_StationStart>();
 						train_StationStart.InitStation(m_HexGrid, allPoint.Key, this);
 						for (int i = 0; i < m_Bases.Length; i++)
 						{
 							m_Bases[i].m_MobWasKilled += train_StationStart.BossWasKilled;
 						}
-						ArenaObject component3 = buildingPrefab4.GetComponent<ArenaObject>();
-						if (component3 != null)
+						ArenaObject arenaObject = startStation.GetComponent<ArenaObject>();
+						if (arenaObject != null)
 						{
-							m_MyGameManager.m_ArenaManager.AddArenaObject(component3, allPoint.Key);
+							m_MyGameManager.m_ArenaManager.AddArenaObject(arenaObject, allPoint.Key);
 						}
 						else
 						{
-							Debug.LogWarning("No Arena Object for " + buildingPrefab4);
+							Debug.LogWarning("No Arena Object for " + startStation);
 						}
 						break;
 					}
 				case HexGridFlatModel.SpecialPointType.Flag:
 					{
-						GameObject instantiatedPrefab = PrefabManager.GetInstantiatedPrefab(PrefabArenaStuff.FlagTurtle);
-						CollidersLayerHelper.SetArenaObjectLayerForObject(instantiatedPrefab);
+						GameObject turtleObject = PrefabManager.GetInstantiatedPrefab(PrefabArenaStuff.FlagTurtle);
+						CollidersLayerHelper.SetArenaObjectLayerForObject(turtleObject);
 						// The point's level selects the team variant of the flag prefab by name
 						// suffix.
-						GameObject buildingPrefab = PrefabManager.GetBuildingPrefab(StringBuffer.GetStringFromEnum(allPoint.Value.m_Type) + "Team" + allPoint.Value.m_Level);
-						BuildingPosition bPosition3 = new BuildingPosition(allPoint.Key, GetPosition, GetRotation, allPoint.Value.m_Level - 1);
-						Transform transform = instantiatedPrefab.transform;
-						transform.parent = m_Transform;
-						transform.localPosition = bPosition3.m_Position;
-						transform.localRotation = bPosition3.m_LocalRotation;
-						transform.Rotate(0f, -30f, 0f);
-						Transform transform3 = buildingPrefab.transform;
-						transform3.parent = transform;
-						transform3.localPosition = Vector3.zero;
-						transform3.localRotation = Quaternion.identity;
-						ArenaFlag arenaFlag = buildingPrefab.GetComponent<ArenaFlag>();
+						GameObject flagObject = PrefabManager.GetBuildingPrefab(StringBuffer.GetStringFromEnum(allPoint.Value.m_Type) + "Team" + allPoint.Value.m_Level);
+						BuildingPosition flagPosition = new BuildingPosition(allPoint.Key, GetPosition, GetRotation, allPoint.Value.m_Level - 1);
+						Transform turtleTransform = turtleObject.transform;
+						turtleTransform.parent = m_Transform;
+						turtleTransform.localPosition = flagPosition.m_Position;
+						turtleTransform.localRotation = flagPosition.m_LocalRotation;
+						turtleTransform.Rotate(0f, -30f, 0f);
+						Transform flagTransform = flagObject.transform;
+						flagTransform.parent = turtleTransform;
+						flagTransform.localPosition = Vector3.zero;
+						flagTransform.localRotation = Quaternion.identity;
+						ArenaFlag arenaFlag = flagObject.GetComponent<ArenaFlag>();
 						FlagTurtle flagTurtle = null;
 						// The turtle follows the first path that starts on the flag's cell;
 						// without one the point is logged and skipped.
@@ -352,7 +352,7 @@ public class BuildingManagerArena : BuildingManagerScene
 							List<int> path = m_HexGrid.m_AllPaths[j].m_Path;
 							if (path[0] == allPoint.Key)
 							{
-								flagTurtle = instantiatedPrefab.GetComponent<FlagTurtle>();
+								flagTurtle = turtleObject.GetComponent<FlagTurtle>();
 								flagTurtle.InitTurtle(path, m_HexGrid, 0f, arenaFlag);
 								break;
 							}
@@ -366,16 +366,16 @@ public class BuildingManagerArena : BuildingManagerScene
 						// flag capture only once.
 						if (turtlesLogic == null)
 						{
-							GameObject instantiatedPrefab2 = PrefabManager.GetInstantiatedPrefab(PrefabArenaStuff.TurtlesLogic);
-							turtlesLogic = instantiatedPrefab2.GetComponent<TurtlesLogic>();
+							GameObject turtlesLogicObject = PrefabManager.GetInstantiatedPrefab(PrefabArenaStuff.TurtlesLogic);
+							turtlesLogic = turtlesLogicObject.GetComponent<TurtlesLogic>();
 							turtlesLogic.InitTurtles();
-							Transform transform4 = instantiatedPrefab2.transform;
-							transform4.parent = m_Transform;
+							Transform turtlesLogicTransform = turtlesLogicObject.transform;
+							turtlesLogicTransform.parent = m_Transform;
 							m_MyGameManager.m_EventManager.m_PlayerCapturedTheFlag += turtlesLogic.OnArenaFlagWasCaptured;
 						}
 						turtlesLogic.AddTurtle(flagTurtle);
-						GameObject instantiatedPrefab3 = PrefabManager.GetInstantiatedPrefab(PrefabArenaStuff.FlagTurtle_Model);
-						flagTurtle.SetRealBody(instantiatedPrefab3);
+						GameObject turtleModel = PrefabManager.GetInstantiatedPrefab(PrefabArenaStuff.FlagTurtle_Model);
+						flagTurtle.SetRealBody(turtleModel);
 						m_MyGameManager.m_ArenaManager.AddArenaObject(turtlesLogic, allPoint.Key);
 						m_MyGameManager.m_ArenaManager.AddArenaObject(flagTurtle, allPoint.Key);
 						m_MyGameManager.m_ArenaManager.AddArenaObject(arenaFlag, allPoint.Key);
@@ -383,17 +383,17 @@ public class BuildingManagerArena : BuildingManagerScene
 					}
 			}
 		}
-		foreach (KeyValuePair<int, HexGridFlatModel.HouseType> allPoint2 in hexGridFlatModel.m_AllPoints)
+		foreach (KeyValuePair<int, HexGridFlatModel.HouseType> point in hexGridFlatModel.m_AllPoints)
 		{
-			if (allPoint2.Value.m_Type != HexGridFlatModel.SpecialPointType.Station_Finish)
+			if (point.Value.m_Type != HexGridFlatModel.SpecialPointType.Station_Finish)
 			{
 				continue;
 			}
-			GameObject buildingPrefab2 = PrefabManager.GetBuildingPrefab(StringBuffer.GetStringFromEnum(allPoint2.Value.m_Type));
-			buildingPrefab2.transform.parent = m_Transform;
-			Train_StationFinish component = buildingPrefab2.GetComponent<Train_StationFinish>();
-			component.InitStation(m_HexGrid, allPoint2.Key, this);
-			train_StationStart.AddFinishPoint(component);
+			GameObject finishStation = PrefabManager.GetBuildingPrefab(StringBuffer.GetStringFromEnum(point.Value.m_Type));
+			finishStation.transform.parent = m_Transform;
+			Train_StationFinish stationFinish = finishStation.GetComponent<Train_StationFinish>();
+			stationFinish.InitStation(m_HexGrid, point.Key, this);
+			train_StationStart.AddFinishPoint(stationFinish);
 		}
 		m_HexGrid.GetComponent<MeshRenderer>().sharedMaterial = PrefabManager.GetPlanetMat(GetSkin(BuildingManager.SkinType.Planet));
 		string skinRealName = GetSkinRealName(BuildingManager.SkinType.Planet);
