@@ -1056,13 +1056,13 @@ public class InputControllerBuildings : MonoBehaviour
 						m_GlobalDeltaMove = m_GlobalDeltaMove + (Mathf.Abs(touchDelta.x) + Mathf.Abs(touchDelta.y)) / (float)Screen.width * 100f;
 						if (m_CameraDestination == CameraDestination.BuildPlanet && m_DragObject && m_BuildingManager.m_SelectedBuilding != null)
 						{
-							Vector3 localPosition = default(Vector3);
-							if (m_BuildingManager.m_Physics.IsProjectionOfThePointOnSphere(new Vector2(touchPosition.x, touchPosition.y), ref localPosition) && m_GlobalDeltaMove > 0.3f)
+							Vector3 dragPosition = default(Vector3);
+							if (m_BuildingManager.m_Physics.IsProjectionOfThePointOnSphere(new Vector2(touchPosition.x, touchPosition.y), ref dragPosition) && m_GlobalDeltaMove > 0.3f)
 							{
-								localPosition += m_DeltaVectorCenterAndTake;
+								dragPosition += m_DeltaVectorCenterAndTake;
 								m_Dragged = true;
 								HexHelperMain.m_Instance.gameObject.SetActive(true);
-								if (m_BuildingManager.m_SelectedBuilding.MoveToPosition(localPosition, false))
+								if (m_BuildingManager.m_SelectedBuilding.MoveToPosition(dragPosition, false))
 								{
 									m_LastTouchPosition = touchPosition;
 								}
@@ -1095,8 +1095,8 @@ public class InputControllerBuildings : MonoBehaviour
 							{
 								if (m_BuildingManager.m_SelectedBuilding is BuildingBase && (m_BuildingManager.m_SelectedBuilding as BuildingBase).m_BuildingState == BaseObject.BuildingState.Construction)
 								{
-									Vector3 localPosition2 = default(Vector3);
-									if (m_BuildingManager.m_Physics.IsProjectionOfThePointOnSphere(new Vector2(Input.mousePosition.x, Input.mousePosition.y), ref localPosition2) && m_BuildingManager.m_SelectedBuilding.MoveToPosition(localPosition2, false))
+									Vector3 tapPosition = default(Vector3);
+									if (m_BuildingManager.m_Physics.IsProjectionOfThePointOnSphere(new Vector2(Input.mousePosition.x, Input.mousePosition.y), ref tapPosition) && m_BuildingManager.m_SelectedBuilding.MoveToPosition(tapPosition, false))
 									{
 										m_LastTouchPosition = Input.mousePosition;
 									}
