@@ -50,17 +50,17 @@ public class GeneratedNumber : VisualAnimation
 	/// </summary>
 	private static Vector4[] DigitsUVs = new Vector4[11]
 	{
-		new Vector4(0f, 0f, 50f, 81f) / 246,
-		new Vector4(50f, 0f, 105f, 81f) / 246,
-		new Vector4(105f, 0f, 145f, 81f) / 246,
-		new Vector4(145f, 0f, 200f, 81f) / 246,
-		new Vector4(0f, 81f, 50f, 162f) / 246,
-		new Vector4(50f, 81f, 105f, 162f) / 246,
-		new Vector4(105f, 81f, 160f, 162f) / 246,
-		new Vector4(50f, 81f, 105f, 162f) / 246,
-		new Vector4(0f, 162f, 50f, 243f) / 246,
-		new Vector4(50f, 162f, 105f, 243f) / 246,
-		new Vector4(105f, 162f, 160f, 243f) / 246
+		new Vector4(0f, 0f, 50f, 81f) / ImageSize,
+		new Vector4(50f, 0f, 105f, 81f) / ImageSize,
+		new Vector4(105f, 0f, 145f, 81f) / ImageSize,
+		new Vector4(145f, 0f, 200f, 81f) / ImageSize,
+		new Vector4(0f, 81f, 50f, 162f) / ImageSize,
+		new Vector4(50f, 81f, 105f, 162f) / ImageSize,
+		new Vector4(105f, 81f, 160f, 162f) / ImageSize,
+		new Vector4(50f, 81f, 105f, 162f) / ImageSize,
+		new Vector4(0f, 162f, 50f, 243f) / ImageSize,
+		new Vector4(50f, 162f, 105f, 243f) / ImageSize,
+		new Vector4(105f, 162f, 160f, 243f) / ImageSize
 	};
 
 	private float m_Time;
@@ -74,7 +74,7 @@ public class GeneratedNumber : VisualAnimation
 	/// <summary>
 	/// Static scratch shared by all instances, used only inside SetNumber.
 	/// </summary>
-	private static int[] m_Indexes = new int[5];
+	private static int[] m_Indexes = new int[MaxSymbols];
 
 	protected override void Awake()
 	{
@@ -90,16 +90,16 @@ public class GeneratedNumber : VisualAnimation
 		if (m_Indices == null)
 		{
 			m_Indices = new int[30];
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < MaxSymbols; i++)
 			{
-				int num = i * 4;
-				int num2 = i * 6;
-				m_Indices[num2] = num;
-				m_Indices[num2 + 1] = num + 1;
-				m_Indices[num2 + 2] = num + 2;
-				m_Indices[num2 + 3] = num + 2;
-				m_Indices[num2 + 4] = num + 1;
-				m_Indices[num2 + 5] = num + 3;
+				int firstVertex = i * 4;
+				int firstIndex = i * 6;
+				m_Indices[firstIndex] = firstVertex;
+				m_Indices[firstIndex + 1] = firstVertex + 1;
+				m_Indices[firstIndex + 2] = firstVertex + 2;
+				m_Indices[firstIndex + 3] = firstVertex + 2;
+				m_Indices[firstIndex + 4] = firstVertex + 1;
+				m_Indices[firstIndex + 5] = firstVertex + 3;
 			}
 			for (int j = 0; j < 20; j++)
 			{
@@ -121,15 +121,15 @@ public class GeneratedNumber : VisualAnimation
 			PrefabsBuffer.LetPrefabGo(base.gameObject);
 			return;
 		}
-		if (m_Time > 0.6f)
+		if (m_Time > AlphaChangeTime)
 		{
 			// Alpha is capped at 0.5. The fade-in reaches 0.5 at t=0.2. The fade-out only drops
 			// below the cap after t=0.8: t=0.9 gives 0.25.
 			m_Color.a = Mathf.Clamp((1f - m_Time) / 0.39999998f, 0f, 0.5f);
 		}
-		else if (m_Time < 0.4f)
+		else if (m_Time < AlphaIncTime)
 		{
-			m_Color.a = Mathf.Clamp(m_Time / 0.4f, 0f, 0.5f);
+			m_Color.a = Mathf.Clamp(m_Time / AlphaIncTime, 0f, 0.5f);
 		}
 		else
 		{
@@ -165,9 +165,9 @@ public class GeneratedNumber : VisualAnimation
 		m_Time = 0f;
 		m_Transform.parent = CameraTracker.m_CameraTrm;
 		// Maps screenPos in 0..1 to camera space at depth 25 with a half-height of 4. At 1920×1080
-		// num is about 7.11, so x=1 gives 7.11 and y=1 gives 4.
-		float num = (float)Screen.width * 4f / (float)Screen.height;
-		m_Transform.localPosition = (m_InitPoint = new Vector3((screenPos.x - 0.5f) * num * 2f, (screenPos.y - 0.5f) * 4f * 2f, 25f));
+		// halfWidth is about 7.11, so x=1 gives 7.11 and y=1 gives 4.
+		float halfWidth = (float)Screen.width * MaxY / (float)Screen.height;
+		m_Transform.localPosition = (m_InitPoint = new Vector3((screenPos.x - 0.5f) * halfWidth * 2f, (screenPos.y - 0.5f) * MaxY * 2f, DefaultZ));
 		m_Transform.localRotation = Quaternion.identity;
 		m_Transform.localScale = Vector3.one;
 		m_Color = (heal ? GreenColor : RedColor);
@@ -176,48 +176,48 @@ public class GeneratedNumber : VisualAnimation
 
 	public void SetNumber(int number, bool positive)
 	{
-		int num = 0;
+		int symbolCount = 0;
 		// Digits are stored least significant first, and only the lowest five are kept: 123456
 		// shows 23456. Zero or negative input yields no digits.
-		while (number > 0 && num < 5)
+		while (number > 0 && symbolCount < MaxSymbols)
 		{
-			int num2 = number % 10;
-			m_Indexes[num++] = num2 + 1;
+			int digit = number % 10;
+			m_Indexes[symbolCount++] = digit + 1;
 			number /= 10;
 		}
-		if (positive && num < 5)
+		if (positive && symbolCount < MaxSymbols)
 		{
 			// The symbol takes the highest slot, so it is drawn leftmost. For 42 the slots are
 			// [3,5,0], read as symbol, 4, 2.
-			m_Indexes[num++] = 0;
+			m_Indexes[symbolCount++] = 0;
 		}
-		float num3 = 0f;
-		for (int num4 = num - 1; num4 >= 0; num4--)
+		float penX = 0f;
+		for (int slot = symbolCount - 1; slot >= 0; slot--)
 		{
-			int num5 = num4 * 4;
-			Vector4 vector = DigitsUVs[m_Indexes[num4]];
-			m_UVs[num5] = new Vector2(vector.x, 1f - vector.y);
-			m_UVs[num5 + 1] = new Vector2(vector.x, 1f - vector.w);
-			m_UVs[num5 + 2] = new Vector2(vector.z, 1f - vector.y);
-			m_UVs[num5 + 3] = new Vector2(vector.z, 1f - vector.w);
+			int vertex = slot * 4;
+			Vector4 uvRect = DigitsUVs[m_Indexes[slot]];
+			m_UVs[vertex] = new Vector2(uvRect.x, 1f - uvRect.y);
+			m_UVs[vertex + 1] = new Vector2(uvRect.x, 1f - uvRect.w);
+			m_UVs[vertex + 2] = new Vector2(uvRect.z, 1f - uvRect.y);
+			m_UVs[vertex + 3] = new Vector2(uvRect.z, 1f - uvRect.w);
 			for (int i = 0; i < 4; i++)
 			{
 				// The quad spans x from the pen position to pen plus glyph width, and y from
 				// −81/246 to 0.
-				m_Vertices[num5].x = m_UVs[num5].x + num3 - vector.x;
-				m_Vertices[num5].y = m_UVs[num5].y + vector.y - 1f;
-				num5++;
+				m_Vertices[vertex].x = m_UVs[vertex].x + penX - uvRect.x;
+				m_Vertices[vertex].y = m_UVs[vertex].y + uvRect.y - 1f;
+				vertex++;
 			}
-			num3 += vector.z - vector.x;
+			penX += uvRect.z - uvRect.x;
 		}
 		// Unused quads collapse to zero width and draw nothing.
-		for (int j = num; j < 5; j++)
+		for (int j = symbolCount; j < MaxSymbols; j++)
 		{
-			int num6 = j * 4;
-			m_Vertices[num6++].x = 0f;
-			m_Vertices[num6++].x = 0f;
-			m_Vertices[num6++].x = 0f;
-			m_Vertices[num6++].x = 0f;
+			int vertex = j * 4;
+			m_Vertices[vertex++].x = 0f;
+			m_Vertices[vertex++].x = 0f;
+			m_Vertices[vertex++].x = 0f;
+			m_Vertices[vertex++].x = 0f;
 		}
 		m_Mesh.vertices = m_Vertices;
 		m_Mesh.uv = m_UVs;
