@@ -1,5 +1,5 @@
 // The hosts part of the start: runs the stand-in servers (stubs/Servers: the admin/asset CDN over
-// 001_DorsaLor/Data, the API and auth servers, the game server, the tournament site) on 127.0.0.1 and
+// DorsaLor/Data, the API and auth servers, the game server, the tournament site) on 127.0.0.1 and
 // points the game's own host settings at them, so that no run reaches the addresses written in the code:
 // GameHelper.Domen (admin lists), APIClientSender.DEF_API/DEF_AUTH and m_APIPort, Auth.m_Port,
 // GUITournamentRegistration.URL (tournament sign-up); the asset host (AdminParam Assets.path) and the
@@ -78,7 +78,7 @@ public static class Hosts
 			s_Tournament.Dispose();
 	}
 
-	// The text assets the game ships in Resources (001_DorsaLor/Data/Resources, e.g. the local assets-version
+	// The text assets the game ships in Resources (DorsaLor/Data/Resources, e.g. the local assets-version
 	// map), each as Resources.Load gives it: the path under the folder without its extension, the text as stored.
 	static void RegisterTextAssets(string folder)
 	{
@@ -91,19 +91,19 @@ public static class Hosts
 		}
 	}
 
-	// 001_DorsaLor/Data, looked for from the working folder and the program's folder upwards.
+	// DorsaLor/Data, looked for from the working folder and the program's folder upwards.
 	static string FindData()
 	{
 		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 		{
 			for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
 			{
-				string data = Path.Combine(dir.FullName, "001_DorsaLor", "Data");
+				string data = Path.Combine(dir.FullName, "DorsaLor", "Data");
 				if (Directory.Exists(data))
 					return data;
 			}
 		}
-		throw new DirectoryNotFoundException("001_DorsaLor/Data not found above " + Directory.GetCurrentDirectory());
+		throw new DirectoryNotFoundException("DorsaLor/Data not found above " + Directory.GetCurrentDirectory());
 	}
 }
 

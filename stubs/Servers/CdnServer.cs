@@ -2,7 +2,7 @@
 // dictionary/<release>/<list>/<list>_v<N>.json, locals/<release>/Localization_<LANG>_v<N>.json) and its
 // asset CDN (Assets/<platform>/version.json and bundles; Assets/Scenes/<level>_v<N>.json, the levels'
 // descriptions). A plain file server over a folder (the game's
-// 001_DorsaLor/Data): the URL path, under an optional "public/upload/" or "public/" prefix, is the file's
+// DorsaLor/Data): the URL path, under an optional "public/upload/" or "public/" prefix, is the file's
 // path in the folder. Files under Assets/ are sent in the compressed form the game reads from the asset
 // host (JSONNode.LoadFromCompressedBase64: base64 of the GZip of the JSON text); the rest as stored. The
 // text "{cdn}" in a served JSON file becomes this server's own base URL, so a list that names the asset

@@ -52,12 +52,12 @@ public class ServerEnd : UnnyNet
 		manager.MessageWasReceived((byte)command, info);
 	}
 
-	/// <summary>A file of the data the repository ships (001_DorsaLor/Data).</summary>
+	/// <summary>A file of the data the repository ships (DorsaLor/Data).</summary>
 	public static string DataFile(string path)
 	{
 		string dir = System.AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "001_DorsaLor", "Data")))
+		while (!Directory.Exists(Path.Combine(dir, "DorsaLor", "Data")))
 			dir = Path.GetDirectoryName(dir);
-		return Path.Combine(dir, "001_DorsaLor", "Data", path);
+		return Path.Combine(dir, "DorsaLor", "Data", path);
 	}
 }
