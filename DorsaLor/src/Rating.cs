@@ -63,7 +63,8 @@ public class Rating
 
 
     /// <summary>
-    /// K falls as m_R rises: below 600 gives 100, 600–1199 gives 50, up to 2399 gives 15, then 10.
+    /// K falls as m_R rises: below 600 gives 100, 600–1199 gives 50, 1200–1799 gives 30,
+    /// 1800–2399 gives 15, then 10.
     /// </summary>
     float GetKoeff()
     {
