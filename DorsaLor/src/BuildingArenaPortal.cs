@@ -106,13 +106,13 @@ public class BuildingArenaPortal : BuildingBase
     {
         base.MarkCells(pos);
         // Reserves a ring of 4 cells around the portal. FreeCells must release the same 4.
-        MarkCellsAround(pos, 4);
+        MarkCellsAround(pos, BuildingManager.c_CellBuilding);
     }
 
     public override void FreeCells(BuildingPosition pos)
     {
         base.FreeCells(pos);
-        FreeCellsAround(pos, 4);
+        FreeCellsAround(pos, BuildingManager.c_CellBuilding);
     }
 
     public string GetRandomAvailableArena(string charId, string exclude, int count = 0)

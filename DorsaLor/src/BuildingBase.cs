@@ -708,7 +708,7 @@ public class BuildingBase : BaseObject
 		// releases grid cells. Add and remove use the same flag value.
 		if (m_BuildingState != BuildingState.Construction)
 		{
-			m_MyGameManager.m_BuildingManager.RemoveFlagFromCells(pos.m_Key, 4);
+			m_MyGameManager.m_BuildingManager.RemoveFlagFromCells(pos.m_Key, BuildingManager.c_CellBuilding);
 			m_MyGameManager.m_BuildingManager.ClearBuildingLocation(pos.m_Key, this);
 		}
 	}
@@ -717,7 +717,7 @@ public class BuildingBase : BaseObject
 	{
 		if (m_BuildingState != BuildingState.Construction)
 		{
-			m_MyGameManager.m_BuildingManager.AddFlagToCells(pos.m_Key, 4);
+			m_MyGameManager.m_BuildingManager.AddFlagToCells(pos.m_Key, BuildingManager.c_CellBuilding);
 			m_MyGameManager.m_BuildingManager.SetBuildingLocation(pos.m_Key, this);
 		}
 	}

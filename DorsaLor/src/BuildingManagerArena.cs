@@ -271,7 +271,7 @@ public class BuildingManagerArena : BuildingManagerScene
 			{
 				buildingBase = building;
 			}
-			AddFlagToCells(allHouse.Key, 4);
+			AddFlagToCells(allHouse.Key, c_CellBuilding);
 		}
 		// Bases are turned to face each other; both must exist when the first does.
 		if (m_Bases[0] != null)
@@ -294,7 +294,7 @@ public class BuildingManagerArena : BuildingManagerScene
 						goblinBaseTransform.localPosition = goblinBasePosition.m_Position;
 						goblinBaseTransform.localRotation = goblinBasePosition.m_LocalRotation;
 						goblinBaseTransform.Rotate(0f, -30f, 0f);
-						AddFlagToCells(allPoint.Key, 4);
+						AddFlagToCells(allPoint.Key, c_CellBuilding);
 						ArenaObject arenaObject = goblinBase.GetComponent<ArenaObject>();
 						if (arenaObject != null)
 						{

@@ -42,13 +42,13 @@ public class BuildingMineCore : BuildingMine
 	{
 		base.MarkCells(pos);
 		// Also reserves surrounding cells with size 16. FreeCells must release the same amount.
-		MarkCellsAround(pos, 16);
+		MarkCellsAround(pos, BuildingManager.c_CellMine);
 	}
 
 	public override void FreeCells(BuildingPosition pos)
 	{
 		base.FreeCells(pos);
-		FreeCellsAround(pos, 16);
+		FreeCellsAround(pos, BuildingManager.c_CellMine);
 	}
 
 	public override bool IsPossitionAppropriate(BuildingPosition pos)

@@ -45,7 +45,7 @@ public class Train_StationFinish : ArenaObject
 				break;
 			}
 		}
-		bManager.AddFlagToCells(key, 4);
+		bManager.AddFlagToCells(key, BuildingManager.c_CellBuilding);
         m_Animation = GetComponentInChildren<Train_StationFinishAnimation>();
         // Arc control point at height 20, halfway along the station's local z.
         m_MiddlePoint = new Vector3(0, 20f, m_Transform.localPosition.z / 2);

@@ -323,7 +323,7 @@ public class Train_StationStart : StationCenterLogic
         m_TrainsFinishPoints = new Train_StationFinish[m_TrainsPaths.Count];
         //create spell for damage
         m_Spell = bManager.m_MyGameManager.m_ZeroPlayer.AddSpellWithDamage(c_RocketDamage);
-        bManager.AddFlagToCells(key, 4);
+        bManager.AddFlagToCells(key, BuildingManager.c_CellBuilding);
     }
 
 }
