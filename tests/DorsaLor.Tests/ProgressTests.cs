@@ -142,6 +142,14 @@ public class ProgressTests
 	}
 
 	[Fact]
+	public void AGuildTopPageAsksForTheGivenRating()
+	{
+		JSONClass page = new DorsaLor.Network.Request.Planet.GetTopGuildsRequest(RedisApi.RatingType.Pve, 10, 20, null).m_Request;
+		Assert.Equal((int)RedisApi.RatingType.Pve, page["rating"].AsInt);
+		Assert.Equal(20, page["offset"].AsInt);
+	}
+
+	[Fact]
 	public void AChestIsBoughtOnlyWithEnoughCrystalsWhichAreTakenBeforeTheServerAnswers()
 	{
 		DropChests.Initialize((JSONClass)JSONNode.Parse("{\"levels\": [{\"text\": \"Chest_2\", \"params\": {\"price\": {\"Crystals\": 100}}}]}"));

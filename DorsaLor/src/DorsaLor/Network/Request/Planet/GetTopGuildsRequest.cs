@@ -14,6 +14,7 @@ namespace DorsaLor.Network.Request.Planet
 
         public GetTopGuildsRequest(RedisApi.RatingType rating, int count, int offset, BaseRequest.EventCallback callback) : base(callback)
         {
+            m_Request["rating"].AsInt = (int)rating;
             m_Request["count"].AsInt = count;
             m_Request["offset"].AsInt = offset;
         }
