@@ -64,6 +64,16 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void AnSslApiAsksOverHttpsOnAnyPort()
+	{
+		var pool = (DorsaLor.Network.HttpRequest.IHttpRequest)typeof(API).GetField("request", BindingFlags.NonPublic | BindingFlags.Instance)
+			.GetValue(new API("127.0.0.1", 8089, true));
+		var command = pool.Send("CHARACTERS", new JSONClass());
+		object connection = command.GetType().GetField("mConnection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(command);
+		Assert.Equal("https://127.0.0.1:8089/CHARACTERS", connection.GetType().GetMethod("GetUrl").Invoke(connection, new object[] { "CHARACTERS" }));
+	}
+
+	[Fact]
 	public void ShopPurchaseIsCancelledWhenTheStoreAnswersUnpaidAndKeptForValidationWhenPaid()
 	{
 		ShopParameters.InitShop((JSONClass)JSONNode.Parse(

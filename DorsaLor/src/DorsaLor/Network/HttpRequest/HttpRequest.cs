@@ -31,7 +31,14 @@ namespace DorsaLor.Network.HttpRequest
                 for (int i = 0; i < poolSizeForEach; i++)
                 {
                     IConnection connection = null;
-                    connection = new UnityWebRequestConnection();
+                    if (secure)
+                    {
+                        connection = new SecureConnection(true);
+                    }
+                    else
+                    {
+                        connection = new UnityWebRequestConnection();
+                    }
                     connection.Configure(point.Adress, point.Port);
                     mPool.Add(connection);
                 }
