@@ -1748,12 +1748,6 @@ public class ArenaManager : MonoBehaviour
         m_MyGameManager.m_EventManager.m_GamePlayerKilledGamePlayer += AddMurder;
         m_MyGameManager.m_EventManager.m_GamePlayerMadeDamage += AddDamageForStat;
         m_MyGameManager.m_EventManager.m_GamePlayerMadeHeal += AddHealForStat;
-        if (m_ArenaMode == ArenaMode.BattleRoyale)
-        {
-            m_MyGameManager.m_EventManager.m_OnAddInfectedPlagueZone += OnAddInfectedPlagueZone;
-            m_MyGameManager.m_EventManager.m_OnAddInProgressPlagueZone += OnAddInProgressPlagueZone;
-        }
-        
         var arenaInfo = ArenasInfo.GetArenaInfo(arenaName: manager.GetLevelName()) as JSONClass;
         if (arenaInfo != null)
         {
@@ -1770,6 +1764,12 @@ public class ArenaManager : MonoBehaviour
             m_FullDeathTime = arenaInfo[aKey: "delay"].AsFloat;
         }
 
+        if (m_ArenaMode == ArenaMode.BattleRoyale)
+        {
+            m_MyGameManager.m_EventManager.m_OnAddInfectedPlagueZone += OnAddInfectedPlagueZone;
+            m_MyGameManager.m_EventManager.m_OnAddInProgressPlagueZone += OnAddInProgressPlagueZone;
+        }
+        
         if (m_ArenaObjects != null)
         {
             SortArenaObjects();

@@ -349,4 +349,34 @@ public class BattleTests
 		Object.DestroyImmediate(game.m_Manager.gameObject);
 		Assert.True(gone);
 	}
+
+	[Fact]
+	public void BattleRoyaleFromTheArenaInfoAttachesThePlagueZoneHandlersAndAnotherModeLeavesNoneBehind()
+	{
+		string level = SceneLoader.m_LoadingLevelName;
+		ArenasInfo.PrepareArenas((JSONClass)JSONNode.Parse("{\"Arena_BR\": {\"arena_mode\": \"BattleRoyale\"}, \"Arena_FFA\": {\"arena_mode\": \"FreeForAll\"}}"));
+		try
+		{
+			foreach (string name in new[] { "Arena_BR", "Arena_FFA" })
+			{
+				SceneLoader.m_LoadingLevelName = name;
+				GameManager manager = new GameObject("GameManager").AddComponent<GameManager>();
+				ArenaManager arena = manager.gameObject.AddComponent<ArenaManager>();
+				// The inspector's mode is the other one.
+				arena.m_ArenaMode = name == "Arena_BR" ? ArenaMode.FreeForAll : ArenaMode.BattleRoyale;
+				LocalEventManager events = manager.m_EventManager = new LocalEventManager();
+				arena.PrepareArena(manager);
+				Assert.Equal(name == "Arena_BR", events.m_OnAddInfectedPlagueZone != null && events.m_OnAddInProgressPlagueZone != null);
+				Object.DestroyImmediate(manager.gameObject);
+				Assert.Null(events.m_OnAddInfectedPlagueZone);
+				Assert.Null(events.m_OnAddInProgressPlagueZone);
+			}
+		}
+		finally
+		{
+			SceneLoader.m_LoadingLevelName = level;
+			ArenasInfo.PrepareArenas(null);
+		}
+	}
+
 }
