@@ -59,7 +59,7 @@ public class ArenaBaseController {
 
             for (int k = 0; k < group.m_Towers.Length; k++)
             {
-                if (group.m_Towers[k].IsDead() == false)
+                if (group.m_Towers[k] != null && group.m_Towers[k].IsDead() == false)
                 {
                     active = true;
                     break;
@@ -88,6 +88,9 @@ public class ArenaBaseController {
 		
             foreach(ArenaBaseTower tower in group.m_Towers)
             {
+                if (tower == null)
+                    continue;
+
                 // Online towers are not regrown; they only take the tag and drive the group's heal
                 // timer.
                 if (tower.m_TowerState == ArenaBaseTower.TowerState.Online)

@@ -41,7 +41,7 @@ public class ArenaBasePoint : BaseObject {
     {
         foreach (ArenaBaseTower t in m_Controller.m_Groups[groupNum].m_Towers)
         {
-            if (t.HitPoints == t.MaxHitPoints)
+            if (t == null || t.HitPoints == t.MaxHitPoints)
                 continue;
 
             // Each tick adds MaxHP*HealPeriod/RepairTime, rounded and capped; 1000*1/10 gives 100

@@ -24,7 +24,7 @@ public class ArenaNeutralBase : TerritoryFlag
         {
             ArenaBaseTower tower = m_Controller.m_Groups[groupNum].m_Towers[i];
 
-            if (tower.HitPoints != tower.MaxHitPoints)
+            if (tower != null && tower.HitPoints != tower.MaxHitPoints)
             {
                 tower.HitPoints = Mathf.Min(tower.MaxHitPoints, (int)(tower.HitPoints + tower.MaxHitPoints * 1f / m_Controller.RepairTime + 0.5f));
                 tower.SendSetHPCommand();

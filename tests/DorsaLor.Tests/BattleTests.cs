@@ -379,4 +379,17 @@ public class BattleTests
 		}
 	}
 
+	[Fact]
+	public void ForceFieldOfAGroupWithAnEmptyTowerSlotFollowsItsTowers()
+	{
+		GameObject field = new GameObject("Field");
+		ArenaBaseController controller = new ArenaBaseController();
+		controller.m_Groups = new[] { new ArenaBaseController.ObjectGroup { m_Towers = new ArenaBaseTower[1], m_ForceField = field } };
+		List<string> sent = new List<string>();
+		controller.ApplyMobTag(BaseObject.MobTag.Team1, (group, active) => sent.Add(group + " " + active), null);
+		controller.FixedUpdateObject(0.02f, BaseObject.MobTag.Team1, true);
+		controller.UpdateFields();
+		Assert.False(field.activeSelf);
+		Assert.Equal(new List<string> { "0 False" }, sent);
+	}
 }
