@@ -27,12 +27,12 @@ namespace DorsaLor.Mobs.Welrora.Strategy
             if (enemyTower == null)
             {
                 // With no tower visible, the bot stays in this strategy and retries next tick.
-                return true;
+                return false;
             }
 
             SwitchStrategy(WalkingAroundBuildingStrategy.Name).SetTarget(enemyTower);
 
-            return false;
+            return true;
         }
 
         private MOBA_Tower GetNearestVisibleTower()
