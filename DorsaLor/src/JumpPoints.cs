@@ -103,6 +103,7 @@ internal static class JumpPoints
         GameObject.Destroy(gobj.GetComponent<Collider>());
 
         sVector2 endGlob = end;
+        endGlob.x = (short)(endGlob.x + AIMesh.c_flatSizeX * (byte)endGlob.orient);
 
         m_Heap.Insert(aimesh.m_deck[start.y, start.x]);
 
@@ -117,7 +118,9 @@ internal static class JumpPoints
             if (least.parentPos.orient != least.pos.orient)
             {
                 sVector2 ptGlob = least.pos;
+                ptGlob.x = (short)(ptGlob.x + AIMesh.c_flatSizeX * (byte)ptGlob.orient);
                 sVector2 leastGlob = least.parentPos;
+                leastGlob.x = (short)(leastGlob.x + AIMesh.c_flatSizeX * (byte)leastGlob.orient);
                 int disp = ptGlob.x - leastGlob.x;
                 // Reduces disp to its sign: 5 / 5 = 1, -3 / 3 = -1, and 0 / 1 = 0, with Max
                 // keeping the divisor at 1 for zero. dispX and dispY are each -1, 0 or 1, giving
@@ -188,7 +191,9 @@ internal static class JumpPoints
                         if (pt.pos.orient != least.pos.orient)
                         {
                             sVector2 leastGlob = least.pos;
+                            leastGlob.x = (short)(leastGlob.x + AIMesh.c_flatSizeX * (byte)leastGlob.orient);
                             sVector2 ptGlob = pt.pos;
+                            ptGlob.x = (short)(ptGlob.x + AIMesh.c_flatSizeX * (byte)ptGlob.orient);
                             dispX = ptGlob.x - leastGlob.x;
                             dispY = ptGlob.y - leastGlob.y;
                             tmp.x = dispX;
@@ -210,6 +215,7 @@ internal static class JumpPoints
                         else
                         {
                             sVector2 ptGlob = pt.pos;
+                            ptGlob.x = (short)(ptGlob.x + AIMesh.c_flatSizeX * (byte)ptGlob.orient);
                             tmp.x = (endGlob.x - ptGlob.x);
                             tmp.y = (endGlob.y - ptGlob.y);
                         }
@@ -429,6 +435,7 @@ internal static class JumpPoints
         Vector2 tmp = new Vector2();
         float g, h;
         sVector2 endGlob = end;
+        endGlob.x = (short)(endGlob.x + AIMesh.c_flatSizeX * (byte)endGlob.orient);
 
         if (aimesh.m_MyGameManager.m_PhysicsManager.m_PhysicsType == PhysicsManager.PhysicsType.Sphere)
         {
@@ -449,7 +456,9 @@ internal static class JumpPoints
             if (least.parentPos.orient != least.pos.orient)
             {
                 sVector2 ptGlob = least.pos;
+                ptGlob.x = (short)(ptGlob.x + AIMesh.c_flatSizeX * (byte)ptGlob.orient);
                 sVector2 leastGlob = least.parentPos;
+                leastGlob.x = (short)(leastGlob.x + AIMesh.c_flatSizeX * (byte)leastGlob.orient);
                 int disp = ptGlob.x - leastGlob.x;
                 // Sign of disp, always -1, 0 or 1; for example 4 gives 1 and 0 gives 0.
                 dispX = disp / Mathf.Abs(disp >= 0 ? Mathf.Max(disp, 1) : disp);
@@ -526,7 +535,9 @@ internal static class JumpPoints
                             if (pt.pos.orient != least.pos.orient)
                             {
                                 sVector2 leastGlob = least.pos;
+                                leastGlob.x = (short)(leastGlob.x + AIMesh.c_flatSizeX * (byte)leastGlob.orient);
                                 sVector2 ptGlob = pt.pos;
+                                ptGlob.x = (short)(ptGlob.x + AIMesh.c_flatSizeX * (byte)ptGlob.orient);
                                 dispX = ptGlob.x - leastGlob.x;
                                 dispY = ptGlob.y - leastGlob.y;
                                 tmp.x = dispX;
@@ -551,6 +562,7 @@ internal static class JumpPoints
                             else
                             {
                                 sVector2 ptGlob = pt.pos;
+                                ptGlob.x = (short)(ptGlob.x + AIMesh.c_flatSizeX * (byte)ptGlob.orient);
                                 tmp.x = (endGlob.x - ptGlob.x);
                                 tmp.y = (endGlob.y - ptGlob.y);
                             }
