@@ -1072,6 +1072,8 @@ public class HexGridEditable : HexGridSphereWithSkirts
 
     public Errors Edit_ChangeAvailability(PointInfoSkirt hex)
     {
+        if (m_BuildingManager.IsCellConnectedToGates(hex.m_MyKey))
+            return Errors.ThisFeatureIsInDevelopment;
         int tree = m_TreesInHex.ContainsKey(hex.m_MyKey) ? m_TreesInHex[hex.m_MyKey] : 0;
         Errors err = TryToTakeEnergy(hex, tree, hex.m_HexHeight, IsRoad(hex), hex.m_GridType, !IsHexAvailable(hex));
 
@@ -1079,8 +1081,6 @@ public class HexGridEditable : HexGridSphereWithSkirts
         {
             return err;
         }
-        if (m_BuildingManager.IsCellConnectedToGates(hex.m_MyKey))
-            return Errors.ThisFeatureIsInDevelopment;
 
         ChangePointAvailability(hex);
 

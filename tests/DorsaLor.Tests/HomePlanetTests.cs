@@ -16,7 +16,7 @@ public class HomePlanetTests
 		public readonly GameManager m_Manager;
 		public readonly ServerEnd m_Server = new ServerEnd();
 
-		public Planet(string characters = "[]", int crystals = 0, string ltalents = "[]")
+		public Planet(string characters = "[]", int crystals = 0, string ltalents = "[]", bool editable = false)
 		{
 			// The admin parameters list, as the admin CDN serves it, read by the game's helper (here
 			// one that fetches nothing).
@@ -33,7 +33,11 @@ public class HomePlanetTests
 			GameObject surface = new GameObject("Planet");
 			surface.transform.SetParent(m_Manager.transform, false);
 			surface.AddComponent<MeshFilter>();
-			surface.AddComponent<HexGridSphereWithSkirts>().m_Depth = 2;
+			// Editable, as on the landlord's own planet, whose GameManager also has the arena manager
+			// (the walls are kept per team).
+			(editable ? surface.AddComponent<HexGridEditable>() : surface.AddComponent<HexGridSphereWithSkirts>()).m_Depth = 2;
+			if (editable)
+				m_Manager.gameObject.AddComponent<ArenaManager>();
 			m_Manager.gameObject.AddComponent<PhysicsManager>();
 			EngineHost.RunFrame();
 			m_Manager.m_UnnyNet = m_Server;
@@ -328,5 +332,36 @@ public class HomePlanetTests
 		Assert.Equal(0, core.m_StorageResources);
 		Assert.Equal(20, mine.m_StorageResources);
 		planet.Sent("Construction.CollectResourcesRequest");
+	}
+
+	[Fact]
+	public void AvailabilityByTheGatesIsRefusedWithoutTakingTheEditorEnergy()
+	{
+		using Planet planet = new Planet(editable: true);
+		JSONClass list = Planet.List("buildings/buildings_v1.json");
+		// The gates and the town's walls, which the shipped list leaves out.
+		list["Gates"] = JSONNode.Parse("{\"params\":{},\"levels\":[{\"params\":{}}]}");
+		list["Wall"] = JSONNode.Parse("{\"params\":{},\"levels\":[{\"params\":{}}]}");
+		BuildingsInfo.PrepareBuildings(list);
+		BuildingManager buildings = planet.m_Manager.m_BuildingManager;
+		HexGridEditable grid = planet.m_Manager.GetComponentInChildren<HexGridEditable>();
+		// The town is one cell, with the gates on its edge to the first neighbour.
+		List<int> keys = grid.GetSortedKeys();
+		HexGridSphereWithSkirts.PointInfoSkirt town = (HexGridSphereWithSkirts.PointInfoSkirt)grid.GetHexForKey(keys[0]);
+		HexGridSphereWithSkirts.PointInfoSkirt outside = town.m_ConnectedHex[0];
+		JSONArray landscape = new JSONArray();
+		for (int i = 0; i < keys.Count; i++)
+			landscape[i].AsInt = HexGridEditable.GetCodeForInfo(0, 0, false, HexGridSphere.GridType.Grass, i == 0);
+		buildings.m_PlanetJson = (JSONClass)JSONNode.Parse("{\"buildings\":{\"1\":{\"type\":\"Gates\",\"l\":1,\"x\":" + town.m_MyKey + ",\"r\":" + outside.m_MyKey + "}}}");
+		grid.LoadPlanetJson(landscape, buildings);
+		for (int i = 0; i < 100 && !buildings.IsHexAvailable(town.m_MyKey); i++)
+			EngineHost.RunFrame();
+		// As when the planet's buildings are placed: the walls, then the gates on them.
+		buildings.CreateWalls(buildings.GetAvailableCells());
+		planet.m_Manager.m_LandLord.EditorEnergy = 5;
+		grid.SetInitialEnergy(planet.m_Manager.m_LandLord);
+
+		Assert.Equal(HexGridEditable.Errors.ThisFeatureIsInDevelopment, grid.Edit_ChangeAvailability(outside));
+		Assert.Equal(5, grid.EnergyCount);
 	}
 }
