@@ -349,4 +349,47 @@ public class BattleTests
 		Object.DestroyImmediate(game.m_Manager.gameObject);
 		Assert.True(gone);
 	}
+
+	[Fact]
+	public void BattleRoyaleFromTheArenaInfoAttachesThePlagueZoneHandlersAndAnotherModeLeavesNoneBehind()
+	{
+		string level = SceneLoader.m_LoadingLevelName;
+		ArenasInfo.PrepareArenas((JSONClass)JSONNode.Parse("{\"Arena_BR\": {\"arena_mode\": \"BattleRoyale\"}, \"Arena_FFA\": {\"arena_mode\": \"FreeForAll\"}}"));
+		try
+		{
+			foreach (string name in new[] { "Arena_BR", "Arena_FFA" })
+			{
+				SceneLoader.m_LoadingLevelName = name;
+				GameManager manager = new GameObject("GameManager").AddComponent<GameManager>();
+				ArenaManager arena = manager.gameObject.AddComponent<ArenaManager>();
+				// The inspector's mode is the other one.
+				arena.m_ArenaMode = name == "Arena_BR" ? ArenaMode.FreeForAll : ArenaMode.BattleRoyale;
+				LocalEventManager events = manager.m_EventManager = new LocalEventManager();
+				arena.PrepareArena(manager);
+				Assert.Equal(name == "Arena_BR", events.m_OnAddInfectedPlagueZone != null && events.m_OnAddInProgressPlagueZone != null);
+				Object.DestroyImmediate(manager.gameObject);
+				Assert.Null(events.m_OnAddInfectedPlagueZone);
+				Assert.Null(events.m_OnAddInProgressPlagueZone);
+			}
+		}
+		finally
+		{
+			SceneLoader.m_LoadingLevelName = level;
+			ArenasInfo.PrepareArenas(null);
+		}
+	}
+
+	[Fact]
+	public void ForceFieldOfAGroupWithAnEmptyTowerSlotFollowsItsTowers()
+	{
+		GameObject field = new GameObject("Field");
+		ArenaBaseController controller = new ArenaBaseController();
+		controller.m_Groups = new[] { new ArenaBaseController.ObjectGroup { m_Towers = new ArenaBaseTower[1], m_ForceField = field } };
+		List<string> sent = new List<string>();
+		controller.ApplyMobTag(BaseObject.MobTag.Team1, (group, active) => sent.Add(group + " " + active), null);
+		controller.FixedUpdateObject(0.02f, BaseObject.MobTag.Team1, true);
+		controller.UpdateFields();
+		Assert.False(field.activeSelf);
+		Assert.Equal(new List<string> { "0 False" }, sent);
+	}
 }
