@@ -349,4 +349,38 @@ public class BattleTests
 		Object.DestroyImmediate(game.m_Manager.gameObject);
 		Assert.True(gone);
 	}
+
+	// A planet battle of an hour ago shows its age on its history row.
+	[Fact]
+	public void PlanetBattleRowShowsHowLongAgoItWas()
+	{
+		ProfileGame game = new ProfileGame();
+		FENNOVO.GUIManager.m_MyGameManager = game.m_Manager;
+		try
+		{
+			// The row's prefab: its button and background on the row, a widget for every field.
+			GameObject row = new GameObject("Row");
+			row.SetActive(false);
+			row.AddComponent<UnityEngine.UI.Image>();
+			row.AddComponent<UnityEngine.UI.Button>();
+			FENNOVO.BattleInfo info = row.AddComponent<FENNOVO.BattleInfo>();
+			foreach (System.Reflection.FieldInfo field in typeof(FENNOVO.BattleInfo).GetFields())
+			{
+				if (field.FieldType == typeof(GameObject))
+					field.SetValue(info, new GameObject(field.Name));
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType != typeof(RectTransform))
+					field.SetValue(info, new GameObject(field.Name).AddComponent(field.FieldType));
+			}
+			info.m_Stars = new UnityEngine.UI.Image[0];
+			row.SetActive(true);
+			string teams = "[{\"" + ProfileGame.c_Player + "\": {}}, {\"p2\": {\"name\": \"Bo\", \"World_Rating\": {\"R\": 1500}}}]";
+			long time = ServerTime.GetServerTime() - 3600;
+			info.SetBattleInfo(new FENNOVO.BattleHistory.PlanetStory((JSONClass)JSONNode.Parse("{\"id\": \"h1\", \"stars\": 3, \"time\": " + time + ", \"teams\": " + teams + "}")), 0, true);
+			Assert.Equal(LocalizationManager.GetTimeLocalization(3600) + " " + LocalizationManager.c_Ago, info.m_PlanetTime.text);
+		}
+		finally
+		{
+			FENNOVO.GUIManager.m_MyGameManager = null;
+		}
+	}
 }

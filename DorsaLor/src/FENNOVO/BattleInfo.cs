@@ -318,6 +318,16 @@ namespace FENNOVO
                 if (m_LastTime != newValue)
                 {
                     m_LastTime = newValue;
+
+                    string text = LocalizationManager.GetTimeLocalization(elapsed) + " " + LocalizationManager.c_Ago;
+                    if (planet)
+                    {
+                        m_PlanetTime.text = text;
+                    }
+                    else
+                    {
+                        m_ArenaTime.text = text;
+                    }
                 }
             }
         }
