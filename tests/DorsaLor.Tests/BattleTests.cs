@@ -383,4 +383,28 @@ public class BattleTests
 			FENNOVO.GUIManager.m_MyGameManager = null;
 		}
 	}
+
+	// The battle manager opened on the arena history goes to the arena history's tab.
+	[Fact]
+	public void BattleManagerOpensTheTabOfTheHistoryAskedFor()
+	{
+		new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
+		GameObject tabs = new GameObject("Tabs");
+		tabs.SetActive(false);
+		FENNOVO.BattleBookmarkManager manager = tabs.AddComponent<FENNOVO.BattleBookmarkManager>();
+		manager.m_Bookmarks = new List<UnityEngine.UI.Bookmark>();
+		foreach (FENNOVO.GUICanvasWindow.WindowType type in new[] { FENNOVO.GUICanvasWindow.WindowType.BattlePlanetHistory, FENNOVO.GUICanvasWindow.WindowType.BattleArenaHistory })
+		{
+			UnityEngine.UI.Bookmark tab = new GameObject("Tab").AddComponent<UnityEngine.UI.Bookmark>();
+			tab.m_Window = new GameObject("Page").AddComponent<FENNOVO.GUICanvasPage>();
+			tab.m_Window.m_WType = type;
+			manager.m_Bookmarks.Add(tab);
+		}
+		tabs.SetActive(true);
+		EngineHost.RunFrame();
+		manager.Enable(FENNOVO.GUICanvasWindow.WindowType.BattleArenaHistory);
+		EngineHost.RunFrame();
+		Assert.Equal(1, manager.LastKey);
+		Assert.True(manager.m_Bookmarks[1].isOn);
+	}
 }

@@ -11,13 +11,21 @@ namespace FENNOVO
 
         protected override void Start()
         {
-            // Finds the news tab by its window type before base setup. If several match, the last
-            // index wins.
+            // Finds the history tabs by their window types and the news tab by its window before
+            // base setup. If several match, the last index wins.
             for (int i = 0; i < m_Bookmarks.Count; i++)
             {
                 if (m_Bookmarks[i].m_Window is GUICanvasNews)
                 {
                     m_NewsKey = i;
+                }
+                if (m_Bookmarks[i].m_Window.GetWinType() == GUICanvasWindow.WindowType.BattlePlanetHistory)
+                {
+                    m_PlanetKey = i;
+                }
+                if (m_Bookmarks[i].m_Window.GetWinType() == GUICanvasWindow.WindowType.BattleArenaHistory)
+                {
+                    m_ArenaKey = i;
                 }
             }
             base.Start();
