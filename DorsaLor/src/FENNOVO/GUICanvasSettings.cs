@@ -371,10 +371,11 @@ namespace FENNOVO
                 return;
             }
 
-            // The picker callbacks only record the choice. OnOpen carries it out once this window
-            // is back.
-            UnityAction actTrans = () => {m_RAType = RegionAction.Transfer;};
-            UnityAction actChange = () => {m_RAType = RegionAction.Switch;};
+            // The picker callbacks only record the choice and its region, which OnDisable may
+            // have cleared meanwhile. OnOpen carries it out once this window is back.
+            string region = m_RegionToChange;
+            UnityAction actTrans = () => {m_RAType = RegionAction.Transfer; m_RegionToChange = region;};
+            UnityAction actChange = () => {m_RAType = RegionAction.Switch; m_RegionToChange = region;};
             string text = c_MessTransOpt;
             // The raw region prefix is used here, whereas Transfer uses localized server names.
             text = text.Replace("[region2]", m_RegionToChange);
