@@ -392,4 +392,62 @@ public class BattleTests
 		Assert.False(field.activeSelf);
 		Assert.Equal(new List<string> { "0 False" }, sent);
 	}
+
+	// A planet battle of an hour ago shows its age on its history row.
+	[Fact]
+	public void PlanetBattleRowShowsHowLongAgoItWas()
+	{
+		ProfileGame game = new ProfileGame();
+		FENNOVO.GUIManager.m_MyGameManager = game.m_Manager;
+		try
+		{
+			// The row's prefab: its button and background on the row, a widget for every field.
+			GameObject row = new GameObject("Row");
+			row.SetActive(false);
+			row.AddComponent<UnityEngine.UI.Image>();
+			row.AddComponent<UnityEngine.UI.Button>();
+			FENNOVO.BattleInfo info = row.AddComponent<FENNOVO.BattleInfo>();
+			foreach (System.Reflection.FieldInfo field in typeof(FENNOVO.BattleInfo).GetFields())
+			{
+				if (field.FieldType == typeof(GameObject))
+					field.SetValue(info, new GameObject(field.Name));
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType != typeof(RectTransform))
+					field.SetValue(info, new GameObject(field.Name).AddComponent(field.FieldType));
+			}
+			info.m_Stars = new UnityEngine.UI.Image[0];
+			row.SetActive(true);
+			string teams = "[{\"" + ProfileGame.c_Player + "\": {}}, {\"p2\": {\"name\": \"Bo\", \"World_Rating\": {\"R\": 1500}}}]";
+			long time = ServerTime.GetServerTime() - 3600;
+			info.SetBattleInfo(new FENNOVO.BattleHistory.PlanetStory((JSONClass)JSONNode.Parse("{\"id\": \"h1\", \"stars\": 3, \"time\": " + time + ", \"teams\": " + teams + "}")), 0, true);
+			Assert.Equal(LocalizationManager.GetTimeLocalization(3600) + " " + LocalizationManager.c_Ago, info.m_PlanetTime.text);
+		}
+		finally
+		{
+			FENNOVO.GUIManager.m_MyGameManager = null;
+		}
+	}
+
+	// The battle manager opened on the arena history goes to the arena history's tab.
+	[Fact]
+	public void BattleManagerOpensTheTabOfTheHistoryAskedFor()
+	{
+		new GameObject("GUI").AddComponent<FENNOVO.GUIManager>();
+		GameObject tabs = new GameObject("Tabs");
+		tabs.SetActive(false);
+		FENNOVO.BattleBookmarkManager manager = tabs.AddComponent<FENNOVO.BattleBookmarkManager>();
+		manager.m_Bookmarks = new List<UnityEngine.UI.Bookmark>();
+		foreach (FENNOVO.GUICanvasWindow.WindowType type in new[] { FENNOVO.GUICanvasWindow.WindowType.BattlePlanetHistory, FENNOVO.GUICanvasWindow.WindowType.BattleArenaHistory })
+		{
+			UnityEngine.UI.Bookmark tab = new GameObject("Tab").AddComponent<UnityEngine.UI.Bookmark>();
+			tab.m_Window = new GameObject("Page").AddComponent<FENNOVO.GUICanvasPage>();
+			tab.m_Window.m_WType = type;
+			manager.m_Bookmarks.Add(tab);
+		}
+		tabs.SetActive(true);
+		EngineHost.RunFrame();
+		manager.Enable(FENNOVO.GUICanvasWindow.WindowType.BattleArenaHistory);
+		EngineHost.RunFrame();
+		Assert.Equal(1, manager.LastKey);
+		Assert.True(manager.m_Bookmarks[1].isOn);
+	}
 }
