@@ -1,4 +1,6 @@
 using SimpleJSONExt;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PriceTests
@@ -20,5 +22,29 @@ public class PriceTests
 		Assert.Equal(2, price.GetResourcesCount(1));
 		Assert.Equal(30, price.m_Time);
 		Assert.Equal("{\"Crystals\":113}", price.ToJson().ToString());
+	}
+
+	[Fact]
+	public void APriceInfoShowsThePlayersBalanceOfThePricedResourceAgainstTheCost()
+	{
+		ProfileGame game = new ProfileGame();
+		FENNOVO.GUIManager.m_MyGameManager = game.m_Manager;
+		FENNOVO.GUIPool pool = new GameObject("Pool").AddComponent<FENNOVO.GUIPool>();
+		pool.m_TrsResourceIcons = pool.transform;
+		try
+		{
+			game.m_Manager.m_LandLord.Crystals = 120;
+			FENNOVO.ResourceInfo info = new GameObject("Res").AddComponent<FENNOVO.ResourceInfo>();
+			info.m_Icon = info.gameObject.AddComponent<Image>();
+			info.m_Amount = new GameObject("Amount").AddComponent<Text>();
+
+			info.SetInfo(new Price(PriceType.Crystals, 300).m_PriceList[0]);
+			Assert.Equal("<color=" + FENNOVO.GUIColors.RED_HEX + ">120</color> / 300", info.m_Amount.text);
+		}
+		finally
+		{
+			FENNOVO.GUIManager.m_MyGameManager = null;
+			FENNOVO.GUIPool.m_Instance = null;
+		}
 	}
 }

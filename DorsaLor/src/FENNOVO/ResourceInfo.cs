@@ -73,6 +73,7 @@ namespace FENNOVO
                     value = GUIManager.m_MyGameManager.m_LandLord.Magic;
                     break;
                 case PriceType.Crystals:
+                    value = GUIManager.m_MyGameManager.m_LandLord.Crystals;
                     break;
                 case PriceType.Unics:
                     value = GUIManager.m_MyGameManager.m_LandLord.Unics;
