@@ -8,7 +8,7 @@ using DorsaLor.Scripts;
 namespace FENNOVO{
 	public class GUITournamentRegistration : GUICanvasWindow {
 
-		public static string URL="http://tournament.example/wp-json/tournament/reg?region={0}&email={1}&playerid={2}";
+		public static string URL="https://tournament.example/wp-json/tournament/reg?region={0}&email={1}&playerid={2}";
 
 		public  CommonButton m_BtnEscape;
 		public Text m_Header;
