@@ -19,8 +19,7 @@ namespace FENNOVO
 			}
 			else
 			{
-				data.m_ClaimLevel = 0;
-				completeStars = data.m_Level;
+				completeStars = data.m_Level - 1;
 			}
 
 			for (int i = 0; i < m_Stars.Length; i++)
