@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -45,5 +46,36 @@ public class ButtonTests
 
 		toggle.OnPointerClick(new PointerEventData(null) { button = PointerEventData.InputButton.Left });
 		Assert.False(toggle.isOn);
+	}
+
+	[Fact]
+	public void AMateListGivesEachButtonItsMateAndAKeptButtonTheNewOne()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("BtnMateChat", typeof(RectTransform), typeof(Text), typeof(MateButton));
+		prefab.GetComponent<MateButton>().m_MateName = prefab.GetComponent<Text>();
+		string path = StringBuffer.GetUnsortedPath(PrefabUnsorted.BtnMateChat);
+		EngineHost.RegisterResource(path, prefab);
+		try
+		{
+			FENNOVO.PnlScrollList list = new GameObject("List", typeof(RectTransform)).AddComponent<FENNOVO.PnlScrollList>();
+			list.m_Content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
+			list.m_Header = list.gameObject.AddComponent<Text>();
+			FENNOVO.PreArenaCharData slot = new GameObject("Slot").AddComponent<FENNOVO.PreArenaCharData>();
+			slot.m_BtnInvite = new GameObject("Invite", typeof(RectTransform)).AddComponent<CommonButton>();
+			FENNOVO.Mate ann = new FENNOVO.Mate("p1", "Ann", "g1", DorsaLor.Guild.GuildApi.GuildType.PUBLIC);
+			FENNOVO.Mate bob = new FENNOVO.Mate("p2", "Bob", "g1", DorsaLor.Guild.GuildApi.GuildType.PUBLIC);
+
+			list.Show(slot, "Mates", new List<FENNOVO.Mate> { ann, bob }, null);
+			MateButton[] buttons = list.m_Content.GetComponentsInChildren<MateButton>();
+			Assert.Equal("p1", buttons[0].m_PlayerId);
+			Assert.Equal("Bob", buttons[1].m_MateName.text);
+
+			list.Show(slot, "Mates", new List<FENNOVO.Mate> { bob }, null);
+			Assert.Equal("p2", buttons[0].m_PlayerId);
+		}
+		finally
+		{
+			EngineHost.RegisterResource(path, null);
+		}
 	}
 }

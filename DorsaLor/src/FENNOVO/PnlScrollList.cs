@@ -90,6 +90,11 @@ namespace FENNOVO
                         cb.m_OnBtnClickClbck += OnBtnClick;
                     }
                 }
+
+                for (int i = 0; i < mates.Count; ++i)
+                {
+                    m_Buttons[i].GiveData(mates[i].m_Id, mates[i].m_Name, mates[i].m_GuildId, mates[i].m_GuildType);
+                }
             }       
             
             if(forDestroy != null)
