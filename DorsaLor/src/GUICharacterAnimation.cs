@@ -21,9 +21,19 @@ public class GUICharacterAnimation : PlayerAnimation
     {
         base.PlayAppearAnimation();
 
-        // The voice asset is only fetched once the suppression window has passed.
+        // The voice asset is only fetched once the suppression window has passed. It plays at the
+        // character, which it follows.
         if (UnnyNet.m_LastRealtime >= m_TimeForTheNextAppearSound)
-            PrefabManager.GetHeroAsset(m_HeroType, "Voices");
+        {
+            var assetObj = PrefabManager.GetHeroAsset(m_HeroType, "Voices");
+            if (assetObj != null)
+            {
+                Transform asset = assetObj.transform;
+                asset.parent = m_Transform;
+                asset.localPosition = Vector3.zero;
+                asset.localRotation = Quaternion.identity;
+            }
+        }
     }
 
     public bool m_ApplyLowTrigger = true;
