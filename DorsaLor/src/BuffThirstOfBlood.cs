@@ -39,6 +39,7 @@ public class BuffThirstOfBlood : BuffBase
             m_ColliderCheck = new GameObject();
             ColliderCallbackBasic scr = m_ColliderCheck.AddComponent<ColliderCallbackBasic>();
             scr.m_ColliderEventStartCallBack = SomeoneCameClose;
+            scr.m_ColliderEventFinishCallBack = SomeoneWentFar;
 
             LocalTransformFollowerWithRotation follower = m_ColliderCheck.AddComponent<LocalTransformFollowerWithRotation>();
             follower.SetParent(m_Target.m_Transform);

@@ -1,4 +1,5 @@
 using SimpleJSONExt;
+using UnityEngine;
 using Xunit;
 
 public class SpellTests
@@ -39,5 +40,36 @@ public class SpellTests
 		Assert.Equal(3, ball.SpellChargesCount);
 		Assert.True(ball.IsMaximumCharges());
 		Assert.True(ball.IsEnoughCharges());
+	}
+
+	private static GamePlayer MakePlayer(string name, GameManager manager, BaseObject.MobTag team)
+	{
+		GamePlayer player = new GameObject(name).AddComponent<GamePlayer>();
+		player.m_MyGameManager = manager;
+		player.mobTag = team;
+		player.ChangeHitPoints(1000);
+		return player;
+	}
+
+	[Fact]
+	public void ThirstOfBloodForgetsAnEnemyThatWentAway()
+	{
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		GamePlayer owner = MakePlayer("Owner", manager, BaseObject.MobTag.Team1);
+		GamePlayer enemy = MakePlayer("Enemy", manager, BaseObject.MobTag.Team2);
+		Collider enemyCollider = enemy.gameObject.AddComponent<SphereCollider>();
+		BuffBase thirst = owner.AddBuff(new BuffThirstOfBlood(0.3f, 0.5f, 3f, 5f));
+		thirst.m_Parent = owner;
+		ColliderCallbackBasic check = Object.FindObjectOfType<ColliderCallbackBasic>();
+
+		check.SendMessage("OnTriggerEnter", enemyCollider);
+		check.SendMessage("OnTriggerExit", enemyCollider);
+		enemy.HitPoints = 200;
+		// The enemy at low HP is far away now: no speed boost (whose visual has no art here).
+		thirst.UpdateBuff(0.5f);
+
+		Assert.DoesNotContain(owner.GetMobBuffs(), buff => buff is BloodIncSpeed);
 	}
 }
