@@ -9,6 +9,7 @@ public class Lightning : MonoBehaviour
     private GameMobBase m_CurrentTarget;
     private float m_CurrentJumpDelay;
     private int m_JumpsCount;
+    private float m_JumpDistance;
     public int m_CurrentJump;
     private bool m_MultiAttack;
     private List<GameMobBase> m_DamagedMobs = new List<GameMobBase>();
@@ -89,6 +90,13 @@ public class Lightning : MonoBehaviour
             if (m_CurrentTarget == null)
             {
                 m_Transform.parent = null;
+                // The next target is the closest enemy within the jump distance that the chain has
+                // not hit yet.
+                foreach (GameMobBase mob in st.GetAllEnemiesInRadius(m_Spell.m_Parent, m_Transform.position, m_JumpDistance))
+                {
+                    if (!m_DamagedMobs.Contains(mob) && (m_CurrentTarget == null || (mob.m_Transform.position - m_Transform.position).sqrMagnitude < (m_CurrentTarget.m_Transform.position - m_Transform.position).sqrMagnitude))
+                        m_CurrentTarget = mob;
+                }
                 if (m_CurrentTarget == null)
                 {
                     StopJumping();
@@ -146,6 +154,7 @@ public class Lightning : MonoBehaviour
     public void InitWithSpell(SpellElectricLightning spell, float jumpDistance, int jumpsCount, bool multiAttack)
     {
         m_Spell = spell;
+        m_JumpDistance = jumpDistance;
         m_JumpsCount = jumpsCount;
         m_MultiAttack = multiAttack;
     }

@@ -72,4 +72,35 @@ public class SpellTests
 
 		Assert.DoesNotContain(owner.GetMobBuffs(), buff => buff is BloodIncSpeed);
 	}
+
+	[Fact]
+	public void ALightningJumpsFromItsFirstMobToTheNextEnemyInReach()
+	{
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		GamePlayer caster = MakePlayer("Caster", manager, BaseObject.MobTag.Team1);
+		GamePlayer first = MakePlayer("First", manager, BaseObject.MobTag.Team2);
+		GamePlayer next = MakePlayer("Next", manager, BaseObject.MobTag.Team2);
+		next.m_Transform.position = new Vector3(3f, 0f, 0f);
+		first.m_InstanceId = 1;
+		next.m_InstanceId = 2;
+		manager.AddObjectForTracking(first);
+		manager.AddObjectForTracking(next);
+		SpellManager.PrepareSpells(JSONNode.Parse("{\"ElectricLightning\":{\"params\":{\"damage\":30},\"levels\":[{\"params\":{}}]}}").AsObject);
+		SpellElectricLightning spell = (SpellElectricLightning)SpellManager.GetSpell(SpellType.ElectricLightning, 1);
+		spell.m_Parent = caster;
+		GameObject bolt = new GameObject("Bolt");
+		bolt.AddComponent<SpellTriggerBall>();
+		Lightning lightning = bolt.AddComponent<Lightning>();
+		lightning.InitWithSpell(spell, 5f, 3, false);
+
+		// The spell reports the first hit; the bolt then seeks the closest enemy not hit yet.
+		lightning.EffectWasApplied(first);
+		for (int i = 0; i < 30 && next.HitPoints == 1000; i++)
+			bolt.SendMessage("FixedUpdate");
+
+		Assert.True(next.HitPoints < 1000);
+		Assert.Equal(1000, first.HitPoints);
+	}
 }
