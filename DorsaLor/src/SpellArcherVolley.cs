@@ -40,20 +40,18 @@ public class SpellArcherVolley : SpellParabolicBall
 
     public override bool CreateSpellFromServer(ushort creationTime, Vector3 firstPoint, Vector3 secondPoint)
     {
-        // Reset for each new volley, so its impact uses m_Damage even if an earlier zone left the
-        // flag set.
-        m_SecondaryDamage = false;
         m_LastSpellCreationTime = creationTime;
         return base.CreateSpellFromServer(creationTime, firstPoint, secondPoint);
     }
 
     protected override void ExplosionCallBack(ParabolicMover mover)
     {
-        // The base explosion runs while the flag is still false, so the impact damage stays
-        // primary. Only the zone created next deals area damage.
+        // The flag is false only while the base explosion runs, so the impact damage is primary
+        // and the ticks of every zone, this one or an earlier one, deal area damage.
+        m_SecondaryDamage = false;
         base.ExplosionCallBack(mover);
         m_SecondaryDamage = true;
-        CreateCloud(m_LastSpellCreationTime, mover.GetCastPoint());
+        CreateCloud(mover.m_StartTime, mover.GetCastPoint());
     }
 
     private void CreateCloud(ushort creationTime, Vector3 touchPoint)
@@ -69,7 +67,10 @@ public class SpellArcherVolley : SpellParabolicBall
 
     protected override PrefabBufferAdvanced.TypePrefabInfo<ParabolicMover> GetPrefab()
     {
-        return PrefabBufferAdvanced.GetInstantiatedPrefabInfo<ParabolicMover>(PrefabSpellsCommon.ArcherVolleyBall, m_Parent.GetSkinForSpells(), this);
+        // Each shell keeps its own creation time for the zone it leaves.
+        var info = PrefabBufferAdvanced.GetInstantiatedPrefabInfo<ParabolicMover>(PrefabSpellsCommon.ArcherVolleyBall, m_Parent.GetSkinForSpells(), this);
+        info.m_Component.m_StartTime = m_LastSpellCreationTime;
+        return info;
     }
 
     protected override float GetDelay()
