@@ -10,6 +10,10 @@ public class SpellTornado : SpellArea
 
 	private float m_SlowdownValue;
 
+	private float m_LifeTime;
+
+	private float m_Period;
+
 	public SpellTornado(
 		int damage,
 		float cooldown,
@@ -19,6 +23,8 @@ public class SpellTornado : SpellArea
 		float slowdownDuration,
 		float slowdownValue) : base(damage, cooldown, powerScale)
 	{
+		this.m_LifeTime = lifeTime;
+		this.m_Period = period;
 		this.m_SlowdownDuration = slowdownDuration;
 		this.m_SlowdownValue = slowdownValue;
 	}
@@ -55,7 +61,8 @@ public class SpellTornado : SpellArea
 	private void CreateTornado(ushort creationTime, Vector3 playerPosition, Vector3 touchPoint)
 	{
 		GameManager gm = GetGameManager();
-		GameObject go = PrefabManager.GetInstantiatedPrefab(PrefabSpellsCommon.Tornado, m_Parent.GetSkinForSpells(), true);
+		PrefabBufferAdvanced.PrefabInfoAreaSpell info = GetAndPreparePrefabInfoArea(PrefabSpellsCommon.Tornado);
+		GameObject go = info.m_GameObject;
 
 		Vector3 g = -GetPhysicsManager().GetGravityForPosition(playerPosition);
 
@@ -72,5 +79,8 @@ public class SpellTornado : SpellArea
 			// Server creation time keeps the tornado's motion in step across clients.
 			tb.SetServerTime(creationTime);
 		}
+
+		// The area hits every period and is given back when its life time is over.
+		gm.PrepareTriggerAreaFullMethod(creationTime, info, this, m_LifeTime, m_Period);
 	}
 }
