@@ -154,8 +154,8 @@ public class SpellWarriorOnslaught : FastMovement
 
 	public override bool CreateSpellFromServer(ushort creationTime , Vector3 firstPoint, Vector3 secondPoint) 
 	{
-		// When base rejects the cast, only the onslaught visual is attached to the caster. It
-		// lasts 1 s plus the execution delay.
+		// Base returns false when the cast starts its execution delay, and then only the onslaught
+		// visual is attached to the caster. It lasts 1 s plus the execution delay.
 		if( !base.CreateSpellFromServer( creationTime, firstPoint, secondPoint ) )
 		{
 			PrefabBufferAdvanced.PrefabInfoDestructionStart addEffect = PrefabBufferAdvanced.GetInstantiatedDestructionStartPrefab( PrefabSpellsCommon.Warrior_Onslaught,
