@@ -92,6 +92,8 @@ public class AIAttackBehavior
         if (m_Parent.m_Target == null)
             return false;
 
+        m_TimeSinceSetTarget += deltaTime;
+
         if (m_DelayBetweenAttacks <= 0)
             return true;
 
@@ -146,12 +148,11 @@ public class AIAttackBehavior
 
     protected virtual bool isTimePass(float deltaTime, int groupInd)
     {
-        // A TimeCond of 0 always passes. The counter is shared by all groups and only grows here.
-        // Every failing group adds deltaTime again in the same frame.
+        // A TimeCond of 0 always passes. The counter is shared by all groups and grows once a
+        // frame in Attack, while a target is held.
         if (m_TimeSinceSetTarget >= m_Parent.m_MobAbility.m_MobGroups[groupInd].m_TimeCond || m_Parent.m_MobAbility.m_MobGroups[groupInd].m_TimeCond == 0)
             return true;
 
-        m_TimeSinceSetTarget += deltaTime;
         return false;
     }
 

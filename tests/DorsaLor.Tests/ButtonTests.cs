@@ -78,4 +78,20 @@ public class ButtonTests
 			EngineHost.RegisterResource(path, null);
 		}
 	}
+
+	[Fact]
+	public void ADraggedButtonCrossesTheBorderItsCallerSetAfterCreatingIt()
+	{
+		RectTransform canvas = new GameObject("Canvas", typeof(RectTransform)).GetComponent<RectTransform>();
+		CustomButton button = new GameObject("Btn", typeof(RectTransform)).AddComponent<CustomButton>();
+		button.c_CanvasTransform = canvas;
+		button.m_BtnBorderY = 100f;
+		int crossed = 0;
+		button.AddBtnCrossBorderListener(g => crossed++);
+		EngineHost.RunFrame();
+
+		// An upward drag lifts the button, which is then above the border at 200.
+		button.OnBeginDrag(new PointerEventData(null) { delta = new Vector2(0f, 5f), position = new Vector2(0f, 200f) });
+		Assert.Equal(1, crossed);
+	}
 }

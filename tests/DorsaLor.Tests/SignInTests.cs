@@ -226,6 +226,14 @@ public class SignInTests
 
 			Assert.Equal(new[] { "AUTH" }, hosts.Commands());
 			Assert.Equal(string.Empty, PlayerPrefsHelper.GetLogin());
+
+			// A wrong password is answered once, not signed in with again and again.
+			hosts.SignIn("43", "wrong");
+			hosts.m_Replies["AUTH"] = "{\"status\":\"ERROR\",\"data\":{\"msg\":\"incorrect_password\"}}";
+			hosts.m_Client.SetUserState(UserState.Init);
+			hosts.RunUntil(() => hosts.Count("AUTH") > 2);
+
+			Assert.Equal(new[] { "AUTH", "AUTH" }, hosts.Commands());
 		}
 	}
 

@@ -103,4 +103,37 @@ public class SpellTests
 		Assert.True(next.HitPoints < 1000);
 		Assert.Equal(1000, first.HitPoints);
 	}
+
+	[Fact]
+	public void AMobCastsAGroupsSpellOnlyOnceItsTargetHasBeenHeldForTheGroupsTime()
+	{
+		GameObject scene = new GameObject("GameManager");
+		scene.SetActive(false);
+		GameManager manager = scene.AddComponent<GameManager>();
+		manager.m_PhysicsManager = scene.AddComponent<PhysicsManager>();
+		GameAIBase mob = new GameObject("Mob").AddComponent<GameAIBase>();
+		mob.m_MyGameManager = manager;
+		mob.mobTag = BaseObject.MobTag.Team2;
+		mob.ChangeHitPoints(1000);
+		mob.c_DelayBetweenAttacks = 0f;
+		GamePlayer enemy = MakePlayer("Enemy", manager, BaseObject.MobTag.Team1);
+		enemy.m_Transform.position = new Vector3(5f, 0f, 0f);
+		SpellManager.PrepareSpells(JSONNode.Parse(c_Spells).AsObject);
+		mob.m_MobAbility = new GameAIBase.MobAbility();
+		mob.m_MobAbility.m_MobGroups = new GameAIBase.MobAbility.GroupMob[2];
+		for (int i = 0; i < 2; i++)
+		{
+			// Two groups that both wait a second after the target is taken.
+			mob.m_MobAbility.m_MobGroups[i] = new GameAIBase.MobAbility.GroupMob(SpellType.FireBall, 18f, 1, 0f, 1f);
+			mob.m_MobAbility.m_MobGroups[i].m_TimeCond = 1;
+			mob.m_MobAbility.m_MobGroups[i].m_Spells[0].m_Spell = SpellManager.GetSpell(SpellType.FireBall, 1);
+			mob.m_MobAbility.m_MobGroups[i].m_Spells[0].m_Spell.m_Parent = mob;
+		}
+		AIActiveAttack attack = new AIActiveAttack(mob);
+		mob.SetTarget(new GameAIBase.EnemyAggro { Enemy = enemy }, false);
+
+		Assert.False(attack.Attack(0.4f));
+		Assert.False(attack.Attack(0.4f));
+		Assert.True(attack.Attack(0.4f));
+	}
 }

@@ -67,6 +67,9 @@ namespace UnityEngine.UI
 		private void Awake()
 		{
 			m_RTransform = transform as RectTransform;
+			// The default border is half the screen height. It is set here, before a caller that
+			// instantiates the button can replace it.
+			m_BtnBorderY = Screen.height * 0.5f;
 		}
 
 		void Start()
@@ -74,10 +77,6 @@ namespace UnityEngine.UI
 			m_Raycast = gameObject.GetComponent<IgnoreRaycast>();
 			if ( m_Raycast != null )
 				m_Raycast.m_IgnoreRaycast = false;
-
-			// The default border is half the screen height. It is public so callers can replace
-			// it.
-			m_BtnBorderY = Screen.height * 0.5f;
 		}
 
 		public void OnBeginDrag( PointerEventData data )

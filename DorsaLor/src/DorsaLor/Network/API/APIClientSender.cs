@@ -210,9 +210,9 @@ namespace DorsaLor.Network.API
 								this.ReAuth(callBack);
 								yield break;
 							}
-						// Any other error authenticates again at once, with no delay.
+						// Any other error, such as a wrong password, goes to the caller.
 						default: {
-								this.ReAuth(callBack);
+								callBack.Evoke(response);
 								break;
 							}
 					}
